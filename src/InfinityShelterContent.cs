@@ -110,7 +110,7 @@ public class InfinityShelterContent : MonoBehaviour
         // record is already held.
         if (InfinityShelterManager.Instance.clearCharacterData == null)
         {
-            lobbyScene.m_pLobbyWebRequest.GetInfinityShelterClearCharacterInfo(data.m_iId);
+            lobbyScene.m_pLobbyWebRequest.GetInfinityShelterClearCharacterInfo(data.m_iId, InfinityShelterManager.Instance.shownCharacterList);
         }
         else
         {

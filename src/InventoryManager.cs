@@ -105,7 +105,7 @@ public class InventoryManager
 		}
 
 		// 이 아이템 들어오면 증가...
-		public void AddItems(long srl, int count)
+		public void AddItems(long srl, int count = 1)
 		{
 				PublicFunction.AddItem(m_lItemInventory, srl, count);
 

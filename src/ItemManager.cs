@@ -8,6 +8,30 @@ using System.Collections.Generic;
 /// </summary>
 public class ItemManager
 {
+    // Item m_iType values.
+    public enum ePartType
+    {
+        eMaterial = 1,
+        eSuit = 2,
+        eMask = 3,
+        eBot = 4,
+        KeyCard = 5,
+    }
+
+    // Item m_iGrade values.
+    public enum eGradeType
+    {
+        eNormal = 1,
+        eRare = 2,
+        eUnique = 3,
+    }
+
+    // Reward type of an item, whose icon shows its grade and level.
+    public enum TYPE
+    {
+        UPGRADE = 7,
+    }
+
     public List<ItemData> m_lItemDataList;
     public List<ItemRecipeData> m_lItemRecipeDataList;
     public List<ItemGrade> m_lItemGrade;

@@ -192,15 +192,15 @@ public class LobbyScene_InventoryPanel : MonoBehaviour
                 // rather than the toggle the player picked.
                 switch (m_pLobbyScene.m_pWorkshopPanel.GetComponent<LobbyScene_WorkshopPanel>().GetTargetEquip().tableData.m_iType)
                 {
-                    case (int)ItemManager.Type.Suit:
+                    case (int)ItemManager.ePartType.eSuit:
                         strObjName = "SuitBtn";
                         eShowType = LobbyScene_ItemListShow.ShowType.Suit;
                         break;
-                    case (int)ItemManager.Type.Mask:
+                    case (int)ItemManager.ePartType.eMask:
                         strObjName = "MaskBtn";
                         eShowType = LobbyScene_ItemListShow.ShowType.Mask;
                         break;
-                    case (int)ItemManager.Type.Bot:
+                    case (int)ItemManager.ePartType.eBot:
                         strObjName = "BotBtn";
                         eShowType = LobbyScene_ItemListShow.ShowType.Bot;
                         break;
@@ -223,7 +223,7 @@ public class LobbyScene_InventoryPanel : MonoBehaviour
                 }
 
                 // 제조창 & (비늘&잉크 제외)
-                if ((tableData.m_iType != (int)ItemManager.Type.Material && m_eType == Type.Workshop) || m_eType != Type.Workshop)
+                if ((tableData.m_iType != (int)ItemManager.ePartType.eMaterial && m_eType == Type.Workshop) || m_eType != Type.Workshop)
                 {
                     lItemList.Add(InventoryManager.GetInst().m_lItemInventory[i]);
                 }
@@ -276,16 +276,16 @@ public class LobbyScene_InventoryPanel : MonoBehaviour
         switch (type)
         {
             case LobbyScene_ItemListShow.ShowType.Material:
-                iType = (int)ItemManager.Type.Material;
+                iType = (int)ItemManager.ePartType.eMaterial;
                 break;
             case LobbyScene_ItemListShow.ShowType.Mask:
-                iType = (int)ItemManager.Type.Mask;
+                iType = (int)ItemManager.ePartType.eMask;
                 break;
             case LobbyScene_ItemListShow.ShowType.Suit:
-                iType = (int)ItemManager.Type.Suit;
+                iType = (int)ItemManager.ePartType.eSuit;
                 break;
             case LobbyScene_ItemListShow.ShowType.Bot:
-                iType = (int)ItemManager.Type.Bot;
+                iType = (int)ItemManager.ePartType.eBot;
                 break;
         }
 

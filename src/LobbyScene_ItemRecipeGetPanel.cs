@@ -20,7 +20,7 @@ public class LobbyScene_ItemRecipeGetPanel : MonoBehaviour
 
 		UISprite itemBackImg = transform.Find("ItemImg").GetComponent<UISprite>();
 		UISprite itemImg = transform.Find("ItemImg/Img").GetComponent<UISprite>();
-		PublicFunction.IconSetting(ITEM.KIND.ITEM,item.m_iId,0,itemBackImg,itemImg,null,m_pLobbyScene.m_pItemAtlas,m_pLobbyScene.m_pInvenAtlas,m_pLobbyScene.m_pLobbyAtlas);
+		PublicFunction.IconSetting((int)RewardManager.Type.Item,item.m_iId,0,itemBackImg,itemImg,null,m_pLobbyScene.m_pItemAtlas,m_pLobbyScene.m_pInvenAtlas,m_pLobbyScene.m_pLobbyAtlas);
 
 		UILabel abilityName = transform.Find("AbilityName").GetComponent<UILabel>();
 		UILabel abilityValue = transform.Find("AbilityValue").GetComponent<UILabel>();

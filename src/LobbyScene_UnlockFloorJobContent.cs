@@ -9,11 +9,11 @@ public class LobbyScene_UnlockFloorJobContent : MonoBehaviour {
     {
         int myJobCount = 0;
 
-        // Only grade D characters with the required job id are counted. Example: two matching
-        // D-grade workers with 3 needed shows "(2/3)" in red.
+        // Only grade 2 characters (citizens) with the required job id are counted. Example: two
+        // matching citizens with 3 needed shows "(2/3)" in red.
         for (int i = 0; i < PlayerManager.GetInst().m_lCharacterList.Count; i++)
         {
-            if (PlayerManager.GetInst().m_lCharacterList[i].m_pData.m_iGrade == (int)Player.E_GRADE.D)
+            if (PlayerManager.GetInst().m_lCharacterList[i].m_pData.m_iGrade == 2)
             {
                 if (unlockCondition.m_iRefId == PlayerManager.GetInst().m_lCharacterList[i].m_pData.m_iJobId)
                 {

@@ -1154,7 +1154,7 @@ public class LobbyScene_WebRequest : MonoBehaviour
         }
 
         // 리스트 삭제 후 돌아가기
-        if (m_pLobbyScene.m_pCitizenInfoPanel.GetComponent<LobbyScene_CitizenInfoPanel>().GetPanelState() == LobbyScene_CitizenInfoPanel.PanelState.List)
+        if (m_pLobbyScene.m_pCitizenInfoPanel.GetComponent<LobbyScene_CitizenInfoPanel>().GetPanelState() == LobbyScene_CitizenInfoPanel.PanelState.ListSelect)
         {
             m_pLobbyScene.m_pCitizenInfoPanel.GetComponent<LobbyScene_CitizenInfoPanel>().OnlyClosePanel();
             m_pLobbyScene.OpenBanishPointPanel(LobbyScene_BanishPointPanel.PanelState.InsideCitizenList);

@@ -315,9 +315,9 @@ public class MissileObj : MonoBehaviour
     
     public void CharacterDamage()
 	{
-		// The character is hurt only while Idle or Dig, after the stage has started, and while not
+		// The character is hurt only while Normal or Dig, after the stage has started, and while not
 		// invincible.
-		if (m_pPlayScene.m_pChar.GetUnitState() == UnitBase.UnitState.Idle || m_pPlayScene.m_pChar.GetUnitState() == UnitBase.UnitState.Dig)
+		if (m_pPlayScene.m_pChar.GetUnitState() == UnitBase.UnitState.Normal || m_pPlayScene.m_pChar.GetUnitState() == UnitBase.UnitState.Dig)
         {
             if(m_pPlayScene.m_pChar.m_pPlayScene.IsStart() && m_pPlayScene.m_pChar.m_isInvincible == false)
             {

@@ -2,8 +2,6 @@ using System;
 using ChemiJson;
 using UnityEngine;
 
-using PA = PublicData.AbilityType;
-
 /// <summary>
 /// Formats one exploration message line. The UILabel on this object holds the text and an optional
 /// child named "Sprite" holds the icon.

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using PA = PublicData.AbilityType;
-
 /// <summary>
 /// Item or reward card. Awake caches the child widgets, so InitContent and InitReward must run
 /// after Awake.

@@ -78,7 +78,7 @@ public class PlayScene_WebRequest : MonoBehaviour
 		if (m_pPlayScene.m_iGetGold != 0)
 		{
 			int gold = 0;
-			if(MapManager.GetInst().selectPlayType == StageManager.StartType.FAST) //숙련도 탐험에서는 생존률 보너스 이벤트 적용 X
+			if(MapManager.GetInst().selectPlayType == (int)StageManager.StartType.FAST) //숙련도 탐험에서는 생존률 보너스 이벤트 적용 X
 				gold = m_pPlayScene.m_iGetGold;
 			else
 				gold = BonusEventManager.Instance.CalcEventApplyValue(BonusEventType.EXPLORE_GOLD, m_pPlayScene.m_iGetGold);

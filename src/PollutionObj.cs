@@ -11,7 +11,7 @@ public class PollutionObj : MonoBehaviour
             Character target = col.GetComponent<Character>();
 
             //캐릭터가 돌진이면 무시
-            if (target.GetUnitState() == UnitBase.UnitState.Idle || target.GetUnitState() == UnitBase.UnitState.Dig)
+            if (target.GetUnitState() == UnitBase.UnitState.Normal || target.GetUnitState() == UnitBase.UnitState.Dig)
             {
                 if(target.m_isInvincible == false && target.m_pPlayScene.IsStart() == true)
                 {

@@ -147,7 +147,7 @@ public static class PublicFunction
     /// icon atlas only changes when all three atlases are given; with any of them null the icon
     /// keeps its current atlas.
     /// </summary>
-    public static void IconSetting(int _type, long _refId, int _ref, UISprite _bg, UISprite _icon, UILabel _lb_count, UIAtlas _itemAtlas, UIAtlas _invenAtlas, UIAtlas _lobbyAtlas)
+    public static void IconSetting(int _type, long _refId, int _ref, UISprite _bg, UISprite _icon, UILabel _lb_count = null, UIAtlas _itemAtlas = null, UIAtlas _invenAtlas = null, UIAtlas _lobbyAtlas = null)
     {
         if (_lb_count != null)
         {

@@ -11,7 +11,7 @@ public class TrapObj : MonoBehaviour
             Character target = col.GetComponent<Character>();
 
             //캐릭터가 돌진이면 무시
-            if (target.GetUnitState() == UnitBase.UnitState.Idle)
+            if (target.GetUnitState() == UnitBase.UnitState.Normal)
             {
                 transform.GetChild(0).GetComponent<Spine.Unity.SkeletonAnimation>().AnimationName = "on";
                 target.SufferHp(m_iDamage, true, true);

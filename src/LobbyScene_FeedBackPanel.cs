@@ -1,0 +1,34 @@
+using UnityEngine;
+using ChemiJson;
+
+// Holds the lobby's popups as children (OkBack, OkCancelBack, ImgOkBack, ImgOkCancelBack, BanishOkCancelBack) and the starter package offer.
+public class LobbyScene_FeedBackPanel : MonoBehaviour
+{
+	public bool isStaterPackBuying;
+
+	public void OpenImgOkPanel(string title, string text, string imgName, UI_ImgOk.State state)
+	{
+		transform.Find("ImgOkBack").GetComponent<UI_ImgOk>().OpenPanel(title, text, imgName, state);
+	}
+
+	public void OpenImgOkCancelPanel(string title, string text, string imgName, UI_ImgOkCanel.State state)
+	{
+		transform.Find("ImgOkCancelBack").GetComponent<UI_ImgOkCanel>().OpenPanel(title, text, imgName, state);
+	}
+
+	public void OpenBanishOkCancelPanel(string title, string text, UI_BanishOkCancel.State state, JsonObjectCollection jsonCollection)
+	{
+		transform.Find("BanishOkCancelBack").GetComponent<UI_BanishOkCancel>().OpenPanel(title, text, state, jsonCollection);
+	}
+
+	public void OpenStarterPackage()
+	{
+		transform.Find("StarterPackageBack").gameObject.SetActive(true);
+	}
+
+	public void CloseStarerPackage()
+	{
+		isStaterPackBuying = false;
+		transform.Find("StarterPackageBack").gameObject.SetActive(false);
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+// A market row for a package product: its name, contents and price.
+public class LobbyScene_MarketPackageContent : MonoBehaviour
+{
+	public void Init(MarketManager.MarketSaleData data, LobbyScene_MarketPanel panel)
+	{
+		transform.Find("Name").GetComponent<UILabel>().text = LanguageManager.GetInst().GetText("MARKET_PRODUCT_" + data.m_iId);
+		transform.Find("Desc").GetComponent<UILabel>().text = PublicFunction.GetItemDesc(data.m_iRewardType, data.m_iRewardRefId, 0);
+		transform.Find("Price").GetComponent<UILabel>().text = data.m_iBuyType == 1 ? LanguageManager.GetInst().GetText(data.m_strPrice) : data.m_strPrice;
+	}
+}

@@ -1,0 +1,41 @@
+using System;
+
+// The first-play tutorial: whether it runs and which step it is on.
+public class TutorialManager
+{
+	private static TutorialManager m_pInst;
+
+	public static TutorialManager Instance
+	{
+		get
+		{
+			if (m_pInst == null)
+				m_pInst = new TutorialManager();
+			return m_pInst;
+		}
+	}
+
+	public bool isEnable = false;
+
+	private int m_iNowStep;
+
+	public void Destroy()
+	{
+		m_pInst = null;
+	}
+
+	public int GetNowStep()
+	{
+		return m_iNowStep;
+	}
+
+	public void NextStep()
+	{
+		throw new NotImplementedException();
+	}
+
+	public void SkipTutorial()
+	{
+		isEnable = false;
+	}
+}

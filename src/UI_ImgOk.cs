@@ -1,0 +1,21 @@
+using UnityEngine;
+
+// The OK popup with a title, a message and a picture.
+public class UI_ImgOk : MonoBehaviour
+{
+	public enum State
+	{
+		Normal,
+	}
+
+	public State m_eState;
+
+	public void OpenPanel(string title, string text, string imgName, State state)
+	{
+		m_eState = state;
+		gameObject.SetActive(true);
+		transform.Find("Title").GetComponent<UILabel>().text = title;
+		transform.Find("Label").GetComponent<UILabel>().text = text;
+		transform.Find("Img").GetComponent<UISprite>().spriteName = imgName;
+	}
+}
