@@ -12,6 +12,9 @@ public class WebServer
 		}
 	}
 
+	// The game server's address: a setting, loopback by default; the host and the tests point it at their server's port.
+	public static string m_strServerUrl = "http://127.0.0.1:8080/";
+
 	private static WebServer m_pInst;
 
 	public static WebServer Instance
