@@ -113,7 +113,8 @@ public class UISprite : UIBasicSprite
 	}
 }
 
-public class UIAtlas : MonoBehaviour
+// Only passed around by reference; held as an asset (no object in the scene), as the atlas prefab is.
+public class UIAtlas : ScriptableObject
 {
 }
 

@@ -405,6 +405,17 @@ namespace UnityEngine
 
 		// No sign-in service: never signed in.
 		public static ILocalUser localUser { get; } = new LocalUser();
+
+		// Reports reach no leaderboard or achievement: the player is not signed in.
+		public static void ReportScore(long score, string board, Action<bool> callback)
+		{
+			callback(false);
+		}
+
+		public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
+		{
+			callback(false);
+		}
 	}
 
 	// ---------------------------------------------------------------- yield instructions
@@ -592,7 +603,11 @@ namespace UnityEngine
 		public void SetActive(bool value)
 		{
 			m_isHiddenGuess = false;
-			if (m_isDestroyed || m_isActive == value)
+			if (m_isDestroyed)
+				return;
+			if (value)
+				Engine.ShowGuessedParents(this);
+			if (m_isActive == value)
 				return;
 			bool was = activeInHierarchy;
 			m_isActive = value;
@@ -1089,6 +1104,16 @@ namespace UnityEngine
 			}
 		}
 
+		// The code shows an object inside a hidden field object that it never showed or hid itself: that one was a shown container.
+		internal static void ShowGuessedParents(GameObject go)
+		{
+			for (Transform t = go.transform.m_pParent; t != null; t = t.m_pParent)
+			{
+				if (t.m_pGameObject.m_isHiddenGuess)
+					t.m_pGameObject.SetActive(true);
+			}
+		}
+
 		internal static void KeepOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target as Component)?.m_pGameObject;
@@ -1431,8 +1456,8 @@ namespace UnityEngine
 			return m_dicInspector[type] = list.ToArray();
 		}
 
-		// A null inspector field of a placeholder's script points at the scene's one component of its type, else at a new
-		// placeholder child named after the field (inactive for a GameObject); lists and arrays are empty, strings "".
+		// A null inspector field of a placeholder's script points at the scene's one game script of its type, else at a new
+		// placeholder child named after the field (inactive for a GameObject or a game script); lists and arrays are empty, strings "".
 		private static void Wire(Component c)
 		{
 			if (Object.IsNull(c) || !c.m_pGameObject.isPlaceholder || !m_setWiring.Add(c.GetType()))
@@ -1475,12 +1500,17 @@ namespace UnityEngine
 				return Child(owner.transform, name, true).transform;
 			if (typeof(Component).IsAssignableFrom(ft))
 			{
-				Component one = TheOne(ft, owner);
+				// The game's own scripts: the scene's one (a controller), else a child hidden as GameObject fields are (a panel).
+				// Library widgets: a child of their own that shows.
+				bool own = ft.Assembly != typeof(Engine).Assembly;
+				Component one = own ? TheOne(ft, owner) : null;
 				if (one != null)
 					return one;
 				if (!MayVivify(owner.m_pGameObject, ft) && (ft.IsAbstract || ft == typeof(MonoBehaviour) || ft == typeof(Behaviour) || ft == typeof(Component)))
 					return null;
-				return AddComponent(Child(owner.transform, name, true), ft, true);
+				GameObject go = Child(owner.transform, name, !own);
+				go.m_isHiddenGuess = own;
+				return AddComponent(go, ft, true);
 			}
 			if (ft.IsAbstract || ft.GetConstructor(Type.EmptyTypes) == null)
 				return null;
