@@ -8,18 +8,18 @@ using UnityEngine;
 /// </summary>
 public class RoomManager
 {
-	// Room types beside the work rooms 1 to 5.
+	// Room types with a look of their own; 4 is also the gate panel's type.
 	public enum RoomType
 	{
-		Gate = 6,
-		Train = 7,
-		Event = 8,
+		Gate = 4,
+		Train = 6,
+		Event = 7,
 	}
 
 	public class RoomsData
 	{
 		public int m_iId;
-		public int m_iType;				// 1 gold production, 3 cure, 5 item production, or RoomType
+		public int m_iType;				// 1 living, 2 gold production, 3 cure, 5 item production, or RoomType
 		public int m_iTypeKind;
 		public int m_iRelationJobId;	// a worker with this job gets m_iPlusHappiness
 		public int m_iPlusHappiness;
@@ -171,7 +171,7 @@ public class RoomManager
 		int total = 0;
 		foreach (RoomFloorData floorData in m_lRoomFloorData)
 		{
-			if (floorData.m_isLock || GetRoomData(floorData.m_iShelterRoomId).m_iType != 1)
+			if (floorData.m_isLock || GetRoomData(floorData.m_iShelterRoomId).m_iType != 2)
 			{
 				continue;
 			}
