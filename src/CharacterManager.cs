@@ -2843,7 +2843,7 @@ public class CharacterManager
 
     public void ParseRandomEvent(JsonObjectCollection data, Dictionary<string, Object> request)
     {
-        m_iRandomEventGold = int.Parse(data["rewardGold"].GetValue().ToString());
+        PlayerManager.GetInst().m_iRandomEventGold = int.Parse(data["rewardGold"].GetValue().ToString());
     }
 
     public void ParseChangeName(Dictionary<string, Object> request)
