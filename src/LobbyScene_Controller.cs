@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using ChemiJson;
+using DG.Tweening;
 
 // The lobby scene's controller on "SceneController": holds the lobby's panels, the selected citizen, room and item, and opens and closes the panels.
 public class LobbyScene_Controller : MonoBehaviour
@@ -16,6 +17,9 @@ public class LobbyScene_Controller : MonoBehaviour
 	public GameObject m_pBlackBG;
 	public GameObject m_pRooms;
 	public GameObject m_pCharacterUnitRes;	// prefab
+	public GameObject m_pGoldIconRes;		// prefab: a coin of the gold effect
+	public GameObject m_pGuideFocusRes;		// prefab: the guide's pointer
+	public GameObject m_pLobbyRandomAdBoxRes;	// prefab
 
 	public GameObject m_pCitizenInfoPanel;
 	public GameObject m_pCitizenListPanel;
@@ -24,14 +28,21 @@ public class LobbyScene_Controller : MonoBehaviour
 	public GameObject m_pAutoExploreCitizenListPanel;
 	public GameObject m_pAutoExplorePanel;
 	public GameObject m_pAutoExploreListPanel;
+	public GameObject m_pOccupationPanel;
 	public GameObject m_pItemListPanel;
 	public GameObject m_pEquipItemListPanel;
 	public GameObject m_pExploreReturnPanel;
 	public GameObject m_pItemRecipeListPanel;
 	public GameObject m_pItemRecipeGetPanel;
+	public GameObject m_pItemRecipeListContent;	// prefab
+	public GameObject m_pDecomposeItemListPanel;
+	public GameObject m_pItemListContent;			// prefab
+	public GameObject m_pProductItemResultPanel;
 	public GameObject m_pWorkshopPanel;
 	public GameObject m_pRoomPanel;
 	public GameObject m_pUnLockRoomPanel;
+	public GameObject m_pUnlockFloorJobContent;	// prefab
+	public GameObject m_pUnlockFloorItemContent;	// prefab
 	public GameObject m_pMapSelectPanel;
 	public GameObject m_pMissionPanel;
 	public GameObject m_pGuidePanel;
@@ -40,6 +51,7 @@ public class LobbyScene_Controller : MonoBehaviour
 	public GameObject m_pBanishPointPanel;
 	public GameObject m_pBoxRewardInfoPanel;
 	public GameObject m_pStorageListPanel;
+	public GameObject m_pStorageContent;			// prefab
 	public GameObject m_pDailyRewardPanel;
 	public GameObject m_pTotalRankPanel;
 	public GameObject m_pSettingPanel;
@@ -78,11 +90,80 @@ public class LobbyScene_Controller : MonoBehaviour
 
 	public bool m_isAutoExploreReturnEndCheck;
 	bool m_isRoomScrollLock;
+	List<GameObject> m_lGuideFocusList = new List<GameObject>();
 
 	void Awake()
 	{
 		// Replies are handled through the request object's m_pLobbyScene.
 		m_pLobbyWebRequest.m_pLobbyScene = this;
+
+		// The tabs' change handlers, wired in the inspector in a scene.
+		LobbyScene_InventoryPanel inventoryPanel = m_pItemListPanel.GetComponent<LobbyScene_InventoryPanel>();
+		string[] itemTabs = { "TotalBtn", "MaterialBtn", "SuitBtn", "MaskBtn", "BotBtn" };
+		for (int i = 0; i < itemTabs.Length; i++)
+		{
+			Transform tab = m_pItemListPanel.transform.Find("ShowGrid/" + itemTabs[i]);
+			tab.GetComponent<LobbyScene_ItemListShow>().m_eShowType = (LobbyScene_ItemListShow.ShowType)i;
+			AddTab(tab, 1, inventoryPanel, "SelectToggle");
+		}
+		LobbyScene_MissionPanel missionPanel = m_pMissionPanel.GetComponent<LobbyScene_MissionPanel>();
+		AddTab(m_pMissionPanel.transform.Find("ShowGrid/MissionBtn"), 2, missionPanel, "SelectMissionToggle");
+		AddTab(m_pMissionPanel.transform.Find("ShowGrid/GuideBtn"), 2, missionPanel, "SelectGuideToggle");
+	}
+
+	void AddTab(Transform tab, int group, MonoBehaviour panel, string method)
+	{
+		UIToggle toggle = tab.GetComponent<UIToggle>();
+		toggle.group = group;
+		toggle.onChange.Add(new EventDelegate(panel, method));
+	}
+
+	// The lobby's start: the floors, a unit per citizen in the shelter, the top bar and the badges, then the start-up steps
+	// (pending purchases first: their reply goes on with the steps).
+	void Start()
+	{
+		// What the scene shows from the start.
+		m_pBasicPanel.SetActive(true);
+		m_pRooms.SetActive(true);
+		m_pLobbyAlarm.gameObject.SetActive(true);
+		m_pLobbyElevator.gameObject.SetActive(true);
+		AddNextRoom();
+		foreach (CharacterManager.CharacterOwn characterOwn in PlayerManager.GetInst().m_lCharacterList)
+		{
+			if (!MapManager.GetInst().IsAutoExploreCharacter(characterOwn.m_iId))
+			{
+				GameObject characterUnit = Instantiate(m_pCharacterUnitRes) as GameObject;
+				characterUnit.GetComponent<LobbyScene_CharacterUnit>().Init(characterOwn, this);
+				characterUnit.GetComponent<LobbyScene_CharacterUnit>().SetStartState();
+				m_lCharacterUnitList.Add(characterUnit.GetComponent<LobbyScene_CharacterUnit>());
+			}
+		}
+		SetGoodsUI();
+		SetCitizenCount();
+		m_pLobbyAlarm.WaitCitizenCheck();
+		m_pLobbyAlarm.WaitMutationCheck();
+		m_pLobbyAlarm.ExploreWaitCharacterCheck();
+		m_pLobbyAlarm.AutoExploreCheck();
+		m_pLobbyAlarm.CompleteCureCheck();
+		m_pLobbyAlarm.CompleteMissionCheck();
+		m_pLobbyAlarm.NextMapUnlockCheck();
+		FloorUnlockStateCheck();
+		CitizenTouchAbleUpdate();
+		CreateTimeCheck();
+
+		if (InAppManager.Instance.m_lBuyProductData.Count != 0)
+		{
+			m_pLobbyWebRequest.RemainInAppProductGet();
+		}
+		else
+		{
+			LobbySceneStepCheck();
+		}
+	}
+
+	LobbyScene_CharacterUnit GetCharacterUnit(int srl)
+	{
+		return m_lCharacterUnitList.Find(unit => unit.m_pCharacterOwn.m_iId == srl);
 	}
 
 	// Shows the black backdrop and the panel, and gives the panel's script.
@@ -142,9 +223,10 @@ public class LobbyScene_Controller : MonoBehaviour
 		m_pCitizenListPanel.GetComponent<LobbyScene_CitizenListPanel>().ClosePanel();
 	}
 
+	// A challenge map's explorer is picked from the explore list.
 	public void OpenChallengeCitizenListPanel()
 	{
-		throw new NotImplementedException();
+		OpenCitizenListPanel(LobbyScene_CitizenListPanel.PanelState.ExploreStart, false);
 	}
 
 	public void OpenMutationListPanel(LobbyScene_MutationListPanel.PanelState panelState, bool isFirst)
@@ -164,7 +246,7 @@ public class LobbyScene_Controller : MonoBehaviour
 
 	public void OpenOccupationPanel()
 	{
-		throw new NotImplementedException();
+		ShowPanel<Transform>(m_pOccupationPanel);
 	}
 
 	public void OpenBanishPointPanel(LobbyScene_BanishPointPanel.PanelState panelState)
@@ -210,7 +292,7 @@ public class LobbyScene_Controller : MonoBehaviour
 
 	public void OpenAutoExploreListPanel()
 	{
-		throw new NotImplementedException();
+		ShowPanel<Transform>(m_pAutoExploreListPanel);
 	}
 
 	public void CloseAutoExploreListPanel()
@@ -224,9 +306,24 @@ public class LobbyScene_Controller : MonoBehaviour
 		ShowPanel<LobbyScene_InventoryPanel>(m_pItemListPanel).OpenPanel(isFirst, type, panelState);
 	}
 
+	// What the last decompose gave.
 	public void OpenDecomposeItemList(bool isFirst, bool isRefresh)
 	{
-		throw new NotImplementedException();
+		UITable table = ShowPanel<Transform>(m_pDecomposeItemListPanel).Find("Table").GetComponent<UITable>();
+		ClearChildren(table.transform);
+		foreach (ItemManager.Item item in InventoryManager.GetInst().m_lDecomposeItemList)
+		{
+			NGUITools.AddChild(table.gameObject, m_pItemListContent).GetComponent<LobbyScene_ItemListContent>().Init(item, LobbyScene_ItemListContent.State.Decompose);
+		}
+		table.Reposition();
+	}
+
+	static void ClearChildren(Transform parent)
+	{
+		for (int i = 0, iMax = parent.childCount; i < iMax; i++)
+		{
+			DestroyImmediate(parent.GetChild(0).gameObject);
+		}
 	}
 
 	public void OpenEquipItemListPanel(LobbyScene_EquipItemPanel.PanelState panelState)
@@ -239,9 +336,19 @@ public class LobbyScene_Controller : MonoBehaviour
 		m_pEquipItemListPanel.GetComponent<LobbyScene_EquipItemPanel>().ClosePanel();
 	}
 
+	// The recipes found so far, to make in the selected production room.
 	public void OpenItemRecipeList(bool isFirst)
 	{
-		throw new NotImplementedException();
+		UIGrid grid = ShowPanel<Transform>(m_pItemRecipeListPanel).Find("Grid").GetComponent<UIGrid>();
+		ClearChildren(grid.transform);
+		foreach (ItemManager.ItemRecipeData recipe in ItemManager.GetInst().m_lItemRecipeDataList)
+		{
+			if (!recipe.m_isLock)
+			{
+				NGUITools.AddChild(grid.gameObject, m_pItemRecipeListContent).GetComponent<LobbyScene_ItemRecipeListContent>().Init(recipe, true);
+			}
+		}
+		grid.Reposition();
 	}
 
 	public void CloseItemRecipeListPanel()
@@ -256,7 +363,9 @@ public class LobbyScene_Controller : MonoBehaviour
 
 	public void OpenProductItemResultPanel(int itemId)
 	{
-		throw new NotImplementedException();
+		Transform panel = ShowPanel<Transform>(m_pProductItemResultPanel);
+		panel.Find("Name").GetComponent<UILabel>().text = ItemManager.GetInst().GetItemName(itemId);
+		PublicFunction.IconSetting(7, itemId, 0, panel.Find("ItemImg").GetComponent<UISprite>(), panel.Find("ItemImg/Img").GetComponent<UISprite>());
 	}
 
 	public void OpenWorkshopPanel()
@@ -267,12 +376,31 @@ public class LobbyScene_Controller : MonoBehaviour
 
 	public void OpenStorageListPanel()
 	{
-		throw new NotImplementedException();
+		UIGrid grid = ShowPanel<Transform>(m_pStorageListPanel).Find("Grid").GetComponent<UIGrid>();
+		ClearChildren(grid.transform);
+		foreach (StorageManager.StorageData storageData in StorageManager.GetInst().m_lStorageDataList)
+		{
+			NGUITools.AddChild(grid.gameObject, m_pStorageContent).GetComponent<LobbyScene_StorageContent>().Init(storageData);
+		}
+		grid.Reposition();
 	}
 
 	public void CloseStorageListPanel()
 	{
 		HidePanel(m_pStorageListPanel);
+	}
+
+	// The mailbox's close button: the posts deleted in it go to the server, whose reply closes it.
+	public void StorageListCloseBtn()
+	{
+		if (StorageManager.GetInst().m_lDeleteStorageIdList.Count == 0)
+		{
+			CloseStorageListPanel();
+			return;
+		}
+		List<int> srls = new List<int>(StorageManager.GetInst().m_lDeleteStorageIdList);
+		StorageManager.GetInst().m_lDeleteStorageIdList.Clear();
+		m_pLobbyWebRequest.StorageDelete(srls);
 	}
 
 	//----------------------------------------------------------------------------------- market, rewards, missions
@@ -314,7 +442,7 @@ public class LobbyScene_Controller : MonoBehaviour
 
 	public void ShowLeaderBoardRank(string rankType)
 	{
-		throw new NotImplementedException();
+		ShowPanel<LobbyScene_TotalRankPanel>(m_pTotalRankPanel).OpenPanel(rankType);
 	}
 
 	//----------------------------------------------------------------------------------- guide, settings
@@ -328,14 +456,26 @@ public class LobbyScene_Controller : MonoBehaviour
 		ShowPanel<LobbyScene_GuideListPanel>(m_pGuideListPanel).OpenPanel(panelState);
 	}
 
+	// The guide's pointer on what to touch next; isFront puts it before the target.
 	public void GuideFocusOn(Transform find, bool isFront)
 	{
-		throw new NotImplementedException();
+		GuideFocusOff(find);
+		GameObject focus = Instantiate(m_pGuideFocusRes, find) as GameObject;
+		focus.name = "GuideFocus";
+		focus.transform.localPosition = new Vector3(0f, 0f, isFront ? -1f : 1f);
+		m_lGuideFocusList.Add(focus);
 	}
 
 	public void GuideFocusOff(Transform find)
 	{
-		throw new NotImplementedException();
+		for (int i = m_lGuideFocusList.Count - 1; i >= 0; i--)
+		{
+			if (m_lGuideFocusList[i] == null || m_lGuideFocusList[i].transform.parent == find)
+			{
+				Destroy(m_lGuideFocusList[i]);
+				m_lGuideFocusList.RemoveAt(i);
+			}
+		}
 	}
 
 	public void OpenSettingPanel()
@@ -365,9 +505,32 @@ public class LobbyScene_Controller : MonoBehaviour
 		m_pRoomPanel.GetComponent<LobbyScene_RoomPanel>().ClosePanel();
 	}
 
+	// The next floor to open: its price and conditions.
 	public void OpenUnLockRoomPanel()
 	{
-		throw new NotImplementedException();
+		m_pSelectRoom = GetRoomByNowFloor(RoomManager.GetInst().GetLastOpenFloor() + 1);
+		Transform panel = ShowPanel<Transform>(m_pUnLockRoomPanel);
+		panel.Find("Gold").GetComponent<UILabel>().text = m_pSelectRoom.m_pFloorData.m_iUnlockGold.ToString();
+		UIGrid grid = panel.Find("Grid").GetComponent<UIGrid>();
+		ClearChildren(grid.transform);
+		foreach (int conditionId in m_pSelectRoom.m_pFloorData.m_aUnlockConditionId)
+		{
+			RoomManager.FloorUnlockCondition condition = RoomManager.GetInst().GetFloorUnlockCondition(conditionId);
+			if (condition.m_iType == 1)
+			{
+				NGUITools.AddChild(grid.gameObject, m_pUnlockFloorJobContent).GetComponent<LobbyScene_UnlockFloorJobContent>().Init(condition);
+			}
+			else
+			{
+				NGUITools.AddChild(grid.gameObject, m_pUnlockFloorItemContent).GetComponent<LobbyScene_UnlockFloorItemContent>().Init(condition.m_iRefId, condition.m_iRef);
+			}
+		}
+		grid.Reposition();
+	}
+
+	public void UnLockRoomOkBtn()
+	{
+		m_pLobbyWebRequest.UnlockFloor(m_pSelectRoom.m_pFloorData.m_iId);
 	}
 
 	public void CloseUnLockRoomPanel()
@@ -403,14 +566,54 @@ public class LobbyScene_Controller : MonoBehaviour
 		return null;
 	}
 
+	// Makes the room of each floor that has none yet (every floor, at the start).
 	public void AddNextRoom()
 	{
-		throw new NotImplementedException();
+		foreach (RoomManager.RoomFloorData floorData in RoomManager.GetInst().m_lRoomFloorData)
+		{
+			if (GetRoomById(floorData.m_iId) == null)
+			{
+				GameObject room = Instantiate(ResourcesManager.GetInst().GetShelterRoomResources("ShelterRoom_" + floorData.m_iShelterRoomId), m_pRooms.transform) as GameObject;
+				room.name = "Floor" + floorData.m_iNowFloor;
+				room.GetComponent<LobbyScene_Room>().Init(floorData);
+			}
+		}
 	}
 
+	// The next floor to open pulses while the player has what it asks.
 	public void FloorUnlockStateCheck()
 	{
-		throw new NotImplementedException();
+		int nextFloor = RoomManager.GetInst().GetLastOpenFloor() + 1;
+		for (int i = 0; i < m_pRooms.transform.childCount; i++)
+		{
+			LobbyScene_Room room = m_pRooms.transform.GetChild(i).GetComponent<LobbyScene_Room>();
+			room.SetUnlockCondition(false);
+			if (room.m_pFloorData.m_isLock && room.m_pFloorData.m_iNowFloor == nextFloor && IsFloorUnlockAble(room.m_pFloorData))
+			{
+				room.SetUnlockCondition(true);
+			}
+		}
+	}
+
+	// The price, and each condition: citizens of a job (type 1) or items held (type 2).
+	bool IsFloorUnlockAble(RoomManager.RoomFloorData floorData)
+	{
+		if (PlayerManager.GetInst().GetGold() < floorData.m_iUnlockGold)
+		{
+			return false;
+		}
+		foreach (int conditionId in floorData.m_aUnlockConditionId)
+		{
+			RoomManager.FloorUnlockCondition condition = RoomManager.GetInst().GetFloorUnlockCondition(conditionId);
+			int have = condition.m_iType == 1
+				? PlayerManager.GetInst().m_lCharacterList.FindAll(c => c.m_pData.m_iGrade == 2 && c.m_pData.m_iJobId == condition.m_iRefId).Count
+				: InventoryManager.GetInst().GetItemHaveCount(condition.m_iRefId);
+			if (have < condition.m_iRef)
+			{
+				return false;
+			}
+		}
+		return true;
 	}
 
 	public void SetRoomScrollLock(bool isLock)
@@ -418,70 +621,163 @@ public class LobbyScene_Controller : MonoBehaviour
 		m_isRoomScrollLock = isLock;
 	}
 
+	// Production runs from the server's last production time (lastProductTs); after a change of workers the badge follows.
 	public void CreateTimeCheck()
 	{
-		throw new NotImplementedException();
+		m_pLobbyAlarm.CompleteCreateCheck();
 	}
 
+	// After a production: gold pours out of each production room at work, and the top bar follows.
 	public void ShelterCreateGoldRoomCheck()
 	{
-		throw new NotImplementedException();
+		for (int i = 0; i < m_pRooms.transform.childCount; i++)
+		{
+			LobbyScene_Room room = m_pRooms.transform.GetChild(i).GetComponent<LobbyScene_Room>();
+			if (!room.m_pFloorData.m_isLock && RoomManager.GetInst().GetRoomData(room.m_pFloorData.m_iShelterRoomId).m_iType == 2 && room.m_pFloorData.m_dWorkSlotList.Count != 0)
+			{
+				GettingGoldEffect(room.transform.position, 0f, 360f, 50f, 80f, RoomManager.GetInst().GetGoldIconCnt(RoomManager.GetInst().GetTotalProductionAmount()));
+			}
+		}
+		SetGoodsUI();
 	}
 
+	// The random event's gold, from the selected citizen.
 	public void RandomCreateGold()
 	{
-		throw new NotImplementedException();
+		LobbyScene_CharacterUnit unit = GetCharacterUnit(m_pSelectCharacter.m_iId);
+		if (unit != null)
+		{
+			GettingGoldEffect(unit.transform.position, 0f, 360f, 50f, 80f, RoomManager.GetInst().GetGoldIconCnt(PlayerManager.GetInst().m_iRandomEventGold));
+		}
+		SetGoodsUI();
 	}
 
+	// Coins burst from position at angles between start and end, as far as min to max, then fly to the gold of the top bar.
 	public void GettingGoldEffect(Vector3 position, float startAngle, float endAngle, float minDistance, float maxDistance, int getGoldIconCnt)
 	{
-		throw new NotImplementedException();
+		Vector3 goldPos = m_pBasicPanel.transform.Find("Goods/GoldLabel").position;
+		for (int i = 0; i < getGoldIconCnt; i++)
+		{
+			GameObject icon = Instantiate(m_pGoldIconRes, m_pBasicPanel.transform) as GameObject;
+			icon.name = "GoldIcon";
+			icon.transform.position = position;
+			float angle = UnityEngine.Random.Range(startAngle, endAngle) * (float)Math.PI / 180f;
+			float distance = UnityEngine.Random.Range(minDistance, maxDistance);
+			Sequence seq = DOTween.Sequence();
+			seq.Append(icon.transform.DOMove(position + new Vector3((float)Math.Cos(angle), (float)Math.Sin(angle), 0f) * distance, 0.3f));
+			seq.Append(icon.transform.DOMove(goldPos, 0.5f));
+			seq.AppendCallback(() => Destroy(icon));
+			seq.Play();
+		}
 	}
 
+	// The ad box, on a random open floor.
 	public void MakeLobbyRandomAdBox()
 	{
-		throw new NotImplementedException();
+		if (m_pLobbyRandomAdBoxObj == null)
+		{
+			m_pLobbyRandomAdBoxObj = Instantiate(m_pLobbyRandomAdBoxRes, GetRoomByNowFloor(RoomManager.GetInst().GetRandomFloor()).transform) as GameObject;
+		}
 	}
 
+	// The lobby's start-up steps. Random events come once a login: a citizen at work in a production room finds one
+	// by its luck.
 	public void LobbySceneStepCheck()
 	{
-		throw new NotImplementedException();
+		if (PlayerManager.GetInst().m_isLobbySceneRandomEventCheck)
+		{
+			PlayerManager.GetInst().m_isLobbySceneRandomEventCheck = false;
+			foreach (LobbyScene_CharacterUnit unit in m_lCharacterUnitList)
+			{
+				RoomManager.RoomFloorData floorData = RoomManager.GetInst().GetIsCharacterFloorData(unit.m_pCharacterOwn.m_iId);
+				if (floorData != null && RoomManager.GetInst().GetRoomData(floorData.m_iShelterRoomId).m_iType == 2
+					&& UnityEngine.Random.Range(0, 100) < CharacterManager.GetInst().GetLuckData(unit.m_pCharacterOwn.m_pData.m_iLuck).m_iRandomEventRate)
+				{
+					unit.m_isRandomEvent = true;
+					unit.m_pRandomEventIcon.SetActive(true);
+				}
+			}
+			CitizenTouchAbleUpdate();
+		}
+		if (PlayerManager.GetInst().m_isLobbyRandomAdBox)
+		{
+			MakeLobbyRandomAdBox();
+		}
 	}
 
 	//----------------------------------------------------------------------------------- citizen units
+	// The selected citizen goes into its slot.
 	public void CitizenSlotEntryMove()
 	{
-		throw new NotImplementedException();
+		GetCharacterUnit(m_pSelectCharacter.m_iId).SetStartState();
 	}
 
+	// The selected citizen leaves its slot and walks off.
 	public void CitizenSlotExitMove()
 	{
-		throw new NotImplementedException();
+		GetCharacterUnit(m_pSelectCharacter.m_iId).ExitSlot();
 	}
 
+	// Banished citizens leave the shelter.
 	public void CitizenExitShelterMove(List<int> srls)
 	{
-		throw new NotImplementedException();
+		foreach (int srl in srls)
+		{
+			LobbyScene_CharacterUnit unit = GetCharacterUnit(srl);
+			if (unit != null)
+			{
+				m_pLobbyElevator.LeaveElevator(unit);
+				m_lCharacterUnitList.Remove(unit);
+				Destroy(unit.gameObject);
+			}
+		}
 	}
 
+	// The selected explorer has reported and walks the shelter again.
 	public void ExploreReturnMove()
 	{
-		throw new NotImplementedException();
+		GetCharacterUnit(m_pSelectCharacter.m_iId).SetStartState();
 	}
 
+	// The guide's next step: a hurt explorer back home is shown the living room to rest in.
 	public void CitizenHpCheck()
 	{
-		throw new NotImplementedException();
+		if (PlayerPrefs.GetInt("HpCure", 0) != 0 || PlayerPrefs.GetInt("GuideStep", 1) != 3 || m_pSelectCharacter.m_iHp >= CharacterManager.GetInst().GetMaxHp(m_pSelectCharacter))
+		{
+			return;
+		}
+		for (int i = 0; i < m_pRooms.transform.childCount; i++)
+		{
+			LobbyScene_Room room = m_pRooms.transform.GetChild(i).GetComponent<LobbyScene_Room>();
+			if (RoomManager.GetInst().GetRoomData(room.m_pFloorData.m_iShelterRoomId).m_iType == 1)
+			{
+				GuideFocusOn(room.transform, false);
+				break;
+			}
+		}
 	}
 
+	// A citizen takes touches while it walks, or while its random event waits.
 	public void CitizenTouchAbleUpdate()
 	{
-		throw new NotImplementedException();
+		foreach (LobbyScene_CharacterUnit unit in m_lCharacterUnitList)
+		{
+			unit.m_isTouchAble = unit.GetUnitState() == LobbyScene_CharacterUnit.CharacterMoveState.Normal || unit.m_isRandomEvent;
+		}
 	}
 
+	// A citizen's exp went up: its unit follows, and its open info too.
 	public void CharacterOneLevelUp(int srl)
 	{
-		throw new NotImplementedException();
+		LobbyScene_CharacterUnit unit = GetCharacterUnit(srl);
+		if (unit != null)
+		{
+			unit.UpdateState();
+		}
+		if (m_pCitizenInfoPanel.activeSelf && m_pSelectCharacter != null && m_pSelectCharacter.m_iId == srl)
+		{
+			OpenCitizenInfoPanel(m_pCitizenInfoPanel.GetComponent<LobbyScene_CitizenInfoPanel>().GetPanelState());
+		}
 	}
 
 	// The selected mutation left the cure slot: its unit goes.

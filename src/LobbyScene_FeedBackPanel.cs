@@ -26,6 +26,13 @@ public class LobbyScene_FeedBackPanel : MonoBehaviour
 		transform.Find("StarterPackageBack").gameObject.SetActive(true);
 	}
 
+	// The offer is market sale 1, bought in the store; the market's buy reply closes the offer.
+	public void StarterPackageBuyBtn()
+	{
+		isStaterPackBuying = true;
+		InAppManager.Instance.BuyProductID(MarketManager.GetInst().GetMarketSaleData(1).m_strInAppName, 1);
+	}
+
 	public void CloseStarerPackage()
 	{
 		isStaterPackBuying = false;

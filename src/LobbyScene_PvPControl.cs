@@ -1,12 +1,12 @@
-using System;
 using UnityEngine;
 using ChemiJson;
 
-// The lobby's PvP part, on "PvPController": the PvP panel, its season reward panel and matching.
+// The lobby's PvP part, on "PvPController": the PvP panel, its season reward panel, matching and raid results.
 public class LobbyScene_PvPControl : MonoBehaviour
 {
 	public GameObject m_pPvPPanel;
 	public GameObject m_pPvPRewardPanel;
+	public GameObject m_pPvPResultPanel;
 
 	public void OpenPvPPanel()
 	{
@@ -30,9 +30,20 @@ public class LobbyScene_PvPControl : MonoBehaviour
 		GameObject.Find("SceneController").GetComponent<LobbyScene_Controller>().m_pLobbyWebRequest.PvPMatching();
 	}
 
-	// Plays back a battle sent as a post message.
+	// Plays back a raid on the player's shelter sent as a post: who raided, and what it cost or won (bp, gold).
 	public void PvPReplayByPostMsg(JsonObjectCollection pRef)
 	{
-		throw new NotImplementedException();
+		PvPManager.GetInst().ParsePvPBattleEnd(pRef, false);
+		PvPManager.GetInst().m_strStrikerName = pRef["strikerName"].GetValue().ToString();
+		m_pPvPResultPanel.SetActive(true);
+		Transform panel = m_pPvPResultPanel.transform;
+		panel.Find("Result").GetComponent<UILabel>().text = LanguageManager.GetInst().GetText(PvPManager.GetInst().m_isWin ? "PVP_RESULT_SUCCESS" : "PVP_RESULT_FAIL", PvPManager.GetInst().m_strStrikerName);
+		panel.Find("BP").GetComponent<UILabel>().text = PvPManager.GetInst().m_isResultDeltaBP ? PvPManager.GetInst().m_iResultDeltaBP.ToString() : string.Empty;
+		panel.Find("Gold").GetComponent<UILabel>().text = PvPManager.GetInst().m_isRewardGold.ToString();
+	}
+
+	public void ClosePvPResultPanel()
+	{
+		m_pPvPResultPanel.SetActive(false);
 	}
 }

@@ -1,6 +1,7 @@
 using UnityEngine;
 
-// The panel of the selected room (LobbyScene_Controller.m_pSelectRoom); PanelState follows the room's type.
+// The panel of the selected room (LobbyScene_Controller.m_pSelectRoom); PanelState follows the room's type. The cure
+// room lists its mutants in m_pMutationReuseGrid.
 public class LobbyScene_RoomPanel : MonoBehaviour
 {
 	public enum PanelState
@@ -20,6 +21,23 @@ public class LobbyScene_RoomPanel : MonoBehaviour
 	{
 		m_ePanelState = state;
 		gameObject.SetActive(true);
+		RoomManager.RoomFloorData floorData = GameObject.Find("SceneController").GetComponent<LobbyScene_Controller>().m_pSelectRoom.m_pFloorData;
+		transform.Find("Name").GetComponent<UILabel>().text = LanguageManager.GetInst().GetText("SHELTER_ROOM_NAME_" + floorData.m_iShelterRoomId);
+		transform.Find("Level").GetComponent<UILabel>().text = "Lv." + floorData.m_iLevel;
+		m_pMutationReuseGrid.gameObject.SetActive(state == PanelState.Cure);
+		if (state == PanelState.Cure)
+		{
+			// The cell prefab carries its cell script.
+			m_pMutationReuseGrid.m_ScrollViewCellItem.GetComponent<LobbyScene_MutationListContent>();
+			m_pMutationReuseGrid.DataList.Clear();
+			foreach (CharacterManager.CharacterOwn mutant in floorData.m_dWorkSlotList.Values)
+			{
+				LobbyScene_MutationListContent.MutationListItemCellData data = new LobbyScene_MutationListContent.MutationListItemCellData();
+				data.m_pCharacterOwn = mutant;
+				m_pMutationReuseGrid.AddItem(data, false);
+			}
+			m_pMutationReuseGrid.UpdateAllCellData();
+		}
 	}
 
 	public void ClosePanel()

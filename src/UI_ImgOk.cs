@@ -18,4 +18,9 @@ public class UI_ImgOk : MonoBehaviour
 		transform.Find("Label").GetComponent<UILabel>().text = text;
 		transform.Find("Img").GetComponent<UISprite>().spriteName = imgName;
 	}
+
+	public void OkBtn()
+	{
+		gameObject.SetActive(false);
+	}
 }
