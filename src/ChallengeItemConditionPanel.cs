@@ -25,4 +25,9 @@ public class ChallengeItemConditionPanel : MonoBehaviour
 
 		m_pItemGrid.Reposition();
 	}
+
+	public void ClosePanel()
+	{
+		gameObject.SetActive(false);
+	}
 }

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -17,9 +16,14 @@ public class LobbyScene_CitizenListPanel : MonoBehaviour
 
 	public enum SortType
 	{
+		Level,
+		Name,
+		Hp,
+		Rp,
 	}
 
 	public UIReuseGrid m_pReuseGrid;
+	public GameObject m_pSortTypeList;
 
 	PanelState m_ePanelState;
 	SortType m_eSortType;
@@ -28,13 +32,13 @@ public class LobbyScene_CitizenListPanel : MonoBehaviour
 	{
 		m_ePanelState = state;
 		gameObject.SetActive(true);
+		m_pSortTypeList.SetActive(false);
+		// The sort button names the order as the inventory's does.
+		string sortText = m_eSortType.ToString().ToUpper();
+		transform.Find("SortListBtn/Label").GetComponent<UILabel>().text = m_eSortType <= SortType.Name ? LanguageManager.GetInst().GetText(sortText) : sortText;
 
 		List<CharacterManager.CharacterOwn> list = new List<CharacterManager.CharacterOwn>();
-		if (state == PanelState.AllShow)
-		{
-			list.AddRange(PlayerManager.GetInst().m_lCharacterList);
-		}
-		else if (state == PanelState.ExploreWait)
+		if (state == PanelState.ExploreWait)
 		{
 			list.AddRange(PlayerManager.GetInst().m_lExploreWaitList);
 		}
@@ -49,10 +53,27 @@ public class LobbyScene_CitizenListPanel : MonoBehaviour
 		}
 		else
 		{
-			// Which citizens may explore, climb the tower or give up equipment: issue 8.
-			throw new NotImplementedException();
+			for (int i = 0; i < PlayerManager.GetInst().m_lCharacterList.Count; i++)
+			{
+				CharacterManager.CharacterOwn own = PlayerManager.GetInst().m_lCharacterList[i];
+				if (own.m_pData.m_iGrade != 2)
+				{
+					continue;
+				}
+				// An explore takes a citizen that is neither back with loot nor away on an auto explore; the workshop one wearing equipment.
+				bool isFree = own.m_iExploreWaitType == 0 && !MapManager.GetInst().IsAutoExploreCharacter(own.m_iId);
+				if (state == PanelState.AllShow
+					|| ((state == PanelState.ExploreStart || state == PanelState.InfinityTower) && isFree)
+					|| (state == PanelState.Workshop && own.m_lEquipItem.Count != 0))
+				{
+					list.Add(own);
+				}
+			}
 		}
+		ListSort(list);
 
+		// The cell prefab carries its cell script.
+		m_pReuseGrid.m_ScrollViewCellItem.GetComponent<LobbyScene_CitizenListContent>();
 		m_pReuseGrid.DataList.Clear();
 		for (int i = 0; i < list.Count; i++)
 		{
@@ -61,6 +82,7 @@ public class LobbyScene_CitizenListPanel : MonoBehaviour
 			m_pReuseGrid.AddItem(data, false);
 		}
 		m_pReuseGrid.UpdateAllCellData();
+		transform.Find("Empty").gameObject.SetActive(list.Count == 0);
 
 		if (isFirst)
 		{
@@ -89,9 +111,32 @@ public class LobbyScene_CitizenListPanel : MonoBehaviour
 		m_eSortType = sortType;
 	}
 
+	// Opens or closes the sort list; once a sort type is chosen the list is rebuilt in that order.
 	public void SortTypeBtn()
 	{
-		// The sort keys and the list re-sorted by m_eSortType: issue 8.
-		throw new NotImplementedException();
+		bool isOpen = m_pSortTypeList.activeSelf;
+		OpenPanel(m_ePanelState, true);
+		m_pSortTypeList.SetActive(!isOpen);
+	}
+
+	// Level, HP and RP run from high to low, names from A to Z.
+	void ListSort(List<CharacterManager.CharacterOwn> list)
+	{
+		CharacterManager cm = CharacterManager.GetInst();
+		switch (m_eSortType)
+		{
+			case SortType.Level:
+				list.Sort((a, b) => b.GetExp().CompareTo(a.GetExp()));
+				break;
+			case SortType.Name:
+				list.Sort((a, b) => string.Compare(a.m_pData.m_strName, b.m_pData.m_strName, System.StringComparison.Ordinal));
+				break;
+			case SortType.Hp:
+				list.Sort((a, b) => cm.GetNowHp(b).CompareTo(cm.GetNowHp(a)));
+				break;
+			case SortType.Rp:
+				list.Sort((a, b) => cm.GetNowRp(b).CompareTo(cm.GetNowRp(a)));
+				break;
+		}
 	}
 }

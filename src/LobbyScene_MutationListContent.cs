@@ -1,6 +1,7 @@
 using UnityEngine;
+using ChemiJson;
 
-// A reused cell of a mutant list's UIReuseGrid (the waiting mutants, the cure room's mutants).
+// A reused cell of a mutant list's UIReuseGrid: a waiting mutant (taken into the chosen cure slot or banished), or one in the cure room (cured, hurried or turned citizen).
 public class LobbyScene_MutationListContent : UIReuseScrollViewCell
 {
 	public class MutationListItemCellData : IReuseCellData
@@ -14,11 +15,65 @@ public class LobbyScene_MutationListContent : UIReuseScrollViewCell
 	public override void UpdateData(IReuseCellData CellData)
 	{
 		m_pCellData = CellData as MutationListItemCellData;
-		transform.Find("Name").GetComponent<UILabel>().text = m_pCellData.m_pCharacterOwn.m_pData.m_strName;
+		CharacterManager.CharacterOwn own = m_pCellData.m_pCharacterOwn;
+
+		transform.Find("Name").GetComponent<UILabel>().text = own.m_pData.m_strName;
+		transform.Find("CitizenImg").GetComponent<UISprite>().spriteName = PublicFunction.GetCharacterSkinName(own.m_pData.m_iSkinColorId, own.m_pData.m_iSexType, own.m_pData.m_iGrade);
+		transform.Find("Pollution").GetComponent<UILabel>().text = own.m_iCureCount + " / " + own.m_pData.m_iStartPollutionLevel;
+
+		// In the cure room a mutant is turned citizen once cured through, cured when its time is up, else hurried.
+		bool isInRoom = RoomManager.GetInst().GetIsCharacterFloorData(own.m_iId) != null;
+		bool isComplete = isInRoom && CharacterManager.GetInst().GetIsCureComplete(own);
+		bool isCure = isInRoom && !isComplete && CharacterManager.GetInst().GetIsCure(own);
+		transform.Find("ChangeBtn").gameObject.SetActive(isComplete);
+		transform.Find("CureBtn").gameObject.SetActive(isCure);
+		transform.Find("AccelBtn").gameObject.SetActive(isInRoom && !isComplete && !isCure);
+		transform.Find("KickBtn").gameObject.SetActive(!isInRoom);
 	}
 
 	public MutationListItemCellData GetCellData()
 	{
 		return m_pCellData;
+	}
+
+	LobbyScene_Controller SelectThis()
+	{
+		LobbyScene_Controller lobby = GameObject.Find("SceneController").GetComponent<LobbyScene_Controller>();
+		lobby.m_pSelectCharacter = m_pCellData.m_pCharacterOwn;
+		return lobby;
+	}
+
+	// A waiting mutant goes into the cure slot the list was opened for.
+	public void OnClick()
+	{
+		if (RoomManager.GetInst().GetIsCharacterFloorData(m_pCellData.m_pCharacterOwn.m_iId) == null)
+		{
+			SelectThis().m_pLobbyWebRequest.RoomSlotEntry(false);
+		}
+	}
+
+	public void CureBtn()
+	{
+		SelectThis().m_pLobbyWebRequest.CureMutation(false, false);
+	}
+
+	public void AccelBtn()
+	{
+		SelectThis().m_pLobbyWebRequest.CureMutation(true, false);
+	}
+
+	public void ChangeBtn()
+	{
+		SelectThis().m_pLobbyWebRequest.ChangeMutation(false);
+	}
+
+	public void KickBtn()
+	{
+		LobbyScene_Controller lobby = SelectThis();
+		JsonObjectCollection jsonCollection = new JsonObjectCollection();
+		jsonCollection.Add(new JsonBooleanValue("isListKick", true));
+		jsonCollection.Add(new JsonNumericValue("srl", m_pCellData.m_pCharacterOwn.m_iId));
+		int bp = CharacterManager.GetInst().GetCharacterBanishPoint(m_pCellData.m_pCharacterOwn);
+		lobby.m_pFeedBackPanel.OpenBanishOkCancelPanel(LanguageManager.GetInst().GetText("CITIZEN_BANISH_1"), LanguageManager.GetInst().GetText("GET_BANISH_POINT", bp.ToString()), UI_BanishOkCancel.State.WaitCitizenKick, jsonCollection);
 	}
 }

@@ -19,6 +19,8 @@ public class LobbyScene_MutationListPanel : MonoBehaviour
 		gameObject.SetActive(true);
 
 		List<CharacterManager.CharacterOwn> list = PlayerManager.GetInst().m_lWaitCharacterList.FindAll(c => c.m_pData.m_iGrade == 1);
+		// The cell prefab carries its cell script.
+		m_pReuseGrid.m_ScrollViewCellItem.GetComponent<LobbyScene_MutationListContent>();
 		m_pReuseGrid.DataList.Clear();
 		for (int i = 0; i < list.Count; i++)
 		{

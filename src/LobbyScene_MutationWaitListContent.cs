@@ -1,10 +1,27 @@
 using UnityEngine;
+using ChemiJson;
 
-// A mutant rescued on an explore, as a row of the explore-return list.
+// A mutant rescued on an explore, as a row of the explore-return list; it can be banished there.
 public class LobbyScene_MutationWaitListContent : MonoBehaviour
 {
+	CharacterManager.CharacterOwn m_pCharacterOwn;
+
 	public void Init(CharacterManager.CharacterOwn characterOwn)
 	{
+		m_pCharacterOwn = characterOwn;
 		transform.Find("Name").GetComponent<UILabel>().text = characterOwn.m_pData.m_strName;
+		transform.Find("CitizenImg").GetComponent<UISprite>().spriteName = PublicFunction.GetCharacterSkinName(characterOwn.m_pData.m_iSkinColorId, characterOwn.m_pData.m_iSexType, characterOwn.m_pData.m_iGrade);
+		transform.Find("Pollution").GetComponent<UILabel>().text = characterOwn.m_pData.m_iStartPollutionLevel.ToString();
+	}
+
+	public void KickBtn()
+	{
+		// The explorer stays selected: the rescued mutant goes by its srl.
+		LobbyScene_Controller lobby = GameObject.Find("SceneController").GetComponent<LobbyScene_Controller>();
+		JsonObjectCollection jsonCollection = new JsonObjectCollection();
+		jsonCollection.Add(new JsonBooleanValue("isListKick", true));
+		jsonCollection.Add(new JsonNumericValue("srl", m_pCharacterOwn.m_iId));
+		int bp = CharacterManager.GetInst().GetCharacterBanishPoint(m_pCharacterOwn);
+		lobby.m_pFeedBackPanel.OpenBanishOkCancelPanel(LanguageManager.GetInst().GetText("CITIZEN_BANISH_1"), LanguageManager.GetInst().GetText("GET_BANISH_POINT", bp.ToString()), UI_BanishOkCancel.State.WaitCitizenKick, jsonCollection);
 	}
 }

@@ -1,7 +1,8 @@
-using System;
 using UnityEngine;
+using ChemiJson;
 
-// The reward popup of the lobby and play scenes: the box (BoxType) and the rewards of the last reply; PanelState says what gave them.
+// The reward popup of the lobby and play scenes: the box (BoxType) and a row per reward of the last reply
+// (RewardManager.m_lParseRewardDataList); PanelState says what gave them, and OK goes back there.
 public class LobbyScene_RewardResultPanel : MonoBehaviour
 {
 	public enum PanelState
@@ -35,6 +36,9 @@ public class LobbyScene_RewardResultPanel : MonoBehaviour
 		AdBox,
 	}
 
+	public UIGrid m_pRewardGrid;
+	public GameObject m_pRewardContent;
+
 	PanelState m_ePanelState;
 	BoxType m_eBoxType;
 
@@ -43,7 +47,63 @@ public class LobbyScene_RewardResultPanel : MonoBehaviour
 		m_ePanelState = state;
 		m_eBoxType = boxType;
 		gameObject.SetActive(true);
-		// The box opening and RewardManager.m_lParseRewardDataList: issue 8.
-		throw new NotImplementedException();
+
+		transform.Find("Box").gameObject.SetActive(boxType != BoxType.Default);
+		transform.Find("Box").GetComponent<UISprite>().spriteName = "reward_box_" + boxType.ToString().ToLower();
+
+		for (int i = 0, iMax = m_pRewardGrid.transform.childCount; i < iMax; ++i)
+		{
+			DestroyImmediate(m_pRewardGrid.transform.GetChild(0).gameObject);
+		}
+		for (int i = 0; i < RewardManager.GetInst().m_lParseRewardDataList.Count; i++)
+		{
+			RewardManager.RewardData data = RewardManager.GetInst().m_lParseRewardDataList[i];
+			GameObject content = NGUITools.AddChild(m_pRewardGrid.gameObject, m_pRewardContent);
+			UILabel name = content.transform.Find("Name").GetComponent<UILabel>();
+			if (data.m_eType == RewardManager.Type.Character)
+			{
+				// A citizen's ref is the character itself.
+				JsonObjectCollection character = (JsonObjectCollection)new JsonTextParser().Parse(data.m_strRef);
+				PublicFunction.IconSetting((int)data.m_eType, data.m_iRefId, 0, content.transform.Find("Bg").GetComponent<UISprite>(), content.transform.Find("Bg/Icon").GetComponent<UISprite>(), content.transform.Find("Count").GetComponent<UILabel>());
+				name.text = character["name"].GetValue().ToString();
+			}
+			else
+			{
+				int count = int.Parse(data.m_strRef);
+				PublicFunction.IconSetting((int)data.m_eType, data.m_iRefId, count, content.transform.Find("Bg").GetComponent<UISprite>(), content.transform.Find("Bg/Icon").GetComponent<UISprite>(), content.transform.Find("Count").GetComponent<UILabel>());
+				name.text = PublicFunction.GetItemDesc((int)data.m_eType, data.m_iRefId, count);
+			}
+		}
+		m_pRewardGrid.Reposition();
+	}
+
+	// The rewards are taken: what is new joins the collection, and the panel that gave them comes back.
+	public void OkBtn()
+	{
+		RewardManager.GetInst().NewCollectionAdd();
+		gameObject.SetActive(false);
+
+		LobbyScene_Controller lobby = GameObject.Find("SceneController").GetComponent<LobbyScene_Controller>();
+		if (lobby == null)
+		{
+			return;
+		}
+		lobby.m_pBlackBG.SetActive(false);
+		if (m_ePanelState == PanelState.StorageDefault)
+		{
+			lobby.m_pLobbyWebRequest.StorageGet();
+		}
+		else if (m_ePanelState == PanelState.WorkShop)
+		{
+			lobby.m_pWorkshopPanel.GetComponent<LobbyScene_WorkshopPanel>().OpenPanel(false);
+		}
+		else if (m_ePanelState == PanelState.BanishPointGacha)
+		{
+			lobby.OpenBanishPointPanel(LobbyScene_BanishPointPanel.PanelState.Menu);
+		}
+		else if (m_ePanelState == PanelState.ChallengeReward)
+		{
+			lobby.OpenMapSelectPanel();
+		}
 	}
 }
