@@ -9,5 +9,6 @@ public class DebuffIcon : MonoBehaviour
 	public void Init(BuffManager.buffData buffData)
 	{
 		m_pBuffData = buffData;
+		GetComponent<tk2dSprite>().SetSprite(buffData.m_strResName);
 	}
 }
