@@ -1,3 +1,5 @@
+using IgaworksUnityAOS;
+
 // The analytics events: "First..." once-per-player funnel steps and "Retention..." events with their values.
 public class AnalyticsManager
 {
@@ -15,15 +17,18 @@ public class AnalyticsManager
 		m_pInst = null;
 	}
 
-	// No analytics service here: the events go to the log.
+	// The events go to IGAWorks AdBrix: a once-per-player experience, or a retention activity with its values joined by "_".
 	private void FirstTime(string name)
 	{
-		SubUtill.ShowLog("Analytics first " + name);
+		IgaworksUnityPluginAOS.Adbrix.firstTimeExperience(name);
 	}
 
 	private void Retention(string name, params object[] values)
 	{
-		SubUtill.ShowLog("Analytics retention " + name + " " + string.Join(",", values));
+		if (values.Length == 0)
+			IgaworksUnityPluginAOS.Adbrix.retention(name);
+		else
+			IgaworksUnityPluginAOS.Adbrix.retention(name, string.Join("_", values));
 	}
 
 	public void FirstLoginSuccess()

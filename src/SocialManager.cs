@@ -20,28 +20,12 @@ public class SocialManager
 
 	public void ReportScore(long score, string leaderboardId, Action<bool> callback = null)
 	{
-		if (!IsSignIn(callback))
-			return;
-
-		throw new NotImplementedException();
+		// The callers often pass no callback.
+		Social.ReportScore(score, leaderboardId, callback ?? (isSuccess => { }));
 	}
 
 	public void ReportProgress(string achievementId, double progress, Action<bool> callback)
 	{
-		if (!IsSignIn(callback))
-			return;
-
-		throw new NotImplementedException();
-	}
-
-	// Only a signed-in player's reports reach the service; the others fail at once.
-	private bool IsSignIn(Action<bool> callback)
-	{
-		if (Social.localUser.authenticated)
-			return true;
-
-		if (callback != null)
-			callback(false);
-		return false;
+		Social.ReportProgress(achievementId, progress, callback ?? (isSuccess => { }));
 	}
 }

@@ -20,10 +20,14 @@ public class SoundManager
 		m_pInst = null;
 	}
 
+	// Missing art: every clip is blank, so a shot ends as it starts and only the log tells of it.
 	public void PlayShot(string name)
 	{
+		if (!m_isAllSoundOff)
+			SubUtill.ShowLog("Sound " + name);
 	}
 
+	// A blank clip has already ended: nothing is left to stop.
 	public void Stop(string name)
 	{
 	}

@@ -1,5 +1,3 @@
-using System;
-
 // The first-play tutorial: whether it runs and which step it is on.
 public class TutorialManager
 {
@@ -29,9 +27,10 @@ public class TutorialManager
 		return m_iNowStep;
 	}
 
+	// Steps are numbered by hundreds (the citizen panel waits at step 900).
 	public void NextStep()
 	{
-		throw new NotImplementedException();
+		m_iNowStep += 100;
 	}
 
 	public void SkipTutorial()

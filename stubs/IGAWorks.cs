@@ -28,6 +28,27 @@ namespace IgaworksUnityAOS
 			}
 		}
 
+		public static class Adbrix
+		{
+			// The events sent, in order: "first:<activity>" or "retention:<activity>[:<sub activity>]".
+			public static List<string> m_lEvents = new List<string>();
+
+			public static void firstTimeExperience(string userActivity)
+			{
+				m_lEvents.Add("first:" + userActivity);
+			}
+
+			public static void retention(string userActivity)
+			{
+				m_lEvents.Add("retention:" + userActivity);
+			}
+
+			public static void retention(string userActivity, string subActivity)
+			{
+				m_lEvents.Add("retention:" + userActivity + ":" + subActivity);
+			}
+		}
+
 		public static class LiveOps
 		{
 			public static bool m_isPopupEventListener;
