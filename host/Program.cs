@@ -50,11 +50,14 @@ public static class Program
 				string[] p = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
 				Find(w[1]).GetComponent<UIInput>().value = p.Length > 2 ? p[2].Trim() : "";
 				break;
+			case "touch":
+				Engine.Touch(w.Length > 2 ? new Vector2(float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(w[2], CultureInfo.InvariantCulture)) : null);
+				break;
 			case "call":
 				Call(Find(w[1]), w[2], w[3..]);
 				break;
 			default:
-				throw new ArgumentException("unknown command '" + w[0] + "' (call, input, wait, screen, quit)");
+				throw new ArgumentException("unknown command '" + w[0] + "' (call, input, touch, wait, screen, quit)");
 		}
 	}
 

@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Net.Http;
 using System.Reflection;
@@ -384,11 +385,14 @@ namespace UnityEngine
 		public Vector2 position;
 	}
 
-	// No pointer or touch screen here.
+	// One finger that the driver holds (Engine.Touch); the pointer stays where it was lifted, as on a phone.
 	public static class Input
 	{
-		public static Vector3 mousePosition => Vector3.zero;
-		public static Touch[] touches => new Touch[0];
+		internal static Vector2 m_vPointer;
+		internal static bool m_isTouch;
+
+		public static Vector3 mousePosition => m_vPointer;
+		public static Touch[] touches => m_isTouch ? new Touch[] { new Touch() { position = m_vPointer } } : new Touch[0];
 	}
 
 	public interface ILocalUser
@@ -832,6 +836,9 @@ namespace UnityEngine
 	public class Rigidbody2D : Component
 	{
 		public Vector2 velocity { get; set; }
+
+		// Where a moving body is, as the screen would show it.
+		protected internal override string DescribeForScreen() => "at " + transform.position.x.ToString("0.0", CultureInfo.InvariantCulture) + ", " + transform.position.y.ToString("0.0", CultureInfo.InvariantCulture);
 	}
 
 	public struct ContactPoint2D
@@ -959,6 +966,14 @@ namespace UnityEngine
 			m_strPendingScene = sceneName;
 		}
 
+		// A finger on the screen at that point (Unity screen coordinates, 1280x720 from the bottom left); null lifts it.
+		public static void Touch(Vector2? screenPos)
+		{
+			Input.m_isTouch = screenPos != null;
+			if (screenPos != null)
+				Input.m_vPointer = screenPos.Value;
+		}
+
 		public static void Step(float seconds)
 		{
 			int frames = Math.Max(1, (int)Math.Round(seconds / m_fFrameLength));
@@ -1031,6 +1046,8 @@ namespace UnityEngine
 			Time.timeScale = 1f;
 			Time.fixedDeltaTime = 0.02f;
 			m_fFixedTime = 0f;
+			Touch(null);
+			Input.m_vPointer = Vector2.zero;
 			PlayerPrefs.Forget();
 		}
 
@@ -1838,6 +1855,8 @@ namespace UnityEngine
 						string message = stay ? "OnCollisionStay2D" : "OnCollisionEnter2D";
 						Notify(a, message, Hit(a, b));
 						Notify(b, message, Hit(b, a));
+						if (ra == null || rb == null)
+							PushOut(ra == null ? b : a, ra == null ? a : b);
 					}
 				}
 			}
@@ -1850,6 +1869,14 @@ namespace UnityEngine
 				}
 			}
 			m_setContacts = now;
+		}
+
+		// A static collider stops a body: the body leaves it the shortest way (bounding boxes).
+		private static void PushOut(Collider2D body, Collider2D wall)
+		{
+			Vector2 d = body.Center - wall.Center, h = body.HalfSize + wall.HalfSize;
+			float x = h.x - Math.Abs(d.x), y = h.y - Math.Abs(d.y);
+			Body(body).transform.position += x < y ? new Vector3(d.x >= 0f ? x : -x, 0f, 0f) : new Vector3(0f, d.y >= 0f ? y : -y, 0f);
 		}
 
 		// To the scripts of the collider's object and of its rigidbody's object.

@@ -1,27 +1,19 @@
 using System;
-using System.Reflection;
 using ChemiJson;
 using UnityEngine;
 using Xunit;
 
-public class PlayTests : IDisposable
+public class PlayTests
 {
-	// Engine.Reset destroys the prefab templates that ResourcesManager and the pools keep: they go with each test.
-	public PlayTests()
-	{
-		Dispose();
-	}
-
-	public void Dispose()
-	{
-		ResourcesManager.GetInst().Destroy();
-		ObjPoolManager.GetInst().Destroy();
-	}
-
-	// The Input stand-in has no pointer: the stick is given the direction a drag would leave in it.
+	// A finger pressed on the stick at the screen's middle and dragged 100 pixels that way; zero lifts it.
 	private static void Stick(JoyStick joyStick, Vector2 dir)
 	{
-		typeof(JoyStick).GetField("Dir", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(joyStick, dir);
+		if (dir != Vector2.zero)
+		{
+			Engine.Touch(new Vector2(640f, 360f));
+			joyStick.Press();
+		}
+		Engine.Touch(dir == Vector2.zero ? null : new Vector2(640f, 360f) + dir * 100f);
 	}
 
 	// Frames until the condition holds or the simulated seconds are over.
@@ -77,7 +69,12 @@ public class PlayTests : IDisposable
 
 			Stick(scene.m_pJoyStick, Vector2.right);
 			Engine.Step(1f);
-			Assert.True(character.transform.position.x > 0f);
+			Assert.True(character.transform.position.x > 2f);
+			Stick(scene.m_pJoyStick, Vector2.zero);
+			Engine.Frame();
+			Vector3 stop = character.transform.position;
+			Engine.Step(0.5f);
+			Assert.Equal(stop, character.transform.position);
 
 			// Off the start tile the play runs; with a monster in the bot's range its missiles hit until it falls.
 			StepUntil(() => scene.IsStart(), 30f);
@@ -90,16 +87,25 @@ public class PlayTests : IDisposable
 				return monster.GetHp() < monster.GetMaxHp();
 			}, 60f);
 			Assert.True(monster.GetHp() < monster.GetMaxHp());
+			Stick(scene.m_pJoyStick, Vector2.zero);
 			StepUntil(() => monster.GetUnitState() == UnitBase.UnitState.Dead, 60f);
 			Assert.Contains(monster.GetId(), scene.m_lKillMonsterList);
 
+			scene.DropItemSet(character.transform, new int[,] { { 1, 100 } }, new int[,] { { 101, 100 } });
 			scene.ExitBtn();
 			StepUntil(() => Engine.ActiveScene == "LobbyScene", 10f);
 			Assert.Equal("LobbyScene", Engine.ActiveScene);
 
+			// The lobby opens with what the explorer brought home.
+			Engine.Frame();
+			LobbyScene_Controller lobby = GameObject.Find("SceneController").GetComponent<LobbyScene_Controller>();
+			Assert.True(lobby.m_pExploreReturnPanel.activeSelf);
+			Assert.NotEmpty(PlayerManager.GetInst().GetCharacter(1).m_lHaveItem);
+			Assert.Equal(PlayerManager.GetInst().GetCharacter(1).m_lHaveItem.Count, lobby.m_pExploreReturnPanel.GetComponent<LobbyScene_ExploreReturnPanel>().m_pExploreReturnListTable.transform.childCount);
+			Assert.False(PlayerManager.GetInst().m_isEndExplore);
+
 			// The server kept the kill: the next login shows the monster as met.
 			TestServer.Reset();
-			ResourcesManager.GetInst().Destroy();
 			TestServer.LoadLogin();
 			Assert.True(MonsterManager.GetInst().GetMonsterData(monster.GetId()).m_isKill);
 		}
