@@ -7,8 +7,22 @@ public class LoginScene_Controller : MonoBehaviour
 	public LoginScene_WebRequest m_pLoginWebRequest;
 	public GameObject m_pOkPanel;
 
+	// Back here from the lobby (a new account, a drop-out) the last login's player is still held: a login starts afresh.
 	void Start()
 	{
+		PlayerManager.GetInst().Destroy();
+		CharacterManager.GetInst().Destroy();
+		InventoryManager.GetInst().Destroy();
+		ItemManager.GetInst().Destroy();
+		RoomManager.GetInst().Destroy();
+		MapManager.GetInst().Destroy();
+		MissionManager.GetInst().Destroy();
+		MarketManager.GetInst().Destroy();
+		StorageManager.GetInst().Destroy();
+		BuffManager.GetInst().Destroy();
+		RewardManager.GetInst().Destroy();
+		PvPManager.GetInst().Destroy();
+		GlobalManager.GetInst().Destroy();
 		GlobalManager.GetInst().LoadTables();
 		AdbrixManager.Instance.IgaworksSetting();
 	}

@@ -58,6 +58,7 @@ public class MissionManager
 		public int m_iRefId;			// item or monster id; 0 counts any
 		public int m_iMapId;			// map where it counts; 0 counts any
 		public int m_iRewardRef;		// reward gold
+		public int m_iGoalCount;		// the count that completes it
 		public int m_iNowCount;
 	}
 

@@ -316,7 +316,13 @@ public class WebServer : MonoBehaviour
 				Play.MarketBuyFail(f, r);
 		});
 		Add("lobby/rePayment", (d, r) => { SetSales(d); Lobby.RemainInAppProductGetComplete(r); }, (f, r) => Lobby.RemainInAppProductGetFail(f));
-		Add("lobby/skipAd", (d, r) => { PlayerManager.GetInst().m_skipAdCount = UserValue(d, "skipAdCount"); AdManager.Instance.SkipAD_Success(); }, (f, r) => AdManager.Instance.SkipAD_Fail(f));
+		// The handler reads the count the request found (0: none was left); then the count left is kept.
+		Add("lobby/skipAd", (d, r) =>
+		{
+			PlayerManager.GetInst().m_skipAdCount = int.Parse(d["skipAdCount"].GetValue().ToString());
+			AdManager.Instance.SkipAD_Success();
+			PlayerManager.GetInst().m_skipAdCount = UserValue(d, "skipAdCount");
+		}, (f, r) => AdManager.Instance.SkipAD_Fail(f));
 		Add("lobby/rewardAd", (d, r) =>
 		{
 			PlayerManager.GetInst().m_iTodayLobbyAdCnt = UserValue(d, "lobbyAdCnt");
@@ -334,8 +340,8 @@ public class WebServer : MonoBehaviour
 		}, (f, r) => Lobby.GetGuideMissionRewardFail(f));
 		Add("lobby/rewardCollection", (d, r) => Lobby.GetCollectionRewardSuccess(r), (f, r) => Lobby.GetCollectionRewardFail(f));
 		Add("lobby/rewardAdCollection", (d, r) => Lobby.GetAdItemSuccess(), (f, r) => Lobby.GetADItemFail(f));
-		Add("lobby/rewardCharacter", (d, r) => Lobby.GetCharacterRewardSuccess(), (f, r) => Lobby.GetCharacterRewardFail(f));
-		Add("lobby/rewardSetCharacter", (d, r) => Lobby.GetSetCharacterRewardSuccess(), (f, r) => Lobby.GetSetCharacterRewardFail(f));
+		Add("lobby/rewardCharacter", (d, r) => { CollectionRewardManager.Instance.ParseEventOne((JsonObjectCollection)d["collectionCharacter"]); Lobby.GetCharacterRewardSuccess(); }, (f, r) => Lobby.GetCharacterRewardFail(f));
+		Add("lobby/rewardSetCharacter", (d, r) => { CollectionRewardManager.Instance.ParseEventOne((JsonObjectCollection)d["collectionCharacter"]); Lobby.GetSetCharacterRewardSuccess(); }, (f, r) => Lobby.GetSetCharacterRewardFail(f));
 		Add("event/promoUwOpenWithChemi", (d, r) => Lobby.PromoWithChemiComplete(), (f, r) => Lobby.PromoWithChemiFail(f));
 
 		// missions

@@ -2,8 +2,9 @@
 // beside the program, served over HTTP on 127.0.0.1 (`dotnet run --project stubs/GameServer <port>`).
 // POST /<path> with {"sessId":..., "params":{...}}; the answer is {"result":0, "data":{...}} or {"result":failType}.
 // Each path answers with the fields the client reads, taken from the record and the request, and keeps in the
-// record what a later reply shows. No game rules: what needs the game's tables (prices, rewards, level-ups,
-// drops) is not worked out. failType 1 where the record cannot answer (an unknown serial, an item not held).
+// record what a later reply shows. What a buy or a reward gives comes from the game's tables (src/Resources/Table,
+// copied beside the program as Table/); no other game rules (level-ups, drops are not worked out). failType 1
+// where the record cannot answer (an unknown serial, an item not held, goods short).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -29,6 +30,11 @@ public class GameServer
 	private readonly HttpListener m_pListener = new HttpListener();
 	private readonly Dictionary<string, Func<JsonObject, JsonObject>> m_dicRoutes = new Dictionary<string, Func<JsonObject, JsonObject>>();
 	private JsonObject m_pRecord;
+	private readonly JsonArray m_pMarketSales = Table("MarketSale").AsArray();
+	private readonly JsonObject m_pPackages = Table("PackageReward").AsObject();
+	private readonly JsonArray m_pCollectionThemas = Table("CollectionThema").AsArray();
+	private readonly JsonArray m_pMissions = Table("Mission").AsArray();
+	private readonly JsonArray m_pGuideSteps = Table("GuideStep").AsArray();
 
 	public static void Main(string[] args)
 	{
@@ -55,6 +61,19 @@ public class GameServer
 	private static JsonObject Seed()
 	{
 		return JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json"))).AsObject();
+	}
+
+	private static JsonNode Table(string name)
+	{
+		return JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Table", name + ".json")));
+	}
+
+	private static JsonObject Row(JsonArray table, string key, long value)
+	{
+		JsonNode row = table.FirstOrDefault(n => Num(n[key]) == value);
+		if (row == null)
+			throw new FailReply(1);
+		return row.AsObject();
 	}
 
 	// One request at a time, so the record needs no lock.
@@ -224,15 +243,75 @@ public class GameServer
 	}
 
 	// Adds count (a negative count uses them) of a prepare buff.
-	private void AddBuff(JsonNode id, long count)
+	private void AddBuff(long id, long count)
 	{
 		if (User["prepareBuffCntPerId"] == null)
 			User["prepareBuffCntPerId"] = new JsonObject();
 		JsonObject buffs = User["prepareBuffCntPerId"].AsObject();
-		long held = buffs[id.ToJsonString()] == null ? 0 : Num(buffs[id.ToJsonString()]);
+		long held = buffs[id.ToString()] == null ? 0 : Num(buffs[id.ToString()]);
 		if (held + count < 0)
 			throw new FailReply(1);
-		buffs[id.ToJsonString()] = held + count;
+		buffs[id.ToString()] = held + count;
+	}
+
+	private void Pay(string goods, long price)
+	{
+		if (Num(User[goods]) < price)
+			throw new FailReply(1);
+		Add(User, goods, -price);
+	}
+
+	// Gives count of a reward (RewardManager.Type; a package gives each of its parts) and lists it as the client's
+	// RewardManager.ParseRewardData reads it. Gacha, entity and character kinds are listed only.
+	private void Give(JsonArray rewards, long type, long refId, long count)
+	{
+		if (type == 4)
+		{
+			if (m_pPackages[refId.ToString()] == null)
+				throw new FailReply(1);
+			foreach (JsonNode part in m_pPackages[refId.ToString()].AsArray())
+				Give(rewards, Num(part["m_eType"]), Num(part["m_iRefId"]), long.Parse((string)part["m_strRef"]));
+			return;
+		}
+		if (type == 1 || type == 2 || type == 12)
+			Add(User, type == 1 ? "gold" : type == 2 ? "ruby" : "fuel", count);
+		else if (type == 7)
+			AddItem(0, refId, count);
+		else if (type == 3)
+			AddBuff(refId, count);
+		rewards.Add(Obj("type", type, "refId", refId, "ref", count));
+	}
+
+	private JsonArray Give(JsonNode rewardList)
+	{
+		JsonArray rewards = new JsonArray();
+		foreach (JsonNode reward in rewardList.AsArray())
+			Give(rewards, Num(reward["type"]), Num(reward["refId"]), Num(reward["ref"]));
+		return rewards;
+	}
+
+	// A market sale row: its price is taken in rubies (buy type 2) or gold (3), an in-app one (1) was paid at the
+	// store; a goods reward gives its ref id as the amount, any other one of what it names.
+	private void Buy(JsonArray rewards, JsonNode id)
+	{
+		JsonObject sale = Row(m_pMarketSales, "m_iId", Num(id));
+		long buyType = Num(sale["m_iBuyType"]), type = Num(sale["m_iRewardType"]), refId = Num(sale["m_iRewardRefId"]);
+		if (buyType == 2 || buyType == 3)
+			Pay(buyType == 2 ? "ruby" : "gold", long.Parse((string)sale["m_strPrice"]));
+		Bought(id);
+		if (type == 1 || type == 2 || type == 12)
+			Give(rewards, type, 0, refId);
+		else
+			Give(rewards, type, refId, 1);
+	}
+
+	// The collection reward entry of a theme: the named citizens rewarded and whether its set reward was taken.
+	private JsonObject CollectionEntry(long themaId)
+	{
+		JsonObject entry = Find("collectionCharacter", "id", themaId);
+		if (entry == null)
+			List("collectionCharacter").Add(entry = Obj("srl", themaId, "id", themaId, "rewardComplete", 0, "characterReward", new JsonArray()));
+		return entry;
 	}
 
 	private JsonObject Floor(JsonObject p)
@@ -277,6 +356,8 @@ public class GameServer
 			data.Remove("posts");
 			data.Remove("account");
 			data.Remove("newCharacter");
+			data.Remove("adBoxRewards");
+			data.Remove("banishBox");
 			data["serverTime"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 			data["sessId"] = Guid.NewGuid().ToString("N");
 			return data;
@@ -525,7 +606,7 @@ public class GameServer
 			c["shelterFloorId"] = 0;
 			c["shelterRoomSlot"] = 0;
 			foreach (JsonNode id in p["prepareBuffIds"].AsArray())
-				AddBuff(id, -1);
+				AddBuff(Num(id), -1);
 			return Obj("character", Pick(c, "hp", "exp", "isExplore", "lastExploreMapId"));
 		};
 		r["explore/exit"] = p =>
@@ -596,16 +677,7 @@ public class GameServer
 				throw new FailReply(1);
 			List("posts").Remove(post);
 			JsonNode reward = post["reward"];
-			if (reward == null)
-				return Obj("rewards", new JsonArray());
-			long type = Num(reward["type"]), count = Num(reward["ref"]);
-			if (type == 1 || type == 2 || type == 12)
-				Add(User, type == 1 ? "gold" : type == 2 ? "ruby" : "fuel", count);
-			else if (type == 7)
-				AddItem(0, Num(reward["refId"]), count);
-			else if (type == 3)
-				AddBuff(reward["refId"], count);
-			return Obj("rewards", new JsonArray(reward.DeepClone()));
+			return Obj("rewards", Give(reward == null ? new JsonArray() : new JsonArray(reward.DeepClone())));
 		};
 		r["post/removes"] = p =>
 		{
@@ -617,15 +689,17 @@ public class GameServer
 		// lobby, market, missions
 		r["lobby/skipAd"] = p =>
 		{
-			if (Num(User["skipAdCount"]) > 0)
+			// The answer is the count the request found (0: none was left and none is used); the record keeps the rest.
+			long count = Num(User["skipAdCount"]);
+			if (count > 0)
 				Add(User, "skipAdCount", -1);
-			return Obj();
+			return Obj("skipAdCount", count);
 		};
 		r["lobby/rewardAd"] = p =>
 		{
 			Add(User, "lobbyAdCnt", 1);
 			User["lastLobbyAdTs"] = Now();
-			return Obj("rewards", new JsonArray());
+			return Obj("rewards", Give(m_pRecord["adBoxRewards"]));
 		};
 		r["lobby/refreshRandomAdTs"] = p =>
 		{
@@ -634,33 +708,82 @@ public class GameServer
 		};
 		r["lobby/rewardAdPick"] = p =>
 		{
-			AddBuff(p["id"], 1);
+			AddBuff(Num(p["id"]), 1);
 			return Obj();
 		};
 		r["lobby/buyMarketSale"] = p =>
 		{
-			Bought(p["id"]);
-			return Obj("onceMarketSales", List("onceMarketSales"), "rewards", new JsonArray());
+			JsonArray rewards = new JsonArray();
+			Buy(rewards, p["id"]);
+			return Obj("onceMarketSales", List("onceMarketSales"), "rewards", rewards);
 		};
 		r["lobby/rePayment"] = p =>
 		{
+			JsonArray rewards = new JsonArray();
 			foreach (JsonNode product in p["products"].AsArray())
-				Bought(product["id"]);
-			return Obj("onceMarketSales", List("onceMarketSales"), "rewards", new JsonArray());
+				Buy(rewards, product["id"]);
+			return Obj("onceMarketSales", List("onceMarketSales"), "rewards", rewards);
 		};
-		r["lobby/rewardBanish"] = r["lobby/rewardCollection"] = r["lobby/rewardAdCollection"] = r["lobby/rewardCharacter"] = r["lobby/rewardSetCharacter"] = p => Obj("rewards", new JsonArray());
+		// The banish point box and the lobby ad box: their price and contents are the record's.
+		r["lobby/rewardBanish"] = p =>
+		{
+			Pay("banishPoint", Num(m_pRecord["banishBox"]["price"]));
+			return Obj("rewards", Give(m_pRecord["banishBox"]["rewards"]));
+		};
+		r["lobby/rewardCollection"] = p => Obj("rewards", new JsonArray());
+		// An ad item of a collection event: one of the item.
+		r["lobby/rewardAdCollection"] = p =>
+		{
+			JsonArray rewards = new JsonArray();
+			Give(rewards, 7, Num(p["eventItem"]), 1);
+			return Obj("rewards", rewards);
+		};
+		// A named citizen's reward (its CollectionThema row by the row's id), once, kept in its theme's entry.
+		r["lobby/rewardCharacter"] = p =>
+		{
+			JsonNode thema = m_pCollectionThemas.FirstOrDefault(t => t["list_Character"].AsArray().Any(c => Num(c["id"]) == Num(p["id"])));
+			if (thema == null)
+				throw new FailReply(1);
+			JsonObject character = Row(thema["list_Character"].AsArray(), "id", Num(p["id"]));
+			JsonObject entry = CollectionEntry(Num(thema["id"]));
+			if (Num(character["characterId"]) != Num(p["characterId"]) || entry["characterReward"].AsArray().Any(n => Num(n) == Num(p["characterId"])))
+				throw new FailReply(1);
+			entry["characterReward"].AsArray().Add(Num(p["characterId"]));
+			JsonArray rewards = new JsonArray();
+			Give(rewards, Num(character["reward_Type"]), Num(character["reward_RefId"]), Num(character["reward_Ref"]));
+			return Obj("collectionCharacter", entry, "rewards", rewards);
+		};
+		r["lobby/rewardSetCharacter"] = p =>
+		{
+			JsonObject thema = Row(m_pCollectionThemas, "id", Num(p["id"]));
+			JsonObject entry = CollectionEntry(Num(p["id"]));
+			if (Num(entry["rewardComplete"]) != 0)
+				throw new FailReply(1);
+			entry["rewardComplete"] = 1;
+			JsonArray rewards = new JsonArray();
+			Give(rewards, Num(thema["reward_Type"]), Num(thema["reward_RefId"]), Num(thema["reward_Ref"]));
+			return Obj("collectionCharacter", entry, "rewards", rewards);
+		};
+		// A challenge reward, once: the package of its id.
 		r["lobby/rewardChallenge"] = p =>
 		{
-			if (!List("challenge").Any(n => Num(n["themaId"]) == Num(p["themaId"]) && Num(n["challengeReward"]) == Num(p["challengeReward"])))
-				List("challenge").Add(Pick(p, "themaId", "challengeReward"));
-			return Obj("challenge", List("challenge"), "rewards", new JsonArray());
+			if (List("challenge").Any(n => Num(n["themaId"]) == Num(p["themaId"]) && Num(n["challengeReward"]) == Num(p["challengeReward"])))
+				throw new FailReply(1);
+			List("challenge").Add(Pick(p, "themaId", "challengeReward"));
+			JsonArray rewards = new JsonArray();
+			Give(rewards, 4, Num(p["challengeReward"]), 1);
+			return Obj("challenge", List("challenge"), "rewards", rewards);
 		};
 		r["lobby/rewardTutorial"] = p =>
 		{
-			// The guide moves on to the next step, not yet cleared.
+			// The step's reward (its GuideStep row: 1 gold, 2 ruby) goes to the mailbox; the guide moves on to the next
+			// step, not yet cleared.
+			JsonObject step = Row(m_pGuideSteps, "m_iId", Num(p["tutorialDepth"]));
+			JsonObject reward = Obj("type", step["m_iRewardType"], "refId", 0, "ref", step["m_iRewardValue"]);
+			List("posts").Add(Obj("srl", List("posts").Select(n => Num(n["srl"])).DefaultIfEmpty(0).Max() + 1, "storageType", 1, "sendUserName", "", "memo", "", "ref", null, "reward", reward));
 			User["tutorialDepth"] = Num(p["tutorialDepth"]) + 1;
 			User["tutorialReward"] = 0;
-			return Obj("rewards", new JsonArray());
+			return Obj("rewards", new JsonArray(reward.DeepClone()));
 		};
 		r["mission/change"] = p =>
 		{
@@ -670,6 +793,9 @@ public class GameServer
 		};
 		r["mission/updates"] = p =>
 		{
+			// Each completed mission gives its reward gold (the Mission row).
+			foreach (JsonNode id in p["completeIds"].AsArray())
+				Add(User, "gold", Num(Row(m_pMissions, "m_iId", Num(id))["m_iRewardRef"]));
 			Add(User, "missionClearCnt", p["completeIds"].AsArray().Count);
 			return Swap("missions", p["completeIds"], p["openIds"]);
 		};

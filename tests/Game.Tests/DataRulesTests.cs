@@ -123,15 +123,15 @@ public class DataRulesTests
 	{
 		Load();
 		RoomManager rm = RoomManager.GetInst();
-		rm.ParseRoomsData(Json("[{\"id\":2,\"level\":1},{\"id\":3,\"level\":1}]"), rm.m_lRoomFloorData);
-		// Floor 3 is the mine (gold, miners' room), floor 2 the living quarters.
-		rm.GetRoomFloorData(3).m_dWorkSlotList[1] = Citizen(1, 1);
-		rm.GetRoomFloorData(3).m_dWorkSlotList[2] = Citizen(2, 2);
+		rm.ParseRoomsData(Json("[{\"id\":2,\"level\":1},{\"id\":4,\"level\":1}]"), rm.m_lRoomFloorData);
+		// Floor 4 is the mine (gold, miners' room), floor 2 the living quarters.
+		rm.GetRoomFloorData(4).m_dWorkSlotList[1] = Citizen(1, 1);
+		rm.GetRoomFloorData(4).m_dWorkSlotList[2] = Citizen(2, 2);
 		rm.GetRoomFloorData(2).m_dWorkSlotList[1] = Citizen(3, 1);
 
 		// Basic 50 + full health 10, + 10 for the miner in the mine.
-		Assert.Equal(70, CharacterManager.GetInst().GetNowHappinessRate(rm.GetRoomFloorData(3).m_dWorkSlotList[1]));
-		Assert.Equal(60, CharacterManager.GetInst().GetNowHappinessRate(rm.GetRoomFloorData(3).m_dWorkSlotList[2]));
+		Assert.Equal(70, CharacterManager.GetInst().GetNowHappinessRate(rm.GetRoomFloorData(4).m_dWorkSlotList[1]));
+		Assert.Equal(60, CharacterManager.GetInst().GetNowHappinessRate(rm.GetRoomFloorData(4).m_dWorkSlotList[2]));
 		Assert.Equal(20, CharacterManager.GetInst().GetCreateGoldByHappinessRate(70));
 		Assert.Equal(10, CharacterManager.GetInst().GetCreateGoldByHappinessRate(60));
 		Assert.Equal(30, rm.GetTotalProductionAmount());

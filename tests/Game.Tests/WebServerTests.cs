@@ -18,10 +18,12 @@ public static class TestServer
 		return new GameServer(port);
 	}
 
-	// Clears the engine and the managers that hold tables or the player.
+	// Clears the engine and the managers that hold tables, the player or prefab templates (which Engine.Reset destroyed).
 	public static void Reset()
 	{
 		Engine.Reset();
+		ResourcesManager.GetInst().Destroy();
+		ObjPoolManager.GetInst().Destroy();
 		GlobalManager.GetInst().Destroy();
 		PlayerManager.GetInst().Destroy();
 		CharacterManager.GetInst().Destroy();
@@ -51,12 +53,13 @@ public static class TestServer
 			Engine.Frame();
 	}
 
-	// Loads the login scene and runs frames until the login reply has loaded the lobby.
+	// Loads the login scene and runs frames until the login reply has loaded the lobby and the lobby has started.
 	public static void LoadLogin()
 	{
 		RegisterScenes();
 		Engine.LoadScene("LoginScene");
 		StepUntil(() => Engine.ActiveScene == "LobbyScene");
+		Engine.Frame();
 	}
 
 	// A fresh engine, managers and server, logged in.
@@ -112,6 +115,96 @@ public class WebServerTests
 			TestServer.LoadLogin();
 			Assert.Equal(301, PlayerManager.GetInst().GetCharacter(1).GetEquipItem(3).m_iSrl);
 			Assert.Null(InventoryManager.GetInst().GetItem(301));
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// Back at the login scene (a new account's login goes there) the next login starts the player afresh.
+	[Fact]
+	public void ReloginDoesNotAddThePlayerTwice()
+	{
+		GameServer server = TestServer.Login();
+		try
+		{
+			GameObject.Find("SceneController").GetComponent<LobbyScene_WebRequest>().MappingLoginComplete();
+			TestServer.StepUntil(() => Engine.ActiveScene == "LoginScene");
+			TestServer.StepUntil(() => Engine.ActiveScene == "LobbyScene");
+
+			Assert.Equal(4, PlayerManager.GetInst().m_lCharacterList.Count);
+			Assert.Single(PlayerManager.GetInst().m_lWaitCharacterList);
+			Assert.Equal(5, InventoryManager.GetInst().GetItem(101).m_iCount);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// A package bought for rubies: the price is taken, the package's gold and items come, and the popup lists them.
+	[Fact]
+	public void MarketBuyTakesThePriceAndGivesTheSaleReward()
+	{
+		GameServer server = TestServer.Login();
+		try
+		{
+			LobbyScene_Controller lobby = GameObject.Find("SceneController").GetComponent<LobbyScene_Controller>();
+			lobby.m_pLobbyWebRequest.MarketBuy(2);
+			TestServer.StepUntil(() => lobby.m_pRewardResultPanel.activeSelf);
+
+			Assert.Equal(0, PlayerManager.GetInst().GetRuby());
+			Assert.Equal(6000, PlayerManager.GetInst().GetGold());
+			Assert.Equal(10, InventoryManager.GetInst().GetItem(101).m_iCount);
+			Assert.Equal(2, lobby.m_pRewardResultPanel.GetComponent<LobbyScene_RewardResultPanel>().m_pRewardGrid.transform.childCount);
+			Assert.Contains("Gold x 1000", Engine.Dump());
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// Each ad skip left stands for a video, the last one too; with none left the video plays.
+	[Fact]
+	public void EveryAdSkipLeftReplacesAVideo()
+	{
+		GameServer server = TestServer.Login();
+		try
+		{
+			for (int i = 1; i <= 3; i++)
+			{
+				AdManager.Instance.PlayAd(AdManager.State.VideoRandom);
+				TestServer.StepUntil(() => PlayerManager.GetInst().m_iTodayLobbyAdCnt == i);
+				Assert.Equal(i, PlayerManager.GetInst().m_iTodayLobbyAdCnt);
+			}
+			Assert.Equal(0, PlayerManager.GetInst().m_skipAdCount);
+			Assert.DoesNotContain(LanguageManager.GetInst().GetText("AD_SKIP_EMPTY", string.Empty, string.Empty, string.Empty), Engine.Dump());
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// A named citizen's collection reward goes into its theme's entry, which the collection panel reads; a second claim fails.
+	[Fact]
+	public void CollectionRewardIsKeptInItsThemesEntry()
+	{
+		GameServer server = TestServer.Login();
+		try
+		{
+			LobbyScene_WebRequest web = GameObject.Find("SceneController").GetComponent<LobbyScene_WebRequest>();
+			web.GetCharacterReward(3, 3);
+			TestServer.StepUntil(() => CollectionRewardManager.Instance.list_ServerData.Count == 1);
+
+			Assert.Equal(new int[] { 3 }, CollectionRewardManager.Instance.list_ServerData.Find(d => d.id == 2).characterReward);
+			Assert.Equal(2, InventoryManager.GetInst().GetItem(192).m_iCount);
+
+			web.GetCharacterReward(3, 3);
+			TestServer.StepUntil(() => Engine.Dump().Contains("lobby/rewardCharacter\n1"));
+			Assert.Contains("lobby/rewardCharacter\n1", Engine.Dump());
 		}
 		finally
 		{
