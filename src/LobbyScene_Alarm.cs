@@ -38,10 +38,10 @@ public class LobbyScene_Alarm : MonoBehaviour
 		SetAlarm(2, RoomManager.GetInst().GetTotalProductionAmount() > 0);
 	}
 
-	// A mission done: the reward waits. MissionData holds no goal count yet, so no mission reads as done.
+	// A mission done (its goal count reached): the reward waits.
 	public void CompleteMissionCheck()
 	{
-		SetAlarm(3, false);
+		SetAlarm(3, PlayerManager.GetInst().m_pMissionList.Exists(m => m.m_iNowCount >= m.m_iGoalCount));
 	}
 
 	// Explorers back, waiting to report.

@@ -90,6 +90,9 @@ public class LobbyScene_Controller : MonoBehaviour
 
 	public bool m_isAutoExploreReturnEndCheck;
 	bool m_isRoomScrollLock;
+	float m_fSecondTimer;
+	const int LOBBY_AD_BOX_TERM = 3600;		// seconds from one ad box to the next
+	const int LOBBY_AD_BOX_DAY_MAX = 5;		// lobby ads a day
 	List<GameObject> m_lGuideFocusList = new List<GameObject>();
 
 	void Awake()
@@ -109,6 +112,17 @@ public class LobbyScene_Controller : MonoBehaviour
 		LobbyScene_MissionPanel missionPanel = m_pMissionPanel.GetComponent<LobbyScene_MissionPanel>();
 		AddTab(m_pMissionPanel.transform.Find("ShowGrid/MissionBtn"), 2, missionPanel, "SelectMissionToggle");
 		AddTab(m_pMissionPanel.transform.Find("ShowGrid/GuideBtn"), 2, missionPanel, "SelectGuideToggle");
+
+		// One object each, as a scene held them: the mission grid with a row per mission; the citizen info's explore part
+		// (ExploreBack) and its buff grid.
+		missionPanel.m_pMissionGrid = m_pMissionPanel.transform.Find("MissionGrid").gameObject;
+		for (int i = 0; i < PlayerManager.GetInst().m_pMissionList.Count; i++)
+		{
+			missionPanel.m_pMissionGrid.transform.GetChild(i).name = "Mission" + (i + 1);
+		}
+		LobbyScene_CitizenInfoPanel citizenInfoPanel = m_pCitizenInfoPanel.GetComponent<LobbyScene_CitizenInfoPanel>();
+		citizenInfoPanel.m_pExploreBack.name = "ExploreBack";
+		citizenInfoPanel.m_pPrepareBuffGrid = citizenInfoPanel.m_pExploreBack.transform.Find("Grid").GetComponent<UIGrid>();
 	}
 
 	void AddTab(Transform tab, int group, MonoBehaviour panel, string method)
@@ -151,6 +165,14 @@ public class LobbyScene_Controller : MonoBehaviour
 		CitizenTouchAbleUpdate();
 		CreateTimeCheck();
 
+		// Back from an explore (explore/exit): what the explorer brought home.
+		if (PlayerManager.GetInst().m_isEndExplore)
+		{
+			PlayerManager.GetInst().m_isEndExplore = false;
+			m_pSelectCharacter = PlayerManager.GetInst().m_pSelectCharacter;
+			OpenExploreFindListPanel(true, LobbyScene_ExploreReturnPanel.Type.Normal, LobbyScene_ExploreReturnPanel.PanelState.DirectSelect);
+		}
+
 		if (InAppManager.Instance.m_lBuyProductData.Count != 0)
 		{
 			m_pLobbyWebRequest.RemainInAppProductGet();
@@ -158,6 +180,17 @@ public class LobbyScene_Controller : MonoBehaviour
 		else
 		{
 			LobbySceneStepCheck();
+		}
+	}
+
+	// The lobby's per-second check.
+	void Update()
+	{
+		m_fSecondTimer += Time.deltaTime;
+		if (m_fSecondTimer >= 1f)
+		{
+			m_fSecondTimer = 0f;
+			LobbyRandomAdBoxCheck();
 		}
 	}
 
@@ -678,6 +711,30 @@ public class LobbyScene_Controller : MonoBehaviour
 		{
 			m_pLobbyRandomAdBoxObj = Instantiate(m_pLobbyRandomAdBoxRes, GetRoomByNowFloor(RoomManager.GetInst().GetRandomFloor()).transform) as GameObject;
 		}
+	}
+
+	// The ad box comes LOBBY_AD_BOX_TERM after it last came while today's lobby ads last: the server keeps when
+	// (lobby/refreshRandomAdTs), its reply makes the box, and m_isLobbyRandomAdBox brings it back at the next start until
+	// its reward destroys it.
+	void LobbyRandomAdBoxCheck()
+	{
+		PlayerManager player = PlayerManager.GetInst();
+		if (!ReferenceEquals(m_pLobbyRandomAdBoxObj, null) && m_pLobbyRandomAdBoxObj == null)
+		{
+			m_pLobbyRandomAdBoxObj = null;
+			player.m_isLobbyRandomAdBox = false;
+		}
+		if (!player.m_isLobbyRandomAdBox && player.m_iTodayLobbyAdCnt < LOBBY_AD_BOX_DAY_MAX && SubUtill.GetServerTime() - player.m_iLastLobbyRandomAdBoxTs >= LOBBY_AD_BOX_TERM)
+		{
+			player.m_isLobbyRandomAdBox = true;
+			m_pLobbyWebRequest.LobbyRandomAdReNew();
+		}
+	}
+
+	// The ad box touched: what its ad gives.
+	public void OpenBoxRewardInfoPanel()
+	{
+		m_pBoxRewardInfoPanel.GetComponent<LobbyScene_BoxRewardInfoPanel>().OpenPanel();
 	}
 
 	// The lobby's start-up steps. Random events come once a login: a citizen at work in a production room finds one

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 // A row of the mission panel's grid: one of the player's missions, its progress and gold reward; it is
-// completed or changed for another mission of the table that the player does not have.
+// completed once its goal count is reached, or changed for another mission of the table that the player does not have.
 public class LobbyScene_MissionContent : MonoBehaviour
 {
 	public MissionManager.MissionData m_pMissionData;
@@ -11,7 +11,8 @@ public class LobbyScene_MissionContent : MonoBehaviour
 	{
 		m_pMissionData = data;
 		transform.Find("Title").GetComponent<UILabel>().text = LanguageManager.GetInst().GetText("MISSION_TITLE_" + data.m_iId);
-		transform.Find("Count").GetComponent<UILabel>().text = data.m_iNowCount.ToString();
+		transform.Find("Count").GetComponent<UILabel>().text = data.m_iNowCount + "/" + data.m_iGoalCount;
+		transform.Find("CompleteBtn").gameObject.SetActive(data.m_iNowCount >= data.m_iGoalCount);
 		transform.Find("Reward").GetComponent<UILabel>().text = data.m_iRewardRef.ToString();
 		transform.Find("ChangeBtn/Free").gameObject.SetActive(IsFreeChange());
 	}

@@ -111,12 +111,14 @@ public class UI_OkCancel : MonoBehaviour
 		}
 	}
 
-	// The market goes back to the panel that sent the player there: the workshop, the citizen info, or none.
+	// The market goes back to the panel that sent the player there: the State the caller named (WorkShop, CitizenList),
+	// else the citizen info while it is open, or none.
 	LobbyScene_MarketPanel.PanelState GetMarketPanelState(LobbyScene_Controller lobbyScene)
 	{
-		if (m_pDatas["State"] != null && GetText("State") == "WorkShop")
+		LobbyScene_MarketPanel.PanelState state;
+		if (m_pDatas["State"] != null && Enum.TryParse(GetText("State"), out state))
 		{
-			return LobbyScene_MarketPanel.PanelState.WorkShop;
+			return state;
 		}
 		return lobbyScene.m_pCitizenInfoPanel.activeSelf ? LobbyScene_MarketPanel.PanelState.CitizenInfo : LobbyScene_MarketPanel.PanelState.None;
 	}

@@ -6,14 +6,13 @@ using Xunit;
 // The lobby after a login against the server stand-in.
 public class LobbyTests
 {
-	// Logged in, the lobby started (the luck table's event rate set first). The prefab cache goes too: Engine.Reset
-	// destroyed what it held.
+	// Logged in, the lobby started; its once-a-login random events drawn again at the luck table's event rate given.
 	private static GameServer Login(int randomEventRate = 0)
 	{
-		ResourcesManager.GetInst().Destroy();
 		GameServer server = TestServer.Login();
 		CharacterManager.GetInst().m_lAbilityLuckDataList.ForEach(d => d.m_iRandomEventRate = randomEventRate);
-		Engine.Frame();
+		PlayerManager.GetInst().m_isLobbySceneRandomEventCheck = true;
+		Lobby().LobbySceneStepCheck();
 		return server;
 	}
 
@@ -44,7 +43,7 @@ public class LobbyTests
 			units.Sort();
 			Assert.Equal(citizens, units);
 			// A worker stands in its room; the others walk the open floors.
-			Assert.Equal("Floor3", Unit(2).transform.parent.name);
+			Assert.Equal("Floor4", Unit(2).transform.parent.name);
 			Assert.Equal(LobbyScene_CharacterUnit.CharacterMoveState.SlotEntry, Unit(2).GetUnitState());
 			Assert.False(RoomManager.GetInst().GetRoomFloorData(Unit(3).m_iNowFloor).m_isLock);
 		}
@@ -102,6 +101,152 @@ public class LobbyTests
 			Engine.Frame();
 			Engine.Frame();
 			Assert.False(Unit(2).m_isRandomEvent);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// A row per mission with its progress; one at its goal shows its complete button and the badge, and completing it
+	// swaps it for another.
+	[Fact]
+	public void MissionRowsShowProgressAndCompleteAReachedMission()
+	{
+		PlayerPrefs.DeleteAll();
+		GameServer server = Login();
+		try
+		{
+			LobbyScene_Controller lobby = Lobby();
+			MissionManager.MissionData first = PlayerManager.GetInst().m_pMissionList[0];
+			first.m_iNowCount = first.m_iGoalCount;
+			lobby.m_pLobbyAlarm.CompleteMissionCheck();
+			Assert.NotNull(lobby.m_pLobbyAlarm.GetAlarm(3));
+
+			lobby.OpenMissionPanel(true);
+			Engine.Frame();
+			Transform grid = lobby.m_pMissionPanel.transform.Find("MissionGrid");
+			Assert.Equal(PlayerManager.GetInst().m_pMissionList.Count, grid.childCount);
+			Assert.Equal(first.m_iGoalCount + "/" + first.m_iGoalCount, grid.GetChild(0).Find("Count").GetComponent<UILabel>().text);
+			Assert.True(grid.GetChild(0).Find("CompleteBtn").gameObject.activeSelf);
+			Assert.False(grid.GetChild(1).Find("CompleteBtn").gameObject.activeSelf);
+
+			grid.GetChild(0).GetComponent<LobbyScene_MissionContent>().CompleteBtn();
+			TestServer.StepUntil(() => PlayerManager.GetInst().m_iMissionClearCnt == 1);
+			Assert.DoesNotContain(first, PlayerManager.GetInst().m_pMissionList);
+			Assert.Null(lobby.m_pLobbyAlarm.GetAlarm(3));
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// A buff picked in its slot of the citizen info's explore part goes with explore/start: the server takes it from the stock.
+	[Fact]
+	public void PickedPrepareBuffGoesWithTheExploreStart()
+	{
+		GameServer server = Login();
+		try
+		{
+			LobbyScene_Controller lobby = Lobby();
+			MapManager.GetInst().SetNowSelectMap(1);
+			lobby.m_pSelectCharacter = PlayerManager.GetInst().GetCharacter(3);
+			lobby.OpenCitizenInfoPanel(LobbyScene_CitizenInfoPanel.PanelState.ExploreSelect);
+			LobbyScene_CitizenInfoPanel panel = lobby.m_pCitizenInfoPanel.GetComponent<LobbyScene_CitizenInfoPanel>();
+			panel.m_pPrepareBuffGrid.GetComponentsInChildren<LobbyScene_PrepareBuffContent>()[0].OnClick();
+			panel.GameStartBtn();
+			Assert.Equal(new List<int> { 1 }, BuffManager.GetInst().m_lSelectPrepareBuffIds);
+			TestServer.StepUntil(() => Engine.ActiveScene == "PlayScene");
+
+			TestServer.Reset();
+			TestServer.LoadLogin();
+			Assert.Equal(1, BuffManager.GetInst().GetPrepareBuffData(1).m_iCount);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// The citizen list's RP cure short of gold offers the market, which goes back to the citizen list.
+	[Fact]
+	public void MarketFromTheCitizenListGoesBackToIt()
+	{
+		GameServer server = Login();
+		try
+		{
+			LobbyScene_Controller lobby = Lobby();
+			PlayerManager.GetInst().SetGold(0);
+			PlayerManager.GetInst().m_lCharacterList.ForEach(c => c.m_iRp = 0);
+			lobby.OpenCitizenListPanel(LobbyScene_CitizenListPanel.PanelState.AllShow, true);
+			lobby.m_pCitizenListPanel.GetComponentsInChildren<LobbyScene_CitizenListContent>()[0].RpCureBtn();
+			lobby.m_pFeedBackPanel.transform.Find("OkCancelBack").GetComponent<UI_OkCancel>().OkBtn();
+
+			LobbyScene_MarketPanel market = lobby.m_pMarketPanel.GetComponent<LobbyScene_MarketPanel>();
+			Assert.Equal(LobbyScene_MarketPanel.PanelState.CitizenList, typeof(LobbyScene_MarketPanel).GetField("m_ePanelState", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(market));
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// A banish from a row goes by the row's citizen: a waiting mutant is remove type 3 (its list closes once none wait), a
+	// mutant rescued by the selected explorer type 4 (the explorer stays).
+	[Fact]
+	public void BanishFromAMutantRowRemovesThatMutant()
+	{
+		GameServer server = Login();
+		try
+		{
+			LobbyScene_Controller lobby = Lobby();
+			UI_BanishOkCancel popup = lobby.m_pFeedBackPanel.transform.Find("BanishOkCancelBack").GetComponent<UI_BanishOkCancel>();
+			CharacterManager.CharacterOwn eve = PlayerManager.GetInst().m_lWaitCharacterList[0];
+			eve.m_pData.m_iGrade = 1;
+			lobby.OpenMutationListPanel(LobbyScene_MutationListPanel.PanelState.InComeWait, true);
+			lobby.m_pMutationListPanel.GetComponentsInChildren<LobbyScene_MutationListContent>()[0].KickBtn();
+			popup.OkBtn();
+			TestServer.StepUntil(() => PlayerManager.GetInst().m_lWaitCharacterList.Count == 0);
+			Assert.False(lobby.m_pMutationListPanel.activeSelf);
+
+			CharacterManager.CharacterOwn ada = PlayerManager.GetInst().GetCharacter(1);
+			ada.m_lRescueCharacter.Add(PlayerManager.GetInst().GetCharacter(4));
+			lobby.m_pSelectCharacter = ada;
+			lobby.OpenExploreFindListPanel(false, LobbyScene_ExploreReturnPanel.Type.Normal, LobbyScene_ExploreReturnPanel.PanelState.DirectSelect);
+			lobby.m_pExploreReturnPanel.GetComponentsInChildren<LobbyScene_MutationWaitListContent>()[0].KickBtn();
+			popup.OkBtn();
+			TestServer.StepUntil(() => ada.m_lRescueCharacter.Count == 0);
+			Assert.Empty(ada.m_lRescueCharacter);
+			Assert.Same(ada, lobby.m_pSelectCharacter);
+			Assert.Contains(ada, PlayerManager.GetInst().m_lCharacterList);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// The ad box comes when its time has come and comes back at each lobby start until its ad is watched.
+	[Fact]
+	public void AdBoxComesBackAtTheNextStartUntilWatched()
+	{
+		GameServer server = Login();
+		try
+		{
+			TestServer.StepUntil(() => Lobby().m_pLobbyRandomAdBoxObj != null);
+			AutoFade.LoadLevel("LobbyScene");
+			Engine.Frame();
+			Engine.Frame();
+			Assert.NotNull(Lobby().m_pLobbyRandomAdBoxObj);
+
+			Lobby().OpenBoxRewardInfoPanel();
+			Lobby().m_pBoxRewardInfoPanel.GetComponent<LobbyScene_BoxRewardInfoPanel>().AdBtn();
+			TestServer.StepUntil(() => Lobby().m_pLobbyRandomAdBoxObj == null);
+			Engine.Step(1f);
+			AutoFade.LoadLevel("LobbyScene");
+			Engine.Step(2f);
+			Assert.Null(Lobby().m_pLobbyRandomAdBoxObj);
 		}
 		finally
 		{

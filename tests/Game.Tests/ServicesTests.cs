@@ -16,9 +16,7 @@ public class ServicesTests
 	private static GameServer Login()
 	{
 		InAppManager.Instance.Destroy();
-		ResourcesManager.GetInst().Destroy();
 		GameServer server = TestServer.Login();
-		Engine.Frame();
 		PlayerManager.GetInst().m_skipAdCount = 0;
 		return server;
 	}
@@ -32,19 +30,25 @@ public class ServicesTests
 		market.BuyFeedBackOkBtn();
 	}
 
-	// The lobby ad box: the video is watched and its end asks for the reward (lobby/rewardAd), told to the analytics.
+	// The lobby ad box: touched, its panel's ad button plays the video, whose end asks for the reward (lobby/rewardAd, told
+	// to the analytics); the box goes and the reward panel opens.
 	[Fact]
 	public void AdBoxVideoEndsInTheRewardRequest()
 	{
 		GameServer server = Login();
 		try
 		{
+			LobbyScene_Controller lobby = Lobby();
+			TestServer.StepUntil(() => lobby.m_pLobbyRandomAdBoxObj != null);
 			IgaworksUnityPluginAOS.Adbrix.m_lEvents.Clear();
-			Lobby().m_pBoxRewardInfoPanel.GetComponent<LobbyScene_BoxRewardInfoPanel>().AdBtn();
+			lobby.OpenBoxRewardInfoPanel();
+			lobby.m_pBoxRewardInfoPanel.GetComponent<LobbyScene_BoxRewardInfoPanel>().AdBtn();
 			TestServer.StepUntil(() => PlayerManager.GetInst().m_iTodayLobbyAdCnt == 1);
 
 			Assert.Equal(1, PlayerManager.GetInst().m_iTodayLobbyAdCnt);
 			Assert.Contains("retention:AdsVideoReward:Lobby_Box", IgaworksUnityPluginAOS.Adbrix.m_lEvents);
+			Assert.True(lobby.m_pLobbyRandomAdBoxObj == null);
+			Assert.True(lobby.m_pRewardResultPanel.activeSelf);
 		}
 		finally
 		{
@@ -125,7 +129,6 @@ public class ServicesTests
 
 			TestServer.Reset();
 			InAppManager.Instance.Destroy();
-			ResourcesManager.GetInst().Destroy();
 			server = TestServer.Start();
 			TestServer.LoadLogin();
 			MarketManager.MarketSaleData sale = MarketManager.GetInst().GetMarketSaleData("ruby_100");
