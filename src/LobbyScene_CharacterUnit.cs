@@ -28,6 +28,7 @@ public class LobbyScene_CharacterUnit : MonoBehaviour
 	const float ELEVATOR_X = -4f;		// where a floor meets the elevator
 	const float SLOT_X = -2f;			// the first work slot; the next ones follow SLOT_GAP apart
 	const float SLOT_GAP = 1.5f;
+	const int GATE_FLOOR = 1;			// the shelter's gate
 
 	[HideInInspector]
 	public SkeletonAnimation m_pSkeletonAnim;
@@ -86,6 +87,14 @@ public class LobbyScene_CharacterUnit : MonoBehaviour
 			m_pNextPos = null;
 			m_iNowFloor = floorData.m_iNowFloor;
 			PlaceOnFloor(SLOT_X + slot * SLOT_GAP);
+		}
+		else if (m_pCharacterOwn.m_iExploreWaitType != 0)
+		{
+			// Back from an explore, it waits at the gate until it reports (ExploreReturnMove).
+			m_eMoveState = CharacterMoveState.Normal;
+			m_pNextPos = null;
+			m_iNowFloor = GATE_FLOOR;
+			PlaceOnFloor(ELEVATOR_X + 1f);
 		}
 		else
 		{

@@ -123,6 +123,8 @@ public class LobbyScene_Controller : MonoBehaviour
 		LobbyScene_CitizenInfoPanel citizenInfoPanel = m_pCitizenInfoPanel.GetComponent<LobbyScene_CitizenInfoPanel>();
 		citizenInfoPanel.m_pExploreBack.name = "ExploreBack";
 		citizenInfoPanel.m_pPrepareBuffGrid = citizenInfoPanel.m_pExploreBack.transform.Find("Grid").GetComponent<UIGrid>();
+		// The workshop's result screen shows only after an upgrade.
+		m_pWorkshopPanel.GetComponent<LobbyScene_WorkshopPanel>().m_pUpgradeResult.gameObject.SetActive(false);
 	}
 
 	void AddTab(Transform tab, int group, MonoBehaviour panel, string method)
@@ -183,13 +185,14 @@ public class LobbyScene_Controller : MonoBehaviour
 		}
 	}
 
-	// The lobby's per-second check.
+	// The lobby's per-second check; the top bar follows the goods (a sale's or a fuel's reply leaves it as it was).
 	void Update()
 	{
 		m_fSecondTimer += Time.deltaTime;
 		if (m_fSecondTimer >= 1f)
 		{
 			m_fSecondTimer = 0f;
+			SetGoodsUI();
 			LobbyRandomAdBoxCheck();
 		}
 	}

@@ -44,8 +44,10 @@ public class LoginScene_WebRequest : MonoBehaviour
 		WebServer.Instance.StartWebRequest("user/login", data, true, WebServer.RequestData.Type.Play);
 	}
 
+	// Logged in: the maintenance popup's step is over, so closing a later LiveOps popup does not quit the game.
 	public void LoginComplete()
 	{
+		AdbrixManager.Instance.Init();
 		AutoFade.LoadLevel("LobbyScene");
 	}
 

@@ -140,6 +140,36 @@ public class WebServer : MonoBehaviour
 		floorData.m_iLevel = int.Parse(floor["level"].GetValue().ToString());
 	}
 
+	// The selected citizen takes the request's slot (a waiting one comes inside), its task started when the server says.
+	private static void SetSlot(JsonObjectCollection data, Dictionary<string, object> request)
+	{
+		CharacterManager.CharacterOwn own = Scene<LobbyScene_Controller>().m_pSelectCharacter;
+		if (PlayerManager.GetInst().m_lWaitCharacterList.Remove(own))
+		{
+			PlayerManager.GetInst().m_lCharacterList.Add(own);
+		}
+		RoomManager.GetInst().RemoveCitizenFromRoom(own);
+		own.m_iSlotStartTime = int.Parse(((JsonObjectCollection)data["character"])["shelterRoomTaskStartTs"].GetValue().ToString());
+		RoomManager.GetInst().GetRoomFloorData((int)request["id"]).m_dWorkSlotList[(int)request["slot"]] = own;
+	}
+
+	// The selected citizen leaves its slot; a mutant leaves the cure room for the waiting list.
+	private static void LeaveSlot()
+	{
+		CharacterManager.CharacterOwn own = Scene<LobbyScene_Controller>().m_pSelectCharacter;
+		RoomManager.GetInst().RemoveCitizenFromRoom(own);
+		if (own.m_pData.m_iGrade == 1 && PlayerManager.GetInst().m_lCharacterList.Remove(own))
+		{
+			PlayerManager.GetInst().m_lWaitCharacterList.Add(own);
+		}
+	}
+
+	// The prepare buffs left (the reply's user.prepareBuffCntPerId).
+	private static void SetPrepareBuffs(JsonObjectCollection data)
+	{
+		BuffManager.GetInst().ParsePrepareBuff((JsonObjectCollection)((JsonObjectCollection)data["user"])["prepareBuffCntPerId"]);
+	}
+
 	private static void SetSales(JsonObjectCollection data)
 	{
 		foreach (JsonObjectCollection sale in (JsonArrayCollection)data["onceMarketSales"])
@@ -270,16 +300,17 @@ public class WebServer : MonoBehaviour
 		Add("shelterFloor/procCure", (d, r) => { CharacterManager.GetInst().ParseCureData(d, r); Lobby.CureMutationComplete((bool)r["isDirect"]); }, (f, r) => Lobby.CureMutationFail(f));
 		Add("shelterFloor/procCureOkAndExit", (d, r) => { CharacterManager.GetInst().ParseCitizenChanageData(d, r); Lobby.ChangeMutationComplete((bool)r["isDirect"]); }, (f, r) => Lobby.ChangeMutationFail(f));
 		Add("shelterFloor/procExpUp", (d, r) => { CharacterManager.GetInst().ParseUpdateExp(d, r); Lobby.UpdateExpComplete(r); }, (f, r) => Lobby.UpdateExpFail(f));
-		Add("shelterFloor/exit", (d, r) => Lobby.RoomSlotExitComplete((bool)r["isDirect"]), (f, r) => Lobby.RoomSlotExitFail(f));
-		Add("shelterFloor/entry", (d, r) => Lobby.RoomSlotEntryComplete((bool)r["isSelectSlot"]), (f, r) => Lobby.RoomSlotEntryFail(f));
+		Add("shelterFloor/exit", (d, r) => { LeaveSlot(); Lobby.RoomSlotExitComplete((bool)r["isDirect"]); }, (f, r) => Lobby.RoomSlotExitFail(f));
+		Add("shelterFloor/entry", (d, r) => { SetSlot(d, r); Lobby.RoomSlotEntryComplete((bool)r["isSelectSlot"]); }, (f, r) => Lobby.RoomSlotEntryFail(f));
 		Add("shelterFloor/upgrade", (d, r) => { SetFloor(d); Lobby.UpgradeFloorComplete(r); }, (f, r) => Lobby.UpgradeFloorFail(f));
 		Add("shelterFloor/unlock", (d, r) => { SetFloor(d); Lobby.UnlockFloorComplete(r); }, (f, r) => Lobby.UnlockFloorFail(f));
-		Add("shelterFloor/repairGateHp", (d, r) => Lobby.RepairGateHpComplete(), null);
+		// The gate is repaired to its level's hp, as RepairGateReq counts it.
+		Add("shelterFloor/repairGateHp", (d, r) => { PlayerManager.GetInst().m_iGateHP = RoomManager.GetInst().GetRoomNowLevelData(Scene<LobbyScene_Controller>().m_pSelectRoom.m_pFloorData).m_iHp; Lobby.RepairGateHpComplete(); }, null);
 		Add("lobby/rewardRandomEvent", (d, r) => { CharacterManager.GetInst().ParseRandomEvent(d, r); Lobby.RandomEventComplete(); }, (f, r) => Lobby.RandomEventFail(f));
 
 		// explore
 		Add("explore/unlockMap", (d, r) => { MapManager.GetInst().ParseMapData((JsonArrayCollection)d["maps"]); Lobby.UnlockMapComplete(r); }, (f, r) => Lobby.UnlockMapFail(f));
-		Add("explore/start", (d, r) => { CharacterManager.GetInst().ParseExploreStart(d, r); Lobby.ExploreStartComplete(); }, (f, r) => Lobby.ExploreStartFail(f));
+		Add("explore/start", (d, r) => { SetPrepareBuffs(d); CharacterManager.GetInst().ParseExploreStart(d, r); Lobby.ExploreStartComplete(); }, (f, r) => Lobby.ExploreStartFail(f));
 		Add("explore/exit", (d, r) => { CharacterManager.GetInst().ParseExploreExit(d, r); Play.ExploreExitComplete(false); }, (f, r) => Play.ExploreExitFail(f));
 		Add("explore/resurrection", (d, r) => Play.ExploreResurrectionComplete(), (f, r) => Play.ExploreResurrectionFail(f));
 		Add("autoExplore/start", (d, r) => { SetAutoExplores(d); Lobby.AutoExploreStartComplete(r); }, (f, r) => Lobby.AutoExploreStartFail(f));
@@ -330,7 +361,7 @@ public class WebServer : MonoBehaviour
 			Lobby.RewardAdExploreEndComplete((int)r["adType"]);
 		}, (f, r) => Lobby.RewardAdFail(f));
 		Add("lobby/refreshRandomAdTs", (d, r) => { PlayerManager.GetInst().m_iLastLobbyRandomAdBoxTs = UserValue(d, "lastLobbyRandomAdTs"); Lobby.LobbyRandomAdReNewComplete(); }, (f, r) => Lobby.LobbyRandomAdReNewFail(f));
-		Add("lobby/rewardAdPick", (d, r) => { BuffManager.GetInst().ParsePrepareBuff((JsonObjectCollection)((JsonObjectCollection)d["user"])["prepareBuffCntPerId"]); Lobby.AdRewardPrepareBuffComplete(); }, (f, r) => Lobby.AdRewardPrepareBuffFail(f));
+		Add("lobby/rewardAdPick", (d, r) => { SetPrepareBuffs(d); Lobby.AdRewardPrepareBuffComplete(); }, (f, r) => Lobby.AdRewardPrepareBuffFail(f));
 		Add("lobby/rewardBanish", (d, r) => Lobby.BanishPointGachaComplete(), (f, r) => Lobby.BanishPointGachaFail(f));
 		Add("lobby/rewardTutorial", (d, r) =>
 		{
@@ -338,7 +369,7 @@ public class WebServer : MonoBehaviour
 			PlayerManager.GetInst().m_isGuideClear = UserValue(d, "tutorialReward") != 0;
 			Lobby.GetGuideMissionRewardComplete(r);
 		}, (f, r) => Lobby.GetGuideMissionRewardFail(f));
-		Add("lobby/rewardCollection", (d, r) => Lobby.GetCollectionRewardSuccess(r), (f, r) => Lobby.GetCollectionRewardFail(f));
+		Add("lobby/rewardCollection", (d, r) => { CollectionEventManager.Instance.ParseEventCount_Json((JsonArrayCollection)d["collectionReward"]); Lobby.GetCollectionRewardSuccess(r); }, (f, r) => Lobby.GetCollectionRewardFail(f));
 		Add("lobby/rewardAdCollection", (d, r) => Lobby.GetAdItemSuccess(), (f, r) => Lobby.GetADItemFail(f));
 		Add("lobby/rewardCharacter", (d, r) => { CollectionRewardManager.Instance.ParseEventOne((JsonObjectCollection)d["collectionCharacter"]); Lobby.GetCharacterRewardSuccess(); }, (f, r) => Lobby.GetCharacterRewardFail(f));
 		Add("lobby/rewardSetCharacter", (d, r) => { CollectionRewardManager.Instance.ParseEventOne((JsonObjectCollection)d["collectionCharacter"]); Lobby.GetSetCharacterRewardSuccess(); }, (f, r) => Lobby.GetSetCharacterRewardFail(f));

@@ -2,9 +2,12 @@
 // beside the program, served over HTTP on 127.0.0.1 (`dotnet run --project stubs/GameServer <port>`).
 // POST /<path> with {"sessId":..., "params":{...}}; the answer is {"result":0, "data":{...}} or {"result":failType}.
 // Each path answers with the fields the client reads, taken from the record and the request, and keeps in the
-// record what a later reply shows. What a buy or a reward gives comes from the game's tables (src/Resources/Table,
-// copied beside the program as Table/); no other game rules (level-ups, drops are not worked out). failType 1
-// where the record cannot answer (an unknown serial, an item not held, goods short).
+// record what a later reply shows. What a buy, a reward, a sale, a craft or an item's upgrade or decompose gives comes
+// from the game's tables (src/Resources/Table, copied beside the program as Table/), and so do the prices the tables
+// name (a citizen's level-up try, a wish cleared, a new look, a floor or map unlocked, an auto-explore's runs), a
+// banish's points and a challenge's stars; no other game rules (drops, production gold and costs the client works
+// out from its own state are not). failType 1 where the record cannot answer (an unknown serial, an item not held,
+// goods short).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -35,6 +38,14 @@ public class GameServer
 	private readonly JsonArray m_pCollectionThemas = Table("CollectionThema").AsArray();
 	private readonly JsonArray m_pMissions = Table("Mission").AsArray();
 	private readonly JsonArray m_pGuideSteps = Table("GuideStep").AsArray();
+	private readonly JsonArray m_pItems = Table("Item").AsArray();
+	private readonly JsonArray m_pItemGrades = Table("ItemGrade").AsArray();
+	private readonly JsonArray m_pItemGradeMaterials = Table("ItemGradeMaterial").AsArray();
+	private readonly JsonArray m_pItemRecipes = Table("ItemRecipe").AsArray();
+	private readonly JsonArray m_pMaps = Table("Map").AsArray();
+	private readonly long m_iItemLevelMax = long.Parse((string)Table("Const")["ITEM_LEVEL_MAX"]);
+	private readonly Random m_pRandom = new Random();
+	private static readonly string[] m_aEquipSlots = { "itemSuitId", "itemMaskId", "itemBotId" };
 
 	public static void Main(string[] args)
 	{
@@ -233,13 +244,81 @@ public class GameServer
 		return Obj("autoExplores", List("autoExplores"));
 	}
 
-	// No replacement item (the level a material gives is in the game's tables); an equipped item's wearer comes back.
-	private JsonObject Upgraded(JsonObject p)
+	// The ItemGrade row of an item serial (its last four digits are the Item row's id).
+	private JsonObject ItemGrade(long srl)
 	{
-		JsonObject data = Obj("changeUpgradeItemId", 0);
+		JsonObject item = Row(m_pItems, "m_iId", srl % 10000);
+		JsonNode grade = m_pItemGrades.FirstOrDefault(g => Num(g["m_iType"]) == Num(item["m_iType"]) && Num(g["m_iGrade"]) == Num(item["m_iGrade"]) && Num(g["m_iGradeLevel"]) == Num(item["m_iGradeLevel"]));
+		if (grade == null)
+			throw new FailReply(1);
+		return grade.AsObject();
+	}
+
+	// The item level curve (the client's ItemManager.GetNextExp) times one of the grade row's weights.
+	private long Curve(long srl, long level, string weight)
+	{
+		JsonObject item = Row(m_pItems, "m_iId", srl % 10000);
+		return (Num(item["m_iGrade"]) * level + Num(item["m_iGradeLevel"]) * level + level * (level + 1) / 2) * Num(ItemGrade(srl)[weight]);
+	}
+
+	// A serial holds the item's exp above its id (exp * 10000 + id); its level is the first whose exp is above that.
+	private long Level(long srl)
+	{
+		for (long level = 1; level <= m_iItemLevelMax; level++)
+		{
+			if (srl / 10000 < Curve(srl, level, "m_iExpWeight"))
+				return level;
+		}
+		return m_iItemLevelMax;
+	}
+
+	// A value of [[value, weight], ...] drawn by weight.
+	private long Draw(JsonNode rates)
+	{
+		if (rates == null)
+			throw new FailReply(1);
+		long roll = m_pRandom.Next((int)rates.AsArray().Sum(n => Num(n[1])));
+		foreach (JsonNode rate in rates.AsArray())
+		{
+			roll -= Num(rate[1]);
+			if (roll < 0)
+				return Num(rate[0]);
+		}
+		throw new FailReply(1);
+	}
+
+	// The upgraded serial takes the old one's place: on the request's character, or in the inventory.
+	private JsonObject Upgraded(JsonObject p, long srl)
+	{
+		long old = Num(p["upgradeItem"]);
+		JsonObject data = Obj("changeUpgradeItemId", srl);
 		if (p["characterSrl"] != null)
-			data["updateCharacter"] = Pick(Character(p["characterSrl"]), "rp");
+		{
+			JsonObject c = Character(p["characterSrl"]);
+			string slot = m_aEquipSlots[Num(Row(m_pItems, "m_iId", old % 10000)["m_iType"]) - 2];
+			if (Num(c[slot]) != old)
+				throw new FailReply(1);
+			c[slot] = srl;
+			data["updateCharacter"] = Pick(c, "rp");
+		}
+		else
+		{
+			AddItem(0, old, -1);
+			AddItem(0, srl, 1);
+		}
 		return data;
+	}
+
+	// Takes the request's [srl, cnt] pairs from the inventory (or what its character carries) for their grade's price.
+	private JsonObject Sell(JsonObject p, string goods, string price)
+	{
+		long characterSrl = p["characterSrl"] == null ? 0 : Num(p["characterSrl"]);
+		foreach (JsonNode pair in p["items"].AsArray())
+		{
+			AddItem(characterSrl, Num(pair[0]), -Num(pair[1]));
+			Add(User, goods, Num(ItemGrade(Num(pair[0]))[price]) * Num(pair[1]));
+		}
+		return Obj();
 	}
 
 	// Adds count (a negative count uses them) of a prepare buff.
@@ -252,6 +331,26 @@ public class GameServer
 		if (held + count < 0)
 			throw new FailReply(1);
 		buffs[id.ToString()] = held + count;
+	}
+
+	private static long Const(string key)
+	{
+		return long.Parse((string)Table("Const")[key]);
+	}
+
+	// The table row of a character's wish.
+	private static JsonObject Desire(JsonObject c)
+	{
+		return Row(Table("HappinessDesire").AsArray(), "m_iId", Num(c["desireId"]));
+	}
+
+	// The banish points a character gives: its rarity's and its four abilities' (as the client's GetCharacterBanishPoint).
+	private static long BanishPoint(JsonObject c)
+	{
+		long point = Num(Row(Table("CitizenRareType").AsArray(), "m_iRareType", Num(c["rareType"]))["m_iBanishPoint"]);
+		foreach (string ability in new[] { "Con", "Dex", "Str", "Luck" })
+			point += Num(Row(Table("Ability" + ability).AsArray(), "m_iValue", Num(c[ability.ToLower()]))["m_iBanishPoint"]);
+		return point;
 	}
 
 	private void Pay(string goods, long price)
@@ -341,7 +440,6 @@ public class GameServer
 	private void AddRoutes()
 	{
 		Dictionary<string, Func<JsonObject, JsonObject>> r = m_dicRoutes;
-		string[] equipSlots = { "itemSuitId", "itemMaskId", "itemBotId" };
 
 		r["user/getAssetBundleVer"] = p => Obj("clientVer", 1, "assetBundleVer", 1, "minClientVer", 1, "minAssetBundleVer", 1);
 		r["user/login"] = p =>
@@ -358,6 +456,8 @@ public class GameServer
 			data.Remove("newCharacter");
 			data.Remove("adBoxRewards");
 			data.Remove("banishBox");
+			data.Remove("rival");
+			data.Remove("promoCodes");
 			data["serverTime"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 			data["sessId"] = Guid.NewGuid().ToString("N");
 			return data;
@@ -401,13 +501,22 @@ public class GameServer
 				throw new FailReply(1);
 			return Obj("nickName", User["name"]);
 		};
-		r["event/promoUwOpenWithChemi"] = p => throw new FailReply(1);
+		// A code the record lists is taken once; its reward is sent to the mailbox.
+		r["event/promoUwOpenWithChemi"] = p =>
+		{
+			JsonNode promo = List("promoCodes").FirstOrDefault(n => (string)n["code"] == (string)p["userCode"]);
+			if (promo == null)
+				throw new FailReply(1);
+			List("promoCodes").Remove(promo);
+			List("posts").Add(Obj("srl", List("posts").Select(n => Num(n["srl"])).DefaultIfEmpty(0).Max() + 1, "storageType", 1, "sendUserName", "", "memo", "", "ref", null, "reward", promo["reward"]));
+			return Obj();
+		};
 
 		// characters
 		r["character/equipItem"] = p =>
 		{
 			JsonObject c = Character(p["srl"]);
-			string slot = equipSlots[Num(p["itemType"]) - 2];
+			string slot = m_aEquipSlots[Num(p["itemType"]) - 2];
 			long old = Num(c[slot]), itemId = Num(p["itemId"]);
 			if (itemId != 0)
 				AddItem(0, itemId, -1);
@@ -419,13 +528,24 @@ public class GameServer
 		};
 		r["character/desireIncrs"] = p =>
 		{
+			// A wish counted up to its row's goal is met and goes.
 			foreach (KeyValuePair<string, JsonNode> pair in p["desireCntPerSrl"].AsObject())
-				Character(long.Parse(pair.Key))["desireCnt"] = Num(pair.Value);
+			{
+				JsonObject c = Character(long.Parse(pair.Key));
+				c["desireCnt"] = Num(pair.Value);
+				if (Num(c["desireId"]) != 0 && Num(pair.Value) >= Num(Desire(c)["m_iDesireRef"]))
+				{
+					c["desireId"] = 0;
+					c["desireCnt"] = 0;
+				}
+			}
 			return Obj();
 		};
 		r["character/desireReset"] = p =>
 		{
 			JsonObject c = Character(p["srl"]);
+			if (Num(c["desireId"]) != 0)
+				Pay("ruby", Num(Desire(c)["m_iAccelRuby"]));
 			c["desireId"] = 0;
 			c["desireCnt"] = 0;
 			return Obj();
@@ -438,6 +558,9 @@ public class GameServer
 		r["character/skinChange"] = p =>
 		{
 			JsonObject c = Character(p["characterSrl"]);
+			// Without an ad the change costs its CUSTOMIZE_PRICE rubies (skin 4 the new skin's).
+			if (Num(p["ad"]) == 0)
+				Pay("ruby", Const(p["hairId"] != null ? "CUSTOMIZE_PRICE_HAIR" : p["sexType"] != null ? "CUSTOMIZE_PRICE_GENDER" : Num(p["skinColorId"]) == 4 ? "CUSTOMIZE_PRICE_NEW_SKIN" : "CUSTOMIZE_PRICE_SKIN"));
 			foreach (string key in new[] { "hairId", "skinColorId", "sexType" })
 			{
 				if (p[key] != null)
@@ -453,7 +576,10 @@ public class GameServer
 		r["character/remove"] = p =>
 		{
 			foreach (JsonNode srl in p["srls"].AsArray())
+			{
+				Add(User, "banishPoint", BanishPoint(Character(srl)));
 				List("characters").Remove(Character(srl));
+			}
 			return Obj();
 		};
 		r["character/cureRp"] = p =>
@@ -462,7 +588,19 @@ public class GameServer
 			return Obj();
 		};
 		r["character/cureAllRp"] = p => Obj();
-		r["character/lvUpByGold"] = p => Obj("exp", Character(p["characterSrl"])["exp"]);
+		r["character/lvUpByGold"] = p =>
+		{
+			// A try costs the level's gold and succeeds at the rate the client shows (basic + fails x plus): the exp
+			// reaches the next level.
+			JsonObject c = Character(p["characterSrl"]);
+			JsonObject level = Table("CitizenLevel").AsArray().Select(n => n.AsObject()).FirstOrDefault(n => Num(n["m_iNextExp"]) > Num(c["exp"]));
+			if (level == null)
+				throw new FailReply(1);
+			Pay("gold", Num(level["m_iLevelUpGold"]));
+			if (m_pRandom.Next(100) < Const("LEVEL_UP_BASIC_RATE") + Num(p["failCount"]) * Const("LEVEL_UP_PLUS_RATE"))
+				c["exp"] = Num(level["m_iNextExp"]);
+			return Obj("exp", c["exp"]);
+		};
 		r["character/reportExplore"] = p =>
 		{
 			long srl = Num(p["srl"]);
@@ -482,26 +620,52 @@ public class GameServer
 		// items
 		r["item/decompose"] = p =>
 		{
+			// How many items come out, and which, are drawn by the Item row's rates.
+			JsonObject item = Row(m_pItems, "m_iId", Num(p["id"]) % 10000);
 			AddItem(0, Num(p["id"]), -1);
-			return Obj("pickItemIds", new JsonArray());
+			JsonArray picks = new JsonArray();
+			for (long count = Draw(item["m_aDecomposeCountRate"]); count > 0; count--)
+			{
+				long pick = Draw(item["m_aDecomposeItemRate"]);
+				AddItem(0, pick, 1);
+				picks.Add(pick);
+			}
+			return Obj("pickItemIds", picks);
 		};
-		r["item/sells"] = r["lobby/createFuels"] = p =>
-		{
-			long characterSrl = p["characterSrl"] == null ? 0 : Num(p["characterSrl"]);
-			foreach (JsonNode pair in p["items"].AsArray())
-				AddItem(characterSrl, Num(pair[0]), -Num(pair[1]));
-			return Obj();
-		};
+		r["item/sells"] = p => Sell(p, "gold", "m_iSellGold");
+		r["lobby/createFuels"] = p => Sell(p, "fuel", "m_iSellFuel");
 		r["lobby/levelupItem"] = p =>
 		{
+			// The materials' exp and gold (the level curve times the grade row's weights); the exp stops at the top of
+			// the target's band of ten levels, where the grade-up takes over.
+			long target = Num(p["upgradeItem"]), exp = target / 10000, gold = 0;
 			foreach (JsonNode pair in p["materialItems"].AsArray())
-				AddItem(0, Num(pair[0]), -Num(pair[1]));
-			return Upgraded(p);
+			{
+				long material = Num(pair[0]);
+				AddItem(0, material, -Num(pair[1]));
+				exp += Curve(material, Level(material), "m_iMaterialExpWeight");
+				gold += Curve(material, Level(material), "m_iGoldWeight");
+			}
+			Pay("gold", gold);
+			long top = Math.Min((Level(target) - 1) / 10 * 10 + 10, m_iItemLevelMax);
+			return Upgraded(p, Math.Min(exp, Curve(target, top - 1, "m_iExpWeight")) * 10000 + target % 10000);
 		};
 		r["lobby/upgradeItem"] = p =>
 		{
-			JsonObject data = Upgraded(p);
-			data["upgradeSuccess"] = 0;
+			// The ItemGradeMaterial row of the item's level: its kits and gold are taken, and by its percent the item
+			// goes up to the first exp of the next level.
+			long target = Num(p["upgradeItem"]), level = Level(target);
+			long materialId = Num(Row(m_pItems, "m_iId", target % 10000)["m_iGradesMaterialId"]);
+			JsonNode row = m_pItemGradeMaterials.FirstOrDefault(n => Num(n["m_iId"]) == materialId && Num(n["m_iITemLevel"]) == level);
+			if (row == null)
+				throw new FailReply(1);
+			foreach (JsonNode kit in row["m_aNeedKitCount"].AsArray())
+				AddItem(0, Num(kit[0]), -Num(kit[1]));
+			Pay("gold", Num(row["m_iNeedGold"]));
+			if (m_pRandom.Next(100) >= Num(row["m_iUpgradePer"]))
+				return Obj("changeUpgradeItemId", 0, "upgradeSuccess", 0);
+			JsonObject data = Upgraded(p, Curve(target, level, "m_iExpWeight") * 10000 + target % 10000);
+			data["upgradeSuccess"] = 1;
 			return data;
 		};
 		r["lobby/upgradeInventory"] = p =>
@@ -519,6 +683,11 @@ public class GameServer
 		r["shelterFloor/procFactorySetItemRecipe"] = p =>
 		{
 			JsonObject c = Character(p["characterSrl"]);
+			// The recipe's materials and gold are taken at the start; its product comes at the end.
+			JsonObject recipe = Row(m_pItemRecipes, "m_iId", Num(p["itemRecipeId"]));
+			foreach (JsonNode need in recipe["m_aNeedItems"].AsArray())
+				AddItem(0, Num(need[0]), -Num(need[1]));
+			Pay("gold", Num(recipe["m_iNeedGold"]));
 			c["itemRecipeId"] = Num(p["itemRecipeId"]);
 			c["shelterRoomTaskStartTs"] = Now();
 			return Obj("character", Pick(c, "shelterRoomTaskStartTs", "itemRecipeId"));
@@ -526,6 +695,7 @@ public class GameServer
 		r["shelterFloor/procFactoryCreateItem"] = p =>
 		{
 			JsonObject c = Character(p["characterSrl"]);
+			AddItem(0, Num(Row(m_pItemRecipes, "m_iId", Num(p["itemRecipeId"]))["m_iProductItemId"]), 1);
 			c["itemRecipeId"] = 0;
 			c["shelterRoomTaskStartTs"] = Now();
 			return Obj("character", Pick(c, "shelterRoomTaskStartTs"));
@@ -561,11 +731,13 @@ public class GameServer
 			c["shelterFloorId"] = Num(p["id"]);
 			c["shelterRoomSlot"] = Num(p["slot"]);
 			c["shelterRoomTaskStartTs"] = Now();
-			return Obj();
+			return Obj("character", Pick(c, "shelterRoomTaskStartTs"));
 		};
 		r["shelterFloor/exit"] = p =>
 		{
+			// A mutant out of the cure room waits outside again.
 			JsonObject c = Character(p["characterSrl"]);
+			c["isInside"] = Num(c["grade"]) != 1;
 			c["shelterFloorId"] = 0;
 			c["shelterRoomSlot"] = 0;
 			return Obj();
@@ -580,7 +752,10 @@ public class GameServer
 		{
 			JsonObject floor = Find("shelterFloors", "id", Num(p["id"]));
 			if (floor == null)
+			{
+				Pay("gold", Num(Row(Table("RoomFloor").AsArray(), "m_iId", Num(p["id"]))["m_iUnlockGold"]));
 				List("shelterFloors").Add(floor = Obj("id", Num(p["id"]), "level", 1));
+			}
 			return Obj("shelterFloor", floor);
 		};
 		r["shelterFloor/repairGateHp"] = p => Obj();
@@ -595,7 +770,10 @@ public class GameServer
 		{
 			JsonObject map = Find("maps", "mapId", Num(p["mapId"]));
 			if (map == null)
+			{
+				Pay("gold", Num(Row(m_pMaps, "m_iId", Num(p["mapId"]))["m_iUnlockGold"]));
 				List("maps").Add(map = Obj("mapId", Num(p["mapId"]), "isClear", false, "challengeTime", 0, "star", 0));
+			}
 			return Obj("maps", new JsonArray(map.DeepClone()));
 		};
 		r["explore/start"] = p =>
@@ -637,11 +815,26 @@ public class GameServer
 			JsonObject map = Find("maps", "mapId", Num(c["lastExploreMapId"]));
 			if (map == null)
 				List("maps").Add(map = Obj("mapId", Num(c["lastExploreMapId"]), "isClear", false, "challengeTime", 0, "star", 0));
+			// A first clear gives the map's clear package (its Map row's m_iBossClearPackageId), if it has one.
+			JsonNode package = Row(m_pMaps, "m_iId", Num(map["mapId"]))["m_iBossClearPackageId"];
+			JsonArray clearRewards = null;
+			if (p["isClear"] != null && (bool)p["isClear"] && !(bool)map["isClear"] && package != null)
+				Give(clearRewards = new JsonArray(), 4, Num(package), 1);
 			if (p["isClear"] != null && (bool)p["isClear"])
 				map["isClear"] = true;
-			if (p["challengeTime"] != null)
+			// A challenge cleared: the best time is kept, with a star for each of the map's record times it is within.
+			if (p["challengeTime"] != null && (Num(map["star"]) == 0 || Num(p["challengeTime"]) < Num(map["challengeTime"])))
+			{
 				map["challengeTime"] = Num(p["challengeTime"]);
-			return Obj("character", Pick(c, "hp", "rp"), "onPickupCharacters", rescued, "maps", map);
+				map["star"] = Row(m_pMaps, "m_iId", Num(map["mapId"]))["m_aChallengeRecordData"].AsArray().Count(n => Num(p["challengeTime"]) <= Num(n));
+			}
+			JsonObject data = Obj("character", Pick(c, "hp", "rp"), "onPickupCharacters", rescued, "maps", map);
+			if (clearRewards != null)
+			{
+				data["clearRewards"] = clearRewards;
+				data["clearRewardsPackageId"] = Num(package);
+			}
+			return data;
 		};
 		r["explore/resurrection"] = p =>
 		{
@@ -651,6 +844,11 @@ public class GameServer
 		r["autoExplore/start"] = p =>
 		{
 			JsonObject c = Character(p["characterSrl"]);
+			// The theme's fuel and gold a run, for the runs the explorer's hp and rp last (as the citizen info counts).
+			JsonObject thema = Row(Table("Thema").AsArray(), "m_iId", Num(p["themaId"]));
+			long runs = (Num(c["hp"]) + Num(c["rp"]) + Num(thema["m_iAEDamageValue"]) - 1) / Num(thema["m_iAEDamageValue"]);
+			Pay("fuel", Num(thema["m_iAEFuel"]) * runs);
+			Pay("gold", Num(thema["m_iAEGold"]) * runs);
 			c["shelterFloorId"] = 0;
 			c["shelterRoomSlot"] = 0;
 			JsonObject autoExplore = Find("autoExplores", "characterSrl", Num(p["characterSrl"]));
@@ -663,7 +861,17 @@ public class GameServer
 		r["autoExplore/check"] = p => Obj("autoExplores", List("autoExplores"));
 		r["autoExplore/return"] = r["autoExplore/reExplore"] = r["autoExplore/resurrection"] = p => AutoExplore(p, false);
 		r["autoExplore/end"] = r["autoExplore/fastReturn"] = r["autoExplore/giveup"] = p => AutoExplore(p, true);
-		r["infinityExplore/getInfinityRank"] = p => Obj();
+		r["infinityExplore/getInfinityRank"] = p =>
+		{
+			// The player's floor: the first on the first visit, the next one once its top floor is cleared. Only this
+			// player is ranked.
+			JsonObject map = List("maps").Select(n => n.AsObject()).Where(n => Num(n["mapId"]) > 1000).OrderBy(n => Num(n["mapId"])).LastOrDefault();
+			long next = map == null ? 1001 : (bool)map["isClear"] ? Num(Row(m_pMaps, "m_iId", Num(map["mapId"]))["m_iNextId"]) : 0;
+			if (next != 0)
+				List("maps").Add(map = Obj("mapId", next, "isClear", false, "challengeTime", 0, "star", 0));
+			JsonObject rank = Obj("userSrl", User["srl"], "mapId", map["mapId"], "name", User["name"], "countryCode", User["countryCode"] == null ? 0 : Num(User["countryCode"]));
+			return Obj("maps", map, "rankTable", new JsonArray(Obj("mapId", map["mapId"])), "top5Ranks", new JsonArray(rank), "myRank", rank);
+		};
 		// Only this player's record is here, so no other player has cleared a floor.
 		r["infinityExplore/getHighFloorPlayer"] = p => throw new FailReply(2);
 		r["occupation/captureStart"] = p => Obj();
@@ -730,7 +938,18 @@ public class GameServer
 			Pay("banishPoint", Num(m_pRecord["banishBox"]["price"]));
 			return Obj("rewards", Give(m_pRecord["banishBox"]["rewards"]));
 		};
-		r["lobby/rewardCollection"] = p => Obj("rewards", new JsonArray());
+		// A collection event of the record, its items all held: its reward each time, counted.
+		r["lobby/rewardCollection"] = p =>
+		{
+			JsonObject ev = Find("collectionEvent", "srl", Num(p["eventSrl"]));
+			if (ev == null || ev["needItems"].AsArray().Any(need => List("items").Where(n => Num(n["characterSrl"]) == 0 && Num(n["itemId"]) == Num(need["id"])).Sum(n => Num(n["cnt"])) < Num(need["count"])))
+				throw new FailReply(1);
+			JsonObject count = Find("collectionReward", "eventSrl", Num(p["eventSrl"]));
+			if (count == null)
+				List("collectionReward").Add(count = Obj("eventSrl", Num(p["eventSrl"]), "count", 0));
+			Add(count, "count", 1);
+			return Obj("collectionReward", List("collectionReward"), "rewards", Give(new JsonArray(ev["reward"].DeepClone())));
+		};
 		// An ad item of a collection event: one of the item.
 		r["lobby/rewardAdCollection"] = p =>
 		{
@@ -800,8 +1019,8 @@ public class GameServer
 			return Swap("missions", p["completeIds"], p["openIds"]);
 		};
 
-		// PvP: no other player is here to be matched.
-		r["pvp/match"] = p => Obj("matched", null);
+		// PvP: the record's rival is the one match; no battle is fought here.
+		r["pvp/match"] = p => Obj("matched", m_pRecord["rival"]);
 		r["pvp/battleStart"] = r["pvp/battleEnd"] = p => throw new FailReply(1);
 		r["pvp/getWeeklyRank"] = p =>
 		{

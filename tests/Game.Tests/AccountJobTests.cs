@@ -1,0 +1,394 @@
+using System.Collections.Generic;
+using System.Reflection;
+using IgaworksUnityAOS;
+using UnityEngine;
+using Xunit;
+
+// The account, settings, mailbox, tutorial and analytics jobs, from a lobby logged in against the server stand-in.
+public class AccountJobTests
+{
+	private static LobbyScene_Controller Lobby()
+	{
+		return GameObject.Find("SceneController").GetComponent<LobbyScene_Controller>();
+	}
+
+	private static string Text(string key, string arg = "")
+	{
+		return LanguageManager.GetInst().GetText(key, arg, string.Empty, string.Empty);
+	}
+
+	private static string OkText()
+	{
+		return Lobby().m_pFeedBackPanel.transform.Find("OkBack/Label").GetComponent<UILabel>().text;
+	}
+
+	private static UI_OkCancel OkCancel()
+	{
+		return Lobby().m_pFeedBackPanel.transform.Find("OkCancelBack").GetComponent<UI_OkCancel>();
+	}
+
+	private static string OkCancelText()
+	{
+		return OkCancel().transform.Find("Label").GetComponent<UILabel>().text;
+	}
+
+	// Opens the mailbox (post/gets) and gives its rows.
+	private static Transform OpenMailbox()
+	{
+		Lobby().m_pStorageListPanel.SetActive(false);
+		Lobby().m_pLobbyWebRequest.StorageGet();
+		TestServer.StepUntil(() => Lobby().m_pStorageListPanel.activeSelf);
+		return Lobby().m_pStorageListPanel.transform.Find("Grid");
+	}
+
+	private static object Field(object target, string name)
+	{
+		return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+	}
+
+	// A language without a text file of its own reloads the lobby in it, showing the English texts.
+	[Fact]
+	public void LanguageButtonReloadsTheLobbyInThatLanguage()
+	{
+		GameServer server = TestServer.Login();
+		try
+		{
+			LobbyScene_Controller lobby = Lobby();
+			LobbyScene_LanguagePanel panel = lobby.m_pSettingPanel.transform.Find("LanguagePanel").GetComponent<LobbyScene_LanguagePanel>();
+			panel.OpenPanel();
+			panel.GermanBtn();
+			TestServer.StepUntil(() => Lobby() != lobby);
+			Engine.Frame();
+
+			Assert.Equal("German", PlayerPrefs.GetString("localLanguage", ""));
+			Assert.Equal(LanguageManager.GetInst().m_dEnglish["MESSAGE"], Text("MESSAGE"));
+			Assert.Equal(PlayerManager.GetInst().GetGold().ToString(), Lobby().m_pBasicPanel.transform.Find("Goods/GoldLabel").GetComponent<UILabel>().text);
+			Assert.Empty(Engine.Errors);
+		}
+		finally
+		{
+			LanguageManager.GetInst().SetBaseLanguage("English");
+			server.Stop();
+		}
+	}
+
+	[Fact]
+	public void PickedFlagBecomesTheNation()
+	{
+		GameServer server = TestServer.Login();
+		try
+		{
+			LobbyScene_FlagSelectPanel panel = Lobby().m_pNationSelectPanel.GetComponent<LobbyScene_FlagSelectPanel>();
+			panel.OpenPanel();
+			Transform grid = panel.m_pFlagGrid.transform;
+			Assert.Equal(243, grid.childCount);
+
+			grid.GetChild(82).GetComponent<LobbyScene_FlagContent>().OnClick();
+			TestServer.StepUntil(() => PlayerManager.GetInst().m_iNationCode == 82);
+			Assert.Equal("82", panel.transform.Find("NowNation").GetComponent<UISprite>().spriteName);
+			Assert.True(grid.GetChild(82).Find("Sprite").gameObject.activeSelf);
+			Assert.False(grid.GetChild(81).Find("Sprite").gameObject.activeSelf);
+			Assert.Empty(Engine.Errors);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// A bad ID is refused before any request; a good one is saved, and logging in with it asks first, then logs in anew.
+	[Fact]
+	public void MappedIdIsSavedAndLogsIn()
+	{
+		GameServer server = TestServer.Login();
+		try
+		{
+			LobbyScene_MappingRegistPanel regist = Lobby().m_pMappingRegistPanel.GetComponent<LobbyScene_MappingRegistPanel>();
+			regist.OpenPanel();
+			regist.m_pIdInput.value = "ab";
+			regist.m_pPw1Input.value = regist.m_pPw2Input.value = "secret1";
+			regist.OkBtn();
+			Assert.Equal(Text("MAPPING_REGIST_ERROR"), OkText());
+			Assert.Equal("", regist.m_pPw1Input.value);
+
+			regist.m_pIdInput.value = "player1";
+			regist.m_pPw1Input.value = regist.m_pPw2Input.value = "secret1";
+			regist.OkBtn();
+			TestServer.StepUntil(() => !regist.gameObject.activeSelf);
+			Assert.Equal(Text("MAPPING_REGIST_SUCCESS"), OkText());
+			Assert.True(Lobby().m_pSettingPanel.activeSelf);
+
+			LobbyScene_MappingLoginPanel login = Lobby().m_pSettingPanel.transform.Find("MappingLoginPanel").GetComponent<LobbyScene_MappingLoginPanel>();
+			login.OpenPanel();
+			login.m_pIdInput.value = "player1";
+			login.m_pPwInput.value = "secret2";
+			login.OkBtn();
+			string wrong = "user/findAccount\n" + Text("USER_MAPPING_GET_ACCOUNT_1");
+			TestServer.StepUntil(() => OkText() == wrong);
+			Assert.Equal(wrong, OkText());
+
+			login.m_pPwInput.value = "secret1";
+			login.OkBtn();
+			TestServer.StepUntil(() => OkCancelText() != "");
+			Assert.Equal(Text("MAPPING_GET_SUCCESS", "Player"), OkCancelText());
+
+			OkCancel().OkBtn();
+			TestServer.StepUntil(() => Engine.ActiveScene == "LoginScene");
+			TestServer.StepUntil(() => Engine.ActiveScene == "LobbyScene");
+			Assert.Equal("LobbyScene", Engine.ActiveScene);
+			Assert.Empty(Engine.Errors);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// Sign-in never succeeds here, so nothing calls these with a Google id: an unlinked id is offered the link (whose OK
+	// has no signed-in id to send); linked, the id is saved for the next start and its account's name offered.
+	[Fact]
+	public void GoogleIdIsOfferedTheLinkThenItsAccount()
+	{
+		GameServer server = TestServer.Login();
+		try
+		{
+			LobbyScene_WebRequest web = Lobby().m_pLobbyWebRequest;
+			web.GetUser(1, "google-1");
+			TestServer.StepUntil(() => OkCancelText() != "");
+			Assert.Equal(Text("MAPPING_START"), OkCancelText());
+			OkCancel().OkBtn();
+
+			web.UpdateChannel(1, "google-1");
+			TestServer.StepUntil(() => Lobby().m_pSettingPanel.activeSelf);
+			Assert.Equal(Text("MAPPING_SUCCESS"), OkText());
+			Assert.Equal("GOOGLE", PlayerPrefs.GetString("LoginType", ""));
+			Assert.Equal("", PlayerPrefs.GetString("GuestLoginID", "x"));
+
+			web.GetUser(1, "google-1");
+			TestServer.StepUntil(() => OkCancelText() == Text("MAPPING_ALLREADY", "Player"));
+			Assert.Equal(Text("MAPPING_ALLREADY", "Player"), OkCancelText());
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// The account goes: the login prefs are cleared and the next login starts a new player.
+	[Fact]
+	public void DropOutStartsANewAccount()
+	{
+		GameServer server = TestServer.Login();
+		try
+		{
+			Lobby().m_pLobbyWebRequest.SetNationCode(7);
+			TestServer.StepUntil(() => PlayerManager.GetInst().m_iNationCode == 7);
+
+			Lobby().m_pLobbyWebRequest.DropOut();
+			TestServer.StepUntil(() => Engine.ActiveScene == "LoginScene");
+			Assert.Equal("", PlayerPrefs.GetString("LoginType", "x"));
+			TestServer.StepUntil(() => Engine.ActiveScene == "LobbyScene");
+			Assert.Equal(-1, PlayerManager.GetInst().m_iNationCode);
+			Assert.Equal("GUEST", PlayerPrefs.GetString("LoginType", ""));
+			Assert.Empty(Engine.Errors);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// An unknown code is refused; a good one closes the input and its reward comes to the mailbox, once.
+	[Fact]
+	public void PromoCodeSendsItsRewardToTheMailboxOnce()
+	{
+		GameServer server = TestServer.Login();
+		try
+		{
+			LobbyScene_WebRequest web = Lobby().m_pLobbyWebRequest;
+			Lobby().m_pPromoCodeInputPanel.SetActive(true);
+			web.PromoWithChemi("NOPE");
+			TestServer.StepUntil(() => OkText() == Text("PROMO_ERROR_1"));
+			Assert.True(Lobby().m_pPromoCodeInputPanel.activeSelf);
+
+			web.PromoWithChemi("CHEMI01");
+			TestServer.StepUntil(() => !Lobby().m_pPromoCodeInputPanel.activeSelf);
+			Assert.Equal(Text("CHEMI_PROMO_COMPLETE"), OkText());
+			Assert.Equal(3, OpenMailbox().childCount);
+
+			web.PromoWithChemi("CHEMI01");
+			TestServer.StepUntil(() => OkText() == Text("PROMO_ERROR_1"));
+			Assert.Equal(Text("PROMO_ERROR_1"), OkText());
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// A deep link opens its market tab, closing the daily reward panel, but not before the tutorial is over; closing a
+	// LiveOps popup in the lobby does not quit as the maintenance popup at login does.
+	[Fact]
+	public void DeepLinkOpensItsMarketTabAfterTheTutorial()
+	{
+		GameServer server = TestServer.Login();
+		try
+		{
+			LobbyScene_Controller lobby = Lobby();
+			PlayerManager.GetInst().m_isClearTutorial = false;
+			IgaworksUnityPluginAOS.OnReceiveDeeplinkData("{\"type\":5}");
+			Assert.Null(lobby.m_pMarketPanel);
+
+			PlayerManager.GetInst().m_isClearTutorial = true;
+			lobby.m_pDailyRewardPanel.SetActive(true);
+			IgaworksUnityPluginAOS.OnReceiveDeeplinkData("{\"type\":5}");
+			Engine.Frame();
+			Assert.False(lobby.m_pDailyRewardPanel.activeSelf);
+			Assert.Equal(LobbyScene_MarketPanel.PanelTap.Ruby, Field(lobby.m_pMarketPanel.GetComponent<LobbyScene_MarketPanel>(), "m_ePanelTap"));
+
+			IgaworksUnityPluginAOS.OnLiveOpsCancelPopupBtnClick();
+			Assert.False(Engine.QuitRequested);
+			Assert.Empty(Engine.Errors);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// A post's reward is taken (post/reward) and the post goes; a deleted one goes when the mailbox closes (post/removes).
+	[Fact]
+	public void MailboxRewardIsTakenAndDeletedPostsGo()
+	{
+		GameServer server = TestServer.Login();
+		try
+		{
+			Transform grid = OpenMailbox();
+			Assert.Equal(2, grid.childCount);
+			Transform welcome = grid.GetChild(0);
+			Assert.Equal("[ " + Text("MESSAGE") + " ]", welcome.Find("Title").GetComponent<UILabel>().text);
+			Assert.Equal(Text("GET"), welcome.Find("OkBtn/Label").GetComponent<UILabel>().text);
+
+			welcome.GetComponent<LobbyScene_StorageContent>().OkBtn();
+			TestServer.StepUntil(() => Lobby().m_pRewardResultPanel.activeSelf);
+			Assert.Equal(5500, PlayerManager.GetInst().GetGold());
+			Assert.False(Lobby().m_pStorageListPanel.activeSelf);
+
+			grid = OpenMailbox();
+			Assert.Equal(1, grid.childCount);
+			grid.GetChild(0).GetComponent<LobbyScene_StorageContent>().DeleteBtn();
+			Assert.Equal(0, grid.childCount);
+			Lobby().StorageListCloseBtn();
+			TestServer.StepUntil(() => !Lobby().m_pStorageListPanel.activeSelf);
+			Assert.Equal(0, OpenMailbox().childCount);
+			Assert.Empty(Engine.Errors);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// The day's reward comes as a daily post and opens the daily reward view; the day cards check the days taken, today's
+	// with its animation.
+	[Fact]
+	public void DailyRewardComesByMailAndItsDayIsChecked()
+	{
+		GameServer server = TestServer.Login();
+		try
+		{
+			Transform daily = OpenMailbox().GetChild(1);
+			Assert.Equal("[ " + Text("DAILY_REWARD_TITLE", "1") + " ]", daily.Find("Title").GetComponent<UILabel>().text);
+			Assert.Equal(Text("DAILY_REWARD_EXPLAIN_1"), daily.Find("Message").GetComponent<UILabel>().text);
+			daily.GetComponent<LobbyScene_StorageContent>().OkBtn();
+			TestServer.StepUntil(() => Lobby().m_pRewardResultPanel.activeSelf);
+			Assert.Equal(310, PlayerManager.GetInst().GetRuby());
+			Assert.Equal(LobbyScene_RewardResultPanel.PanelState.StorageDaily, Field(Lobby().m_pRewardResultPanel.GetComponent<LobbyScene_RewardResultPanel>(), "m_ePanelState"));
+
+			List<RewardManager.DailyRewardData> days = RewardManager.GetInst().m_lDailyRewardDataList;
+			List<Transform> cards = new List<Transform>();
+			for (int i = 0; i < 3; i++)
+			{
+				cards.Add(Lobby().m_pDailyRewardPanel.transform.Find("Day" + (i + 1)));
+				cards[i].GetComponent<LobbyScene_DailyRewardContent>().Init(days[i], i == 1);
+			}
+			Assert.Equal("lobby_icon_ruby", cards[1].Find("RewardImg/Img").GetComponent<UISprite>().spriteName);
+			Assert.Equal(0f, cards[1].Find("Checker").GetComponent<UISprite>().alpha);
+			Engine.Step(2f);
+			Assert.Equal(1f, cards[1].Find("Checker").GetComponent<UISprite>().alpha);
+			Assert.True(cards[0].Find("Checker").gameObject.activeSelf);
+			Assert.False(cards[2].Find("Checker").gameObject.activeSelf);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// The tutorial's pages count through and the last one moves the tutorial on; a skip during it ends it (told to the
+	// analytics), a skip before it shows the notice.
+	[Fact]
+	public void TutorialPagesAndSkip()
+	{
+		TutorialManager.Instance.Destroy();
+		GameServer server = TestServer.Login();
+		try
+		{
+			Tutorial_PagePanel pages = Lobby().transform.Find("TutorialPagePanel").GetComponent<Tutorial_PagePanel>();
+			pages.m_lTutorialPageList = new List<GameObject> { pages.transform.Find("Page1").gameObject, pages.transform.Find("Page2").gameObject };
+			pages.OpenPanel();
+			Assert.Equal("1 / 2", pages.m_pContentNum.text);
+			Assert.False(pages.transform.Find("PrevStepBtn").gameObject.activeSelf);
+			pages.NextContent();
+			Assert.Equal("2 / 2", pages.m_pContentNum.text);
+			Assert.False(pages.m_lTutorialPageList[0].activeSelf);
+			pages.PrevContent();
+			Assert.Equal("1 / 2", pages.m_pContentNum.text);
+			pages.NextContent();
+			pages.NextContent();
+			Assert.True(pages == null);
+			Assert.Equal(100, TutorialManager.Instance.GetNowStep());
+
+			IgaworksUnityPluginAOS.Adbrix.m_lEvents.Clear();
+			TutorialManager.Instance.isEnable = true;
+			PlayerManager.GetInst().m_isClearTutorial = false;
+			Lobby().m_pLobbyWebRequest.ClearTutorial(true, true);
+			TestServer.StepUntil(() => !TutorialManager.Instance.isEnable);
+			Assert.True(PlayerManager.GetInst().m_isClearTutorial);
+			Assert.Contains("first:TutorialSkip", IgaworksUnityPluginAOS.Adbrix.m_lEvents);
+
+			Lobby().m_pLobbyWebRequest.ClearTutorial(true, false);
+			TestServer.StepUntil(() => OkText() == Text("TUTORIAL_FIRST_CANCEL"));
+			Assert.Equal(Text("TUTORIAL_FIRST_CANCEL"), OkText());
+		}
+		finally
+		{
+			TutorialManager.Instance.Destroy();
+			server.Stop();
+		}
+	}
+
+	// The login is told to the analytics under its name; a ranking tab opens its leaderboard, no own rank without sign-in.
+	[Fact]
+	public void LoginReachesTheAnalyticsAndARankTabOpensItsBoard()
+	{
+		IgaworksUnityPluginAOS.Adbrix.m_lEvents.Clear();
+		GameServer server = TestServer.Login();
+		try
+		{
+			Assert.Contains("first:LoginSuccess", IgaworksUnityPluginAOS.Adbrix.m_lEvents);
+
+			LobbyScene_Controller lobby = Lobby();
+			LobbyScene_TotalRankTypeContent tab = lobby.m_pTotalRankPanel.transform.Find("DpTab").GetComponent<LobbyScene_TotalRankTypeContent>();
+			tab.m_eTotalRankType = LobbyScene_TotalRankTypeContent.Type.Dp;
+			typeof(LobbyScene_TotalRankTypeContent).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tab, null);
+			Assert.True(lobby.m_pTotalRankPanel.activeSelf);
+			Assert.Equal("LEADERBOARD_ID_DP", lobby.m_pTotalRankPanel.GetComponent<LobbyScene_TotalRankPanel>().m_strLeaderBoardId);
+			Assert.False(lobby.m_pTotalRankPanel.transform.Find("MyRank").gameObject.activeSelf);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+}

@@ -1,0 +1,462 @@
+using UnityEngine;
+using Xunit;
+
+// The citizen and shelter jobs, as a player does them in the lobby against the server stand-in.
+public class CitizenJobTests
+{
+	private static LobbyScene_Controller Lobby()
+	{
+		return GameObject.Find("SceneController").GetComponent<LobbyScene_Controller>();
+	}
+
+	private static CharacterManager.CharacterOwn Citizen(int srl)
+	{
+		return PlayerManager.GetInst().GetCharacter(srl);
+	}
+
+	private static UI_OkCancel OkCancel()
+	{
+		return Lobby().m_pFeedBackPanel.transform.Find("OkCancelBack").GetComponent<UI_OkCancel>();
+	}
+
+	// Logged in, the citizen selected and its info panel open from the citizen list.
+	private static LobbyScene_CitizenInfoPanel OpenInfo(int srl)
+	{
+		Lobby().m_pSelectCharacter = Citizen(srl);
+		Lobby().OpenCitizenInfoPanel(LobbyScene_CitizenInfoPanel.PanelState.ListSelect);
+		return Lobby().m_pCitizenInfoPanel.GetComponent<LobbyScene_CitizenInfoPanel>();
+	}
+
+	private static string Label(GameObject panel, string path)
+	{
+		return panel.transform.Find(path).GetComponent<UILabel>().text;
+	}
+
+	// The room of a floor selected, and its work slot (the room panel's slot button).
+	private static void SelectSlot(int floor, int slot)
+	{
+		Lobby().m_pSelectRoom = Lobby().GetRoomByNowFloor(floor);
+		Lobby().m_pSelectSlot = Lobby().m_pRoomPanel.transform.Find("Slot" + slot).GetComponent<LobbyScene_RoomSlot>();
+		Lobby().m_pSelectSlot.m_iSlot = slot;
+	}
+
+	// Job 17: the info shows the citizen; lock keeps it, the happiness parts add up (Bea works in a room of another job:
+	// base 50, health +10), a new name goes to the server.
+	[Fact]
+	public void CitizenInfoShowsLocksAndRenames()
+	{
+		PlayerPrefs.DeleteAll();
+		GameServer server = TestServer.Login();
+		try
+		{
+			LobbyScene_CitizenInfoPanel panel = OpenInfo(2);
+			GameObject back = panel.m_pBackGroundBack;
+			Assert.Equal("Bea", Label(back, "Name"));
+			Assert.Equal("Lv.3", Label(back, "CharacterInfo/Level"));
+			Assert.Equal("lobby_icon_facilities_1", back.transform.Find("StateSprite").GetComponent<UISprite>().spriteName);
+
+			panel.LockBtn();
+			Assert.True(CharacterManager.GetInst().isLockCitizen(2));
+			Assert.Equal("lobby_btn_lock", panel.transform.Find("BackGround/LockBtn").GetComponent<UIButton>().normalSprite);
+
+			panel.OpenHappinessInfo();
+			Assert.Equal("60%", Label(panel.m_pHappinessInfoBack, "TotalHappy/Label"));
+			Assert.Equal(LanguageManager.GetInst().GetText("HAPPINESS_JOB_PLUS") + " +0%", Label(panel.m_pHappinessInfoBack, "Grid/JobHappy/Label"));
+			Assert.Equal(LanguageManager.GetInst().GetText("HAPPINESS_HP_PLUS") + " +10%", Label(panel.m_pHappinessInfoBack, "Grid/HpHappy/Label"));
+
+			panel.OpenChangeName();
+			panel.m_pChangeNameBack.transform.Find("ChangeName").GetComponent<UIInput>().value = "Zoe";
+			panel.ChangeNameBtn();
+			TestServer.StepUntil(() => Citizen(2).m_pData.m_strName == "Zoe");
+			Assert.Equal("Zoe", Label(back, "Name"));
+			Assert.False(panel.m_pChangeNameBack.activeSelf);
+
+			TestServer.Reset();
+			TestServer.LoadLogin();
+			Assert.Equal("Zoe", Citizen(2).m_pData.m_strName);
+			Assert.Empty(Engine.Errors);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// Job 18: each try costs the level's gold until one levels the citizen up (the rate grows with each failure: six at most).
+	[Fact]
+	public void GoldLevelUpTriesUntilTheCitizenLevelsUp()
+	{
+		GameServer server = TestServer.Login();
+		try
+		{
+			LobbyScene_CitizenInfoPanel panel = OpenInfo(1);
+			panel.OpenLevelUp();
+			int tries = 0;
+			while (CharacterManager.GetInst().GetCitizenLevelByExp(Citizen(1).GetExp()) == 2 && tries < 6)
+			{
+				panel.LevelUpBtn();
+				tries++;
+				TestServer.StepUntil(() => PlayerManager.GetInst().GetGold() == 5000 - tries * 200);
+			}
+			Assert.Equal(3, CharacterManager.GetInst().GetCitizenLevelByExp(Citizen(1).GetExp()));
+			Assert.Equal(5000 - tries * 200, PlayerManager.GetInst().GetGold());
+			Assert.Equal("Lv.3", Label(panel.m_pLevelUpBack, "Result/NowLevel"));
+			Assert.Empty(Engine.Errors);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// Job 19: RP is cured after the popup's OK, and all citizens' at once.
+	[Fact]
+	public void RpCureFillsTheCitizensRp()
+	{
+		GameServer server = TestServer.Login();
+		try
+		{
+			Citizen(1).m_iRp = 40;
+			LobbyScene_CitizenInfoPanel panel = OpenInfo(1);
+			int max = CharacterManager.GetInst().GetMaxRp(Citizen(1));
+			Assert.True(panel.m_pBackGroundBack.transform.Find("RpCureBtn").gameObject.activeSelf);
+			panel.RpCureBtn();
+			OkCancel().OkBtn();
+			TestServer.StepUntil(() => Citizen(1).m_iRp == max);
+			Assert.Equal(max, Citizen(1).m_iRp);
+			Assert.False(panel.m_pBackGroundBack.transform.Find("RpCureBtn").gameObject.activeSelf);
+
+			Citizen(2).m_iRp = 10;
+			Lobby().m_pLobbyWebRequest.AllCitizenRpCure(1);
+			TestServer.StepUntil(() => Citizen(2).m_iRp != 10);
+			Assert.Equal(CharacterManager.GetInst().GetMaxRp(Citizen(2)), Citizen(2).m_iRp);
+			Assert.Empty(Engine.Errors);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// Job 20: Cal's wish (kill monster 1 five times) shows with its price and is cleared for rubies after the popup.
+	[Fact]
+	public void DesireIsClearedForRubies()
+	{
+		GameServer server = TestServer.Login();
+		try
+		{
+			LobbyScene_CitizenInfoPanel panel = OpenInfo(3);
+			Assert.True(panel.m_pDesireBack.activeSelf);
+			Assert.Equal("10", Label(panel.m_pDesireBack, "DesireClearBtn/Label"));
+			panel.DesireClearBtn();
+			OkCancel().OkBtn();
+			TestServer.StepUntil(() => Citizen(3).m_iDesireId == 0);
+			Assert.False(panel.m_pDesireBack.activeSelf);
+			Assert.Equal(290, PlayerManager.GetInst().GetRuby());
+			Assert.Empty(Engine.Errors);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// A wish met by play (the kills counted by desireIncrs) is gone after the next login too.
+	[Fact]
+	public void MetDesireStaysGone()
+	{
+		GameServer server = TestServer.Login();
+		try
+		{
+			for (int i = 0; i < 5; i++)
+			{
+				Citizen(3).IncreaseDesireCondition(CharacterManager.DesireType.eSpecificEnemyKill, 1);
+			}
+			Assert.Equal(0, Citizen(3).m_iDesireId);
+			Engine.Step(1f);
+			TestServer.Reset();
+			TestServer.LoadLogin();
+			Assert.Equal(0, Citizen(3).m_iDesireId);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// Job 21: the mutant in the cure room (its cure time over) is cured through, then turned citizen: it waits outside, its
+	// info shows the cure and leads to the waiting list.
+	[Fact]
+	public void CuredMutantBecomesAWaitingCitizen()
+	{
+		GameServer server = TestServer.Login();
+		try
+		{
+			LobbyScene_Controller lobby = Lobby();
+			CharacterManager.CharacterOwn dex = Citizen(4);
+			lobby.m_pSelectRoom = lobby.GetRoomByNowFloor(3);
+			lobby.OpenRoomPanel(LobbyScene_RoomPanel.PanelState.Cure);
+			LobbyScene_MutationListContent cell = lobby.m_pRoomPanel.GetComponentsInChildren<LobbyScene_MutationListContent>()[0];
+			cell.CureBtn();
+			TestServer.StepUntil(() => dex.m_iCureCount == 2);
+			Assert.True(cell.transform.Find("ChangeBtn").gameObject.activeSelf);
+
+			cell.ChangeBtn();
+			TestServer.StepUntil(() => PlayerManager.GetInst().m_lWaitCharacterList.Contains(dex));
+			Assert.Equal(2, dex.m_pData.m_iGrade);
+			Assert.Null(RoomManager.GetInst().GetIsCharacterFloorData(4));
+			LobbyScene_CitizenInfoPanel info = lobby.m_pCitizenInfoPanel.GetComponent<LobbyScene_CitizenInfoPanel>();
+			Assert.Equal(LobbyScene_CitizenInfoPanel.PanelState.ChangeCitizen, info.GetPanelState());
+			Assert.True(info.m_pCureCompleteBack.activeSelf);
+
+			info.CitizenCureCompleteBtn();
+			Assert.Equal(LobbyScene_CitizenListPanel.PanelState.InComeWait, lobby.m_pCitizenListPanel.GetComponent<LobbyScene_CitizenListPanel>().GetPanelState());
+			Assert.Contains("Dex", Engine.Dump());
+			Assert.Empty(Engine.Errors);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// A waiting mutant picked for the cure room's free slot comes inside (the first time the camera shows it, then the
+	// lobby comes back); taken out, it waits outside again.
+	[Fact]
+	public void WaitingMutantTakesTheCureSlotAndLeavesIt()
+	{
+		PlayerPrefs.DeleteAll();
+		GameServer server = TestServer.Login();
+		try
+		{
+			LobbyScene_Controller lobby = Lobby();
+			CharacterManager.CharacterOwn eve = PlayerManager.GetInst().m_lWaitCharacterList[0];
+			eve.m_pData.m_iGrade = 1;
+			SelectSlot(3, 2);
+			lobby.OpenMutationListPanel(LobbyScene_MutationListPanel.PanelState.InComeWait, true);
+			lobby.m_pMutationListPanel.GetComponentsInChildren<LobbyScene_MutationListContent>()[0].OnClick();
+			TestServer.StepUntil(() => PlayerManager.GetInst().m_lCharacterList.Contains(eve));
+			Assert.Same(eve, RoomManager.GetInst().GetRoomFloorData(3).m_dWorkSlotList[2]);
+			Assert.Contains(lobby.m_lCharacterUnitList, u => u.m_pCharacterOwn == eve);
+			Assert.False(lobby.m_pMutationListPanel.activeSelf);
+			Assert.Null(lobby.m_pLobbyAlarm.GetAlarm(5));
+			Assert.False(lobby.m_pBasicPanel.activeSelf);
+
+			Engine.Step(3f);
+			Assert.True(lobby.m_pBasicPanel.activeSelf);
+
+			lobby.m_pLobbyWebRequest.RoomSlotExit(false, false);
+			TestServer.StepUntil(() => PlayerManager.GetInst().m_lWaitCharacterList.Contains(eve));
+			Assert.DoesNotContain(eve, PlayerManager.GetInst().m_lCharacterList);
+			Assert.DoesNotContain(lobby.m_lCharacterUnitList, u => u.m_pCharacterOwn == eve);
+			Assert.Empty(Engine.Errors);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// Job 22: a waiting citizen let in from the waiting list joins the shelter and walks in.
+	[Fact]
+	public void WaitingCitizenComesInside()
+	{
+		GameServer server = TestServer.Login();
+		try
+		{
+			LobbyScene_Controller lobby = Lobby();
+			CharacterManager.CharacterOwn eve = PlayerManager.GetInst().m_lWaitCharacterList[0];
+			lobby.OpenCitizenListPanel(LobbyScene_CitizenListPanel.PanelState.InComeWait, true);
+			lobby.m_pCitizenListPanel.GetComponentsInChildren<LobbyScene_CitizenListContent>()[0].OnClick();
+			TestServer.StepUntil(() => PlayerManager.GetInst().m_lCharacterList.Contains(eve));
+			Assert.Empty(PlayerManager.GetInst().m_lWaitCharacterList);
+			Assert.Contains(lobby.m_lCharacterUnitList, u => u.m_pCharacterOwn == eve);
+			Assert.False(lobby.m_pCitizenListPanel.activeSelf);
+			Assert.Empty(Engine.Errors);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// Job 23: banished from its info, the citizen leaves and its points come; the points buy the box.
+	[Fact]
+	public void BanishFromInfoGivesPointsThatBuyTheBox()
+	{
+		PlayerPrefs.DeleteAll();
+		GameServer server = TestServer.Login();
+		try
+		{
+			LobbyScene_Controller lobby = Lobby();
+			LobbyScene_CitizenInfoPanel panel = OpenInfo(3);
+			int points = PlayerManager.GetInst().GetBanishPoint() + CharacterManager.GetInst().GetCharacterBanishPoint(Citizen(3));
+			panel.KickBtn();
+			lobby.m_pFeedBackPanel.transform.Find("BanishOkCancelBack").GetComponent<UI_BanishOkCancel>().OkBtn();
+			TestServer.StepUntil(() => lobby.m_pBanishPointPanel.activeSelf);
+			Assert.Null(Citizen(3));
+			Assert.Equal(points, PlayerManager.GetInst().GetBanishPoint());
+
+			lobby.m_pBanishPointPanel.GetComponent<LobbyScene_BanishPointPanel>().GachaBtn();
+			TestServer.StepUntil(() => lobby.m_pRewardResultPanel.activeSelf);
+			Assert.Equal(points - 100, PlayerManager.GetInst().GetBanishPoint());
+			Assert.Empty(Engine.Errors);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// A locked citizen, or the last one, is not banished: the popup says why instead.
+	[Fact]
+	public void LockedOrLastCitizenIsNotBanished()
+	{
+		PlayerPrefs.DeleteAll();
+		GameServer server = TestServer.Login();
+		try
+		{
+			string banish = LanguageManager.GetInst().GetText("CITIZEN_BANISH_1");
+			LobbyScene_CitizenInfoPanel panel = OpenInfo(3);
+			panel.LockBtn();
+			panel.KickBtn();
+			Assert.DoesNotContain(banish, Engine.Dump());
+			Assert.Contains(LanguageManager.GetInst().GetText("LOCK_CHARACTER"), Engine.Dump());
+
+			PlayerManager.GetInst().m_lCharacterList.RemoveAll(c => c.m_iId != 3 && c.m_pData.m_iGrade == 2);
+			panel.LockBtn();
+			panel.KickBtn();
+			Assert.DoesNotContain(banish, Engine.Dump());
+			Assert.Contains(LanguageManager.GetInst().GetText("CITIZEN_MINIMUM"), Engine.Dump());
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// Job 24: a hair bought with rubies after the popup; the random style after the ad. Each goes back to the info.
+	[Fact]
+	public void CustomizeChangesHairForRubiesAndAllByAnAd()
+	{
+		GameServer server = TestServer.Login();
+		try
+		{
+			LobbyScene_Controller lobby = Lobby();
+			PlayerManager.GetInst().m_skipAdCount = 0;
+			LobbyScene_CitizenInfoPanel info = OpenInfo(1);
+			info.OnClick_Customize();
+			CustomizeCharacterPanel panel = lobby.customizeCharacterPanel;
+			CustomizeCharacterContent[] rows = panel.GetComponentsInChildren<CustomizeCharacterContent>();
+			Assert.Equal(CharacterManager.GetInst().m_lHairDataList.Count, rows.Length);
+			rows[1].OnClick_Cube();
+			OkCancel().OkBtn();
+			TestServer.StepUntil(() => Citizen(1).m_pData.m_iHairId == 2);
+			Assert.Equal(290, PlayerManager.GetInst().GetRuby());
+			Assert.False(panel.gameObject.activeSelf);
+			Assert.True(info.gameObject.activeSelf);
+
+			info.OnClick_Customize();
+			panel.OnClick_Random();
+			panel.GetComponentsInChildren<CustomizeCharacterContent>()[0].OnClick_AD();
+			OkCancel().OkBtn();
+			TestServer.StepUntil(() => !panel.gameObject.activeSelf);
+			Assert.True(info.gameObject.activeSelf);
+			Assert.Equal(290, PlayerManager.GetInst().GetRuby());
+			Assert.Empty(Engine.Errors);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// Job 25: a worker placed in a production slot stands there; production sends its coins; the EXP tick takes the pending
+	// exp; taken out, the worker walks.
+	[Fact]
+	public void WorkerEntersAndLeavesASlot()
+	{
+		GameServer server = TestServer.Login();
+		try
+		{
+			LobbyScene_Controller lobby = Lobby();
+			SelectSlot(4, 2);
+			lobby.m_pSelectCharacter = Citizen(3);
+			lobby.m_pLobbyWebRequest.RoomSlotEntry(false);
+			TestServer.StepUntil(() => RoomManager.GetInst().GetIsCharacterFloorData(3) != null);
+			LobbyScene_CharacterUnit unit = lobby.m_lCharacterUnitList.Find(u => u.m_pCharacterOwn.m_iId == 3);
+			Assert.Equal(LobbyScene_CharacterUnit.CharacterMoveState.SlotEntry, unit.GetUnitState());
+			Assert.Equal("Floor4", unit.transform.parent.name);
+
+			lobby.m_pLobbyWebRequest.CreateGold();
+			TestServer.StepUntil(() => Engine.Dump().Contains("GoldIcon"));
+			Assert.Contains("GoldIcon", Engine.Dump());
+
+			Citizen(3).m_iPlusExp = 5;
+			lobby.m_pLobbyWebRequest.UpdateExp(3);
+			TestServer.StepUntil(() => Citizen(3).m_iPlusExp == 0);
+			Assert.Equal(0, Citizen(3).m_iPlusExp);
+
+			lobby.m_pLobbyWebRequest.RoomSlotExit(false, false);
+			TestServer.StepUntil(() => RoomManager.GetInst().GetIsCharacterFloorData(3) == null);
+			Assert.Equal(LobbyScene_CharacterUnit.CharacterMoveState.Normal, unit.GetUnitState());
+			Assert.Equal(LobbyScene_RoomPanel.PanelState.Create, lobby.m_pRoomPanel.GetComponent<LobbyScene_RoomPanel>().GetPanelState());
+			Assert.Empty(Engine.Errors);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// Job 26: the next floor unlocked for its gold; a floor upgraded a level.
+	[Fact]
+	public void FloorUnlocksAndUpgrades()
+	{
+		GameServer server = TestServer.Login();
+		try
+		{
+			LobbyScene_Controller lobby = Lobby();
+			lobby.OpenUnLockRoomPanel();
+			lobby.UnLockRoomOkBtn();
+			TestServer.StepUntil(() => !RoomManager.GetInst().GetRoomFloorData(5).m_isLock);
+			Assert.Equal(3000, PlayerManager.GetInst().GetGold());
+			Assert.False(lobby.m_pUnLockRoomPanel.activeSelf);
+
+			lobby.m_pSelectRoom = lobby.GetRoomByNowFloor(2);
+			lobby.m_pLobbyWebRequest.UpgradeFloor();
+			TestServer.StepUntil(() => RoomManager.GetInst().GetRoomFloorData(2).m_iLevel == 2);
+			Assert.Equal(2, RoomManager.GetInst().GetRoomFloorData(2).m_iLevel);
+			Assert.Empty(Engine.Errors);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// Job 27: the gate, whole at login, is repaired to its level's HP; the gate panel opens again.
+	[Fact]
+	public void GateRepairRestoresItsHp()
+	{
+		GameServer server = TestServer.Login();
+		try
+		{
+			LobbyScene_Controller lobby = Lobby();
+			lobby.m_pSelectRoom = lobby.GetRoomByNowFloor(1);
+			int max = RoomManager.GetInst().GetRoomNowLevelData(lobby.m_pSelectRoom.m_pFloorData).m_iHp;
+			Assert.Equal(max, PlayerManager.GetInst().m_iGateHP);
+			PlayerManager.GetInst().m_iGateHP = max / 2;
+			lobby.m_pLobbyWebRequest.RepairGateReq();
+			TestServer.StepUntil(() => lobby.m_pRoomPanel.activeSelf);
+			Assert.Equal(max, PlayerManager.GetInst().m_iGateHP);
+			Assert.Equal(LobbyScene_RoomPanel.PanelState.Gate, lobby.m_pRoomPanel.GetComponent<LobbyScene_RoomPanel>().GetPanelState());
+			Assert.False(lobby.m_pSelectRoom.transform.Find("HPBar").gameObject.activeSelf);
+			Assert.Empty(Engine.Errors);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+}

@@ -1,0 +1,434 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// Items in the lobby against the server stand-in: the inventory, decompose, the workshop, crafting, the collection
+// book and the clear reward check.
+public class ItemJobTests
+{
+	// Logged in, with no item locks or list settings saved by an earlier test.
+	private static GameServer Login()
+	{
+		PlayerPrefs.DeleteAll();
+		return TestServer.Login();
+	}
+
+	private static LobbyScene_Controller Lobby()
+	{
+		return GameObject.Find("SceneController").GetComponent<LobbyScene_Controller>();
+	}
+
+	private static UI_OkCancel OkCancel()
+	{
+		return Lobby().m_pFeedBackPanel.transform.Find("OkCancelBack").GetComponent<UI_OkCancel>();
+	}
+
+	// The rows of an item list, by item serial.
+	private static List<LobbyScene_ItemListContent> Rows(Component table)
+	{
+		List<LobbyScene_ItemListContent> rows = new List<LobbyScene_ItemListContent>();
+		for (int i = 0; i < table.transform.childCount; i++)
+			rows.Add(table.transform.GetChild(i).GetComponent<LobbyScene_ItemListContent>());
+		return rows;
+	}
+
+	private static List<long> Srls(Component table)
+	{
+		return Rows(table).ConvertAll(r => r.m_pItemOwn.m_iSrl);
+	}
+
+	private static LobbyScene_ItemListContent Row(Component table, long srl)
+	{
+		return Rows(table).Find(r => r.m_pItemOwn.m_iSrl == srl);
+	}
+
+	// A touch on a row (NGUI sends OnClick).
+	private static void Click(Component row)
+	{
+		row.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(row, null);
+	}
+
+	private static string Text(string key)
+	{
+		return LanguageManager.GetInst().GetText(key, string.Empty, string.Empty, string.Empty);
+	}
+
+	private static string Label(Component parent, string path)
+	{
+		return parent.transform.Find(path).GetComponent<UILabel>().text;
+	}
+
+	// The inventory panel, opened as the lobby's bag button opens it.
+	private static LobbyScene_InventoryPanel OpenInventory()
+	{
+		Lobby().OpenItemListPanel(true, LobbyScene_InventoryPanel.Type.Normal, LobbyScene_InventoryPanel.PanelState.Normal);
+		Engine.Frame();
+		return Lobby().m_pItemListPanel.GetComponent<LobbyScene_InventoryPanel>();
+	}
+
+	// The list opens with every item but the daily ones, a tab filters it, a locked item stays out of a select-all
+	// sale, and the sale pays the total the panel showed.
+	[Fact]
+	public void InventoryFiltersLocksAndSellsTheSelection()
+	{
+		GameServer server = Login();
+		try
+		{
+			LobbyScene_InventoryPanel panel = OpenInventory();
+			// Highest grade first, then type.
+			Assert.Equal(new List<long> { 202, 193, 401, 5400401, 301, 201, 101, 102 }, Srls(panel.m_pItemListTable));
+			Assert.Equal("17/20", Label(panel, "Count"));
+
+			panel.transform.Find("ShowGrid/SuitBtn").GetComponent<UIToggle>().value = true;
+			Assert.Equal(new List<long> { 202, 201 }, Srls(panel.m_pItemListTable));
+			panel.transform.Find("ShowGrid/TotalBtn").GetComponent<UIToggle>().value = true;
+			// The other way round, kept for the next opening.
+			panel.OnClick_SortRankButton();
+			OpenInventory();
+			Assert.Equal(new List<long> { 101, 102, 201, 301, 401, 5400401, 193, 202 }, Srls(panel.m_pItemListTable));
+
+			Row(panel.m_pItemListTable, 101).OnClick_LockBtn();
+			panel.BundleSellBtn();
+			panel.AllSelectBtn();
+			Assert.Equal("240", Label(panel.m_pBundleBack.transform, "Label"));
+			// Rare items among them: the sale waits for OK.
+			panel.BundleOkBtn();
+			Assert.Equal(UI_OkCancel.State.RareSell, OkCancel().m_eState);
+			OkCancel().OkBtn();
+			TestServer.StepUntil(() => InventoryManager.GetInst().GetItem(102) == null);
+
+			Assert.Equal(new List<long> { 101 }, Srls(panel.m_pItemListTable));
+			Assert.Equal(5240, PlayerManager.GetInst().GetGold());
+			Engine.Step(1f);
+			Assert.Equal("5240", Label(Lobby().m_pBasicPanel.transform, "Goods/GoldLabel"));
+			Assert.Empty(Engine.Errors);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// Fuel opens only once the invasion map is unlocked; the picker wraps around the count held, and the fuel given is
+	// the picked items' grade price.
+	[Fact]
+	public void FuelOpensWithTheInvasionMapAndPaysTheGradeFuel()
+	{
+		GameServer server = Login();
+		try
+		{
+			LobbyScene_InventoryPanel panel = OpenInventory();
+			panel.BundleFuelBtn();
+			Assert.Equal(LanguageManager.GetInst().GetText("FUEL_UNLOCK_WARNING", Text("MAP_4"), string.Empty, string.Empty), Label(Lobby().m_pFeedBackPanel, "OkBack/Label"));
+			Assert.False(panel.m_pBundleBack.activeSelf);
+
+			// As the map's unlock leaves it.
+			MapManager.GetInst().GetMapData(4).m_isLock = false;
+			panel.BundleFuelBtn();
+			LobbyScene_ItemListContent row = Row(panel.m_pItemListTable, 102);
+			row.BundleItemCountDown();
+			Assert.Equal(3, row.GetCount());
+			row.BundleItemCountUp();
+			row.BundleItemCountUp();
+			Assert.Equal(1, row.GetCount());
+			Assert.Equal("2", Label(panel.m_pBundleBack.transform, "Label"));
+			panel.BundleOkBtn();
+			TestServer.StepUntil(() => InventoryManager.GetInst().GetItem(102).m_iCount == 2);
+
+			Assert.Equal(52, PlayerManager.GetInst().GetFuel());
+			Engine.Step(1f);
+			Assert.Equal("52", Label(Lobby().m_pBasicPanel.transform, "Goods/FuelLabel"));
+			Assert.Empty(Engine.Errors);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// A locked item is refused; once unlocked and confirmed it leaves the inventory, and what it breaks into (drawn by
+	// its row's rates) comes in and is listed; the server keeps both.
+	[Fact]
+	public void DecomposeReplacesTheItemWithItsParts()
+	{
+		GameServer server = Login();
+		try
+		{
+			LobbyScene_Controller lobby = Lobby();
+			LobbyScene_InventoryPanel panel = OpenInventory();
+			long[] parts = { 101, 102, 103 };
+			int before = parts.Sum(id => InventoryManager.GetInst().GetItemHaveCount((int)id));
+			Row(panel.m_pItemListTable, 201).OnClick_LockBtn();
+			Row(panel.m_pItemListTable, 201).DecomposeItem();
+			Assert.Equal(Text("LOCK_ITEM_ERROR"), Label(lobby.m_pFeedBackPanel, "OkBack/Label"));
+			Assert.NotEqual(UI_OkCancel.State.DecomposeItem, OkCancel().m_eState);
+
+			Row(panel.m_pItemListTable, 201).OnClick_LockBtn();
+			Row(panel.m_pItemListTable, 201).DecomposeItem();
+			OkCancel().OkBtn();
+			TestServer.StepUntil(() => lobby.m_pDecomposeItemListPanel.activeSelf);
+
+			List<ItemManager.Item> got = InventoryManager.GetInst().m_lDecomposeItemList;
+			int count = got.Sum(i => i.m_iCount);
+			Assert.InRange(count, 1, 2);
+			Assert.All(got, i => Assert.Contains(i.m_iSrl, parts));
+			Assert.Equal(got.Count, lobby.m_pDecomposeItemListPanel.transform.Find("Table").childCount);
+			Assert.Null(InventoryManager.GetInst().GetItem(201));
+			Assert.Equal(before + count, parts.Sum(id => InventoryManager.GetInst().GetItemHaveCount((int)id)));
+			Assert.Empty(Engine.Errors);
+
+			TestServer.Reset();
+			TestServer.LoadLogin();
+			Assert.Null(InventoryManager.GetInst().GetItem(201));
+			Assert.Equal(before + count, parts.Sum(id => InventoryManager.GetInst().GetItemHaveCount((int)id)));
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// A suit levelled with another suit as material: the preview shows the level and price the server then gives;
+	// the upgraded item goes back to the inventory when the workshop closes.
+	[Fact]
+	public void WorkshopLevelsAnItemUpWithMaterials()
+	{
+		GameServer server = Login();
+		try
+		{
+			LobbyScene_Controller lobby = Lobby();
+			lobby.OpenWorkshopPanel();
+			LobbyScene_WorkshopPanel workshop = lobby.m_pWorkshopPanel.GetComponent<LobbyScene_WorkshopPanel>();
+			LobbyScene_InventoryPanel inventory = lobby.m_pItemListPanel.GetComponent<LobbyScene_InventoryPanel>();
+			workshop.SelectTargetEquip();
+			Engine.Frame();
+			Assert.Equal(new List<long> { 202, 401, 5400401, 301, 201 }, Srls(inventory.m_pItemListTable));
+			Click(Row(inventory.m_pItemListTable, 201));
+			workshop.SelectMaterialsEquip(workshop.transform.Find("LvUp/Grid/SlotBtn1").gameObject);
+			// Only the target's kind can be its material.
+			Assert.Equal(new List<long> { 202 }, Srls(inventory.m_pItemListTable));
+			Click(Row(inventory.m_pItemListTable, 202));
+
+			Assert.Equal("2", Label(workshop, "TargetItem/itemNextLevel"));
+			Assert.Equal("120", Label(workshop, "ButtonConfirm/Label"));
+			workshop.UpgradeBtn();
+			TestServer.StepUntil(() => workshop.m_pUpgradeResult.gameObject.activeSelf);
+
+			Assert.Equal(Text("LV_UP_SUCCESS"), Label(workshop.m_pUpgradeResult, "TargetItem/MainTitle"));
+			Assert.Equal("2", Label(workshop.m_pUpgradeResult, "TargetItem/itemNextLevel"));
+			Assert.Equal(4880, PlayerManager.GetInst().GetGold());
+			workshop.CloseResultUI();
+			workshop.ClosePanel();
+			Assert.Equal(2, InventoryManager.GetInst().GetItem(300201).GetLevel());
+			Assert.Null(InventoryManager.GetInst().GetItem(201));
+			Assert.Null(InventoryManager.GetInst().GetItem(202));
+			Assert.Empty(Engine.Errors);
+
+			TestServer.Reset();
+			TestServer.LoadLogin();
+			Assert.NotNull(InventoryManager.GetInst().GetItem(300201));
+			Assert.Null(InventoryManager.GetInst().GetItem(202));
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// A citizen's suit taken from the workshop's equipped-item list is levelled on its wearer, who keeps wearing it.
+	[Fact]
+	public void WorkshopLevelsAWornItemOnItsWearer()
+	{
+		GameServer server = Login();
+		try
+		{
+			LobbyScene_Controller lobby = Lobby();
+			lobby.OpenWorkshopPanel();
+			LobbyScene_WorkshopPanel workshop = lobby.m_pWorkshopPanel.GetComponent<LobbyScene_WorkshopPanel>();
+			LobbyScene_InventoryPanel inventory = lobby.m_pItemListPanel.GetComponent<LobbyScene_InventoryPanel>();
+			workshop.SelectTargetEquip();
+			Engine.Frame();
+			inventory.ShowEquipedItemBtn();
+			Assert.Equal(LobbyScene_CitizenListPanel.PanelState.Workshop, lobby.m_pCitizenListPanel.GetComponent<LobbyScene_CitizenListPanel>().GetPanelState());
+			CharacterManager.CharacterOwn ada = PlayerManager.GetInst().GetCharacter(1);
+			lobby.m_pSelectCharacter = ada;
+			lobby.OpenCitizenInfoPanel(LobbyScene_CitizenInfoPanel.PanelState.Workshop);
+			lobby.m_pCitizenInfoPanel.GetComponent<LobbyScene_CitizenInfoPanel>().OpenCharacterInfoSuit();
+			Assert.Same(ada.GetEquipItem(2), workshop.GetTargetEquip());
+			workshop.SelectMaterialsEquip(workshop.transform.Find("LvUp/Grid/SlotBtn1").gameObject);
+			Click(Row(inventory.m_pItemListTable, 202));
+			workshop.UpgradeBtn();
+			TestServer.StepUntil(() => ada.GetEquipItem(2).m_iSrl == 300201);
+
+			Assert.Equal(300201, workshop.GetTargetEquip().m_iSrl);
+			Assert.Equal(Text("LV_UP_SUCCESS"), Label(workshop.m_pUpgradeResult, "TargetItem/MainTitle"));
+			Assert.Equal(1, InventoryManager.GetInst().GetItem(201).m_iCount);
+			Assert.Empty(Engine.Errors);
+
+			TestServer.Reset();
+			TestServer.LoadLogin();
+			Assert.Equal(300201, PlayerManager.GetInst().GetCharacter(1).GetEquipItem(2).m_iSrl);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// An item at the top of its band of ten levels can only be graded up: the kits it needs are listed, and whatever
+	// the roll, kits and gold are spent and the result says how it went.
+	[Fact]
+	public void WorkshopGradesUpWithKits()
+	{
+		GameServer server = Login();
+		try
+		{
+			LobbyScene_Controller lobby = Lobby();
+			lobby.OpenWorkshopPanel();
+			LobbyScene_WorkshopPanel workshop = lobby.m_pWorkshopPanel.GetComponent<LobbyScene_WorkshopPanel>();
+			workshop.SelectTargetEquip();
+			Engine.Frame();
+			Click(Row(lobby.m_pItemListPanel.GetComponent<LobbyScene_InventoryPanel>().m_pItemListTable, 5400401));
+
+			Assert.Equal(Text("EQUIP_GRADE_UPGRADE"), Label(workshop, "TargetItem/Title"));
+			Assert.Equal(1, workshop.transform.Find("GradeUp/Grid").childCount);
+			Assert.Equal("500", Label(workshop, "ButtonConfirm/Label"));
+			workshop.UpgradeBtn();
+			TestServer.StepUntil(() => workshop.isUpgradeEffecting);
+			Engine.Step(3.5f);
+
+			bool success = InventoryManager.GetInst().m_iLastUpgradedItemId == 6500401;
+			Assert.Equal(Text(success ? "GRADE_UP_SUCCESS" : "GRADE_UP_FAIL"), Label(workshop.m_pUpgradeResult, "TargetItem/MainTitle"));
+			Assert.Equal(success ? 6500401 : 5400401, workshop.GetTargetEquip().m_iSrl);
+			Assert.Null(InventoryManager.GetInst().GetItem(193));
+			Assert.Equal(4500, PlayerManager.GetInst().GetGold());
+			Assert.Empty(Engine.Errors);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// A recipe with its materials held starts in the selected citizen's hands (materials and gold go), and its product
+	// comes to the inventory when it is made.
+	[Fact]
+	public void CraftingTakesTheMaterialsAndGivesTheProduct()
+	{
+		GameServer server = Login();
+		try
+		{
+			LobbyScene_Controller lobby = Lobby();
+			lobby.m_pSelectCharacter = PlayerManager.GetInst().GetCharacter(3);
+			lobby.OpenItemRecipeList(true);
+			Transform grid = lobby.m_pItemRecipeListPanel.transform.Find("Grid");
+			Assert.Equal(2, grid.childCount);
+			Assert.Equal("5/3", grid.GetChild(0).Find("MaterialItems").GetChild(0).Find("Count").GetComponent<UILabel>().text);
+
+			// Where its materials are found.
+			grid.GetChild(0).GetComponent<LobbyScene_ItemRecipeListContent>().OnClick_SpotBtn();
+			Assert.Contains(Text("CREFT_ITEM_EXPLAIN"), Engine.Dump());
+			lobby.itemExplainPanel.Hide();
+
+			grid.GetChild(0).GetComponent<LobbyScene_ItemRecipeListContent>().SelectRecipe();
+			TestServer.StepUntil(() => !lobby.m_pItemRecipeListPanel.activeSelf);
+			Assert.Equal(2, InventoryManager.GetInst().GetItemHaveCount(101));
+			Assert.Equal(1, InventoryManager.GetInst().GetItemHaveCount(102));
+			Assert.Equal(4900, PlayerManager.GetInst().GetGold());
+			Assert.Equal(1, PlayerManager.GetInst().GetCharacter(3).m_iProductItemRecipeId);
+
+			lobby.m_pLobbyWebRequest.ProductItem(false, 1);
+			TestServer.StepUntil(() => lobby.m_pProductItemResultPanel.activeSelf);
+			Assert.Equal(ItemManager.GetInst().GetItemName(201), Label(lobby.m_pProductItemResultPanel.transform, "Name"));
+			Assert.Equal(2, InventoryManager.GetInst().GetItem(201).m_iCount);
+			Assert.Empty(Engine.Errors);
+
+			TestServer.Reset();
+			TestServer.LoadLogin();
+			Assert.Equal(2, InventoryManager.GetInst().GetItem(201).m_iCount);
+			Assert.Equal(2, InventoryManager.GetInst().GetItemHaveCount(101));
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// A collected item's card shows it; one not yet collected, or a monster not yet killed, a silhouette under a lock.
+	[Fact]
+	public void CollectionCardsShowOnlyWhatWasCollected()
+	{
+		GameServer server = Login();
+		try
+		{
+			GameObject card = new GameObject("CollectionContent") { isPlaceholder = true };
+			LobbyScene_CollectionContent content = card.AddComponent<LobbyScene_CollectionContent>();
+			content.Init(1, 201);
+			Assert.False(card.transform.Find("Lock").gameObject.activeSelf);
+			Assert.Equal("[" + PublicFunction.GetItemDesc(7, 201, 0) + "]", Label(card.transform, "Item/Name"));
+
+			content.Init(1, 202);
+			Assert.True(card.transform.Find("Lock").gameObject.activeSelf);
+			Assert.False(card.transform.Find("Item/Name").gameObject.activeSelf);
+			Assert.Equal("lobby_collection_clothing", card.transform.Find("Item/ImgBack/Img").GetComponent<UISprite>().spriteName);
+
+			content.Init(3, MonsterManager.GetInst().m_lMonsterDataList[0].m_iId);
+			Assert.True(card.transform.Find("Lock").gameObject.activeSelf);
+			Assert.False(card.transform.Find("Item").gameObject.activeSelf);
+			Assert.Empty(Engine.Errors);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// The first clear of the boss map: explore/exit gives its clear package. That was the last boss, so the game asks
+	// for the ending scene, which does not exist here; back in the lobby the reward check lists the package under the
+	// boss title and taking it shows what came. A floor's preview shows its package without giving it.
+	[Fact]
+	public void ClearRewardCheckListsTheMapsPackage()
+	{
+		GameServer server = Login();
+		try
+		{
+			LobbyScene_Controller lobby = Lobby();
+			MapManager.GetInst().SetNowSelectMap(3);
+			lobby.m_pSelectCharacter = PlayerManager.GetInst().GetCharacter(3);
+			lobby.OpenCitizenInfoPanel(LobbyScene_CitizenInfoPanel.PanelState.ExploreSelect);
+			lobby.m_pCitizenInfoPanel.GetComponent<LobbyScene_CitizenInfoPanel>().GameStartBtn();
+			TestServer.StepUntil(() => Engine.ActiveScene == "PlayScene");
+			Engine.Step(0.5f);
+			// What the boss's death does.
+			PlayScene_Controller.Instance.SetClear(true);
+			PlayScene_Controller.Instance.ExitBtn();
+			TestServer.StepUntil(() => PlayerManager.GetInst().m_isAllClear);
+			Assert.Equal(3, RewardManager.GetInst().rewardPackageId);
+			Assert.Equal(2, InventoryManager.GetInst().GetItemHaveCount(192));
+
+			AutoFade.LoadLevel("LobbyScene");
+			Engine.Step(1f);
+			RewardCheckPanel panel = Lobby().rewardCheckPanel;
+			panel.ShowClearReward();
+			Assert.Equal(Text("BOSS_CLEAR_REWARD"), Label(panel, "Title"));
+			Assert.Equal(2, panel.transform.Find("Scroll View/Table").childCount);
+			panel.OnClick_RewardGet();
+			Assert.True(Lobby().m_pRewardResultPanel.activeSelf);
+			Assert.Equal(2, Lobby().m_pRewardResultPanel.GetComponent<LobbyScene_RewardResultPanel>().m_pRewardGrid.transform.childCount);
+
+			Lobby().m_pRewardResultPanel.SetActive(false);
+			panel.ShowInfinityReward(1001);
+			Assert.Equal(LanguageManager.GetInst().GetText("INFINITY_REWARD", "1", string.Empty, string.Empty), Label(panel, "Title"));
+			panel.OnClick_Confirm();
+			Assert.False(panel.gameObject.activeSelf);
+			Assert.False(Lobby().m_pRewardResultPanel.activeSelf);
+			Assert.Empty(Engine.Errors);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+}
