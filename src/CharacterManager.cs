@@ -2403,7 +2403,6 @@ public class CharacterManager
                 {
                     PlayerManager.GetInst().m_lExploreWaitList[j].m_iExploreWaitType = 2;
                 }
-                PlayerManager.GetInst().m_lCharacterList[i].m_iExploreWaitType = 0;
 
                 for (int j = 0; j < PlayerManager.GetInst().m_lCharacterList[i].m_lHaveItem.Count; ++j)
                 {

@@ -796,6 +796,8 @@ public class LobbyScene_Controller : MonoBehaviour
 	// The selected explorer has reported and walks the shelter again.
 	public void ExploreReturnMove()
 	{
+		// Reported: the explorer no longer waits to report and may explore again.
+		m_pSelectCharacter.m_iExploreWaitType = 0;
 		GetCharacterUnit(m_pSelectCharacter.m_iId).SetStartState();
 	}
 
