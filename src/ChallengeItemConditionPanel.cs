@@ -10,10 +10,7 @@ public class ChallengeItemConditionPanel : MonoBehaviour
 	{
 		gameObject.SetActive(true);
 
-		for (int i = 0, iMax = m_pItemGrid.transform.childCount; i < iMax; ++i)
-		{
-			DestroyImmediate(m_pItemGrid.transform.GetChild(0).gameObject);
-		}
+		LobbyScene_Controller.ClearChildren(m_pItemGrid.transform);
 
 		MapManager.MapData mapData = MapManager.GetInst().GetNowSelectMap();
 		long[] srls = { mapData.m_iChallengeSuit, mapData.m_iChallengeMask, mapData.m_iChallengeBot };

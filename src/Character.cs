@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 
 // The player's citizen in the play scene: walks by the joystick, its bot fires at the nearest monster in range.
@@ -165,11 +164,6 @@ public class Character : UnitBase
 	public override Buff GetBuff(BuffManager.Type buffType, int conditionValue = 0, bool isLock = false)
 	{
 		return m_lBuffList.Find(b => b.m_pBuffData.m_eType == buffType && b.ConditionCheck(conditionValue) && b.m_isLock == isLock);
-	}
-
-	public override List<Buff> GetBuffList(BuffManager.Type buffType, int conditionValue = 0, bool isLock = false)
-	{
-		return m_lBuffList.FindAll(b => b.m_pBuffData.m_eType == buffType && b.ConditionCheck(conditionValue) && b.m_isLock == isLock);
 	}
 
 	public float GetMaxRp()

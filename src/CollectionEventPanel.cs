@@ -13,10 +13,7 @@ public class CollectionEventPanel : MonoBehaviour
 		gameObject.SetActive(true);
 		GameObject.Find("SceneController").GetComponent<LobbyScene_Controller>().m_pBlackBG.SetActive(true);
 
-		for (int i = 0, iMax = m_pEventGrid.transform.childCount; i < iMax; ++i)
-		{
-			DestroyImmediate(m_pEventGrid.transform.GetChild(0).gameObject);
-		}
+		LobbyScene_Controller.ClearChildren(m_pEventGrid.transform);
 		for (int i = 0; i < CollectionEventManager.Instance.li_EventItem.Count; i++)
 		{
 			CollectionEventManager.EventItem eventItem = CollectionEventManager.Instance.li_EventItem[i];

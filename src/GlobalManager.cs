@@ -56,10 +56,10 @@ public class GlobalManager
 		m_isLoaded = true;
 
 		m_dConstData = Load<Dictionary<string, string>>("Table/Const");
-		LanguageManager.GetInst().m_dKorean = Load<Dictionary<string, string>>("Language/Korean");
-		LanguageManager.GetInst().m_dEnglish = Load<Dictionary<string, string>>("Language/English");
-		// The other languages have no text files yet: they show the English texts rather than fail on every known key.
 		LanguageManager lm = LanguageManager.GetInst();
+		lm.m_dKorean = Load<Dictionary<string, string>>("Language/Korean");
+		lm.m_dEnglish = Load<Dictionary<string, string>>("Language/English");
+		// The other languages have no text files yet: they show the English texts rather than fail on every known key.
 		lm.m_dGerman = lm.m_dTurkish = lm.m_dPortuguese = lm.m_dSpanish = lm.m_dRussian = lm.m_dFrench = lm.m_dEnglish;
 		lm.m_dChineseSimplified = lm.m_dChineseTraditional = lm.m_dThai = lm.m_dIndonesian = lm.m_dVietnamese = lm.m_dEnglish;
 

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 // The citizen picker of an auto-explore (a UIReuseGrid of LobbyScene_CitizenListContent), opened from map select or from a finished auto-explore.
@@ -14,25 +13,14 @@ public class LobbyScene_AutoExploreCitizenListPanel : MonoBehaviour
 
 	PanelState m_ePanelState;
 
-	// The citizens that are home: neither back with loot nor on an auto explore.
+	// The citizens that are home.
 	public void OpenPanel(PanelState state, bool isFirst)
 	{
 		m_ePanelState = state;
 		gameObject.SetActive(true);
 		transform.Find("Thema").GetComponent<UILabel>().text = LanguageManager.GetInst().GetText("MAP_THEMA_NAME_" + MapManager.GetInst().GetNowSelectThema().m_iId);
 
-		List<CharacterManager.CharacterOwn> list = PlayerManager.GetInst().m_lCharacterList.FindAll(c => c.m_pData.m_iGrade == 2
-			&& c.m_iExploreWaitType == 0 && !MapManager.GetInst().IsAutoExploreCharacter(c.m_iId));
-		// The cell prefab carries its cell script.
-		m_pReuseGrid.m_ScrollViewCellItem.GetComponent<LobbyScene_CitizenListContent>();
-		m_pReuseGrid.DataList.Clear();
-		for (int i = 0; i < list.Count; i++)
-		{
-			LobbyScene_CitizenListContent.CitizenListItemCellData data = new LobbyScene_CitizenListContent.CitizenListItemCellData();
-			data.m_pCharacterOwn = list[i];
-			m_pReuseGrid.AddItem(data, false);
-		}
-		m_pReuseGrid.UpdateAllCellData();
+		LobbyScene_CitizenListContent.SetGrid(m_pReuseGrid, PlayerManager.GetInst().m_lCharacterList.FindAll(LobbyScene_CitizenListContent.IsHome));
 
 		if (isFirst)
 		{

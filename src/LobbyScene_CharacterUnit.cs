@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Spine.Unity;
 
@@ -76,7 +77,7 @@ public class LobbyScene_CharacterUnit : MonoBehaviour
 		if (floorData != null)
 		{
 			int slot = 0;
-			foreach (System.Collections.Generic.KeyValuePair<int, CharacterManager.CharacterOwn> pair in floorData.m_dWorkSlotList)
+			foreach (KeyValuePair<int, CharacterManager.CharacterOwn> pair in floorData.m_dWorkSlotList)
 			{
 				if (pair.Value != null && pair.Value.m_iId == m_pCharacterOwn.m_iId)
 				{

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using ChemiJson;
 
@@ -11,6 +12,26 @@ public class LobbyScene_CitizenListContent : UIReuseScrollViewCell
 	}
 
 	CitizenListItemCellData m_pCellData;
+
+	// A citizen that is home: neither back with loot nor away on an auto explore.
+	public static bool IsHome(CharacterManager.CharacterOwn own)
+	{
+		return own.m_pData.m_iGrade == 2 && own.m_iExploreWaitType == 0 && !MapManager.GetInst().IsAutoExploreCharacter(own.m_iId);
+	}
+
+	// A cell per citizen in a list's grid; the cell prefab carries this script.
+	public static void SetGrid(UIReuseGrid grid, List<CharacterManager.CharacterOwn> list)
+	{
+		grid.m_ScrollViewCellItem.GetComponent<LobbyScene_CitizenListContent>();
+		grid.DataList.Clear();
+		foreach (CharacterManager.CharacterOwn own in list)
+		{
+			CitizenListItemCellData data = new CitizenListItemCellData();
+			data.m_pCharacterOwn = own;
+			grid.AddItem(data, false);
+		}
+		grid.UpdateAllCellData();
+	}
 
 	public override void UpdateData(IReuseCellData CellData)
 	{
@@ -128,11 +149,7 @@ public class LobbyScene_CitizenListContent : UIReuseScrollViewCell
 		}
 		else
 		{
-			JsonObjectCollection jsonCollection = new JsonObjectCollection();
-			jsonCollection.Add(new JsonBooleanValue("isListKick", true));
-			jsonCollection.Add(new JsonNumericValue("srl", m_pCellData.m_pCharacterOwn.m_iId));
-			int bp = CharacterManager.GetInst().GetCharacterBanishPoint(m_pCellData.m_pCharacterOwn);
-			lobby.m_pFeedBackPanel.OpenBanishOkCancelPanel(LanguageManager.GetInst().GetText("CITIZEN_BANISH_1"), LanguageManager.GetInst().GetText("GET_BANISH_POINT", bp.ToString()), isWait ? UI_BanishOkCancel.State.WaitCitizenKick : UI_BanishOkCancel.State.CitizenKick, jsonCollection);
+			lobby.m_pFeedBackPanel.OpenListKickPanel(m_pCellData.m_pCharacterOwn, isWait ? UI_BanishOkCancel.State.WaitCitizenKick : UI_BanishOkCancel.State.CitizenKick);
 		}
 	}
 }

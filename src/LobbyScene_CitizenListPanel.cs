@@ -60,10 +60,9 @@ public class LobbyScene_CitizenListPanel : MonoBehaviour
 				{
 					continue;
 				}
-				// An explore takes a citizen that is neither back with loot nor away on an auto explore; the workshop one wearing equipment.
-				bool isFree = own.m_iExploreWaitType == 0 && !MapManager.GetInst().IsAutoExploreCharacter(own.m_iId);
+				// An explore takes a citizen that is home; the workshop one wearing equipment.
 				if (state == PanelState.AllShow
-					|| ((state == PanelState.ExploreStart || state == PanelState.InfinityTower) && isFree)
+					|| ((state == PanelState.ExploreStart || state == PanelState.InfinityTower) && LobbyScene_CitizenListContent.IsHome(own))
 					|| (state == PanelState.Workshop && own.m_lEquipItem.Count != 0))
 				{
 					list.Add(own);
@@ -72,16 +71,7 @@ public class LobbyScene_CitizenListPanel : MonoBehaviour
 		}
 		ListSort(list);
 
-		// The cell prefab carries its cell script.
-		m_pReuseGrid.m_ScrollViewCellItem.GetComponent<LobbyScene_CitizenListContent>();
-		m_pReuseGrid.DataList.Clear();
-		for (int i = 0; i < list.Count; i++)
-		{
-			LobbyScene_CitizenListContent.CitizenListItemCellData data = new LobbyScene_CitizenListContent.CitizenListItemCellData();
-			data.m_pCharacterOwn = list[i];
-			m_pReuseGrid.AddItem(data, false);
-		}
-		m_pReuseGrid.UpdateAllCellData();
+		LobbyScene_CitizenListContent.SetGrid(m_pReuseGrid, list);
 		transform.Find("Empty").gameObject.SetActive(list.Count == 0);
 
 		if (isFirst)

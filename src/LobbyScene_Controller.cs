@@ -89,7 +89,6 @@ public class LobbyScene_Controller : MonoBehaviour
 	public LobbyScene_RoomSlot m_pSelectSlot;
 
 	public bool m_isAutoExploreReturnEndCheck;
-	bool m_isRoomScrollLock;
 	float m_fSecondTimer;
 	const int LOBBY_AD_BOX_TERM = 3600;		// seconds from one ad box to the next
 	const int LOBBY_AD_BOX_DAY_MAX = 5;		// lobby ads a day
@@ -354,7 +353,8 @@ public class LobbyScene_Controller : MonoBehaviour
 		table.Reposition();
 	}
 
-	static void ClearChildren(Transform parent)
+	// Destroys a grid's rows at once, before it is filled again.
+	public static void ClearChildren(Transform parent)
 	{
 		for (int i = 0, iMax = parent.childCount; i < iMax; i++)
 		{
@@ -516,8 +516,7 @@ public class LobbyScene_Controller : MonoBehaviour
 
 	public void OpenSettingPanel()
 	{
-		m_pBlackBG.SetActive(true);
-		m_pSettingPanel.SetActive(true);
+		ShowPanel<Transform>(m_pSettingPanel);
 	}
 
 	public void CloseMappingRegistPanel()
@@ -574,13 +573,13 @@ public class LobbyScene_Controller : MonoBehaviour
 		HidePanel(m_pUnLockRoomPanel);
 	}
 
-	// The room of that floor-data id, null if none.
-	public LobbyScene_Room GetRoomById(int floorId)
+	// The first room that matches, null if none.
+	LobbyScene_Room FindRoom(Predicate<LobbyScene_Room> match)
 	{
 		for (int i = 0; i < m_pRooms.transform.childCount; i++)
 		{
 			LobbyScene_Room room = m_pRooms.transform.GetChild(i).GetComponent<LobbyScene_Room>();
-			if (room.m_pFloorData.m_iId == floorId)
+			if (match(room))
 			{
 				return room;
 			}
@@ -588,18 +587,16 @@ public class LobbyScene_Controller : MonoBehaviour
 		return null;
 	}
 
-	// The room on that floor number, null if none.
+	// The room of that floor-data id.
+	public LobbyScene_Room GetRoomById(int floorId)
+	{
+		return FindRoom(room => room.m_pFloorData.m_iId == floorId);
+	}
+
+	// The room on that floor number.
 	public LobbyScene_Room GetRoomByNowFloor(int floor)
 	{
-		for (int i = 0; i < m_pRooms.transform.childCount; i++)
-		{
-			LobbyScene_Room room = m_pRooms.transform.GetChild(i).GetComponent<LobbyScene_Room>();
-			if (room.m_pFloorData.m_iNowFloor == floor)
-			{
-				return room;
-			}
-		}
-		return null;
+		return FindRoom(room => room.m_pFloorData.m_iNowFloor == floor);
 	}
 
 	// Makes the room of each floor that has none yet (every floor, at the start).
@@ -652,9 +649,9 @@ public class LobbyScene_Controller : MonoBehaviour
 		return true;
 	}
 
+	// The floors are not dragged here (no scroll input), so there is nothing to lock.
 	public void SetRoomScrollLock(bool isLock)
 	{
-		m_isRoomScrollLock = isLock;
 	}
 
 	// Production runs from the server's last production time (lastProductTs); after a change of workers the badge follows.
@@ -808,14 +805,10 @@ public class LobbyScene_Controller : MonoBehaviour
 		{
 			return;
 		}
-		for (int i = 0; i < m_pRooms.transform.childCount; i++)
+		LobbyScene_Room livingRoom = FindRoom(room => RoomManager.GetInst().GetRoomData(room.m_pFloorData.m_iShelterRoomId).m_iType == 1);
+		if (livingRoom != null)
 		{
-			LobbyScene_Room room = m_pRooms.transform.GetChild(i).GetComponent<LobbyScene_Room>();
-			if (RoomManager.GetInst().GetRoomData(room.m_pFloorData.m_iShelterRoomId).m_iType == 1)
-			{
-				GuideFocusOn(room.transform, false);
-				break;
-			}
+			GuideFocusOn(livingRoom.transform, false);
 		}
 	}
 
@@ -845,14 +838,11 @@ public class LobbyScene_Controller : MonoBehaviour
 	// The selected mutation left the cure slot: its unit goes.
 	public void MutationSlotDelete()
 	{
-		for (int i = 0; i < m_lCharacterUnitList.Count; i++)
+		LobbyScene_CharacterUnit unit = GetCharacterUnit(m_pSelectCharacter.m_iId);
+		if (unit != null)
 		{
-			if (m_lCharacterUnitList[i].m_pCharacterOwn.m_iId == m_pSelectCharacter.m_iId)
-			{
-				DestroyImmediate(m_lCharacterUnitList[i].gameObject);
-				m_lCharacterUnitList.RemoveAt(i);
-				break;
-			}
+			m_lCharacterUnitList.Remove(unit);
+			DestroyImmediate(unit.gameObject);
 		}
 	}
 

@@ -22,10 +22,7 @@ public class LobbyScene_EquipItemPanel : MonoBehaviour
 		m_ePanelState = state;
 		gameObject.SetActive(true);
 
-		for (int i = 0, iMax = m_pItemListTable.transform.childCount; i < iMax; ++i)
-		{
-			DestroyImmediate(m_pItemListTable.transform.GetChild(0).gameObject);
-		}
+		LobbyScene_Controller.ClearChildren(m_pItemListTable.transform);
 
 		m_iItemType = (int)ItemManager.ePartType.eSuit;
 		if (state == PanelState.Mask)

@@ -8,7 +8,7 @@ public class LobbyScene_FeedBackPanel : MonoBehaviour
 
 	public void OpenImgOkPanel(string title, string text, string imgName, UI_ImgOk.State state)
 	{
-		transform.Find("ImgOkBack").GetComponent<UI_ImgOk>().OpenPanel(title, text, imgName, state);
+		transform.Find("ImgOkBack").GetComponent<UI_ImgOk>().OpenPanel(title, text, imgName);
 	}
 
 	public void OpenImgOkCancelPanel(string title, string text, string imgName, UI_ImgOkCanel.State state)
@@ -19,6 +19,16 @@ public class LobbyScene_FeedBackPanel : MonoBehaviour
 	public void OpenBanishOkCancelPanel(string title, string text, UI_BanishOkCancel.State state, JsonObjectCollection jsonCollection)
 	{
 		transform.Find("BanishOkCancelBack").GetComponent<UI_BanishOkCancel>().OpenPanel(title, text, state, jsonCollection);
+	}
+
+	// A list row's banish: the row's citizen goes by its srl.
+	public void OpenListKickPanel(CharacterManager.CharacterOwn own, UI_BanishOkCancel.State state)
+	{
+		JsonObjectCollection jsonCollection = new JsonObjectCollection();
+		jsonCollection.Add(new JsonBooleanValue("isListKick", true));
+		jsonCollection.Add(new JsonNumericValue("srl", own.m_iId));
+		int bp = CharacterManager.GetInst().GetCharacterBanishPoint(own);
+		OpenBanishOkCancelPanel(LanguageManager.GetInst().GetText("CITIZEN_BANISH_1"), LanguageManager.GetInst().GetText("GET_BANISH_POINT", bp.ToString()), state, jsonCollection);
 	}
 
 	public void OpenStarterPackage()

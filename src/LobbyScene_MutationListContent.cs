@@ -1,5 +1,5 @@
+using System.Collections.Generic;
 using UnityEngine;
-using ChemiJson;
 
 // A reused cell of a mutant list's UIReuseGrid: a waiting mutant (taken into the chosen cure slot or banished), or one in the cure room (cured, hurried or turned citizen).
 public class LobbyScene_MutationListContent : UIReuseScrollViewCell
@@ -11,6 +11,20 @@ public class LobbyScene_MutationListContent : UIReuseScrollViewCell
 	}
 
 	MutationListItemCellData m_pCellData;
+
+	// A cell per mutant in a list's grid; the cell prefab carries this script.
+	public static void SetGrid(UIReuseGrid grid, IEnumerable<CharacterManager.CharacterOwn> mutants)
+	{
+		grid.m_ScrollViewCellItem.GetComponent<LobbyScene_MutationListContent>();
+		grid.DataList.Clear();
+		foreach (CharacterManager.CharacterOwn mutant in mutants)
+		{
+			MutationListItemCellData data = new MutationListItemCellData();
+			data.m_pCharacterOwn = mutant;
+			grid.AddItem(data, false);
+		}
+		grid.UpdateAllCellData();
+	}
 
 	public override void UpdateData(IReuseCellData CellData)
 	{
@@ -69,11 +83,6 @@ public class LobbyScene_MutationListContent : UIReuseScrollViewCell
 
 	public void KickBtn()
 	{
-		LobbyScene_Controller lobby = SelectThis();
-		JsonObjectCollection jsonCollection = new JsonObjectCollection();
-		jsonCollection.Add(new JsonBooleanValue("isListKick", true));
-		jsonCollection.Add(new JsonNumericValue("srl", m_pCellData.m_pCharacterOwn.m_iId));
-		int bp = CharacterManager.GetInst().GetCharacterBanishPoint(m_pCellData.m_pCharacterOwn);
-		lobby.m_pFeedBackPanel.OpenBanishOkCancelPanel(LanguageManager.GetInst().GetText("CITIZEN_BANISH_1"), LanguageManager.GetInst().GetText("GET_BANISH_POINT", bp.ToString()), UI_BanishOkCancel.State.WaitCitizenKick, jsonCollection);
+		SelectThis().m_pFeedBackPanel.OpenListKickPanel(m_pCellData.m_pCharacterOwn, UI_BanishOkCancel.State.WaitCitizenKick);
 	}
 }

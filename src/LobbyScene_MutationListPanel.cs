@@ -19,16 +19,7 @@ public class LobbyScene_MutationListPanel : MonoBehaviour
 		gameObject.SetActive(true);
 
 		List<CharacterManager.CharacterOwn> list = PlayerManager.GetInst().m_lWaitCharacterList.FindAll(c => c.m_pData.m_iGrade == 1);
-		// The cell prefab carries its cell script.
-		m_pReuseGrid.m_ScrollViewCellItem.GetComponent<LobbyScene_MutationListContent>();
-		m_pReuseGrid.DataList.Clear();
-		for (int i = 0; i < list.Count; i++)
-		{
-			LobbyScene_MutationListContent.MutationListItemCellData data = new LobbyScene_MutationListContent.MutationListItemCellData();
-			data.m_pCharacterOwn = list[i];
-			m_pReuseGrid.AddItem(data, false);
-		}
-		m_pReuseGrid.UpdateAllCellData();
+		LobbyScene_MutationListContent.SetGrid(m_pReuseGrid, list);
 
 		if (isFirst)
 		{

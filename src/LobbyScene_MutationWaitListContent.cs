@@ -1,5 +1,4 @@
 using UnityEngine;
-using ChemiJson;
 
 // A mutant rescued on an explore, as a row of the explore-return list; it can be banished there.
 public class LobbyScene_MutationWaitListContent : MonoBehaviour
@@ -17,11 +16,6 @@ public class LobbyScene_MutationWaitListContent : MonoBehaviour
 	public void KickBtn()
 	{
 		// The explorer stays selected: the rescued mutant goes by its srl.
-		LobbyScene_Controller lobby = GameObject.Find("SceneController").GetComponent<LobbyScene_Controller>();
-		JsonObjectCollection jsonCollection = new JsonObjectCollection();
-		jsonCollection.Add(new JsonBooleanValue("isListKick", true));
-		jsonCollection.Add(new JsonNumericValue("srl", m_pCharacterOwn.m_iId));
-		int bp = CharacterManager.GetInst().GetCharacterBanishPoint(m_pCharacterOwn);
-		lobby.m_pFeedBackPanel.OpenBanishOkCancelPanel(LanguageManager.GetInst().GetText("CITIZEN_BANISH_1"), LanguageManager.GetInst().GetText("GET_BANISH_POINT", bp.ToString()), UI_BanishOkCancel.State.WaitCitizenKick, jsonCollection);
+		GameObject.Find("SceneController").GetComponent<LobbyScene_Controller>().m_pFeedBackPanel.OpenListKickPanel(m_pCharacterOwn, UI_BanishOkCancel.State.WaitCitizenKick);
 	}
 }

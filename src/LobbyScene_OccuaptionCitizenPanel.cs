@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 // The occupation (invasion) panel: the group's AP and DP, the citizens that may go (a UIReuseGrid of
@@ -26,21 +25,10 @@ public class LobbyScene_OccuaptionCitizenPanel : MonoBehaviour
 		return m_ePanelState;
 	}
 
-	// The shelter's citizens that are home: neither back with loot nor on an auto explore.
+	// The shelter's citizens that are home.
 	public void UpdateCitizenList()
 	{
-		List<CharacterManager.CharacterOwn> list = PlayerManager.GetInst().m_lCharacterList.FindAll(c => c.m_pData.m_iGrade == 2
-			&& c.m_iExploreWaitType == 0 && !MapManager.GetInst().IsAutoExploreCharacter(c.m_iId));
-		// The cell prefab carries its cell script.
-		m_pReuseGrid.m_ScrollViewCellItem.GetComponent<LobbyScene_CitizenListContent>();
-		m_pReuseGrid.DataList.Clear();
-		for (int i = 0; i < list.Count; i++)
-		{
-			LobbyScene_CitizenListContent.CitizenListItemCellData data = new LobbyScene_CitizenListContent.CitizenListItemCellData();
-			data.m_pCharacterOwn = list[i];
-			m_pReuseGrid.AddItem(data, false);
-		}
-		m_pReuseGrid.UpdateAllCellData();
+		LobbyScene_CitizenListContent.SetGrid(m_pReuseGrid, PlayerManager.GetInst().m_lCharacterList.FindAll(LobbyScene_CitizenListContent.IsHome));
 	}
 
 	// The group's attack and defence are the shelter's totals; an area shows whether it is taken.

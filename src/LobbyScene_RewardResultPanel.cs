@@ -40,39 +40,27 @@ public class LobbyScene_RewardResultPanel : MonoBehaviour
 	public GameObject m_pRewardContent;
 
 	PanelState m_ePanelState;
-	BoxType m_eBoxType;
 
 	public void OpenPanel(PanelState state, BoxType boxType = BoxType.Default)
 	{
 		m_ePanelState = state;
-		m_eBoxType = boxType;
 		gameObject.SetActive(true);
 
 		transform.Find("Box").gameObject.SetActive(boxType != BoxType.Default);
 		transform.Find("Box").GetComponent<UISprite>().spriteName = "reward_box_" + boxType.ToString().ToLower();
 
-		for (int i = 0, iMax = m_pRewardGrid.transform.childCount; i < iMax; ++i)
-		{
-			DestroyImmediate(m_pRewardGrid.transform.GetChild(0).gameObject);
-		}
+		LobbyScene_Controller.ClearChildren(m_pRewardGrid.transform);
 		for (int i = 0; i < RewardManager.GetInst().m_lParseRewardDataList.Count; i++)
 		{
 			RewardManager.RewardData data = RewardManager.GetInst().m_lParseRewardDataList[i];
 			GameObject content = NGUITools.AddChild(m_pRewardGrid.gameObject, m_pRewardContent);
-			UILabel name = content.transform.Find("Name").GetComponent<UILabel>();
-			if (data.m_eType == RewardManager.Type.Character)
-			{
-				// A citizen's ref is the character itself.
-				JsonObjectCollection character = (JsonObjectCollection)new JsonTextParser().Parse(data.m_strRef);
-				PublicFunction.IconSetting((int)data.m_eType, data.m_iRefId, 0, content.transform.Find("Bg").GetComponent<UISprite>(), content.transform.Find("Bg/Icon").GetComponent<UISprite>(), content.transform.Find("Count").GetComponent<UILabel>());
-				name.text = character["name"].GetValue().ToString();
-			}
-			else
-			{
-				int count = int.Parse(data.m_strRef);
-				PublicFunction.IconSetting((int)data.m_eType, data.m_iRefId, count, content.transform.Find("Bg").GetComponent<UISprite>(), content.transform.Find("Bg/Icon").GetComponent<UISprite>(), content.transform.Find("Count").GetComponent<UILabel>());
-				name.text = PublicFunction.GetItemDesc((int)data.m_eType, data.m_iRefId, count);
-			}
+			// A citizen's ref is the character itself, any other's the count.
+			bool isCharacter = data.m_eType == RewardManager.Type.Character;
+			int count = isCharacter ? 0 : int.Parse(data.m_strRef);
+			PublicFunction.IconSetting((int)data.m_eType, data.m_iRefId, count, content.transform.Find("Bg").GetComponent<UISprite>(), content.transform.Find("Bg/Icon").GetComponent<UISprite>(), content.transform.Find("Count").GetComponent<UILabel>());
+			content.transform.Find("Name").GetComponent<UILabel>().text = isCharacter
+				? ((JsonObjectCollection)new JsonTextParser().Parse(data.m_strRef))["name"].GetValue().ToString()
+				: PublicFunction.GetItemDesc((int)data.m_eType, data.m_iRefId, count);
 		}
 		m_pRewardGrid.Reposition();
 	}

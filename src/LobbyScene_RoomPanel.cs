@@ -27,16 +27,7 @@ public class LobbyScene_RoomPanel : MonoBehaviour
 		m_pMutationReuseGrid.gameObject.SetActive(state == PanelState.Cure);
 		if (state == PanelState.Cure)
 		{
-			// The cell prefab carries its cell script.
-			m_pMutationReuseGrid.m_ScrollViewCellItem.GetComponent<LobbyScene_MutationListContent>();
-			m_pMutationReuseGrid.DataList.Clear();
-			foreach (CharacterManager.CharacterOwn mutant in floorData.m_dWorkSlotList.Values)
-			{
-				LobbyScene_MutationListContent.MutationListItemCellData data = new LobbyScene_MutationListContent.MutationListItemCellData();
-				data.m_pCharacterOwn = mutant;
-				m_pMutationReuseGrid.AddItem(data, false);
-			}
-			m_pMutationReuseGrid.UpdateAllCellData();
+			LobbyScene_MutationListContent.SetGrid(m_pMutationReuseGrid, floorData.m_dWorkSlotList.Values);
 		}
 	}
 

@@ -13,10 +13,7 @@ public class LobbyScene_TotalRankPanel : MonoBehaviour
 		m_strLeaderBoardId = leaderBoardId;
 		gameObject.SetActive(true);
 
-		for (int i = 0, iMax = m_pRankGrid.transform.childCount; i < iMax; ++i)
-		{
-			DestroyImmediate(m_pRankGrid.transform.GetChild(0).gameObject);
-		}
+		LobbyScene_Controller.ClearChildren(m_pRankGrid.transform);
 		for (int i = 0; i < PlayerManager.GetInst().m_lTopRankList.Count; i++)
 		{
 			SetRank(NGUITools.AddChild(m_pRankGrid.gameObject, m_pRankContent).transform, PlayerManager.GetInst().m_lTopRankList[i]);

@@ -507,15 +507,13 @@ public class PlayScene_Controller : MonoBehaviour
 		panel.Find("DeadBack").gameObject.SetActive(isDead);
 
 		UIGrid grid = panel.Find("ItemGrid").GetComponent<UIGrid>();
-		for (int i = 0, iCount = grid.transform.childCount; i < iCount; i++)
-			DestroyImmediate(grid.transform.GetChild(0).gameObject);
+		LobbyScene_Controller.ClearChildren(grid.transform);
 		foreach (KeyValuePair<int, int> item in m_dGetItemList)
 			NGUITools.AddChild(grid.gameObject, m_pItemContent).GetComponent<PlayScene_ItemContent>().InitContent(item.Key, item.Value);
 		grid.Reposition();
 
 		grid = panel.Find("CharacterGrid").GetComponent<UIGrid>();
-		for (int i = 0, iCount = grid.transform.childCount; i < iCount; i++)
-			DestroyImmediate(grid.transform.GetChild(0).gameObject);
+		LobbyScene_Controller.ClearChildren(grid.transform);
 		for (int i = 0; i < m_lGetCharacterList.Count; i++)
 			NGUITools.AddChild(grid.gameObject, m_pCharacterContent).GetComponent<PlayScene_CharacterContent>().Init(m_lGetCharacterList[i].m_pTempCharacterOwn);
 		grid.Reposition();

@@ -8,11 +8,8 @@ public class UI_ImgOk : MonoBehaviour
 		Normal,
 	}
 
-	public State m_eState;
-
-	public void OpenPanel(string title, string text, string imgName, State state)
+	public void OpenPanel(string title, string text, string imgName)
 	{
-		m_eState = state;
 		gameObject.SetActive(true);
 		transform.Find("Title").GetComponent<UILabel>().text = title;
 		transform.Find("Label").GetComponent<UILabel>().text = text;

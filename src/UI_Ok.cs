@@ -13,12 +13,10 @@ public class UI_Ok : MonoBehaviour
 	}
 
 	public State m_eState;
-	public bool m_isTop;
 
 	public void OpenPanel(string str, State state, bool isTop)
 	{
 		m_eState = state;
-		m_isTop = isTop;
 		gameObject.SetActive(true);
 		transform.Find("Label").GetComponent<UILabel>().text = str;
 	}

@@ -25,13 +25,11 @@ public class UI_OkCancel : MonoBehaviour
 	}
 
 	public State m_eState;
-	public bool m_isTop;
 	public JsonObjectCollection m_pDatas;
 
 	public void OpenPanel(string typeText, State state, bool isTop, JsonObjectCollection iDatas)
 	{
 		m_eState = state;
-		m_isTop = isTop;
 		m_pDatas = iDatas;
 		gameObject.SetActive(true);
 		transform.Find("Label").GetComponent<UILabel>().text = typeText;

@@ -196,6 +196,11 @@ public class WebServer : MonoBehaviour
 		}
 	}
 
+	private static void SetAutoExplores(JsonObjectCollection data)
+	{
+		MapManager.GetInst().ParseAutoExploresData((JsonArrayCollection)data["autoExplores"]);
+	}
+
 	//----------------------------------------------------------------------------------- routes
 
 	// The script that waits for the reply, on the current scene's "SceneController".
@@ -424,10 +429,5 @@ public class WebServer : MonoBehaviour
 		Add("pvp/getWeeklyRank", (d, r) => { PvPManager.GetInst().ParsePvPRankData(d); Lobby.GetPvPRankComplete(); }, (f, r) => Lobby.GetPvPRankFail(f));
 
 		return m_dicRoutes;
-	}
-
-	private static void SetAutoExplores(JsonObjectCollection data)
-	{
-		MapManager.GetInst().ParseAutoExploresData((JsonArrayCollection)data["autoExplores"]);
 	}
 }

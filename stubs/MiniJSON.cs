@@ -1,5 +1,4 @@
 // Stands in for MiniJSON: Deserialize to Dictionary<string,object>, List<object>, long, double, bool, string, null; Serialize back.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
@@ -66,8 +65,8 @@ namespace MiniJSON
 		{
 			if (obj == null)
 				writer.WriteNullValue();
-			else if (obj is string || obj is char)
-				writer.WriteStringValue(obj.ToString());
+			else if (obj is string)
+				writer.WriteStringValue((string)obj);
 			else if (obj is bool)
 				writer.WriteBooleanValue((bool)obj);
 			else if (obj is IDictionary)
@@ -87,20 +86,12 @@ namespace MiniJSON
 					Write(writer, item);
 				writer.WriteEndArray();
 			}
-			else if (obj is Enum)
-				writer.WriteNumberValue(System.Convert.ToInt64(obj));
 			else if (obj is float)
 				writer.WriteNumberValue((float)obj);
 			else if (obj is double)
 				writer.WriteNumberValue((double)obj);
-			else if (obj is decimal)
-				writer.WriteNumberValue((decimal)obj);
-			else if (obj is ulong)
-				writer.WriteNumberValue((ulong)obj);
-			else if (obj is sbyte || obj is byte || obj is short || obj is ushort || obj is int || obj is uint || obj is long)
-				writer.WriteNumberValue(System.Convert.ToInt64(obj));
 			else
-				writer.WriteStringValue(obj.ToString());
+				writer.WriteNumberValue(System.Convert.ToInt64(obj));
 		}
 	}
 }

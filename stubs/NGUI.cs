@@ -92,14 +92,7 @@ public abstract class UIBasicSprite : UIWidget
 
 public class UISprite : UIBasicSprite
 {
-	private UIAtlas m_pAtlas;
-
-	public UIAtlas atlas
-	{
-		get { return m_pAtlas; }
-		set { m_pAtlas = value; }
-	}
-
+	public UIAtlas atlas { get; set; }
 	public string spriteName { get; set; }
 
 	// Pixel-perfect means the sprite's own size in its atlas; there is no atlas art, so the size stays.
@@ -324,31 +317,20 @@ public class UIScrollView : MonoBehaviour
 
 public class UIGrid : UIWidgetContainer
 {
-	public enum Arrangement
-	{
-		Horizontal,
-		Vertical,
-	}
-
-	public Arrangement arrangement = Arrangement.Horizontal;
 	public float cellWidth = 200f;
-	public float cellHeight = 200f;
 
 	public Transform GetChild(int index)
 	{
 		return index < transform.childCount ? transform.GetChild(index) : null;
 	}
 
-	// Every child in child order, one cell apart.
+	// Every child in child order, one cell apart in a row.
 	public void Reposition()
 	{
 		for (int i = 0; i < transform.childCount; i++)
 		{
 			Transform t = transform.GetChild(i);
-			if (arrangement == Arrangement.Horizontal)
-				t.localPosition = new Vector3(i * cellWidth, 0f, t.localPosition.z);
-			else
-				t.localPosition = new Vector3(0f, -i * cellHeight, t.localPosition.z);
+			t.localPosition = new Vector3(i * cellWidth, 0f, t.localPosition.z);
 		}
 	}
 }

@@ -18,7 +18,7 @@ namespace Spine
 		}
 
 		public string Name { get; private set; }
-		public float Duration { get; set; }
+		public float Duration { get; private set; }
 	}
 
 	public class SkeletonData
@@ -34,16 +34,14 @@ namespace Spine
 
 	public class TrackEntry
 	{
-		internal TrackEntry(int trackIndex, Animation animation, bool loop)
+		internal TrackEntry(Animation animation, bool loop)
 		{
-			TrackIndex = trackIndex;
 			Animation = animation;
 			Loop = loop;
 		}
 
-		public int TrackIndex { get; private set; }
 		public Animation Animation { get; private set; }
-		public bool Loop { get; set; }
+		public bool Loop { get; private set; }
 	}
 
 	public class Skeleton
@@ -105,7 +103,7 @@ namespace Spine
 
 		public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
 		{
-			TrackEntry entry = new TrackEntry(trackIndex, m_pData.FindAnimation(animationName), loop);
+			TrackEntry entry = new TrackEntry(m_pData.FindAnimation(animationName), loop);
 			m_dTracks[trackIndex] = entry;
 			return entry;
 		}

@@ -113,10 +113,8 @@ namespace UnityEngine
 
 		public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
 		public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-		public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
 		public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
 		public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
-		public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
 		public static bool operator ==(Vector2 lhs, Vector2 rhs) => (lhs - rhs).sqrMagnitude < 9.99999944E-11f;
 		public static bool operator !=(Vector2 lhs, Vector2 rhs) => !(lhs == rhs);
 		public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
@@ -164,10 +162,7 @@ namespace UnityEngine
 
 		public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 		public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-		public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
 		public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-		public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.x * d, a.y * d, a.z * d);
-		public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
 		public static bool operator ==(Vector3 lhs, Vector3 rhs) => Dot(lhs - rhs, lhs - rhs) < 9.99999944E-11f;
 		public static bool operator !=(Vector3 lhs, Vector3 rhs) => !(lhs == rhs);
 
@@ -236,7 +231,6 @@ namespace UnityEngine
 
 	public static class Mathf
 	{
-		public const float PI = MathF.PI;
 		public const float Deg2Rad = MathF.PI / 180f;
 		public const float Rad2Deg = 180f / MathF.PI;
 
@@ -248,7 +242,6 @@ namespace UnityEngine
 		public static float Max(float a, float b) => a > b ? a : b;
 		public static int Max(int a, int b) => a > b ? a : b;
 		public static float Min(float a, float b) => a < b ? a : b;
-		public static int Min(int a, int b) => a < b ? a : b;
 		public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
 		public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
 		public static float Clamp01(float value) => value < 0f ? 0f : value > 1f ? 1f : value;
@@ -273,8 +266,6 @@ namespace UnityEngine
 		public static float deltaTime => m_isFixed ? fixedDeltaTime : m_fDelta * timeScale;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get; set; } = 1f;
-		internal static float time => m_fTime;
-		internal static int frameCount => m_iFrame;
 	}
 
 	public static class Debug
@@ -304,7 +295,6 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
-		public static string streamingAssetsPath => dataPath + "/StreamingAssets";
 		public static SystemLanguage systemLanguage => SystemLanguage.English;
 
 		// GAME_DATA_PATH overrides the folder (tests point it at a temporary one).
@@ -569,7 +559,6 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public string text { get; internal set; }
-		public byte[] bytes { get; internal set; }
 	}
 
 	public sealed class GameObject : Object
@@ -586,7 +575,6 @@ namespace UnityEngine
 		public int layer;
 		public string tag { get; set; } = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, true) { }
 
 		internal GameObject(string name, bool isRoot)
@@ -677,10 +665,8 @@ namespace UnityEngine
 
 		public GameObject gameObject => m_pGameObject;
 		public Transform transform => m_pGameObject.transform;
-		public string tag { get => m_pGameObject.tag; set => m_pGameObject.tag = value; }
 		public bool CompareTag(string tag) => m_pGameObject.CompareTag(tag);
 		public T GetComponent<T>() => m_pGameObject.GetComponent<T>();
-		public Component GetComponent(Type type) => m_pGameObject.GetComponent(type);
 		public T[] GetComponentsInChildren<T>() => m_pGameObject.GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => m_pGameObject.GetComponentsInChildren<T>(includeInactive);
 
@@ -750,7 +736,6 @@ namespace UnityEngine
 		}
 
 		public void SetParent(Transform parent) => Engine.Reparent(this, parent, true);
-		internal void SetParent(Transform parent, bool worldPositionStays) => Engine.Reparent(this, parent, worldPositionStays);
 		internal Transform root => m_pParent == null ? this : m_pParent.root;
 		public int childCount => m_lChildren.Count;
 		public Transform GetChild(int index) => Engine.GetChild(this, index);
@@ -776,12 +761,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class Renderer : Component
-	{
-		public bool enabled { get; set; } = true;
-	}
-
-	public class SpriteRenderer : Renderer
+	public class SpriteRenderer : Component
 	{
 		public Color color { get; set; } = Color.white;
 	}
@@ -795,12 +775,7 @@ namespace UnityEngine
 
 	// ---------------------------------------------------------------- physics
 
-	public class Collider : Component
-	{
-		public bool enabled { get; set; } = true;
-	}
-
-	public class BoxCollider : Collider
+	public class BoxCollider : Component
 	{
 		public Vector3 center { get; set; }
 		public Vector3 size { get; set; } = Vector3.one;
@@ -855,12 +830,10 @@ namespace UnityEngine
 	public struct Ray2D
 	{
 		public Vector2 origin { get; set; }
-		public Vector2 direction { get; set; }
 
 		public Ray2D(Vector2 origin, Vector2 direction)
 		{
 			this.origin = origin;
-			this.direction = direction.normalized;
 		}
 	}
 
@@ -883,24 +856,15 @@ namespace UnityEngine
 		public static Object Load(string path) => Load(path, typeof(GameObject));
 		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 
-		// Prefabs are placeholder templates (one per path); text assets are files under Resources/ beside the program.
+		// Prefabs are placeholder templates (one per path); text assets are .json files under Resources/ beside the program.
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			if (systemTypeInstance == typeof(TextAsset))
 			{
-				foreach (string ext in new string[] { ".json", ".txt" })
-				{
-					string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ext);
-					if (File.Exists(file))
-						return new TextAsset() { m_strName = Path.GetFileName(path), text = File.ReadAllText(file), bytes = File.ReadAllBytes(file) };
-				}
-				return null;
+				string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".json");
+				return File.Exists(file) ? new TextAsset() { m_strName = Path.GetFileName(path), text = File.ReadAllText(file) } : null;
 			}
-			if (systemTypeInstance == typeof(GameObject) || systemTypeInstance == typeof(Object))
-				return Engine.Template(path);
-			if (typeof(Component).IsAssignableFrom(systemTypeInstance))
-				return Engine.Template(path).GetComponent(systemTypeInstance);
-			return null;
+			return systemTypeInstance == typeof(GameObject) ? Engine.Template(path) : null;
 		}
 	}
 }

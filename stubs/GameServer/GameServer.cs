@@ -43,7 +43,7 @@ public class GameServer
 	private readonly JsonArray m_pItemGradeMaterials = Table("ItemGradeMaterial").AsArray();
 	private readonly JsonArray m_pItemRecipes = Table("ItemRecipe").AsArray();
 	private readonly JsonArray m_pMaps = Table("Map").AsArray();
-	private readonly long m_iItemLevelMax = long.Parse((string)Table("Const")["ITEM_LEVEL_MAX"]);
+	private readonly long m_iItemLevelMax = Const("ITEM_LEVEL_MAX");
 	private readonly Random m_pRandom = new Random();
 	private static readonly string[] m_aEquipSlots = { "itemSuitId", "itemMaskId", "itemBotId" };
 
@@ -79,6 +79,7 @@ public class GameServer
 		return JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Table", name + ".json")));
 	}
 
+	// The row (of a table or a record list) whose key holds value; failType 1 when there is none.
 	private static JsonObject Row(JsonArray table, string key, long value)
 	{
 		JsonNode row = table.FirstOrDefault(n => Num(n[key]) == value);
@@ -198,10 +199,21 @@ public class GameServer
 
 	private JsonObject Character(JsonNode srl)
 	{
-		JsonObject character = Find("characters", "srl", Num(srl));
-		if (character == null)
-			throw new FailReply(1);
-		return character;
+		return Row(List("characters"), "srl", Num(srl));
+	}
+
+	// A map of the record, new: not cleared, no challenge time.
+	private JsonObject NewMap(long mapId)
+	{
+		JsonObject map = Obj("mapId", mapId, "isClear", false, "challengeTime", 0, "star", 0);
+		List("maps").Add(map);
+		return map;
+	}
+
+	// A letter with a reward into the mailbox.
+	private void Post(JsonNode reward)
+	{
+		List("posts").Add(Obj("srl", List("posts").Select(n => Num(n["srl"])).DefaultIfEmpty(0).Max() + 1, "storageType", 1, "sendUserName", "", "memo", "", "ref", null, "reward", reward));
 	}
 
 	// Adds cnt of an item (a negative cnt takes it away) to the inventory (characterSrl 0) or to what a character carries.
@@ -236,9 +248,7 @@ public class GameServer
 
 	private JsonObject AutoExplore(JsonObject p, bool isEnd)
 	{
-		JsonObject autoExplore = Find("autoExplores", "characterSrl", Num(p["characterSrl"]));
-		if (autoExplore == null)
-			throw new FailReply(1);
+		JsonObject autoExplore = Row(List("autoExplores"), "characterSrl", Num(p["characterSrl"]));
 		if (isEnd)
 			List("autoExplores").Remove(autoExplore);
 		return Obj("autoExplores", List("autoExplores"));
@@ -415,22 +425,20 @@ public class GameServer
 
 	private JsonObject Floor(JsonObject p)
 	{
-		JsonObject floor = Find("shelterFloors", "id", Num(p["id"]));
-		if (floor == null)
-			throw new FailReply(1);
-		return floor;
+		return Row(List("shelterFloors"), "id", Num(p["id"]));
+	}
+
+	// A request's list as it is; a single value a list of one, none an empty list.
+	private static JsonArray Many(JsonNode node)
+	{
+		return node == null ? new JsonArray() : node is JsonArray ? node.AsArray() : new JsonArray(node.DeepClone());
 	}
 
 	private JsonObject Swap(string list, JsonNode closeIds, JsonNode openIds)
 	{
-		foreach (JsonNode id in closeIds is JsonArray ? closeIds.AsArray() : new JsonArray(closeIds.DeepClone()))
-		{
-			JsonObject entry = Find(list, "id", Num(id));
-			if (entry == null)
-				throw new FailReply(1);
-			List(list).Remove(entry);
-		}
-		foreach (JsonNode id in openIds is JsonArray ? openIds.AsArray() : new JsonArray(openIds.DeepClone()))
+		foreach (JsonNode id in Many(closeIds))
+			List(list).Remove(Row(List(list), "id", Num(id)));
+		foreach (JsonNode id in Many(openIds))
 			List(list).Add(Obj("id", Num(id)));
 		return Obj(list, List(list));
 	}
@@ -451,13 +459,8 @@ public class GameServer
 				User["channelRefId"] = (string)p["channel"][1];
 			}
 			JsonObject data = m_pRecord.DeepClone().AsObject();
-			data.Remove("posts");
-			data.Remove("account");
-			data.Remove("newCharacter");
-			data.Remove("adBoxRewards");
-			data.Remove("banishBox");
-			data.Remove("rival");
-			data.Remove("promoCodes");
+			foreach (string key in new[] { "posts", "account", "newCharacter", "adBoxRewards", "banishBox", "rival", "promoCodes", "randomEventGold" })
+				data.Remove(key);
 			data["serverTime"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 			data["sessId"] = Guid.NewGuid().ToString("N");
 			return data;
@@ -508,7 +511,7 @@ public class GameServer
 			if (promo == null)
 				throw new FailReply(1);
 			List("promoCodes").Remove(promo);
-			List("posts").Add(Obj("srl", List("posts").Select(n => Num(n["srl"])).DefaultIfEmpty(0).Max() + 1, "storageType", 1, "sendUserName", "", "memo", "", "ref", null, "reward", promo["reward"]));
+			Post(promo["reward"]);
 			return Obj();
 		};
 
@@ -577,8 +580,9 @@ public class GameServer
 		{
 			foreach (JsonNode srl in p["srls"].AsArray())
 			{
-				Add(User, "banishPoint", BanishPoint(Character(srl)));
-				List("characters").Remove(Character(srl));
+				JsonObject c = Character(srl);
+				Add(User, "banishPoint", BanishPoint(c));
+				List("characters").Remove(c);
 			}
 			return Obj();
 		};
@@ -759,10 +763,12 @@ public class GameServer
 			return Obj("shelterFloor", floor);
 		};
 		r["shelterFloor/repairGateHp"] = p => Obj();
+		// A random event pays the record's gold.
 		r["lobby/rewardRandomEvent"] = p =>
 		{
 			Character(p["characterSrl"]);
-			return Obj("rewardGold", 0);
+			Add(User, "gold", Num(m_pRecord["randomEventGold"]));
+			return Obj("rewardGold", m_pRecord["randomEventGold"]);
 		};
 
 		// explore
@@ -772,7 +778,7 @@ public class GameServer
 			if (map == null)
 			{
 				Pay("gold", Num(Row(m_pMaps, "m_iId", Num(p["mapId"]))["m_iUnlockGold"]));
-				List("maps").Add(map = Obj("mapId", Num(p["mapId"]), "isClear", false, "challengeTime", 0, "star", 0));
+				map = NewMap(Num(p["mapId"]));
 			}
 			return Obj("maps", new JsonArray(map.DeepClone()));
 		};
@@ -796,13 +802,13 @@ public class GameServer
 			Add(c, "exp", Num(p["exp"]));
 			Add(User, "gold", p["pickupGold"] == null ? 0 : Num(p["pickupGold"]));
 			Add(User, "ruby", p["pickupRuby"] == null ? 0 : Num(p["pickupRuby"]));
-			foreach (JsonNode item in p["pickupItems"] == null ? new JsonArray() : p["pickupItems"].AsArray())
+			foreach (JsonNode item in Many(p["pickupItems"]))
 				AddItem(srl, Num(item["itemId"]), Num(item["cnt"]));
-			foreach (JsonNode monsterId in p["killMonsterIds"] == null ? new JsonArray() : p["killMonsterIds"].AsArray())
+			foreach (JsonNode monsterId in Many(p["killMonsterIds"]))
 				AddCollection(2, Num(monsterId));
 			// Rescued characters follow their rescuer until the explore is reported.
 			JsonArray rescued = new JsonArray();
-			foreach (JsonNode pickup in p["pickupCharacters"] == null ? new JsonArray() : p["pickupCharacters"].AsArray())
+			foreach (JsonNode pickup in Many(p["pickupCharacters"]))
 			{
 				JsonObject character = m_pRecord["newCharacter"].DeepClone().AsObject();
 				foreach (KeyValuePair<string, JsonNode> pair in pickup.AsObject())
@@ -814,7 +820,7 @@ public class GameServer
 			}
 			JsonObject map = Find("maps", "mapId", Num(c["lastExploreMapId"]));
 			if (map == null)
-				List("maps").Add(map = Obj("mapId", Num(c["lastExploreMapId"]), "isClear", false, "challengeTime", 0, "star", 0));
+				map = NewMap(Num(c["lastExploreMapId"]));
 			// A first clear gives the map's clear package (its Map row's m_iBossClearPackageId), if it has one.
 			JsonNode package = Row(m_pMaps, "m_iId", Num(map["mapId"]))["m_iBossClearPackageId"];
 			JsonArray clearRewards = null;
@@ -868,7 +874,7 @@ public class GameServer
 			JsonObject map = List("maps").Select(n => n.AsObject()).Where(n => Num(n["mapId"]) > 1000).OrderBy(n => Num(n["mapId"])).LastOrDefault();
 			long next = map == null ? 1001 : (bool)map["isClear"] ? Num(Row(m_pMaps, "m_iId", Num(map["mapId"]))["m_iNextId"]) : 0;
 			if (next != 0)
-				List("maps").Add(map = Obj("mapId", next, "isClear", false, "challengeTime", 0, "star", 0));
+				map = NewMap(next);
 			JsonObject rank = Obj("userSrl", User["srl"], "mapId", map["mapId"], "name", User["name"], "countryCode", User["countryCode"] == null ? 0 : Num(User["countryCode"]));
 			return Obj("maps", map, "rankTable", new JsonArray(Obj("mapId", map["mapId"])), "top5Ranks", new JsonArray(rank), "myRank", rank);
 		};
@@ -880,12 +886,9 @@ public class GameServer
 		r["post/gets"] = p => Obj("posts", List("posts"));
 		r["post/reward"] = p =>
 		{
-			JsonObject post = Find("posts", "srl", Num(p["srl"]));
-			if (post == null)
-				throw new FailReply(1);
+			JsonObject post = Row(List("posts"), "srl", Num(p["srl"]));
 			List("posts").Remove(post);
-			JsonNode reward = post["reward"];
-			return Obj("rewards", Give(reward == null ? new JsonArray() : new JsonArray(reward.DeepClone())));
+			return Obj("rewards", Give(Many(post["reward"])));
 		};
 		r["post/removes"] = p =>
 		{
@@ -948,7 +951,7 @@ public class GameServer
 			if (count == null)
 				List("collectionReward").Add(count = Obj("eventSrl", Num(p["eventSrl"]), "count", 0));
 			Add(count, "count", 1);
-			return Obj("collectionReward", List("collectionReward"), "rewards", Give(new JsonArray(ev["reward"].DeepClone())));
+			return Obj("collectionReward", List("collectionReward"), "rewards", Give(Many(ev["reward"])));
 		};
 		// An ad item of a collection event: one of the item.
 		r["lobby/rewardAdCollection"] = p =>
@@ -999,7 +1002,7 @@ public class GameServer
 			// step, not yet cleared.
 			JsonObject step = Row(m_pGuideSteps, "m_iId", Num(p["tutorialDepth"]));
 			JsonObject reward = Obj("type", step["m_iRewardType"], "refId", 0, "ref", step["m_iRewardValue"]);
-			List("posts").Add(Obj("srl", List("posts").Select(n => Num(n["srl"])).DefaultIfEmpty(0).Max() + 1, "storageType", 1, "sendUserName", "", "memo", "", "ref", null, "reward", reward));
+			Post(reward);
 			User["tutorialDepth"] = Num(p["tutorialDepth"]) + 1;
 			User["tutorialReward"] = 0;
 			return Obj("rewards", new JsonArray(reward.DeepClone()));

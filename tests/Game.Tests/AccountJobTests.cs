@@ -96,7 +96,8 @@ public class AccountJobTests
 		}
 	}
 
-	// A bad ID is refused before any request; a good one is saved, and logging in with it asks first, then logs in anew.
+	// A bad ID is refused before any request; a good one is saved, and logging in with it asks first, then logs in anew,
+	// the player loaded once.
 	[Fact]
 	public void MappedIdIsSavedAndLogsIn()
 	{
@@ -125,7 +126,6 @@ public class AccountJobTests
 			login.OkBtn();
 			string wrong = "user/findAccount\n" + Text("USER_MAPPING_GET_ACCOUNT_1");
 			TestServer.StepUntil(() => OkText() == wrong);
-			Assert.Equal(wrong, OkText());
 
 			login.m_pPwInput.value = "secret1";
 			login.OkBtn();
@@ -135,7 +135,9 @@ public class AccountJobTests
 			OkCancel().OkBtn();
 			TestServer.StepUntil(() => Engine.ActiveScene == "LoginScene");
 			TestServer.StepUntil(() => Engine.ActiveScene == "LobbyScene");
-			Assert.Equal("LobbyScene", Engine.ActiveScene);
+			Assert.Equal(4, PlayerManager.GetInst().m_lCharacterList.Count);
+			Assert.Single(PlayerManager.GetInst().m_lWaitCharacterList);
+			Assert.Equal(5, InventoryManager.GetInst().GetItem(101).m_iCount);
 			Assert.Empty(Engine.Errors);
 		}
 		finally
@@ -166,7 +168,6 @@ public class AccountJobTests
 
 			web.GetUser(1, "google-1");
 			TestServer.StepUntil(() => OkCancelText() == Text("MAPPING_ALLREADY", "Player"));
-			Assert.Equal(Text("MAPPING_ALLREADY", "Player"), OkCancelText());
 		}
 		finally
 		{
@@ -218,7 +219,6 @@ public class AccountJobTests
 
 			web.PromoWithChemi("CHEMI01");
 			TestServer.StepUntil(() => OkText() == Text("PROMO_ERROR_1"));
-			Assert.Equal(Text("PROMO_ERROR_1"), OkText());
 		}
 		finally
 		{
@@ -330,7 +330,6 @@ public class AccountJobTests
 	[Fact]
 	public void TutorialPagesAndSkip()
 	{
-		TutorialManager.Instance.Destroy();
 		GameServer server = TestServer.Login();
 		try
 		{
@@ -359,11 +358,9 @@ public class AccountJobTests
 
 			Lobby().m_pLobbyWebRequest.ClearTutorial(true, false);
 			TestServer.StepUntil(() => OkText() == Text("TUTORIAL_FIRST_CANCEL"));
-			Assert.Equal(Text("TUTORIAL_FIRST_CANCEL"), OkText());
 		}
 		finally
 		{
-			TutorialManager.Instance.Destroy();
 			server.Stop();
 		}
 	}

@@ -45,7 +45,6 @@ public class CitizenJobTests
 	[Fact]
 	public void CitizenInfoShowsLocksAndRenames()
 	{
-		PlayerPrefs.DeleteAll();
 		GameServer server = TestServer.Login();
 		try
 		{
@@ -123,7 +122,6 @@ public class CitizenJobTests
 			panel.RpCureBtn();
 			OkCancel().OkBtn();
 			TestServer.StepUntil(() => Citizen(1).m_iRp == max);
-			Assert.Equal(max, Citizen(1).m_iRp);
 			Assert.False(panel.m_pBackGroundBack.transform.Find("RpCureBtn").gameObject.activeSelf);
 
 			Citizen(2).m_iRp = 10;
@@ -225,7 +223,6 @@ public class CitizenJobTests
 	[Fact]
 	public void WaitingMutantTakesTheCureSlotAndLeavesIt()
 	{
-		PlayerPrefs.DeleteAll();
 		GameServer server = TestServer.Login();
 		try
 		{
@@ -284,7 +281,6 @@ public class CitizenJobTests
 	[Fact]
 	public void BanishFromInfoGivesPointsThatBuyTheBox()
 	{
-		PlayerPrefs.DeleteAll();
 		GameServer server = TestServer.Login();
 		try
 		{
@@ -312,7 +308,6 @@ public class CitizenJobTests
 	[Fact]
 	public void LockedOrLastCitizenIsNotBanished()
 	{
-		PlayerPrefs.DeleteAll();
 		GameServer server = TestServer.Login();
 		try
 		{
@@ -390,12 +385,10 @@ public class CitizenJobTests
 
 			lobby.m_pLobbyWebRequest.CreateGold();
 			TestServer.StepUntil(() => Engine.Dump().Contains("GoldIcon"));
-			Assert.Contains("GoldIcon", Engine.Dump());
 
 			Citizen(3).m_iPlusExp = 5;
 			lobby.m_pLobbyWebRequest.UpdateExp(3);
 			TestServer.StepUntil(() => Citizen(3).m_iPlusExp == 0);
-			Assert.Equal(0, Citizen(3).m_iPlusExp);
 
 			lobby.m_pLobbyWebRequest.RoomSlotExit(false, false);
 			TestServer.StepUntil(() => RoomManager.GetInst().GetIsCharacterFloorData(3) == null);
@@ -426,7 +419,6 @@ public class CitizenJobTests
 			lobby.m_pSelectRoom = lobby.GetRoomByNowFloor(2);
 			lobby.m_pLobbyWebRequest.UpgradeFloor();
 			TestServer.StepUntil(() => RoomManager.GetInst().GetRoomFloorData(2).m_iLevel == 2);
-			Assert.Equal(2, RoomManager.GetInst().GetRoomFloorData(2).m_iLevel);
 			Assert.Empty(Engine.Errors);
 		}
 		finally

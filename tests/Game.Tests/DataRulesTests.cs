@@ -11,14 +11,7 @@ public class DataRulesTests
 {
 	private static void Load()
 	{
-		Engine.Reset();
-		GlobalManager.GetInst().Destroy();
-		CharacterManager.GetInst().Destroy();
-		ItemManager.GetInst().Destroy();
-		RoomManager.GetInst().Destroy();
-		MapManager.GetInst().Destroy();
-		MissionManager.GetInst().Destroy();
-		PlayerManager.GetInst().Destroy();
+		TestServer.Reset();
 		GlobalManager.GetInst().LoadTables();
 	}
 

@@ -17,6 +17,16 @@ public class ExploreJobTests
 		return Lobby().m_lCharacterUnitList.Find(u => u.m_pCharacterOwn.m_iId == srl);
 	}
 
+	// Logged in, map 1 selected. The files' citizens have endless HP (GetNowHp): the theme's damage is raised so that an
+	// auto-explore counts two runs, as the server does for HP 100.
+	private static GameServer LoginForAutoExplore()
+	{
+		GameServer server = TestServer.Login();
+		MapManager.GetInst().SetNowSelectMap(1);
+		MapManager.GetInst().GetNowSelectThema().m_iAEDamageValue = 1000000000;
+		return server;
+	}
+
 	// The map panel's icons; the next map (its previous one cleared) unlocked for its gold, map 3 offering the starter
 	// package; a challenge reward of the theme taken once.
 	[Fact]
@@ -99,34 +109,21 @@ public class ExploreJobTests
 		}
 	}
 
-	// An explore with a prepare buff (the stock drops at the start), back with loot: part of it sold from the return
-	// panel, the rest reported into the inventory; the explorer waits at the gate until it reports, then walks the
-	// shelter and can explore again.
+	// An explore back with loot: part of it sold from the return panel, the rest reported into the inventory; the
+	// explorer waits at the gate until it reports, then walks the shelter and can explore again.
 	[Fact]
 	public void ExploreReturnSellsPartAndReportsTheRest()
 	{
 		GameServer server = TestServer.Login();
 		try
 		{
-			LobbyScene_Controller lobby = Lobby();
-			MapManager.GetInst().SetNowSelectMap(1);
-			lobby.m_pSelectCharacter = PlayerManager.GetInst().GetCharacter(1);
-			lobby.OpenCitizenInfoPanel(LobbyScene_CitizenInfoPanel.PanelState.ExploreSelect);
-			LobbyScene_CitizenInfoPanel info = lobby.m_pCitizenInfoPanel.GetComponent<LobbyScene_CitizenInfoPanel>();
-			LobbyScene_PrepareBuffContent buff = info.m_pPrepareBuffGrid.GetComponentsInChildren<LobbyScene_PrepareBuffContent>()[0];
-			buff.OnClick();
-			info.GameStartBtn();
-			TestServer.StepUntil(() => BuffManager.GetInst().GetPrepareBuffData(1).m_iCount == 1);
-			Assert.Equal("X 1", buff.transform.Find("Count").GetComponent<UILabel>().text);
-			TestServer.StepUntil(() => Engine.ActiveScene == "PlayScene");
-			Engine.Step(0.5f);
-			PlayScene_Controller scene = PlayScene_Controller.Instance;
+			PlayScene_Controller scene = TestServer.StartExplore(1, 1);
 			scene.DropItemSet(scene.m_pChar.transform, new int[,] { { 3, 100 } }, new int[,] { { 101, 100 } });
 			scene.ExitBtn();
 			TestServer.StepUntil(() => Engine.ActiveScene == "LobbyScene");
 			Engine.Frame();
 
-			lobby = Lobby();
+			LobbyScene_Controller lobby = Lobby();
 			Assert.Equal("Floor1", Unit(1).transform.parent.name);
 			Vector3 waiting = Unit(1).transform.position;
 			Engine.Step(1f);
@@ -197,14 +194,10 @@ public class ExploreJobTests
 	[Fact]
 	public void AutoExploreStartsChecksAndReturns()
 	{
-		GameServer server = TestServer.Login();
+		GameServer server = LoginForAutoExplore();
 		try
 		{
 			LobbyScene_Controller lobby = Lobby();
-			MapManager.GetInst().SetNowSelectMap(1);
-			// The files' citizens have endless HP (GetNowHp): the theme's damage is raised so that it counts two runs, as
-			// the server does for HP 100.
-			MapManager.GetInst().GetNowSelectThema().m_iAEDamageValue = 1000000000;
 			lobby.OpenMapSelectPanel();
 			LobbyScene_MapSelectPanel maps = lobby.m_pMapSelectPanel.GetComponent<LobbyScene_MapSelectPanel>();
 			maps.AutoExploreBtn();
@@ -244,12 +237,10 @@ public class ExploreJobTests
 	[Fact]
 	public void AutoExploreRevivedByAdThenGivenUp()
 	{
-		GameServer server = TestServer.Login();
+		GameServer server = LoginForAutoExplore();
 		try
 		{
 			LobbyScene_Controller lobby = Lobby();
-			MapManager.GetInst().SetNowSelectMap(1);
-			MapManager.GetInst().GetNowSelectThema().m_iAEDamageValue = 1000000000;	// two runs, as in AutoExploreStartsChecksAndReturns
 			lobby.m_pSelectCharacter = PlayerManager.GetInst().GetCharacter(3);
 			lobby.OpenCitizenInfoPanel(LobbyScene_CitizenInfoPanel.PanelState.AutoExpore);
 			lobby.m_pCitizenInfoPanel.GetComponent<LobbyScene_CitizenInfoPanel>().AutoExploreStart();
@@ -298,7 +289,6 @@ public class ExploreJobTests
 			floors[0].OnClick_ClearRecord();
 			string none = LanguageManager.GetInst().GetText("INFINITY_CLEARUSER_NONE", string.Empty, string.Empty, string.Empty);
 			TestServer.StepUntil(() => Engine.Dump().Contains(none));
-			Assert.Contains(none, Engine.Dump());
 
 			Assert.Equal(LanguageManager.GetInst().GetText("INFINITY_CURRENT_RANKING", "1"), panel.transform.Find("BackGround/CurrentRanking").GetComponent<UILabel>().text);
 			panel.OnClick_Ranking();
@@ -325,7 +315,6 @@ public class ExploreJobTests
 		GameServer server = TestServer.Login();
 		try
 		{
-			PvPManager.GetInst().Destroy();
 			LobbyScene_Controller lobby = Lobby();
 			AdManager.Instance.PlayAd(AdManager.State.Match);
 			TestServer.StepUntil(() => PvPManager.GetInst().m_pMachedData != null);
@@ -383,7 +372,6 @@ public class ExploreJobTests
 			Assert.Equal("LobbyScene", Engine.ActiveScene);
 			panel.AreaStartBtn(1);
 			TestServer.StepUntil(() => Engine.ActiveScene == "InvasionScene");
-			Assert.Equal("InvasionScene", Engine.ActiveScene);
 			Assert.Empty(Engine.Errors);
 		}
 		finally

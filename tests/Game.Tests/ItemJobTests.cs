@@ -8,13 +8,6 @@ using Xunit;
 // book and the clear reward check.
 public class ItemJobTests
 {
-	// Logged in, with no item locks or list settings saved by an earlier test.
-	private static GameServer Login()
-	{
-		PlayerPrefs.DeleteAll();
-		return TestServer.Login();
-	}
-
 	private static LobbyScene_Controller Lobby()
 	{
 		return GameObject.Find("SceneController").GetComponent<LobbyScene_Controller>();
@@ -73,7 +66,7 @@ public class ItemJobTests
 	[Fact]
 	public void InventoryFiltersLocksAndSellsTheSelection()
 	{
-		GameServer server = Login();
+		GameServer server = TestServer.Login();
 		try
 		{
 			LobbyScene_InventoryPanel panel = OpenInventory();
@@ -116,7 +109,7 @@ public class ItemJobTests
 	[Fact]
 	public void FuelOpensWithTheInvasionMapAndPaysTheGradeFuel()
 	{
-		GameServer server = Login();
+		GameServer server = TestServer.Login();
 		try
 		{
 			LobbyScene_InventoryPanel panel = OpenInventory();
@@ -153,7 +146,7 @@ public class ItemJobTests
 	[Fact]
 	public void DecomposeReplacesTheItemWithItsParts()
 	{
-		GameServer server = Login();
+		GameServer server = TestServer.Login();
 		try
 		{
 			LobbyScene_Controller lobby = Lobby();
@@ -195,7 +188,7 @@ public class ItemJobTests
 	[Fact]
 	public void WorkshopLevelsAnItemUpWithMaterials()
 	{
-		GameServer server = Login();
+		GameServer server = TestServer.Login();
 		try
 		{
 			LobbyScene_Controller lobby = Lobby();
@@ -241,7 +234,7 @@ public class ItemJobTests
 	[Fact]
 	public void WorkshopLevelsAWornItemOnItsWearer()
 	{
-		GameServer server = Login();
+		GameServer server = TestServer.Login();
 		try
 		{
 			LobbyScene_Controller lobby = Lobby();
@@ -282,7 +275,7 @@ public class ItemJobTests
 	[Fact]
 	public void WorkshopGradesUpWithKits()
 	{
-		GameServer server = Login();
+		GameServer server = TestServer.Login();
 		try
 		{
 			LobbyScene_Controller lobby = Lobby();
@@ -317,7 +310,7 @@ public class ItemJobTests
 	[Fact]
 	public void CraftingTakesTheMaterialsAndGivesTheProduct()
 	{
-		GameServer server = Login();
+		GameServer server = TestServer.Login();
 		try
 		{
 			LobbyScene_Controller lobby = Lobby();
@@ -360,7 +353,7 @@ public class ItemJobTests
 	[Fact]
 	public void CollectionCardsShowOnlyWhatWasCollected()
 	{
-		GameServer server = Login();
+		GameServer server = TestServer.Login();
 		try
 		{
 			GameObject card = new GameObject("CollectionContent") { isPlaceholder = true };
@@ -391,19 +384,13 @@ public class ItemJobTests
 	[Fact]
 	public void ClearRewardCheckListsTheMapsPackage()
 	{
-		GameServer server = Login();
+		GameServer server = TestServer.Login();
 		try
 		{
-			LobbyScene_Controller lobby = Lobby();
-			MapManager.GetInst().SetNowSelectMap(3);
-			lobby.m_pSelectCharacter = PlayerManager.GetInst().GetCharacter(3);
-			lobby.OpenCitizenInfoPanel(LobbyScene_CitizenInfoPanel.PanelState.ExploreSelect);
-			lobby.m_pCitizenInfoPanel.GetComponent<LobbyScene_CitizenInfoPanel>().GameStartBtn();
-			TestServer.StepUntil(() => Engine.ActiveScene == "PlayScene");
-			Engine.Step(0.5f);
+			PlayScene_Controller scene = TestServer.StartExplore(3, 3);
 			// What the boss's death does.
-			PlayScene_Controller.Instance.SetClear(true);
-			PlayScene_Controller.Instance.ExitBtn();
+			scene.SetClear(true);
+			scene.ExitBtn();
 			TestServer.StepUntil(() => PlayerManager.GetInst().m_isAllClear);
 			Assert.Equal(3, RewardManager.GetInst().rewardPackageId);
 			Assert.Equal(2, InventoryManager.GetInst().GetItemHaveCount(192));

@@ -26,6 +26,18 @@ public class LobbyTests
 		return Lobby().m_lCharacterUnitList.Find(u => u.m_pCharacterOwn.m_iId == srl);
 	}
 
+	// The names on a citizen list's rows, sorted.
+	private static List<string> Names(UIReuseGrid grid)
+	{
+		List<string> names = new List<string>();
+		for (int i = 0; i < grid.transform.childCount; i++)
+		{
+			names.Add(grid.transform.GetChild(i).Find("Name").GetComponent<UILabel>().text);
+		}
+		names.Sort();
+		return names;
+	}
+
 	[Fact]
 	public void LobbyShowsTheGoodsTheFloorsAndAUnitPerCitizen()
 	{
@@ -74,7 +86,6 @@ public class LobbyTests
 			popup.OkBtn();
 			Assert.False(popup.gameObject.activeInHierarchy);
 			TestServer.StepUntil(() => InventoryManager.GetInst().m_iNowInventoryLevel == 2);
-			Assert.Equal(2, InventoryManager.GetInst().m_iNowInventoryLevel);
 		}
 		finally
 		{
@@ -96,6 +107,7 @@ public class LobbyTests
 			typeof(LobbyScene_CharacterUnit).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Unit(2), null);
 			TestServer.StepUntil(() => !Unit(2).m_isRandomEvent);
 			Assert.False(Unit(2).m_pRandomEventIcon.activeSelf);
+			Assert.Equal(5050, PlayerManager.GetInst().GetGold());
 
 			AutoFade.LoadLevel("LobbyScene");
 			Engine.Frame();
@@ -113,7 +125,6 @@ public class LobbyTests
 	[Fact]
 	public void MissionRowsShowProgressAndCompleteAReachedMission()
 	{
-		PlayerPrefs.DeleteAll();
 		GameServer server = Login();
 		try
 		{
@@ -142,7 +153,8 @@ public class LobbyTests
 		}
 	}
 
-	// A buff picked in its slot of the citizen info's explore part goes with explore/start: the server takes it from the stock.
+	// A buff picked in its slot of the citizen info's explore part goes with explore/start: the server takes it from the
+	// stock, and the slot shows what is left while the play scene loads.
 	[Fact]
 	public void PickedPrepareBuffGoesWithTheExploreStart()
 	{
@@ -154,9 +166,12 @@ public class LobbyTests
 			lobby.m_pSelectCharacter = PlayerManager.GetInst().GetCharacter(3);
 			lobby.OpenCitizenInfoPanel(LobbyScene_CitizenInfoPanel.PanelState.ExploreSelect);
 			LobbyScene_CitizenInfoPanel panel = lobby.m_pCitizenInfoPanel.GetComponent<LobbyScene_CitizenInfoPanel>();
-			panel.m_pPrepareBuffGrid.GetComponentsInChildren<LobbyScene_PrepareBuffContent>()[0].OnClick();
+			LobbyScene_PrepareBuffContent buff = panel.m_pPrepareBuffGrid.GetComponentsInChildren<LobbyScene_PrepareBuffContent>()[0];
+			buff.OnClick();
 			panel.GameStartBtn();
 			Assert.Equal(new List<int> { 1 }, BuffManager.GetInst().m_lSelectPrepareBuffIds);
+			TestServer.StepUntil(() => BuffManager.GetInst().GetPrepareBuffData(1).m_iCount == 1);
+			Assert.Equal("X 1", buff.transform.Find("Count").GetComponent<UILabel>().text);
 			TestServer.StepUntil(() => Engine.ActiveScene == "PlayScene");
 
 			TestServer.Reset();
@@ -217,7 +232,6 @@ public class LobbyTests
 			lobby.m_pExploreReturnPanel.GetComponentsInChildren<LobbyScene_MutationWaitListContent>()[0].KickBtn();
 			popup.OkBtn();
 			TestServer.StepUntil(() => ada.m_lRescueCharacter.Count == 0);
-			Assert.Empty(ada.m_lRescueCharacter);
 			Assert.Same(ada, lobby.m_pSelectCharacter);
 			Assert.Contains(ada, PlayerManager.GetInst().m_lCharacterList);
 		}
@@ -227,26 +241,22 @@ public class LobbyTests
 		}
 	}
 
-	// The ad box comes when its time has come and comes back at each lobby start until its ad is watched.
+	// The explore list leaves out mutants and the citizens away on an auto-explore or back with loot; the full list has them.
 	[Fact]
-	public void AdBoxComesBackAtTheNextStartUntilWatched()
+	public void ExploreListLeavesOutMutantsAndCitizensAwayOrBackWithLoot()
 	{
 		GameServer server = Login();
 		try
 		{
-			TestServer.StepUntil(() => Lobby().m_pLobbyRandomAdBoxObj != null);
-			AutoFade.LoadLevel("LobbyScene");
-			Engine.Frame();
-			Engine.Frame();
-			Assert.NotNull(Lobby().m_pLobbyRandomAdBoxObj);
+			LobbyScene_Controller lobby = Lobby();
+			PlayerManager.GetInst().GetCharacter(2).m_iExploreWaitType = 1;
+			MapManager.GetInst().m_lAutoExploreInfoList.Add(new MapManager.AutoExploreInfo { m_iCharacterSrl = 3, m_iThemaId = 1 });
+			UIReuseGrid grid = lobby.m_pCitizenListPanel.GetComponent<LobbyScene_CitizenListPanel>().m_pReuseGrid;
 
-			Lobby().OpenBoxRewardInfoPanel();
-			Lobby().m_pBoxRewardInfoPanel.GetComponent<LobbyScene_BoxRewardInfoPanel>().AdBtn();
-			TestServer.StepUntil(() => Lobby().m_pLobbyRandomAdBoxObj == null);
-			Engine.Step(1f);
-			AutoFade.LoadLevel("LobbyScene");
-			Engine.Step(2f);
-			Assert.Null(Lobby().m_pLobbyRandomAdBoxObj);
+			lobby.OpenCitizenListPanel(LobbyScene_CitizenListPanel.PanelState.ExploreStart, true);
+			Assert.Equal(new List<string> { "Ada" }, Names(grid));
+			lobby.OpenCitizenListPanel(LobbyScene_CitizenListPanel.PanelState.AllShow, true);
+			Assert.Equal(new List<string> { "Ada", "Bea", "Cal" }, Names(grid));
 		}
 		finally
 		{

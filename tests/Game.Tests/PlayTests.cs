@@ -16,24 +16,12 @@ public class PlayTests
 		Engine.Touch(dir == Vector2.zero ? null : new Vector2(640f, 360f) + dir * 100f);
 	}
 
-	// Frames until the condition holds or the simulated seconds are over.
+	// Frames until the condition holds, which it must within the simulated seconds.
 	private static void StepUntil(Func<bool> condition, float seconds)
 	{
 		for (int i = 0; i < seconds * 30f && !condition(); i++)
 			Engine.Frame();
-	}
-
-	// From the lobby's citizen info panel (its start button, explore/start) into the play scene on map 1.
-	private static PlayScene_Controller StartExplore(int characterSrl)
-	{
-		LobbyScene_Controller lobby = GameObject.Find("SceneController").GetComponent<LobbyScene_Controller>();
-		MapManager.GetInst().SetNowSelectMap(1);
-		lobby.m_pSelectCharacter = PlayerManager.GetInst().GetCharacter(characterSrl);
-		lobby.OpenCitizenInfoPanel(LobbyScene_CitizenInfoPanel.PanelState.ExploreSelect);
-		lobby.m_pCitizenInfoPanel.GetComponent<LobbyScene_CitizenInfoPanel>().GameStartBtn();
-		StepUntil(() => Engine.ActiveScene == "PlayScene", 10f);
-		Engine.Step(0.5f);
-		return PlayScene_Controller.Instance;
+		Assert.True(condition());
 	}
 
 	// The play scene alone, for a citizen with a bot, without a server.
@@ -62,8 +50,7 @@ public class PlayTests
 			GameObject.Find("SceneController").GetComponent<LobbyScene_Controller>().m_pSelectCharacter = PlayerManager.GetInst().GetCharacter(1);
 			GameObject.Find("SceneController").GetComponent<LobbyScene_WebRequest>().EquipItem(1, 4, 401, false);
 			TestServer.StepUntil(() => PlayerManager.GetInst().GetCharacter(1).GetEquipItem(4) != null);
-			PlayScene_Controller scene = StartExplore(1);
-			Assert.Equal("PlayScene", Engine.ActiveScene);
+			PlayScene_Controller scene = TestServer.StartExplore(1, 1);
 			Character character = scene.m_pChar;
 			Assert.Equal(scene.GetNowStage().m_pMapGenerator.m_pStartTile.transform.position, character.transform.position);
 
@@ -93,8 +80,7 @@ public class PlayTests
 
 			scene.DropItemSet(character.transform, new int[,] { { 1, 100 } }, new int[,] { { 101, 100 } });
 			scene.ExitBtn();
-			StepUntil(() => Engine.ActiveScene == "LobbyScene", 10f);
-			Assert.Equal("LobbyScene", Engine.ActiveScene);
+			TestServer.StepUntil(() => Engine.ActiveScene == "LobbyScene");
 
 			// The lobby opens with what the explorer brought home.
 			Engine.Frame();
@@ -174,7 +160,7 @@ public class PlayTests
 		GameServer server = TestServer.Login();
 		try
 		{
-			PlayScene_Controller scene = StartExplore(2);
+			PlayScene_Controller scene = TestServer.StartExplore(1, 2);
 			Character character = scene.m_pChar;
 			Assert.True(character.SufferHp(1000, true, true));
 			Assert.Equal(UnitBase.UnitState.Dead, character.GetUnitState());
@@ -184,8 +170,7 @@ public class PlayTests
 			Assert.False(scene.GetUpdate());
 
 			scene.RevivalBtn();
-			StepUntil(() => !scene.m_pResultPanel.activeSelf, 10f);
-			Assert.False(scene.m_pResultPanel.activeSelf);
+			TestServer.StepUntil(() => !scene.m_pResultPanel.activeSelf);
 			Assert.Equal(UnitBase.UnitState.Normal, character.GetUnitState());
 			Assert.Equal(1, scene.resurrectionCount);
 			Assert.True(scene.GetUpdate());

@@ -15,7 +15,6 @@ public class ServicesTests
 	// Logged in, the lobby started, no ad skips left.
 	private static GameServer Login()
 	{
-		InAppManager.Instance.Destroy();
 		GameServer server = TestServer.Login();
 		PlayerManager.GetInst().m_skipAdCount = 0;
 		return server;
@@ -30,25 +29,33 @@ public class ServicesTests
 		market.BuyFeedBackOkBtn();
 	}
 
-	// The lobby ad box: touched, its panel's ad button plays the video, whose end asks for the reward (lobby/rewardAd, told
-	// to the analytics); the box goes and the reward panel opens.
+	// The lobby ad box comes when its time has come, and again at each lobby start until its ad is watched: touched, its
+	// panel's ad button plays the video, whose end asks for the reward (lobby/rewardAd, told to the analytics); the box
+	// goes and the reward panel opens.
 	[Fact]
 	public void AdBoxVideoEndsInTheRewardRequest()
 	{
 		GameServer server = Login();
 		try
 		{
+			TestServer.StepUntil(() => Lobby().m_pLobbyRandomAdBoxObj != null);
+			AutoFade.LoadLevel("LobbyScene");
+			Engine.Frame();
+			Engine.Frame();
 			LobbyScene_Controller lobby = Lobby();
-			TestServer.StepUntil(() => lobby.m_pLobbyRandomAdBoxObj != null);
+			Assert.NotNull(lobby.m_pLobbyRandomAdBoxObj);
 			IgaworksUnityPluginAOS.Adbrix.m_lEvents.Clear();
 			lobby.OpenBoxRewardInfoPanel();
 			lobby.m_pBoxRewardInfoPanel.GetComponent<LobbyScene_BoxRewardInfoPanel>().AdBtn();
 			TestServer.StepUntil(() => PlayerManager.GetInst().m_iTodayLobbyAdCnt == 1);
 
-			Assert.Equal(1, PlayerManager.GetInst().m_iTodayLobbyAdCnt);
 			Assert.Contains("retention:AdsVideoReward:Lobby_Box", IgaworksUnityPluginAOS.Adbrix.m_lEvents);
 			Assert.True(lobby.m_pLobbyRandomAdBoxObj == null);
 			Assert.True(lobby.m_pRewardResultPanel.activeSelf);
+			Engine.Step(1f);
+			AutoFade.LoadLevel("LobbyScene");
+			Engine.Step(2f);
+			Assert.Null(Lobby().m_pLobbyRandomAdBoxObj);
 		}
 		finally
 		{
@@ -79,7 +86,6 @@ public class ServicesTests
 			Engine.Step(1f);
 			AdManager.Instance.PlayAd(AdManager.State.VideoRandom);
 			TestServer.StepUntil(() => PlayerManager.GetInst().m_iTodayLobbyAdCnt == 2);
-			Assert.Equal(2, PlayerManager.GetInst().m_iTodayLobbyAdCnt);
 		}
 		finally
 		{
@@ -106,7 +112,6 @@ public class ServicesTests
 			Assert.NotNull(InAppManager.Instance.m_lBuyProductData[0].m_strInAppPaidObj);
 			TestServer.StepUntil(() => sale.m_iNowBuyCnt == 1);
 
-			Assert.Equal(1, sale.m_iNowBuyCnt);
 			Assert.Empty(InAppManager.Instance.m_lBuyProductData);
 		}
 		finally
@@ -128,13 +133,11 @@ public class ServicesTests
 			Engine.Step(1f);
 
 			TestServer.Reset();
-			InAppManager.Instance.Destroy();
 			server = TestServer.Start();
 			TestServer.LoadLogin();
 			MarketManager.MarketSaleData sale = MarketManager.GetInst().GetMarketSaleData("ruby_100");
 			TestServer.StepUntil(() => sale.m_iNowBuyCnt == 1);
 
-			Assert.Equal(1, sale.m_iNowBuyCnt);
 			Assert.Empty(InAppManager.Instance.m_lBuyProductData);
 		}
 		finally

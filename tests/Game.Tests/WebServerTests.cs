@@ -4,7 +4,8 @@ using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
-// The server stand-in in this process, and a login through the login scene as the host runs it (other test files use these).
+// The server stand-in in this process, a login through the login scene as the host runs it, and an explore start (other
+// test files use these).
 public static class TestServer
 {
 	// Starts the server stand-in (a fresh record from its seed) on a free port and points WebServer at it.
@@ -18,10 +19,13 @@ public static class TestServer
 		return new GameServer(port);
 	}
 
-	// Clears the engine and the managers that hold tables, the player or prefab templates (which Engine.Reset destroyed).
+	// Clears the engine and the managers that hold tables, the player, the store's purchases, the tutorial's step or
+	// prefab templates (which Engine.Reset destroyed), as a new start of the game.
 	public static void Reset()
 	{
 		Engine.Reset();
+		InAppManager.Instance.Destroy();
+		TutorialManager.Instance.Destroy();
 		ResourcesManager.GetInst().Destroy();
 		ObjPoolManager.GetInst().Destroy();
 		GlobalManager.GetInst().Destroy();
@@ -46,11 +50,12 @@ public static class TestServer
 		Engine.RegisterScene("PlayScene", ("SceneController", new Type[] { typeof(PlayScene_Controller), typeof(PlayScene_WebRequest) }));
 	}
 
-	// Runs frames until the condition holds (at most 10 simulated seconds).
+	// Runs frames until the condition holds (at most 10 simulated seconds); the test fails if it never does.
 	public static void StepUntil(Func<bool> condition)
 	{
 		for (int i = 0; i < 300 && !condition(); i++)
 			Engine.Frame();
+		Assert.True(condition());
 	}
 
 	// Loads the login scene and runs frames until the login reply has loaded the lobby and the lobby has started.
@@ -62,25 +67,39 @@ public static class TestServer
 		Engine.Frame();
 	}
 
-	// A fresh engine, managers and server, logged in.
+	// A fresh engine, managers, saved data and server, logged in.
 	public static GameServer Login()
 	{
 		Reset();
+		PlayerPrefs.DeleteAll();
 		GameServer server = Start();
 		LoadLogin();
 		return server;
+	}
+
+	// From the lobby's citizen info panel (its start button, explore/start) into the play scene on the map given.
+	public static PlayScene_Controller StartExplore(int mapId, int characterSrl)
+	{
+		LobbyScene_Controller lobby = GameObject.Find("SceneController").GetComponent<LobbyScene_Controller>();
+		MapManager.GetInst().SetNowSelectMap(mapId);
+		lobby.m_pSelectCharacter = PlayerManager.GetInst().GetCharacter(characterSrl);
+		lobby.OpenCitizenInfoPanel(LobbyScene_CitizenInfoPanel.PanelState.ExploreSelect);
+		lobby.m_pCitizenInfoPanel.GetComponent<LobbyScene_CitizenInfoPanel>().GameStartBtn();
+		StepUntil(() => Engine.ActiveScene == "PlayScene");
+		Engine.Step(0.5f);
+		return PlayScene_Controller.Instance;
 	}
 }
 
 public class WebServerTests
 {
+	// Login fails unless the lobby starts; the player is the seed's.
 	[Fact]
 	public void LoginLoadsTheSeededPlayerAndTheLobby()
 	{
 		GameServer server = TestServer.Login();
 		try
 		{
-			Assert.Equal("LobbyScene", Engine.ActiveScene);
 			Assert.Equal(5000, PlayerManager.GetInst().GetGold());
 			Assert.Equal(4, PlayerManager.GetInst().m_lCharacterList.Count);
 			Assert.Single(PlayerManager.GetInst().m_lWaitCharacterList);
@@ -122,27 +141,6 @@ public class WebServerTests
 		}
 	}
 
-	// Back at the login scene (a new account's login goes there) the next login starts the player afresh.
-	[Fact]
-	public void ReloginDoesNotAddThePlayerTwice()
-	{
-		GameServer server = TestServer.Login();
-		try
-		{
-			GameObject.Find("SceneController").GetComponent<LobbyScene_WebRequest>().MappingLoginComplete();
-			TestServer.StepUntil(() => Engine.ActiveScene == "LoginScene");
-			TestServer.StepUntil(() => Engine.ActiveScene == "LobbyScene");
-
-			Assert.Equal(4, PlayerManager.GetInst().m_lCharacterList.Count);
-			Assert.Single(PlayerManager.GetInst().m_lWaitCharacterList);
-			Assert.Equal(5, InventoryManager.GetInst().GetItem(101).m_iCount);
-		}
-		finally
-		{
-			server.Stop();
-		}
-	}
-
 	// A package bought for rubies: the price is taken, the package's gold and items come, and the popup lists them.
 	[Fact]
 	public void MarketBuyTakesThePriceAndGivesTheSaleReward()
@@ -177,54 +175,9 @@ public class WebServerTests
 			{
 				AdManager.Instance.PlayAd(AdManager.State.VideoRandom);
 				TestServer.StepUntil(() => PlayerManager.GetInst().m_iTodayLobbyAdCnt == i);
-				Assert.Equal(i, PlayerManager.GetInst().m_iTodayLobbyAdCnt);
 			}
 			Assert.Equal(0, PlayerManager.GetInst().m_skipAdCount);
 			Assert.DoesNotContain(LanguageManager.GetInst().GetText("AD_SKIP_EMPTY", string.Empty, string.Empty, string.Empty), Engine.Dump());
-		}
-		finally
-		{
-			server.Stop();
-		}
-	}
-
-	// A named citizen's collection reward goes into its theme's entry, which the collection panel reads; a second claim fails.
-	[Fact]
-	public void CollectionRewardIsKeptInItsThemesEntry()
-	{
-		GameServer server = TestServer.Login();
-		try
-		{
-			LobbyScene_WebRequest web = GameObject.Find("SceneController").GetComponent<LobbyScene_WebRequest>();
-			web.GetCharacterReward(3, 3);
-			TestServer.StepUntil(() => CollectionRewardManager.Instance.list_ServerData.Count == 1);
-
-			Assert.Equal(new int[] { 3 }, CollectionRewardManager.Instance.list_ServerData.Find(d => d.id == 2).characterReward);
-			Assert.Equal(2, InventoryManager.GetInst().GetItem(192).m_iCount);
-
-			web.GetCharacterReward(3, 3);
-			TestServer.StepUntil(() => Engine.Dump().Contains("lobby/rewardCharacter\n1"));
-			Assert.Contains("lobby/rewardCharacter\n1", Engine.Dump());
-		}
-		finally
-		{
-			server.Stop();
-		}
-	}
-
-	// An item the record does not hold answers failType 1, which reaches EquipItemFail and leaves the character as it was.
-	[Fact]
-	public void EquipFailureReachesTheFailHandler()
-	{
-		GameServer server = TestServer.Login();
-		try
-		{
-			string text = LanguageManager.GetInst().GetText("EQUIP_ITEM_ERROR_1", string.Empty, string.Empty, string.Empty);
-			GameObject.Find("SceneController").GetComponent<LobbyScene_WebRequest>().EquipItem(1, 3, 302, false);
-			TestServer.StepUntil(() => Engine.Dump().Contains(text));
-
-			Assert.Contains(text, Engine.Dump());
-			Assert.Null(PlayerManager.GetInst().GetCharacter(1).GetEquipItem(3));
 		}
 		finally
 		{
