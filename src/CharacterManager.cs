@@ -634,9 +634,7 @@ public class CharacterManager
     /// <param name="characterOwn">Character own.</param>
     public int GetPlusHappinessByHp(CharacterManager.CharacterOwn characterOwn)
     {
-        // Both getters return the same constant, so the percent here is always 100. The bonus is
-        // then that of the highest threshold not above 100.
-        float hpPercent = GetNowHp(characterOwn) / GetMaxHp(characterOwn) * 100;
+        float hpPercent = (float)GetNowHp(characterOwn) / GetMaxHp(characterOwn) * 100;
 
         // Scans from the end, so m_lCitizenHpPlusHappiness must be sorted by m_iHp ascending. The
         // first row at or below the percent gives the bonus, and a percent below every row gives
@@ -1165,9 +1163,12 @@ public class CharacterManager
 
     //==================================================================================
     #region "Character Max Values"
+    /// <summary>
+    /// Max HP is DEFAULT_MAX_HP plus the level's HP bonus and the HP bonus of the CON with equipment.
+    /// </summary>
     public int GetMaxHp(CharacterManager.CharacterOwn character)
     {
-        return 999999999;
+        return GlobalManager.GetInst().GetConstValue_Int("DEFAULT_MAX_HP") + GetCitizenLevelData(GetCitizenLevelByExp(character.GetExp())).m_iPlusHp + GetConData(character.GetCon()).m_iPlusHp;
     }
 
     /// <summary>
@@ -1681,9 +1682,16 @@ public class CharacterManager
         return false;
     }
 
+    /// <summary>
+    /// Shows stored hp plus pending m_iPlusHp, capped at the max HP.
+    /// </summary>
     public int GetNowHp(CharacterOwn characterOwn)
     {
-        return 999999999;
+        if (characterOwn.m_iHp + characterOwn.m_iPlusHp > GetMaxHp(characterOwn))
+        {
+            return GetMaxHp(characterOwn);
+        }
+        return characterOwn.m_iHp + characterOwn.m_iPlusHp;
     }
 
     /// <summary>

@@ -40,8 +40,8 @@ public class CitizenJobTests
 		Lobby().m_pSelectSlot.m_iSlot = slot;
 	}
 
-	// Job 17: the info shows the citizen; lock keeps it, the happiness parts add up (Bea works in a room of another job:
-	// base 50, health +10), a new name goes to the server.
+	// Job 17: the info shows the citizen and its HP from the tables; lock keeps it, the happiness parts add up (Bea works
+	// in a room of another job: base 50, health +0 at 100 of 150 HP), a new name goes to the server.
 	[Fact]
 	public void CitizenInfoShowsLocksAndRenames()
 	{
@@ -52,6 +52,7 @@ public class CitizenJobTests
 			GameObject back = panel.m_pBackGroundBack;
 			Assert.Equal("Bea", Label(back, "Name"));
 			Assert.Equal("Lv.3", Label(back, "CharacterInfo/Level"));
+			Assert.Equal("100 / 150", Label(back, "CharacterInfo/Hp/Label"));
 			Assert.Equal("lobby_icon_facilities_1", back.transform.Find("StateSprite").GetComponent<UISprite>().spriteName);
 
 			panel.LockBtn();
@@ -59,9 +60,9 @@ public class CitizenJobTests
 			Assert.Equal("lobby_btn_lock", panel.transform.Find("BackGround/LockBtn").GetComponent<UIButton>().normalSprite);
 
 			panel.OpenHappinessInfo();
-			Assert.Equal("60%", Label(panel.m_pHappinessInfoBack, "TotalHappy/Label"));
+			Assert.Equal("50%", Label(panel.m_pHappinessInfoBack, "TotalHappy/Label"));
 			Assert.Equal(LanguageManager.GetInst().GetText("HAPPINESS_JOB_PLUS") + " +0%", Label(panel.m_pHappinessInfoBack, "Grid/JobHappy/Label"));
-			Assert.Equal(LanguageManager.GetInst().GetText("HAPPINESS_HP_PLUS") + " +10%", Label(panel.m_pHappinessInfoBack, "Grid/HpHappy/Label"));
+			Assert.Equal(LanguageManager.GetInst().GetText("HAPPINESS_HP_PLUS") + " +0%", Label(panel.m_pHappinessInfoBack, "Grid/HpHappy/Label"));
 
 			panel.OpenChangeName();
 			panel.m_pChangeNameBack.transform.Find("ChangeName").GetComponent<UIInput>().value = "Zoe";

@@ -30,12 +30,14 @@ public class DataRulesTests
 		return Path.Combine(dir.FullName, "src");
 	}
 
+	// A level 1 citizen of no CON at its full 100 HP.
 	private static CharacterManager.CharacterOwn Citizen(int id, int jobId)
 	{
 		CharacterManager.CharacterOwn citizen = new CharacterManager.CharacterOwn();
 		citizen.m_iId = id;
 		citizen.m_pData = new CharacterManager.CharacterBaseData { m_iGrade = 2, m_iJobId = jobId };
 		citizen.m_lEquipItem = new List<ItemManager.Item>();
+		citizen.m_iHp = 100;
 		return citizen;
 	}
 

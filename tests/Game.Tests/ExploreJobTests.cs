@@ -17,13 +17,11 @@ public class ExploreJobTests
 		return Lobby().m_lCharacterUnitList.Find(u => u.m_pCharacterOwn.m_iId == srl);
 	}
 
-	// Logged in, map 1 selected. The files' citizens have endless HP (GetNowHp): the theme's damage is raised so that an
-	// auto-explore counts two runs, as the server does for HP 100.
+	// Logged in, map 1 selected.
 	private static GameServer LoginForAutoExplore()
 	{
 		GameServer server = TestServer.Login();
 		MapManager.GetInst().SetNowSelectMap(1);
-		MapManager.GetInst().GetNowSelectThema().m_iAEDamageValue = 1000000000;
 		return server;
 	}
 
