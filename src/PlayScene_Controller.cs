@@ -260,7 +260,7 @@ public class PlayScene_Controller : MonoBehaviour
 		m_isUpdate = isUpdate;
 	}
 
-	// Set when the boss of a map not cleared before is killed.
+	// Set when the boss of a map not cleared before is killed, or every stage of a map without a boss is cleared.
 	public bool GetClear()
 	{
 		return m_isClear;
@@ -413,7 +413,7 @@ public class PlayScene_Controller : MonoBehaviour
 		m_pMonsterLabel.text = GetAliveMonsterCount() + " / " + GetNowStage().m_pMonsters.Count;
 	}
 
-	// The stages cleared of their monsters (and so of new pollution).
+	// The stages cleared of their monsters (and so of new pollution); all of them clear a map without a boss.
 	public void SetPollutionLabel()
 	{
 		int clear = 0;
@@ -423,6 +423,8 @@ public class PlayScene_Controller : MonoBehaviour
 				clear++;
 		}
 		m_pPollutionLabel.text = clear + " / " + m_dStageMap.Count;
+		if (clear == m_dStageMap.Count && MapManager.GetInst().GetNowSelectMap().m_iBossRate == 0)
+			SetClear(true);
 	}
 
 	// The end tile shows and the camera looks at it a moment; then the character may go on.
