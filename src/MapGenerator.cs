@@ -2,7 +2,7 @@ using UnityEngine;
 
 // Builds one stage's map from its theme's pieces: a row from the start tile at the origin to the end tile,
 // walls round it, a pass tile, a trap and a pollution pool on it, the stage's monsters, and on the last
-// stage the boss and a citizen to rescue.
+// stage the boss and a mutant to rescue.
 public class MapGenerator
 {
 	private const float MAP_LENGTH = 20f;
@@ -61,6 +61,10 @@ public class MapGenerator
 				int genId = CharacterManager.GetInst().m_lDefaultGenDataList[Random.Range(0, CharacterManager.GetInst().m_lDefaultGenDataList.Count)].m_iId;
 				RescueCharacter rescue = Place(ResourcesManager.GetInst().GetCharacterResources("RescueCharacter"), "Rescue", new Vector2(MAP_LENGTH - 2f, 2.5f), new Vector2(1f, 1f), true).AddComponent<RescueCharacter>();
 				rescue.m_pTempCharacterOwn = CharacterManager.GetInst().CreateTempCharacterOwn(genId);
+				// The citizen found is a mutant, polluted by a mutation gen row's start pollution.
+				int mutationId = CharacterManager.GetInst().m_lMutationGenDataList[Random.Range(0, CharacterManager.GetInst().m_lMutationGenDataList.Count)].m_iId;
+				rescue.m_pTempCharacterOwn.m_pData.m_iGrade = 1;
+				rescue.m_pTempCharacterOwn.m_pData.m_iStartPollutionLevel = PlayScene_Controller.RandomPick(CharacterManager.GetInst().GetMutationGenData(mutationId).m_aStartPollutionLevel);
 			}
 		}
 		return m_pMap;
