@@ -315,7 +315,7 @@ public class WebServer : MonoBehaviour
 
 		// explore
 		Add("explore/unlockMap", (d, r) => { MapManager.GetInst().ParseMapData((JsonArrayCollection)d["maps"]); Lobby.UnlockMapComplete(r); }, (f, r) => Lobby.UnlockMapFail(f));
-		Add("explore/start", (d, r) => { SetPrepareBuffs(d); CharacterManager.GetInst().ParseExploreStart(d, r); Lobby.ExploreStartComplete(); }, (f, r) => Lobby.ExploreStartFail(f));
+		Add("explore/start", (d, r) => { SetPrepareBuffs(d); PlayerManager.GetInst().m_InfinityTryCnt = UserValue(d, "infinityTryCnt"); CharacterManager.GetInst().ParseExploreStart(d, r); Lobby.ExploreStartComplete(); }, (f, r) => Lobby.ExploreStartFail(f));
 		Add("explore/exit", (d, r) => { CharacterManager.GetInst().ParseExploreExit(d, r); Play.ExploreExitComplete(false); }, (f, r) => Play.ExploreExitFail(f));
 		Add("explore/resurrection", (d, r) => Play.ExploreResurrectionComplete(), (f, r) => Play.ExploreResurrectionFail(f));
 		Add("autoExplore/start", (d, r) => { SetAutoExplores(d); Lobby.AutoExploreStartComplete(r); }, (f, r) => Lobby.AutoExploreStartFail(f));

@@ -5,9 +5,9 @@
 // record what a later reply shows. What a buy, a reward, a sale, a craft or an item's upgrade or decompose gives comes
 // from the game's tables (src/Resources/Table, copied beside the program as Table/), and so do the prices the tables
 // name (a citizen's level-up try, a wish cleared, a new look, a floor or map unlocked, an auto-explore's runs), a
-// banish's points and a challenge's stars; no other game rules (drops, production gold and costs the client works
-// out from its own state are not). failType 1 where the record cannot answer (an unknown serial, an item not held,
-// goods short).
+// banish's points and a challenge's stars; it counts the Infinity Shelter starts of each day and keeps each floor's
+// first clear; no other game rules (drops, production gold and costs the client works out from its own state are not).
+// failType 1 where the record cannot answer (an unknown serial, an item not held, goods short).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -246,6 +246,13 @@ public class GameServer
 		sale["regTs"] = Now();
 	}
 
+	// The Infinity Shelter starts of today (UTC): the count starts again on a new day.
+	private void InfinityTryDay()
+	{
+		if (Num(User["lastInfinityTryTs"]) / 86400 != Now() / 86400)
+			User["infinityTryCnt"] = 0;
+	}
+
 	private JsonObject AutoExplore(JsonObject p, bool isEnd)
 	{
 		JsonObject autoExplore = Row(List("autoExplores"), "characterSrl", Num(p["characterSrl"]));
@@ -458,8 +465,9 @@ public class GameServer
 				User["channelType"] = Num(p["channel"][0]);
 				User["channelRefId"] = (string)p["channel"][1];
 			}
+			InfinityTryDay();
 			JsonObject data = m_pRecord.DeepClone().AsObject();
-			foreach (string key in new[] { "posts", "account", "newCharacter", "adBoxRewards", "banishBox", "rival", "promoCodes", "randomEventGold" })
+			foreach (string key in new[] { "posts", "account", "newCharacter", "adBoxRewards", "banishBox", "rival", "promoCodes", "randomEventGold", "infinityClears" })
 				data.Remove(key);
 			data["serverTime"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 			data["sessId"] = Guid.NewGuid().ToString("N");
@@ -791,6 +799,12 @@ public class GameServer
 			c["shelterRoomSlot"] = 0;
 			foreach (JsonNode id in p["prepareBuffIds"].AsArray())
 				AddBuff(Num(id), -1);
+			if (Num(p["playType"]) == 3)
+			{
+				InfinityTryDay();
+				Add(User, "infinityTryCnt", 1);
+				User["lastInfinityTryTs"] = Now();
+			}
 			return Obj("character", Pick(c, "hp", "exp", "isExplore", "lastExploreMapId"));
 		};
 		r["explore/exit"] = p =>
@@ -828,6 +842,15 @@ public class GameServer
 				Give(clearRewards = new JsonArray(), 4, Num(package), 1);
 			if (p["isClear"] != null && (bool)p["isClear"])
 				map["isClear"] = true;
+			// The first clear of an Infinity Shelter floor is its record.
+			if ((bool)map["isClear"] && Num(map["mapId"]) > 1000 && Find("infinityClears", "mapId", Num(map["mapId"])) == null)
+			{
+				JsonObject clear = Pick(c, "name", "sexType", "skinColorId", "hairId", "faceId", "jobId", "rareType", "citizenNamedId", "str", "dex", "luck", "con", "exp", "itemSuitId", "itemMaskId", "itemBotId");
+				clear["userSrl"] = Num(User["srl"]);
+				clear["userName"] = (string)User["name"];
+				clear["mapId"] = Num(map["mapId"]);
+				List("infinityClears").Add(clear);
+			}
 			// A challenge cleared: the best time is kept, with a star for each of the map's record times it is within.
 			if (p["challengeTime"] != null && (Num(map["star"]) == 0 || Num(p["challengeTime"]) < Num(map["challengeTime"])))
 			{
@@ -878,8 +901,14 @@ public class GameServer
 			JsonObject rank = Obj("userSrl", User["srl"], "mapId", map["mapId"], "name", User["name"], "countryCode", User["countryCode"] == null ? 0 : Num(User["countryCode"]));
 			return Obj("maps", map, "rankTable", new JsonArray(Obj("mapId", map["mapId"])), "top5Ranks", new JsonArray(rank), "myRank", rank);
 		};
-		// Only this player's record is here, so no other player has cleared a floor.
-		r["infinityExplore/getHighFloorPlayer"] = p => throw new FailReply(2);
+		// The floor's first clear; failType 2 (no one has cleared it) where there is none.
+		r["infinityExplore/getHighFloorPlayer"] = p =>
+		{
+			JsonObject clear = Find("infinityClears", "mapId", Num(p["mapId"]));
+			if (clear == null)
+				throw new FailReply(2);
+			return Obj("highPlayer", clear);
+		};
 		r["occupation/captureStart"] = p => Obj();
 
 		// posts
