@@ -413,7 +413,8 @@ public class PlayScene_Controller : MonoBehaviour
 		m_pMonsterLabel.text = GetAliveMonsterCount() + " / " + GetNowStage().m_pMonsters.Count;
 	}
 
-	// The stages cleared of their monsters (and so of new pollution); all of them clear a map without a boss.
+	// The stages cleared of their monsters (and so of new pollution). All of them clear a map without a boss, and open
+	// again the start tiles that an Infinity Shelter floor locks until it is clear.
 	public void SetPollutionLabel()
 	{
 		int clear = 0;
@@ -424,7 +425,11 @@ public class PlayScene_Controller : MonoBehaviour
 		}
 		m_pPollutionLabel.text = clear + " / " + m_dStageMap.Count;
 		if (clear == m_dStageMap.Count && MapManager.GetInst().GetNowSelectMap().m_iBossRate == 0)
+		{
 			SetClear(true);
+			foreach (KeyValuePair<int, Stage> kvp in m_dStageMap)
+				kvp.Value.m_pMapGenerator.m_pStartTile.GetComponent<BoxCollider2D>().isTrigger = true;
+		}
 	}
 
 	// The end tile shows and the camera looks at it a moment; then the character may go on.

@@ -53,6 +53,7 @@ public class CitizenJobTests
 			Assert.Equal("Bea", Label(back, "Name"));
 			Assert.Equal("Lv.3", Label(back, "CharacterInfo/Level"));
 			Assert.Equal("100 / 150", Label(back, "CharacterInfo/Hp/Label"));
+			Assert.Equal("2000/2600", Label(back, "Dp/Dp"));
 			Assert.Equal("lobby_icon_facilities_1", back.transform.Find("StateSprite").GetComponent<UISprite>().spriteName);
 
 			panel.LockBtn();
@@ -219,23 +220,28 @@ public class CitizenJobTests
 		}
 	}
 
-	// A waiting mutant picked for the cure room's free slot comes inside (the first time the camera shows it, then the
-	// lobby comes back); taken out, it waits outside again.
+	// The mutant rescued in an explore waits outside once the explorer reports, polluted as a mutation gen row starts;
+	// picked for the cure room's free slot it comes inside (the first time the camera shows it, then the lobby comes
+	// back); taken out, it waits outside again.
 	[Fact]
-	public void WaitingMutantTakesTheCureSlotAndLeavesIt()
+	public void RescuedMutantTakesTheCureSlotAndLeavesIt()
 	{
 		GameServer server = TestServer.Login();
 		try
 		{
+			TestServer.ClearExplore(TestServer.StartExplore(1, 1));
 			LobbyScene_Controller lobby = Lobby();
-			CharacterManager.CharacterOwn eve = PlayerManager.GetInst().m_lWaitCharacterList[0];
-			eve.m_pData.m_iGrade = 1;
+			lobby.m_pExploreReturnPanel.GetComponent<LobbyScene_ExploreReturnPanel>().ExploreReturnBtn();
+			TestServer.StepUntil(() => PlayerManager.GetInst().m_lWaitCharacterList.Count == 2);
+			CharacterManager.CharacterOwn mutant = PlayerManager.GetInst().m_lWaitCharacterList[1];
+			Assert.Equal(1, mutant.m_pData.m_iGrade);
+			Assert.InRange(mutant.m_pData.m_iStartPollutionLevel, 1, 3);
 			SelectSlot(3, 2);
 			lobby.OpenMutationListPanel(LobbyScene_MutationListPanel.PanelState.InComeWait, true);
 			lobby.m_pMutationListPanel.GetComponentsInChildren<LobbyScene_MutationListContent>()[0].OnClick();
-			TestServer.StepUntil(() => PlayerManager.GetInst().m_lCharacterList.Contains(eve));
-			Assert.Same(eve, RoomManager.GetInst().GetRoomFloorData(3).m_dWorkSlotList[2]);
-			Assert.Contains(lobby.m_lCharacterUnitList, u => u.m_pCharacterOwn == eve);
+			TestServer.StepUntil(() => PlayerManager.GetInst().m_lCharacterList.Contains(mutant));
+			Assert.Same(mutant, RoomManager.GetInst().GetRoomFloorData(3).m_dWorkSlotList[2]);
+			Assert.Contains(lobby.m_lCharacterUnitList, u => u.m_pCharacterOwn == mutant);
 			Assert.False(lobby.m_pMutationListPanel.activeSelf);
 			Assert.Null(lobby.m_pLobbyAlarm.GetAlarm(5));
 			Assert.False(lobby.m_pBasicPanel.activeSelf);
@@ -244,9 +250,9 @@ public class CitizenJobTests
 			Assert.True(lobby.m_pBasicPanel.activeSelf);
 
 			lobby.m_pLobbyWebRequest.RoomSlotExit(false, false);
-			TestServer.StepUntil(() => PlayerManager.GetInst().m_lWaitCharacterList.Contains(eve));
-			Assert.DoesNotContain(eve, PlayerManager.GetInst().m_lCharacterList);
-			Assert.DoesNotContain(lobby.m_lCharacterUnitList, u => u.m_pCharacterOwn == eve);
+			TestServer.StepUntil(() => PlayerManager.GetInst().m_lWaitCharacterList.Contains(mutant));
+			Assert.DoesNotContain(mutant, PlayerManager.GetInst().m_lCharacterList);
+			Assert.DoesNotContain(lobby.m_lCharacterUnitList, u => u.m_pCharacterOwn == mutant);
 			Assert.Empty(Engine.Errors);
 		}
 		finally

@@ -25,24 +25,26 @@ public class ExploreJobTests
 		return server;
 	}
 
-	// The map panel's icons; the next map (its previous one cleared) unlocked for its gold, map 3 offering the starter
-	// package; a challenge reward of the theme taken once.
+	// The map panel's icons; map 2 (no boss) cleared by clearing its stages, the next map unlocked for its gold, map 3
+	// offering the starter package; a challenge reward of the theme taken once.
 	[Fact]
 	public void MapSelectUnlocksTheNextMapAndGivesAChallengeReward()
 	{
 		GameServer server = TestServer.Login();
 		try
 		{
+			TestServer.ClearExplore(TestServer.StartExplore(2, 1));
+			Assert.True(MapManager.GetInst().GetMapData(2).m_isClear);
 			LobbyScene_Controller lobby = Lobby();
-			MapManager.GetInst().GetMapData(2).m_isClear = true;
 			lobby.OpenMapSelectPanel();
 			LobbyScene_MapSelectPanel panel = lobby.m_pMapSelectPanel.GetComponent<LobbyScene_MapSelectPanel>();
 			Transform map3 = panel.transform.Find("MapGrid/Map3");
 			Assert.Equal("lobby_map_boss_lockstage_icon", map3.GetComponent<UISprite>().spriteName);
 
+			int gold = PlayerManager.GetInst().GetGold();
 			panel.SelectMap(3);
 			TestServer.StepUntil(() => !MapManager.GetInst().GetMapData(3).m_isLock);
-			Assert.Equal(4000, PlayerManager.GetInst().GetGold());
+			Assert.Equal(gold - 1000, PlayerManager.GetInst().GetGold());
 			Assert.Equal("lobby_map_boss_stage_icon", map3.GetComponent<UISprite>().spriteName);
 			Assert.True(lobby.m_pFeedBackPanel.transform.Find("StarterPackageBack").gameObject.activeSelf);
 
@@ -297,6 +299,52 @@ public class ExploreJobTests
 			panel.OnClick_StartExplore();
 			Assert.Equal(LobbyScene_CitizenListPanel.PanelState.InfinityTower, lobby.m_pCitizenListPanel.GetComponent<LobbyScene_CitizenListPanel>().GetPanelState());
 			Assert.Equal(1001, MapManager.GetInst().GetNowSelectMap().m_iId);
+			Assert.Empty(Engine.Errors);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// Infinity Shelter floor 1 cleared (its start tile, locked while the floor is not clear, ends the run once it is)
+	// opens floor 2, whose clear record is another player's; the fourth start of the day asks for the ad.
+	[Fact]
+	public void InfinityShelterClearsAFloorAndCountsTheTriesOfTheDay()
+	{
+		GameServer server = TestServer.Login();
+		try
+		{
+			LobbyScene_Controller lobby = Lobby();
+			lobby.m_pLobbyWebRequest.GetInfinityShelterInfo();
+			TestServer.StepUntil(() => lobby.infinityShelterPanel.gameObject.activeSelf);
+			TestServer.ClearExplore(TestServer.StartExplore(1001, 1, LobbyScene_CitizenInfoPanel.PanelState.InfinityTower));
+			Assert.True(MapManager.GetInst().GetMapData(1001).m_isClear);
+			Assert.Equal(1, PlayerManager.GetInst().m_InfinityTryCnt);
+
+			lobby = Lobby();
+			lobby.m_pLobbyWebRequest.GetInfinityShelterInfo();
+			TestServer.StepUntil(() => lobby.infinityShelterPanel.gameObject.activeSelf);
+			Assert.Equal(1002, lobby.infinityShelterPanel.currentFloorID);
+			System.Array.Find(lobby.infinityShelterPanel.GetComponentsInChildren<InfinityShelterContent>(), f => f.data.m_iId == 1002).OnClick_ClearRecord();
+			TestServer.StepUntil(() => lobby.infinityClearUserPanel.gameObject.activeSelf);
+			Assert.Equal(LanguageManager.GetInst().GetText("USER_NAME") + " : Raider", lobby.infinityClearUserPanel.transform.Find("BackGround/CharacterInfo/UserName").GetComponent<UILabel>().text);
+
+			for (int srl = 2; srl <= 3; srl++)
+			{
+				TestServer.StartExplore(1002, srl, LobbyScene_CitizenInfoPanel.PanelState.InfinityTower).ExitBtn();
+				TestServer.StepUntil(() => Engine.ActiveScene == "LobbyScene");
+				Engine.Frame();
+			}
+			Assert.Equal(3, PlayerManager.GetInst().m_InfinityTryCnt);
+			lobby = Lobby();
+			lobby.m_pSelectCharacter = PlayerManager.GetInst().GetCharacter(1);
+			lobby.OpenCitizenInfoPanel(LobbyScene_CitizenInfoPanel.PanelState.InfinityTower);
+			Assert.True(lobby.m_pCitizenInfoPanel.transform.Find("ExploreBack/InfinityStartBtn/Img_Ad").gameObject.activeSelf);
+			int skips = PlayerManager.GetInst().m_skipAdCount;
+			TestServer.StartExplore(1002, 1, LobbyScene_CitizenInfoPanel.PanelState.InfinityTower);
+			Assert.Equal(skips - 1, PlayerManager.GetInst().m_skipAdCount);
+			Assert.Equal(4, PlayerManager.GetInst().m_InfinityTryCnt);
 			Assert.Empty(Engine.Errors);
 		}
 		finally

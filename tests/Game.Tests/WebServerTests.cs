@@ -78,16 +78,47 @@ public static class TestServer
 	}
 
 	// From the lobby's citizen info panel (its start button, explore/start) into the play scene on the map given.
-	public static PlayScene_Controller StartExplore(int mapId, int characterSrl)
+	public static PlayScene_Controller StartExplore(int mapId, int characterSrl, LobbyScene_CitizenInfoPanel.PanelState state = LobbyScene_CitizenInfoPanel.PanelState.ExploreSelect)
 	{
 		LobbyScene_Controller lobby = GameObject.Find("SceneController").GetComponent<LobbyScene_Controller>();
 		MapManager.GetInst().SetNowSelectMap(mapId);
 		lobby.m_pSelectCharacter = PlayerManager.GetInst().GetCharacter(characterSrl);
-		lobby.OpenCitizenInfoPanel(LobbyScene_CitizenInfoPanel.PanelState.ExploreSelect);
+		lobby.OpenCitizenInfoPanel(state);
 		lobby.m_pCitizenInfoPanel.GetComponent<LobbyScene_CitizenInfoPanel>().GameStartBtn();
 		StepUntil(() => Engine.ActiveScene == "PlayScene");
 		Engine.Step(0.5f);
 		return PlayScene_Controller.Instance;
+	}
+
+	// The explore played through: off each start tile, the stage's monsters downed, on by its end tile; the citizen of
+	// the last stage picked up and taken back over each start tile to the first, which ends the run; its exit button
+	// (explore/exit) brings the lobby back.
+	public static void ClearExplore(PlayScene_Controller scene)
+	{
+		Character character = scene.m_pChar;
+		while (true)
+		{
+			character.transform.position = scene.GetNowStage().m_pMapGenerator.m_pStartTile.transform.position + new Vector3(3f, 0f, 0f);
+			Engine.Step(0.2f);
+			foreach (Monster monster in scene.GetNowStage().m_pMonsters)
+				monster.SetHp(0f);
+			StepUntil(() => scene.GetUpdate());
+			if (scene.GetNowStage().m_pMapGenerator.m_pEndTile == null)
+				break;
+			character.transform.position = scene.GetNowStage().m_pMapGenerator.m_pEndTile.transform.position;
+			Engine.Step(0.5f);
+		}
+		character.transform.position = scene.GetNowStage().m_pMap.GetComponentsInChildren<RescueCharacter>()[0].transform.position;
+		Engine.Step(0.2f);
+		for (int i = 0; i < scene.GetStageMap().Count && !scene.m_pResultPanel.activeSelf; i++)
+		{
+			character.transform.position = scene.GetNowStage().m_pMapGenerator.m_pStartTile.transform.position;
+			Engine.Step(2f);
+		}
+		Assert.True(scene.m_pResultPanel.activeSelf);
+		scene.ExitBtn();
+		StepUntil(() => Engine.ActiveScene == "LobbyScene");
+		Engine.Frame();
 	}
 }
 
