@@ -61,55 +61,83 @@ public static class Program
 		}
 	}
 
-	// '/'-separated names: the first an active object, the rest children below it.
+	// '/'-separated names: the first an active object, the rest children below it; "#N" is the N-th child (1 = first).
 	private static GameObject Find(string path)
 	{
-		int slash = path.IndexOf('/');
-		GameObject go = GameObject.Find(slash < 0 ? path : path.Substring(0, slash));
-		Transform t = go == null || slash < 0 ? go?.transform : go.transform.Find(path.Substring(slash + 1));
+		string[] parts = path.Split('/');
+		Transform t = GameObject.Find(parts[0])?.transform;
+		for (int i = 1; i < parts.Length && t != null; i++)
+		{
+			if (parts[i].StartsWith("#") && int.TryParse(parts[i].Substring(1), out int n))
+				t = n >= 1 && n <= t.childCount ? t.GetChild(n - 1) : null;
+			else
+				t = t.Find(parts[i]);
+		}
 		if (t == null)
 			throw new ArgumentException("no active object at '" + path + "'");
 		return t.gameObject;
 	}
 
 	// As a button's inspector wiring: the method of that name on the scripts of the object or else of the nearest parent that
-	// has it, public or not; a toggle at the path is UIToggle.current meanwhile.
+	// has it, public or not; "Script.Method" names the object's own script, which a placeholder gets when it does not carry
+	// it yet. A toggle at the path is UIToggle.current meanwhile.
 	private static void Call(GameObject go, string method, string[] args)
 	{
-		UIToggle toggle = Array.Find(go.GetComponentsInChildren<UIToggle>(true), c => c.gameObject == go);
+		int dot = method.LastIndexOf('.');
+		if (dot > 0)
+		{
+			Type type = typeof(LobbyScene_Controller).Assembly.GetType(method.Substring(0, dot));
+			if (type == null || !typeof(MonoBehaviour).IsAssignableFrom(type))
+				throw new ArgumentException("no script " + method.Substring(0, dot));
+			Component c = go.GetComponent(type);
+			if (c == null && go.isPlaceholder)
+				c = go.AddComponent(type);
+			if (c == null || !Invoke((MonoBehaviour)c, method.Substring(dot + 1), args, go))
+				throw new ArgumentException("no " + method + " taking " + args.Length + " arguments on '" + go.name + "'");
+			return;
+		}
 		for (Transform o = go.transform; o != null; o = o.parent)
 		{
 			foreach (MonoBehaviour c in Array.FindAll(o.GetComponentsInChildren<MonoBehaviour>(true), c => c.transform == o))
 			{
-				for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-				{
-					foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					{
-						ParameterInfo[] ps = m.GetParameters();
-						bool rest = ps.Length > 0 && ps[ps.Length - 1].ParameterType == typeof(string);
-						if (m.Name != method || (args.Length > ps.Length && !rest) || Array.FindAll(ps, p => !p.HasDefaultValue).Length > args.Length)
-							continue;
-						object[] values = new object[ps.Length];
-						for (int i = 0; i < ps.Length; i++)
-							values[i] = i >= args.Length ? ps[i].DefaultValue : Convert(i == ps.Length - 1 ? string.Join(" ", args[i..]) : args[i], ps[i].ParameterType);
-						UIToggle was = UIToggle.current;
-						if (toggle != null && c != toggle)
-							UIToggle.current = toggle;
-						try
-						{
-							m.Invoke(c, values);
-						}
-						finally
-						{
-							UIToggle.current = was;
-							Frame();
-						}
-						return;
-					}
-				}
+				if (Invoke(c, method, args, go))
+					return;
 			}
 		}
 		throw new ArgumentException("no script on '" + go.name + "' or above has " + method + " taking " + args.Length + " arguments");
+	}
+
+	// Calls the method of that name on the script, if it has one taking the arguments, then runs a frame.
+	private static bool Invoke(MonoBehaviour c, string method, string[] args, GameObject go)
+	{
+		UIToggle toggle = Array.Find(go.GetComponentsInChildren<UIToggle>(true), t => t.gameObject == go);
+		for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+		{
+			foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				ParameterInfo[] ps = m.GetParameters();
+				bool rest = ps.Length > 0 && ps[ps.Length - 1].ParameterType == typeof(string);
+				if (m.Name != method || (args.Length > ps.Length && !rest) || Array.FindAll(ps, p => !p.HasDefaultValue).Length > args.Length)
+					continue;
+				object[] values = new object[ps.Length];
+				for (int i = 0; i < ps.Length; i++)
+					values[i] = i >= args.Length ? ps[i].DefaultValue : Convert(i == ps.Length - 1 ? string.Join(" ", args[i..]) : args[i], ps[i].ParameterType);
+				UIToggle was = UIToggle.current;
+				if (toggle != null && c != toggle)
+					UIToggle.current = toggle;
+				try
+				{
+					m.Invoke(c, values);
+				}
+				finally
+				{
+					UIToggle.current = was;
+					Frame();
+				}
+				return true;
+			}
+		}
+		return false;
 	}
 
 	private static object Convert(string a, Type type)
