@@ -123,9 +123,11 @@ public class WebServer : MonoBehaviour
 		return int.Parse(((JsonObjectCollection)data["user"])[key].GetValue().ToString());
 	}
 
-	// Every reply carries the player's goods.
+	// Every reply after the login carries the player's goods.
 	private static void SetGoods(JsonObjectCollection data)
 	{
+		if (data["user"] == null)
+			return;
 		PlayerManager.GetInst().SetGold(UserValue(data, "gold"));
 		PlayerManager.GetInst().SetRuby(UserValue(data, "ruby"));
 		PlayerManager.GetInst().SetFuel(UserValue(data, "fuel"));

@@ -1,5 +1,7 @@
-// Stands in for the game's server, which is not here: one player's record in memory, seeded from seed.json
-// beside the program, served over HTTP on 127.0.0.1 (`dotnet run --project stubs/GameServer <port>`).
+// Stands in for the game's server, which is not here: a record per account in memory, each new one seeded from
+// seed.json beside the program, served over HTTP on 127.0.0.1 (`dotnet run --project stubs/GameServer <port>`).
+// A login channel (a device's guest id, a linked channel) names an account; one never seen gets a new account, and
+// a request acts on the account of its session.
 // POST /<path> with {"sessId":..., "params":{...}}; the answer is {"result":0, "data":{...}} or {"result":failType}.
 // Each path answers with the fields the client reads, taken from the record and the request, and keeps in the
 // record what a later reply shows. What a buy, a reward, a sale, a craft or an item's upgrade or decompose gives comes
@@ -33,6 +35,10 @@ public class GameServer
 	private readonly HttpListener m_pListener = new HttpListener();
 	private readonly Dictionary<string, Func<JsonObject, JsonObject>> m_dicRoutes = new Dictionary<string, Func<JsonObject, JsonObject>>();
 	private JsonObject m_pRecord;
+	// The account each login channel ("type/id") names, and the channel each session logged in with.
+	private readonly Dictionary<string, JsonObject> m_dicChannels = new Dictionary<string, JsonObject>();
+	private readonly Dictionary<string, string> m_dicSessions = new Dictionary<string, string>();
+	private string m_strChannel;
 	private readonly JsonArray m_pMarketSales = Table("MarketSale").AsArray();
 	private readonly JsonObject m_pPackages = Table("PackageReward").AsObject();
 	private readonly JsonArray m_pCollectionThemas = Table("CollectionThema").AsArray();
@@ -57,7 +63,6 @@ public class GameServer
 
 	public GameServer(int port)
 	{
-		m_pRecord = Seed();
 		AddRoutes();
 		m_pListener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 		m_pListener.Start();
@@ -109,25 +114,28 @@ public class GameServer
 	private void Answer(HttpListenerContext context)
 	{
 		string path = context.Request.Url.AbsolutePath.Trim('/');
-		JsonObject before = m_pRecord.DeepClone().AsObject();
+		JsonObject body = JsonNode.Parse(new StreamReader(context.Request.InputStream).ReadToEnd()).AsObject();
+		m_dicSessions.TryGetValue((string)body["sessId"] ?? string.Empty, out m_strChannel);
+		m_pRecord = m_strChannel == null ? null : m_dicChannels.GetValueOrDefault(m_strChannel);
+		JsonObject before = m_pRecord?.DeepClone().AsObject();
 		int status = 200;
 		string text;
 		try
 		{
-			JsonObject body = JsonNode.Parse(new StreamReader(context.Request.InputStream).ReadToEnd()).AsObject();
 			JsonObject data = m_dicRoutes[path](body["params"].AsObject());
 			// Every reply carries the player's goods.
-			data["user"] = User.DeepClone();
+			if (m_pRecord != null)
+				data["user"] = User.DeepClone();
 			text = new JsonObject { ["result"] = 0, ["data"] = data }.ToJsonString();
 		}
 		catch (FailReply e)
 		{
-			m_pRecord = before;
+			Relink(m_pRecord, before);
 			text = "{\"result\":" + e.m_iFailType + "}";
 		}
 		catch (Exception e)
 		{
-			m_pRecord = before;
+			Relink(m_pRecord, before);
 			status = m_dicRoutes.ContainsKey(path) ? 500 : 404;
 			text = path + ": " + e.Message;
 		}
@@ -139,6 +147,32 @@ public class GameServer
 	}
 
 	// ---------------------------------------------------------------- the record
+
+	// Points every channel of one account at another record; to null, the account goes.
+	private void Relink(JsonObject from, JsonObject to)
+	{
+		foreach (string key in m_dicChannels.Where(pair => pair.Value == from).Select(pair => pair.Key).ToList())
+		{
+			if (to == null)
+				m_dicChannels.Remove(key);
+			else
+				m_dicChannels[key] = to;
+		}
+	}
+
+	private static string Channel(JsonObject p)
+	{
+		return Num(p["channel"][0]) + "/" + (string)p["channel"][1];
+	}
+
+	// The account that holds this id and password.
+	private JsonObject Account(JsonObject p)
+	{
+		JsonObject record = m_dicChannels.Values.FirstOrDefault(n => n["account"] != null && (string)n["account"]["id"] == (string)p["id"] && (string)n["account"]["pw"] == (string)p["pw"]);
+		if (record == null)
+			throw new FailReply(1);
+		return record;
+	}
 
 	private JsonObject User
 	{
@@ -452,22 +486,29 @@ public class GameServer
 		r["user/getAssetBundleVer"] = p => Obj("clientVer", 1, "assetBundleVer", 1, "minClientVer", 1, "minAssetBundleVer", 1);
 		r["user/login"] = p =>
 		{
-			// The guest that logs in first owns the record.
-			if ((string)User["channelRefId"] == string.Empty)
+			// A channel never seen gets a new account from the seed; the first keeps the seed's serial, a later one takes
+			// the next one free.
+			if (!m_dicChannels.ContainsKey(Channel(p)))
 			{
-				User["channelType"] = Num(p["channel"][0]);
-				User["channelRefId"] = (string)p["channel"][1];
+				JsonObject record = Seed();
+				if (m_dicChannels.Count > 0)
+					record["user"]["srl"] = m_dicChannels.Values.Select(n => Num(n["user"]["srl"])).Append(Num(record["rival"]["user"]["srl"])).Max() + 1;
+				record["user"]["channelType"] = Num(p["channel"][0]);
+				record["user"]["channelRefId"] = (string)p["channel"][1];
+				m_dicChannels[Channel(p)] = record;
 			}
+			m_pRecord = m_dicChannels[Channel(p)];
 			JsonObject data = m_pRecord.DeepClone().AsObject();
 			foreach (string key in new[] { "posts", "account", "newCharacter", "adBoxRewards", "banishBox", "rival", "promoCodes", "randomEventGold" })
 				data.Remove(key);
 			data["serverTime"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 			data["sessId"] = Guid.NewGuid().ToString("N");
+			m_dicSessions[(string)data["sessId"]] = Channel(p);
 			return data;
 		};
 		r["user/dropout"] = p =>
 		{
-			m_pRecord = Seed();
+			Relink(m_pRecord, null);
 			return Obj();
 		};
 		r["user/updateTutorialProcType"] = p =>
@@ -477,14 +518,15 @@ public class GameServer
 		};
 		r["user/getNameByChannel"] = p =>
 		{
-			if (Num(User["channelType"]) != Num(p["channel"][0]) || (string)User["channelRefId"] != (string)p["channel"][1])
+			if (!m_dicChannels.ContainsKey(Channel(p)))
 				throw new FailReply(1);
-			return Obj("name", User["name"]);
+			return Obj("name", m_dicChannels[Channel(p)]["user"]["name"]);
 		};
 		r["user/updateChannel"] = p =>
 		{
 			User["channelType"] = Num(p["channel"][0]);
 			User["channelRefId"] = (string)p["channel"][1];
+			m_dicChannels[Channel(p)] = m_pRecord;
 			return Obj();
 		};
 		r["user/updateCountryCode"] = p =>
@@ -494,15 +536,18 @@ public class GameServer
 		};
 		r["user/setIdPw"] = p =>
 		{
+			// An id is one account's.
+			if (m_dicChannels.Values.Any(n => n != m_pRecord && n["account"] != null && (string)n["account"]["id"] == (string)p["id"]))
+				throw new FailReply(1);
 			m_pRecord["account"] = Pick(p, "id", "pw");
 			return Obj();
 		};
-		r["user/findAccount"] = r["user/changeAccount"] = p =>
+		r["user/findAccount"] = p => Obj("nickName", Account(p)["user"]["name"]);
+		// This device logs in to the account of that id and password from now on.
+		r["user/changeAccount"] = p =>
 		{
-			JsonNode account = m_pRecord["account"];
-			if (account == null || (string)account["id"] != (string)p["id"] || (string)account["pw"] != (string)p["pw"])
-				throw new FailReply(1);
-			return Obj("nickName", User["name"]);
+			m_dicChannels[m_strChannel] = Account(p);
+			return Obj("nickName", Account(p)["user"]["name"]);
 		};
 		// A code the record lists is taken once; its reward is sent to the mailbox.
 		r["event/promoUwOpenWithChemi"] = p =>

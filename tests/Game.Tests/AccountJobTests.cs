@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using IgaworksUnityAOS;
 using UnityEngine;
@@ -96,14 +98,17 @@ public class AccountJobTests
 		}
 	}
 
-	// A bad ID is refused before any request; a good one is saved, and logging in with it asks first, then logs in anew,
-	// the player loaded once.
+	// A bad ID is refused before any request; a good one is saved. Another device starts on an account of its own, and
+	// logging in there with the ID asks first, then logs in anew to the first device's account, the player loaded once.
 	[Fact]
-	public void MappedIdIsSavedAndLogsIn()
+	public void MappedIdIsSavedAndLogsInOnAnotherDevice()
 	{
+		string first = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
 		GameServer server = TestServer.Login();
 		try
 		{
+			OpenMailbox().GetChild(0).GetComponent<LobbyScene_StorageContent>().OkBtn();
+			TestServer.StepUntil(() => PlayerManager.GetInst().GetGold() == 5500);
 			LobbyScene_MappingRegistPanel regist = Lobby().m_pMappingRegistPanel.GetComponent<LobbyScene_MappingRegistPanel>();
 			regist.OpenPanel();
 			regist.m_pIdInput.value = "ab";
@@ -119,6 +124,10 @@ public class AccountJobTests
 			Assert.Equal(Text("MAPPING_REGIST_SUCCESS"), OkText());
 			Assert.True(Lobby().m_pSettingPanel.activeSelf);
 
+			Environment.SetEnvironmentVariable("GAME_DATA_PATH", Directory.CreateTempSubdirectory().FullName);
+			TestServer.Reset();
+			TestServer.LoadLogin();
+			Assert.Equal(5000, PlayerManager.GetInst().GetGold());
 			LobbyScene_MappingLoginPanel login = Lobby().m_pSettingPanel.transform.Find("MappingLoginPanel").GetComponent<LobbyScene_MappingLoginPanel>();
 			login.OpenPanel();
 			login.m_pIdInput.value = "player1";
@@ -135,6 +144,7 @@ public class AccountJobTests
 			OkCancel().OkBtn();
 			TestServer.StepUntil(() => Engine.ActiveScene == "LoginScene");
 			TestServer.StepUntil(() => Engine.ActiveScene == "LobbyScene");
+			Assert.Equal(5500, PlayerManager.GetInst().GetGold());
 			Assert.Equal(4, PlayerManager.GetInst().m_lCharacterList.Count);
 			Assert.Single(PlayerManager.GetInst().m_lWaitCharacterList);
 			Assert.Equal(5, InventoryManager.GetInst().GetItem(101).m_iCount);
@@ -142,6 +152,7 @@ public class AccountJobTests
 		}
 		finally
 		{
+			Environment.SetEnvironmentVariable("GAME_DATA_PATH", first);
 			server.Stop();
 		}
 	}
