@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using ChemiJson;
 
@@ -8,9 +9,35 @@ public class LobbyScene_PvPControl : MonoBehaviour
 	public GameObject m_pPvPRewardPanel;
 	public GameObject m_pPvPResultPanel;
 
+	// The season: its top 5, the player's rank and the time left.
 	public void OpenPvPPanel()
 	{
 		m_pPvPPanel.SetActive(true);
+		Transform panel = m_pPvPPanel.transform;
+		List<PvPManager.RankData> lTop5 = PvPManager.GetInst().m_lNowSeasonTop5RankList;
+		for (int i = 0; i < 5; i++)
+		{
+			Transform row = panel.Find("Top5/Rank" + (i + 1));
+			row.gameObject.SetActive(i < lTop5.Count);
+			if (i < lTop5.Count)
+				SetRank(row, lTop5[i]);
+		}
+
+		PvPManager.RankData pMyRank = PvPManager.GetInst().m_pNowSeasonMyRank;
+		panel.Find("MyRank").gameObject.SetActive(pMyRank != null);
+		if (pMyRank != null)
+			SetRank(panel.Find("MyRank"), pMyRank);
+
+		panel.Find("EndTime").GetComponent<UILabel>().text = SubUtill.GetStringTimeBySecond(PvPManager.GetInst().m_iNowSeasonEndTs - SubUtill.GetServerTime());
+	}
+
+	// One ranking row; the country code is the flag's sprite name.
+	void SetRank(Transform row, PvPManager.RankData pData)
+	{
+		row.Find("Rank").GetComponent<UILabel>().text = pData.m_iRank.ToString();
+		row.Find("Name").GetComponent<UILabel>().text = pData.m_strName;
+		row.Find("Nation").GetComponent<UISprite>().spriteName = pData.m_iNationCode.ToString();
+		row.Find("BP").GetComponent<UILabel>().text = pData.m_iBp.ToString();
 	}
 
 	public void ClosePvPPanel()
@@ -18,9 +45,28 @@ public class LobbyScene_PvPControl : MonoBehaviour
 		m_pPvPPanel.SetActive(false);
 	}
 
+	// The last season: its rank, BP and the reward of that rank ({type, refId, count} rows).
 	public void OpenPvPRewardPanel()
 	{
 		m_pPvPRewardPanel.SetActive(true);
+		Transform panel = m_pPvPRewardPanel.transform;
+		PvPManager.PrevSeasonRankData pPrev = PvPManager.GetInst().m_pPrevSeasonRankData;
+		panel.Find("Rank").GetComponent<UILabel>().text = pPrev.m_iRank.ToString();
+		panel.Find("BP").GetComponent<UILabel>().text = pPrev.m_iBp.ToString();
+
+		int[,] aRewards = RewardManager.GetInst().GetPvPRewardData(pPrev.m_iRank).m_aRewards;
+		for (int i = 0; i < aRewards.GetLength(0); i++)
+		{
+			Transform reward = panel.Find("Reward" + (i + 1));
+			PublicFunction.IconSetting(aRewards[i, 0], aRewards[i, 1], aRewards[i, 2], reward.GetComponent<UISprite>(), reward.Find("Img").GetComponent<UISprite>(), reward.Find("Count").GetComponent<UILabel>());
+		}
+	}
+
+	// The season's panel follows the last season's reward.
+	public void ClosePvPRewardPanel()
+	{
+		m_pPvPRewardPanel.SetActive(false);
+		OpenPvPPanel();
 	}
 
 	// A watched ad pays for the match.

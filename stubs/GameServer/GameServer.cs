@@ -5,9 +5,9 @@
 // record what a later reply shows. What a buy, a reward, a sale, a craft or an item's upgrade or decompose gives comes
 // from the game's tables (src/Resources/Table, copied beside the program as Table/), and so do the prices the tables
 // name (a citizen's level-up try, a wish cleared, a new look, a floor or map unlocked, an auto-explore's runs), a
-// banish's points and a challenge's stars; no other game rules (drops, production gold and costs the client works
-// out from its own state are not). failType 1 where the record cannot answer (an unknown serial, an item not held,
-// goods short).
+// banish's points, a challenge's stars and a PvP season's reward; no other game rules (drops, production gold and costs
+// the client works out from its own state are not; a PvP battle is fought by the client). failType 1 where the record
+// cannot answer (an unknown serial, an item not held, goods short).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -1022,15 +1022,57 @@ public class GameServer
 			return Swap("missions", p["completeIds"], p["openIds"]);
 		};
 
-		// PvP: the record's rival is the one match; no battle is fought here.
+		// PvP: the record's rival is the one match and the shelter raided; its stakes (BP won or lost, gold taken) are the
+		// record's.
 		r["pvp/match"] = p => Obj("matched", m_pRecord["rival"]);
-		r["pvp/battleStart"] = r["pvp/battleEnd"] = p => throw new FailReply(1);
+		r["pvp/battleStart"] = p =>
+		{
+			foreach (JsonNode srl in p["characterSrls"].AsArray())
+				Character(srl);
+			return Obj("enemy", Pick(m_pRecord["rival"].AsObject(), "shelterFloors", "characters"));
+		};
+		r["pvp/battleEnd"] = p =>
+		{
+			JsonObject rival = m_pRecord["rival"].AsObject();
+			bool isWin = (bool)p["isWin"];
+			JsonObject data = Obj("deltaBP", rival[isWin ? "winDeltaBP" : "loseDeltaBP"]);
+			Add(User, "bp", Num(data["deltaBP"]));
+			Add(User, isWin ? "pvpWinCnt" : "pvpLoseCnt", 1);
+			if (isWin)
+			{
+				data["rewardGold"] = Num(rival["rewardGold"]);
+				Add(User, "gold", Num(rival["rewardGold"]));
+			}
+			foreach (KeyValuePair<string, JsonNode> pair in p["characterPerSrl"].AsObject())
+			{
+				JsonObject c = Character(long.Parse(pair.Key));
+				c["hp"] = Num(pair.Value["hp"]);
+				c["rp"] = Num(pair.Value["rp"]);
+			}
+			return data;
+		};
 		r["pvp/getWeeklyRank"] = p =>
 		{
-			JsonObject rank = Obj("userSrl", User["srl"], "rank", 1, "bp", User["bp"], "name", User["name"], "countryCode", User["countryCode"]);
-			JsonObject myRank = Pick(rank, "userSrl", "rank", "bp", "name");
+			// The season's players and this one, by BP; the last season's result once, with its PvPRankReward row's
+			// rewards (the first row down to its rank).
+			JsonObject season = m_pRecord["pvpSeason"].AsObject();
+			List<JsonObject> ranks = season["ranks"].AsArray().Select(n => n.DeepClone().AsObject()).ToList();
+			ranks.Add(Obj("userSrl", User["srl"], "bp", User["bp"], "name", User["name"], "countryCode", User["countryCode"]));
+			ranks = ranks.OrderByDescending(n => Num(n["bp"])).ToList();
+			for (int i = 0; i < ranks.Count; i++)
+				ranks[i]["rank"] = i + 1;
+			JsonObject myRank = Pick(ranks.First(n => Num(n["userSrl"]) == Num(User["srl"])), "userSrl", "rank", "bp", "name");
 			myRank["bestBp"] = User["bp"].DeepClone();
-			return Obj("endTs", Now() + 7 * 24 * 3600, "top5Ranks", new JsonArray(rank), "myRanks", myRank);
+			JsonObject data = Obj("endTs", Now() + 7 * 24 * 3600, "top5Ranks", new JsonArray(ranks.Take(5).ToArray()), "myRanks", myRank);
+			if (season["prevSeason"] != null)
+			{
+				JsonArray rewards = new JsonArray();
+				foreach (JsonNode reward in Table("PvPRankReward").AsArray().First(n => Num(n["m_iRank"]) >= Num(season["prevSeason"]["rank"]))["m_aRewards"].AsArray())
+					Give(rewards, Num(reward[0]), Num(reward[1]), Num(reward[2]));
+				data["prevSeasonRewards"] = Obj("rank", season["prevSeason"]["rank"], "bp", season["prevSeason"]["bp"], "rewards", rewards);
+				season.Remove("prevSeason");
+			}
+			return data;
 		};
 	}
 }

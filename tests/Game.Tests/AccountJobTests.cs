@@ -215,7 +215,7 @@ public class AccountJobTests
 			web.PromoWithChemi("CHEMI01");
 			TestServer.StepUntil(() => !Lobby().m_pPromoCodeInputPanel.activeSelf);
 			Assert.Equal(Text("CHEMI_PROMO_COMPLETE"), OkText());
-			Assert.Equal(3, OpenMailbox().childCount);
+			Assert.Equal(4, OpenMailbox().childCount);
 
 			web.PromoWithChemi("CHEMI01");
 			TestServer.StepUntil(() => OkText() == Text("PROMO_ERROR_1"));
@@ -264,7 +264,7 @@ public class AccountJobTests
 		try
 		{
 			Transform grid = OpenMailbox();
-			Assert.Equal(2, grid.childCount);
+			Assert.Equal(3, grid.childCount);
 			Transform welcome = grid.GetChild(0);
 			Assert.Equal("[ " + Text("MESSAGE") + " ]", welcome.Find("Title").GetComponent<UILabel>().text);
 			Assert.Equal(Text("GET"), welcome.Find("OkBtn/Label").GetComponent<UILabel>().text);
@@ -275,12 +275,12 @@ public class AccountJobTests
 			Assert.False(Lobby().m_pStorageListPanel.activeSelf);
 
 			grid = OpenMailbox();
-			Assert.Equal(1, grid.childCount);
+			Assert.Equal(2, grid.childCount);
 			grid.GetChild(0).GetComponent<LobbyScene_StorageContent>().DeleteBtn();
-			Assert.Equal(0, grid.childCount);
+			Assert.Equal(1, grid.childCount);
 			Lobby().StorageListCloseBtn();
 			TestServer.StepUntil(() => !Lobby().m_pStorageListPanel.activeSelf);
-			Assert.Equal(0, OpenMailbox().childCount);
+			Assert.Equal(1, OpenMailbox().childCount);
 			Assert.Empty(Engine.Errors);
 		}
 		finally

@@ -307,10 +307,11 @@ public class ExploreJobTests
 		}
 	}
 
-	// PvP as far as the files take it: a match paid by an ad (the rival parsed), the weekly ranking opening the PvP
-	// panel, and a raid on the shelter replayed from its post.
+	// PvP: a match paid by an ad (the rival parsed), the battle on the rival's shelter and its end (the record keeps the
+	// BP lost), the weekly ranking opening the last season's reward and then the season, and the seed's raid on the
+	// shelter replayed from its post.
 	[Fact]
-	public void PvPMatchRankingAndReplayFromThePost()
+	public void PvPMatchBattleRankingAndReplayFromThePost()
 	{
 		GameServer server = TestServer.Login();
 		try
@@ -322,27 +323,37 @@ public class ExploreJobTests
 			Assert.Equal("Raider", PvPManager.GetInst().m_pMachedData.m_strName);
 			Assert.Equal(4, PvPManager.GetInst().m_pMachedData.m_iRoomCount);
 
-			lobby.m_pLobbyWebRequest.GetPvPRank();
-			TestServer.StepUntil(() => lobby.m_pLobbyPvP.m_pPvPPanel.activeSelf);
-			Assert.Equal(1, PvPManager.GetInst().m_pNowSeasonMyRank.m_iRank);
-			Assert.Equal("Player", PvPManager.GetInst().m_lNowSeasonTop5RankList[0].m_strName);
+			lobby.m_pLobbyWebRequest.PvPBattleStart();
+			TestServer.StepUntil(() => PvPManager.GetInst().m_pEnemyData != null);
+			Assert.Equal(300, PvPManager.GetInst().m_iGateHp);
+			Assert.Equal(3, PvPManager.GetInst().m_lCharacterList.Count);
+			lobby.m_pLobbyWebRequest.PvPBattleEnd();
+			TestServer.StepUntil(() => PvPManager.GetInst().m_isResultDeltaBP);
+			Assert.Equal(-20, PvPManager.GetInst().m_iResultDeltaBP);
 
-			StorageManager.StorageData post = new StorageManager.StorageData();
-			post.m_iId = 9;
-			post.m_iStorageType = (int)StorageManager.StorageType.PvPResult;
-			post.m_strSendUserName = "Raider";
-			post.m_strMemo = string.Empty;
-			post.m_jRef = (ChemiJson.JsonObjectCollection)new ChemiJson.JsonTextParser().Parse("{\"isWin\":false,\"deltaBP\":-20,\"rewardGold\":300,"
-				+ "\"takeItems\":[{\"itemId\":101,\"cnt\":2,\"characterSrl\":1},{\"itemId\":101,\"cnt\":1,\"characterSrl\":2}],\"strikerName\":\"Raider\"}");
-			StorageManager.GetInst().m_lStorageDataList.Add(post);
-			lobby.OpenStorageListPanel();
-			lobby.m_pStorageListPanel.GetComponentsInChildren<LobbyScene_StorageContent>()[0].OkBtn();
+			lobby.m_pLobbyWebRequest.GetPvPRank();
+			TestServer.StepUntil(() => lobby.m_pLobbyPvP.m_pPvPRewardPanel.activeSelf);
+			Transform reward = lobby.m_pLobbyPvP.m_pPvPRewardPanel.transform;
+			Assert.Equal("4", reward.Find("Rank").GetComponent<UILabel>().text);
+			Assert.Equal("lobby_icon_ruby", reward.Find("Reward1/Img").GetComponent<UISprite>().spriteName);
+			Assert.Equal("x10", reward.Find("Reward1/Count").GetComponent<UILabel>().text);
+			Assert.Equal(310, PlayerManager.GetInst().GetRuby());
+			lobby.m_pLobbyPvP.ClosePvPRewardPanel();
+			Transform panel = lobby.m_pLobbyPvP.m_pPvPPanel.transform;
+			Assert.Equal("Vex", panel.Find("Top5/Rank1/Name").GetComponent<UILabel>().text);
+			Assert.Equal("Player", panel.Find("Top5/Rank5/Name").GetComponent<UILabel>().text);
+			Assert.Equal("5", panel.Find("MyRank/Rank").GetComponent<UILabel>().text);
+			Assert.Equal("980", panel.Find("MyRank/BP").GetComponent<UILabel>().text);
+
+			lobby.m_pLobbyWebRequest.StorageGet();
+			TestServer.StepUntil(() => lobby.m_pStorageListPanel.activeSelf);
+			lobby.m_pStorageListPanel.GetComponentsInChildren<LobbyScene_StorageContent>()[2].OkBtn();
 			Transform result = lobby.m_pLobbyPvP.m_pPvPResultPanel.transform;
 			Assert.True(result.gameObject.activeSelf);
 			Assert.Equal(LanguageManager.GetInst().GetText("PVP_RESULT_FAIL", "Raider"), result.Find("Result").GetComponent<UILabel>().text);
 			Assert.Equal("-20", result.Find("BP").GetComponent<UILabel>().text);
 			Assert.Equal("300", result.Find("Gold").GetComponent<UILabel>().text);
-			Assert.Equal(3, PvPManager.GetInst().m_dStolenItemDic[101]);
+			Assert.Equal(2, PvPManager.GetInst().m_dStolenItemDic[101]);
 			Assert.Empty(Engine.Errors);
 		}
 		finally
