@@ -160,6 +160,16 @@ public class GameServer
 		}
 	}
 
+	// The serials of the other players a record names.
+	private static IEnumerable<long> UserSrls(JsonNode node)
+	{
+		if (node is JsonArray array)
+			return array.SelectMany(UserSrls);
+		if (node is JsonObject obj)
+			return obj.SelectMany(pair => pair.Key == "userSrl" ? new[] { Num(pair.Value) } : UserSrls(pair.Value));
+		return Enumerable.Empty<long>();
+	}
+
 	private static string Channel(JsonObject p)
 	{
 		return Num(p["channel"][0]) + "/" + (string)p["channel"][1];
@@ -492,14 +502,14 @@ public class GameServer
 			{
 				JsonObject record = Seed();
 				if (m_dicChannels.Count > 0)
-					record["user"]["srl"] = m_dicChannels.Values.Select(n => Num(n["user"]["srl"])).Append(Num(record["rival"]["user"]["srl"])).Max() + 1;
+					record["user"]["srl"] = m_dicChannels.Values.Select(n => Num(n["user"]["srl"])).Concat(UserSrls(record)).Max() + 1;
 				record["user"]["channelType"] = Num(p["channel"][0]);
 				record["user"]["channelRefId"] = (string)p["channel"][1];
 				m_dicChannels[Channel(p)] = record;
 			}
 			m_pRecord = m_dicChannels[Channel(p)];
 			JsonObject data = m_pRecord.DeepClone().AsObject();
-			foreach (string key in new[] { "posts", "account", "newCharacter", "adBoxRewards", "banishBox", "rival", "promoCodes", "randomEventGold" })
+			foreach (string key in new[] { "posts", "account", "newCharacter", "adBoxRewards", "banishBox", "rival", "promoCodes", "randomEventGold", "pvpSeason" })
 				data.Remove(key);
 			data["serverTime"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 			data["sessId"] = Guid.NewGuid().ToString("N");
