@@ -38,6 +38,8 @@ public class LobbyScene_Controller : MonoBehaviour
 	public GameObject m_pDecomposeItemListPanel;
 	public GameObject m_pItemListContent;			// prefab
 	public GameObject m_pProductItemResultPanel;
+	public GameObject m_pCollectionPanel;
+	public GameObject m_pCollectionContent;		// prefab
 	public GameObject m_pWorkshopPanel;
 	public GameObject m_pRoomPanel;
 	public GameObject m_pUnLockRoomPanel;
@@ -122,6 +124,16 @@ public class LobbyScene_Controller : MonoBehaviour
 		LobbyScene_CitizenInfoPanel citizenInfoPanel = m_pCitizenInfoPanel.GetComponent<LobbyScene_CitizenInfoPanel>();
 		citizenInfoPanel.m_pExploreBack.name = "ExploreBack";
 		citizenInfoPanel.m_pPrepareBuffGrid = citizenInfoPanel.m_pExploreBack.transform.Find("Grid").GetComponent<UIGrid>();
+		// The sort menus' entries, one per sort type.
+		foreach (LobbyScene_InventoryPanel.SortType sortType in Enum.GetValues(typeof(LobbyScene_InventoryPanel.SortType)))
+		{
+			inventoryPanel.m_pSortTypeList.transform.Find(sortType.ToString()).GetComponent<LobbyScene_InventorySortContent>().m_eSortType = sortType;
+		}
+		GameObject citizenSortList = m_pCitizenListPanel.GetComponent<LobbyScene_CitizenListPanel>().m_pSortTypeList;
+		foreach (LobbyScene_CitizenListPanel.SortType sortType in Enum.GetValues(typeof(LobbyScene_CitizenListPanel.SortType)))
+		{
+			citizenSortList.transform.Find(sortType.ToString()).GetComponent<LobbyScene_CitizenListSortContent>().m_eSortType = sortType;
+		}
 		// The workshop's result screen shows only after an upgrade.
 		m_pWorkshopPanel.GetComponent<LobbyScene_WorkshopPanel>().m_pUpgradeResult.gameObject.SetActive(false);
 	}
@@ -172,6 +184,11 @@ public class LobbyScene_Controller : MonoBehaviour
 			PlayerManager.GetInst().m_isEndExplore = false;
 			m_pSelectCharacter = PlayerManager.GetInst().m_pSelectCharacter;
 			OpenExploreFindListPanel(true, LobbyScene_ExploreReturnPanel.Type.Normal, LobbyScene_ExploreReturnPanel.PanelState.DirectSelect);
+			// A first clear's package.
+			if (RewardManager.GetInst().rewardPackageId != -1)
+			{
+				rewardCheckPanel.ShowClearReward();
+			}
 		}
 
 		if (InAppManager.Instance.m_lBuyProductData.Count != 0)
@@ -353,6 +370,25 @@ public class LobbyScene_Controller : MonoBehaviour
 		table.Reposition();
 	}
 
+	public void CloseDecomposeItemList()
+	{
+		CloseResultPanel(m_pDecomposeItemListPanel);
+	}
+
+	// A result closes over the inventory it changed, which then shows the change.
+	void CloseResultPanel(GameObject panel)
+	{
+		panel.SetActive(false);
+		if (m_pItemListPanel.activeSelf)
+		{
+			m_pItemListPanel.GetComponent<LobbyScene_InventoryPanel>().UpdatePanel(false);
+		}
+		else
+		{
+			m_pBlackBG.SetActive(false);
+		}
+	}
+
 	// Destroys a grid's rows at once, before it is filled again.
 	public static void ClearChildren(Transform parent)
 	{
@@ -404,6 +440,11 @@ public class LobbyScene_Controller : MonoBehaviour
 		PublicFunction.IconSetting(7, itemId, 0, panel.Find("ItemImg").GetComponent<UISprite>(), panel.Find("ItemImg/Img").GetComponent<UISprite>());
 	}
 
+	public void CloseProductItemResultPanel()
+	{
+		CloseResultPanel(m_pProductItemResultPanel);
+	}
+
 	public void OpenWorkshopPanel()
 	{
 		m_pWorkshopPanel.SetActive(true);
@@ -437,6 +478,26 @@ public class LobbyScene_Controller : MonoBehaviour
 		List<int> srls = new List<int>(StorageManager.GetInst().m_lDeleteStorageIdList);
 		StorageManager.GetInst().m_lDeleteStorageIdList.Clear();
 		m_pLobbyWebRequest.StorageDelete(srls);
+	}
+
+	// The collection book of one kind (1 items, 2 named citizens, 3 monsters): a card per row of its table.
+	public void OpenCollectionPanel(int type)
+	{
+		UIGrid grid = ShowPanel<Transform>(m_pCollectionPanel).Find("Grid").GetComponent<UIGrid>();
+		ClearChildren(grid.transform);
+		List<int> ids = type == 1 ? ItemManager.GetInst().m_lItemDataList.ConvertAll(data => data.m_iId)
+			: type == 2 ? CharacterManager.GetInst().m_lCitizenNamedDataList.ConvertAll(data => data.m_iId)
+			: MonsterManager.GetInst().m_lMonsterDataList.ConvertAll(data => data.m_iId);
+		foreach (int id in ids)
+		{
+			NGUITools.AddChild(grid.gameObject, m_pCollectionContent).GetComponent<LobbyScene_CollectionContent>().Init(type, id);
+		}
+		grid.Reposition();
+	}
+
+	public void CloseCollectionPanel()
+	{
+		HidePanel(m_pCollectionPanel);
 	}
 
 	//----------------------------------------------------------------------------------- market, rewards, missions

@@ -52,7 +52,7 @@ public class LobbyScene_EquipItemPanel : MonoBehaviour
 	public void UnEquipBtn()
 	{
 		LobbyScene_Controller lobby = GameObject.Find("SceneController").GetComponent<LobbyScene_Controller>();
-		lobby.m_pLobbyWebRequest.EquipItem(lobby.m_pSelectCharacter.m_iId, m_iItemType, lobby.m_pSelectCharacter.GetEquipItem(m_iItemType).m_iSrl, true);
+		lobby.m_pLobbyWebRequest.EquipItem(lobby.m_pSelectCharacter.m_iId, m_iItemType, 0, true);
 	}
 
 	// Back to the citizen's info, which the list was opened from.

@@ -92,7 +92,7 @@ public class LobbyScene_WebRequest : MonoBehaviour
     {
         SoundManager.Instance.PlayShot("etc-sound0032");
 
-        // Reopens the decompose list so the decomposed item drops out of it.
+        // Shows what the decompose gave; its close refreshes the inventory behind it.
         m_pLobbyScene.OpenDecomposeItemList(true, true);
     }
 

@@ -170,12 +170,46 @@ public class ItemJobTests
 			Assert.Equal(got.Count, lobby.m_pDecomposeItemListPanel.transform.Find("Table").childCount);
 			Assert.Null(InventoryManager.GetInst().GetItem(201));
 			Assert.Equal(before + count, parts.Sum(id => InventoryManager.GetInst().GetItemHaveCount((int)id)));
+			// Closed, the list gives way to the inventory, which no longer shows the item.
+			lobby.CloseDecomposeItemList();
+			Assert.False(lobby.m_pDecomposeItemListPanel.activeSelf);
+			Assert.Null(Row(panel.m_pItemListTable, 201));
+			Assert.True(lobby.m_pBlackBG.activeSelf);
 			Assert.Empty(Engine.Errors);
 
 			TestServer.Reset();
 			TestServer.LoadLogin();
 			Assert.Null(InventoryManager.GetInst().GetItem(201));
 			Assert.Equal(before + count, parts.Sum(id => InventoryManager.GetInst().GetItemHaveCount((int)id)));
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// The worn suit taken off goes back to the inventory; the server keeps it there.
+	[Fact]
+	public void UnequipPutsTheWornItemBackInTheInventory()
+	{
+		GameServer server = TestServer.Login();
+		try
+		{
+			LobbyScene_Controller lobby = Lobby();
+			CharacterManager.CharacterOwn ada = PlayerManager.GetInst().GetCharacter(1);
+			lobby.m_pSelectCharacter = ada;
+			lobby.OpenCitizenInfoPanel(LobbyScene_CitizenInfoPanel.PanelState.ListSelect);
+			lobby.m_pCitizenInfoPanel.GetComponent<LobbyScene_CitizenInfoPanel>().OpenCharacterInfoSuit();
+			lobby.m_pEquipItemListPanel.GetComponent<LobbyScene_EquipItemPanel>().UnEquipBtn();
+			TestServer.StepUntil(() => ada.GetEquipItem(2) == null);
+			Assert.Equal(2, InventoryManager.GetInst().GetItem(201).m_iCount);
+			Assert.False(lobby.m_pEquipItemListPanel.activeSelf);
+			Assert.Empty(Engine.Errors);
+
+			TestServer.Reset();
+			TestServer.LoadLogin();
+			Assert.Null(PlayerManager.GetInst().GetCharacter(1).GetEquipItem(2));
+			Assert.Equal(2, InventoryManager.GetInst().GetItem(201).m_iCount);
 		}
 		finally
 		{
@@ -336,6 +370,8 @@ public class ItemJobTests
 			TestServer.StepUntil(() => lobby.m_pProductItemResultPanel.activeSelf);
 			Assert.Equal(ItemManager.GetInst().GetItemName(201), Label(lobby.m_pProductItemResultPanel.transform, "Name"));
 			Assert.Equal(2, InventoryManager.GetInst().GetItem(201).m_iCount);
+			lobby.CloseProductItemResultPanel();
+			Assert.False(lobby.m_pProductItemResultPanel.activeSelf);
 			Assert.Empty(Engine.Errors);
 
 			TestServer.Reset();
@@ -349,27 +385,36 @@ public class ItemJobTests
 		}
 	}
 
-	// A collected item's card shows it; one not yet collected, or a monster not yet killed, a silhouette under a lock.
+	// The book has a card per table row of its kind: a collected item's card shows it; one not yet collected, or a
+	// monster not yet killed, a silhouette under a lock.
 	[Fact]
-	public void CollectionCardsShowOnlyWhatWasCollected()
+	public void CollectionBookShowsOnlyWhatWasCollected()
 	{
 		GameServer server = TestServer.Login();
 		try
 		{
-			GameObject card = new GameObject("CollectionContent") { isPlaceholder = true };
-			LobbyScene_CollectionContent content = card.AddComponent<LobbyScene_CollectionContent>();
-			content.Init(1, 201);
-			Assert.False(card.transform.Find("Lock").gameObject.activeSelf);
-			Assert.Equal("[" + PublicFunction.GetItemDesc(7, 201, 0) + "]", Label(card.transform, "Item/Name"));
+			LobbyScene_Controller lobby = Lobby();
+			lobby.OpenCollectionPanel(1);
+			Transform grid = lobby.m_pCollectionPanel.transform.Find("Grid");
+			List<ItemManager.ItemData> items = ItemManager.GetInst().m_lItemDataList;
+			Assert.Equal(items.Count, grid.childCount);
+			Transform card = grid.GetChild(items.FindIndex(d => d.m_iId == 201));
+			Assert.False(card.Find("Lock").gameObject.activeSelf);
+			Assert.Equal("[" + PublicFunction.GetItemDesc(7, 201, 0) + "]", Label(card, "Item/Name"));
 
-			content.Init(1, 202);
-			Assert.True(card.transform.Find("Lock").gameObject.activeSelf);
-			Assert.False(card.transform.Find("Item/Name").gameObject.activeSelf);
-			Assert.Equal("lobby_collection_clothing", card.transform.Find("Item/ImgBack/Img").GetComponent<UISprite>().spriteName);
+			card = grid.GetChild(items.FindIndex(d => d.m_iId == 202));
+			Assert.True(card.Find("Lock").gameObject.activeSelf);
+			Assert.False(card.Find("Item/Name").gameObject.activeSelf);
+			Assert.Equal("lobby_collection_clothing", card.Find("Item/ImgBack/Img").GetComponent<UISprite>().spriteName);
 
-			content.Init(3, MonsterManager.GetInst().m_lMonsterDataList[0].m_iId);
-			Assert.True(card.transform.Find("Lock").gameObject.activeSelf);
-			Assert.False(card.transform.Find("Item").gameObject.activeSelf);
+			lobby.OpenCollectionPanel(2);
+			Assert.Equal(CharacterManager.GetInst().m_lCitizenNamedDataList.Count, grid.childCount);
+			lobby.OpenCollectionPanel(3);
+			Assert.Equal(MonsterManager.GetInst().m_lMonsterDataList.Count, grid.childCount);
+			Assert.True(grid.GetChild(0).Find("Lock").gameObject.activeSelf);
+			Assert.False(grid.GetChild(0).Find("Item").gameObject.activeSelf);
+			lobby.CloseCollectionPanel();
+			Assert.False(lobby.m_pCollectionPanel.activeSelf);
 			Assert.Empty(Engine.Errors);
 		}
 		finally
@@ -379,8 +424,8 @@ public class ItemJobTests
 	}
 
 	// The first clear of the boss map: explore/exit gives its clear package. That was the last boss, so the game asks
-	// for the ending scene, which does not exist here; back in the lobby the reward check lists the package under the
-	// boss title and taking it shows what came. A floor's preview shows its package without giving it.
+	// for the ending scene, which does not exist here; back in the lobby its start shows the reward check, listing the
+	// package under the boss title, and taking it shows what came. A floor's preview shows its package without giving it.
 	[Fact]
 	public void ClearRewardCheckListsTheMapsPackage()
 	{
@@ -398,7 +443,7 @@ public class ItemJobTests
 			AutoFade.LoadLevel("LobbyScene");
 			Engine.Step(1f);
 			RewardCheckPanel panel = Lobby().rewardCheckPanel;
-			panel.ShowClearReward();
+			Assert.True(panel.gameObject.activeSelf);
 			Assert.Equal(Text("BOSS_CLEAR_REWARD"), Label(panel, "Title"));
 			Assert.Equal(2, panel.transform.Find("Scroll View/Table").childCount);
 			panel.OnClick_RewardGet();

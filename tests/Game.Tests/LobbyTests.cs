@@ -65,6 +65,40 @@ public class LobbyTests
 		}
 	}
 
+	// The inventory's and the citizen list's sort menus list their sort types; a pick closes the menu and sorts by it.
+	[Fact]
+	public void SortMenusSortByThePickedType()
+	{
+		GameServer server = Login();
+		try
+		{
+			LobbyScene_Controller lobby = Lobby();
+			lobby.OpenItemListPanel(true, LobbyScene_InventoryPanel.Type.Normal, LobbyScene_InventoryPanel.PanelState.Normal);
+			Engine.Frame();
+			LobbyScene_InventoryPanel inventory = lobby.m_pItemListPanel.GetComponent<LobbyScene_InventoryPanel>();
+			inventory.OnClick_SortTypeButton();
+			Assert.Equal(5, inventory.m_pSortTypeList.transform.childCount);
+			inventory.m_pSortTypeList.transform.Find("Name").GetComponent<LobbyScene_InventorySortContent>().OnClick();
+			Assert.False(inventory.m_pSortTypeList.activeSelf);
+			Assert.Equal(LanguageManager.GetInst().GetText("NAME"), inventory.transform.Find("SortListBtn/Label").GetComponent<UILabel>().text);
+			// Names from Z to A: the work suit first.
+			Assert.Equal(201, inventory.m_pItemListTable.transform.GetChild(0).GetComponent<LobbyScene_ItemListContent>().m_pItemOwn.m_iSrl);
+
+			lobby.OpenCitizenListPanel(LobbyScene_CitizenListPanel.PanelState.AllShow, true);
+			LobbyScene_CitizenListPanel citizens = lobby.m_pCitizenListPanel.GetComponent<LobbyScene_CitizenListPanel>();
+			citizens.SortTypeBtn();
+			Assert.Equal(4, citizens.m_pSortTypeList.transform.childCount);
+			citizens.m_pSortTypeList.transform.Find("Name").GetComponent<LobbyScene_CitizenListSortContent>().OnClick();
+			Assert.False(citizens.m_pSortTypeList.activeSelf);
+			Assert.Equal("Ada", citizens.m_pReuseGrid.transform.GetChild(0).Find("Name").GetComponent<UILabel>().text);
+			Assert.Empty(Engine.Errors);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
 	// The OK/Cancel popup waits for OK before its action: here the inventory upgrade the inventory panel asked for.
 	[Fact]
 	public void OkCancelPopupActsOnlyOnOk()
