@@ -139,6 +139,12 @@ namespace DG.Tweening
 				}
 				else if (item.m_fStart <= hi && item.m_fStart + item.m_pTween.m_fDuration >= lo)
 				{
+					// A tween on a destroyed object kills its sequence, as safe mode does.
+					if (item.m_pTween.m_pTarget is Object && (Object)item.m_pTween.m_pTarget == null)
+					{
+						m_isActive = false;
+						return;
+					}
 					item.m_pTween.Goto(Mathf.Clamp(position - item.m_fStart, 0f, item.m_pTween.m_fDuration));
 				}
 			}
