@@ -92,6 +92,7 @@ public class LobbyScene_Controller : MonoBehaviour
 	float m_fSecondTimer;
 	const int LOBBY_AD_BOX_TERM = 3600;		// seconds from one ad box to the next
 	const int LOBBY_AD_BOX_DAY_MAX = 5;		// lobby ads a day
+	const int TUTORIAL_PAGE_CNT = 3;		// pages of the tutorial's page panel
 	List<GameObject> m_lGuideFocusList = new List<GameObject>();
 
 	void Awake()
@@ -461,6 +462,16 @@ public class LobbyScene_Controller : MonoBehaviour
 		ShowPanel<LobbyScene_RewardResultPanel>(m_pRewardResultPanel).OpenPanel(panelState, boxType);
 	}
 
+	// Today's reward was given at log-in: a card per day, today's checked as the panel opens.
+	public void OpenDailyRewardPanel()
+	{
+		Transform panel = ShowPanel<Transform>(m_pDailyRewardPanel);
+		foreach (RewardManager.DailyRewardData data in RewardManager.GetInst().m_lDailyRewardDataList)
+		{
+			panel.Find("Day" + data.m_iDay).GetComponent<LobbyScene_DailyRewardContent>().Init(data, data.m_iDay == PlayerManager.GetInst().m_iLastDailyRewardDay);
+		}
+	}
+
 	public void CloseDailyRewardPanel()
 	{
 		HidePanel(m_pDailyRewardPanel);
@@ -524,9 +535,61 @@ public class LobbyScene_Controller : MonoBehaviour
 		m_pMappingRegistPanel.GetComponent<LobbyScene_MappingRegistPanel>().ClosePanel();
 	}
 
+	public void OpenPromoCodeInputPanel()
+	{
+		m_pPromoCodeInputPanel.SetActive(true);
+	}
+
+	public void PromoCodeOkBtn()
+	{
+		m_pLobbyWebRequest.PromoWithChemi(m_pPromoCodeInputPanel.transform.Find("Input").GetComponent<UIInput>().value);
+	}
+
 	public void ClosePromoCodeInputPanel()
 	{
 		m_pPromoCodeInputPanel.SetActive(false);
+	}
+
+	// The Google entry: the signed-in player's Google id is looked up (user/getNameByChannel) to link it; else sign-in first.
+	public void GoogleMappingBtn()
+	{
+		if (Social.localUser.authenticated)
+		{
+			m_pLobbyWebRequest.GetUser(1, Social.localUser.id);
+		}
+		else
+		{
+			Social.localUser.Authenticate(isSuccess =>
+			{
+				if (isSuccess)
+				{
+					m_pLobbyWebRequest.GetUser(1, Social.localUser.id);
+				}
+			});
+		}
+	}
+
+	// The tutorial's pages, from their prefab; after the last page the panel goes and the tutorial moves on.
+	public void OpenTutorialPagePanel()
+	{
+		GameObject panel = NGUITools.AddChild(gameObject, ResourcesManager.GetInst().GetUIResources("Tutorial_PagePanel") as GameObject);
+		Tutorial_PagePanel pagePanel = panel.GetComponent<Tutorial_PagePanel>();
+		for (int i = 1; i <= TUTORIAL_PAGE_CNT; i++)
+		{
+			pagePanel.m_lTutorialPageList.Add(panel.transform.Find("Page" + i).gameObject);
+		}
+		pagePanel.OpenPanel();
+	}
+
+	// The tutorial's skip: its pages go and the server is told (user/updateTutorialProcType), whose reply ends it.
+	public void TutorialSkipBtn()
+	{
+		Transform pagePanel = transform.Find("Tutorial_PagePanel(Clone)");
+		if (pagePanel != null)
+		{
+			Destroy(pagePanel.gameObject);
+		}
+		m_pLobbyWebRequest.ClearTutorial(true, true);
 	}
 
 	//----------------------------------------------------------------------------------- rooms
@@ -738,7 +801,7 @@ public class LobbyScene_Controller : MonoBehaviour
 	}
 
 	// The lobby's start-up steps. Random events come once a login: a citizen at work in a production room finds one
-	// by its luck.
+	// by its luck. Then the day's reward if the log-in gave it, and the tutorial while it runs.
 	public void LobbySceneStepCheck()
 	{
 		if (PlayerManager.GetInst().m_isLobbySceneRandomEventCheck)
@@ -759,6 +822,15 @@ public class LobbyScene_Controller : MonoBehaviour
 		if (PlayerManager.GetInst().m_isLobbyRandomAdBox)
 		{
 			MakeLobbyRandomAdBox();
+		}
+		if (PlayerManager.GetInst().m_isGetDailyReward)
+		{
+			PlayerManager.GetInst().m_isGetDailyReward = false;
+			OpenDailyRewardPanel();
+		}
+		if (TutorialManager.Instance.isEnable)
+		{
+			OpenTutorialPagePanel();
 		}
 	}
 

@@ -23,6 +23,7 @@ public class LoginScene_Controller : MonoBehaviour
 		RewardManager.GetInst().Destroy();
 		PvPManager.GetInst().Destroy();
 		GlobalManager.GetInst().Destroy();
+		TutorialManager.Instance.Destroy();
 		GlobalManager.GetInst().LoadTables();
 		AdbrixManager.Instance.IgaworksSetting();
 	}

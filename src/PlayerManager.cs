@@ -344,7 +344,9 @@ public class PlayerManager
         m_iShelterUpgradeCnt = int.Parse(user["shelterUpgradeCnt"].GetValue().ToString());
 
         m_isClearTutorial = (int.Parse(user["tutorialProcType"].GetValue().ToString()) == 0) ? false : true;
+        TutorialManager.Instance.isEnable = !m_isClearTutorial;
         m_iLastDailyRewardDay = int.Parse(user["lastProcDailyRewardDay"].GetValue().ToString());
+        m_isGetDailyReward = bool.Parse(data["isGetDailyReward"].GetValue().ToString());
 
         m_iBanishPoint = int.Parse(user["banishPoint"].GetValue().ToString());
         // A null countryCode is stored as -1, the same value as the field default.

@@ -1,3 +1,5 @@
+using UnityEngine;
+
 // The first-play tutorial: whether it runs and which step it is on.
 public class TutorialManager
 {
@@ -27,10 +29,15 @@ public class TutorialManager
 		return m_iNowStep;
 	}
 
-	// Steps are numbered by hundreds (the citizen panel waits at step 900).
+	// Steps are numbered by hundreds (the citizen panel waits at step 900, the last): the step after it completes the
+	// tutorial.
 	public void NextStep()
 	{
 		m_iNowStep += 100;
+		if (m_iNowStep == 1000)
+		{
+			GameObject.Find("SceneController").GetComponent<LobbyScene_Controller>().m_pLobbyWebRequest.ClearTutorial(false, true);
+		}
 	}
 
 	public void SkipTutorial()

@@ -72,7 +72,7 @@ public class UI_OkCancel : MonoBehaviour
 				lobbyScene.OpenMarketPanel((LobbyScene_MarketPanel.PanelTap)Enum.Parse(typeof(LobbyScene_MarketPanel.PanelTap), GetText("TapType")), GetMarketPanelState(lobbyScene));
 				break;
 			case State.GoogleMapping:
-				// Linking needs the signed-in Google player's id; sign-in here answers not signed in.
+				webRequest.UpdateChannel(1, Social.localUser.id);
 				break;
 			case State.InventoryUp:
 				webRequest.InventoryLevelUp();

@@ -388,6 +388,8 @@ namespace UnityEngine
 	public interface ILocalUser
 	{
 		bool authenticated { get; }
+		string id { get; }
+		void Authenticate(Action<bool> callback);
 	}
 
 	public static class Social
@@ -395,6 +397,12 @@ namespace UnityEngine
 		private class LocalUser : ILocalUser
 		{
 			public bool authenticated => false;
+			public string id => string.Empty;
+
+			public void Authenticate(Action<bool> callback)
+			{
+				callback(false);
+			}
 		}
 
 		// No sign-in service: never signed in.

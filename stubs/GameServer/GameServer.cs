@@ -7,7 +7,7 @@
 // name (a citizen's level-up try, a wish cleared, a new look, a floor or map unlocked, an auto-explore's runs), a
 // banish's points and a challenge's stars; no other game rules (drops, production gold and costs the client works
 // out from its own state are not). failType 1 where the record cannot answer (an unknown serial, an item not held,
-// goods short).
+// goods short). The first log-in of each server date gives the next day's daily reward as a post.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -210,10 +210,25 @@ public class GameServer
 		return map;
 	}
 
-	// A letter with a reward into the mailbox.
-	private void Post(JsonNode reward)
+	// A letter with a reward into the mailbox (a daily post: storage type 4, its day in ref).
+	private void Post(JsonNode reward, long storageType = 1, JsonNode reference = null)
 	{
-		List("posts").Add(Obj("srl", List("posts").Select(n => Num(n["srl"])).DefaultIfEmpty(0).Max() + 1, "storageType", 1, "sendUserName", "", "memo", "", "ref", null, "reward", reward));
+		List("posts").Add(Obj("srl", List("posts").Select(n => Num(n["srl"])).DefaultIfEmpty(0).Max() + 1, "storageType", storageType, "sendUserName", "", "memo", "", "ref", reference, "reward", reward));
+	}
+
+	// The first log-in of a server date (UTC) gives the next day's DailyReward row (after the last, the first again) as a
+	// daily post; true when it did.
+	private bool DailyReward()
+	{
+		if (Now() / 86400 == Num(User["lastProcDailyRewardTs"]) / 86400)
+			return false;
+		JsonArray days = Table("DailyReward").AsArray();
+		long day = Num(User["lastProcDailyRewardDay"]) % days.Count + 1;
+		JsonObject row = Row(days, "m_iDay", day);
+		Post(Obj("type", row["m_eType"], "refId", row["m_iRefId"], "ref", row["m_iRef"]), 4, Obj("day", day));
+		User["lastProcDailyRewardDay"] = day;
+		User["lastProcDailyRewardTs"] = Now();
+		return true;
 	}
 
 	// Adds cnt of an item (a negative cnt takes it away) to the inventory (characterSrl 0) or to what a character carries.
@@ -458,11 +473,13 @@ public class GameServer
 				User["channelType"] = Num(p["channel"][0]);
 				User["channelRefId"] = (string)p["channel"][1];
 			}
+			bool isGetDailyReward = DailyReward();
 			JsonObject data = m_pRecord.DeepClone().AsObject();
 			foreach (string key in new[] { "posts", "account", "newCharacter", "adBoxRewards", "banishBox", "rival", "promoCodes", "randomEventGold" })
 				data.Remove(key);
 			data["serverTime"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 			data["sessId"] = Guid.NewGuid().ToString("N");
+			data["isGetDailyReward"] = isGetDailyReward;
 			return data;
 		};
 		r["user/dropout"] = p =>

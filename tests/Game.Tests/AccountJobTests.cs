@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Reflection;
+using System.Text.Json.Nodes;
 using IgaworksUnityAOS;
 using UnityEngine;
 using Xunit;
@@ -146,27 +147,30 @@ public class AccountJobTests
 		}
 	}
 
-	// Sign-in never succeeds here, so nothing calls these with a Google id: an unlinked id is offered the link (whose OK
-	// has no signed-in id to send); linked, the id is saved for the next start and its account's name offered.
+	// Sign-in never succeeds here, so the Google entry only asks for it. What it sends once signed in: an unlinked id is
+	// offered the link, whose OK links the signed-in id; linked, the id is saved for the next start and its account's
+	// name offered.
 	[Fact]
-	public void GoogleIdIsOfferedTheLinkThenItsAccount()
+	public void GoogleEntryAsksSignInAndTheOfferLinksTheSignedInId()
 	{
 		GameServer server = TestServer.Login();
 		try
 		{
+			Lobby().GoogleMappingBtn();
+			Engine.Step(0.5f);
+			Assert.Equal("", OkCancelText());
+
 			LobbyScene_WebRequest web = Lobby().m_pLobbyWebRequest;
-			web.GetUser(1, "google-1");
+			web.GetUser(1, Social.localUser.id);
 			TestServer.StepUntil(() => OkCancelText() != "");
 			Assert.Equal(Text("MAPPING_START"), OkCancelText());
 			OkCancel().OkBtn();
-
-			web.UpdateChannel(1, "google-1");
 			TestServer.StepUntil(() => Lobby().m_pSettingPanel.activeSelf);
 			Assert.Equal(Text("MAPPING_SUCCESS"), OkText());
 			Assert.Equal("GOOGLE", PlayerPrefs.GetString("LoginType", ""));
 			Assert.Equal("", PlayerPrefs.GetString("GuestLoginID", "x"));
 
-			web.GetUser(1, "google-1");
+			web.GetUser(1, Social.localUser.id);
 			TestServer.StepUntil(() => OkCancelText() == Text("MAPPING_ALLREADY", "Player"));
 		}
 		finally
@@ -199,25 +203,29 @@ public class AccountJobTests
 		}
 	}
 
-	// An unknown code is refused; a good one closes the input and its reward comes to the mailbox, once.
+	// The code typed is sent: an unknown one is refused; a good one closes the input and its reward comes to the mailbox,
+	// once.
 	[Fact]
 	public void PromoCodeSendsItsRewardToTheMailboxOnce()
 	{
 		GameServer server = TestServer.Login();
 		try
 		{
-			LobbyScene_WebRequest web = Lobby().m_pLobbyWebRequest;
-			Lobby().m_pPromoCodeInputPanel.SetActive(true);
-			web.PromoWithChemi("NOPE");
+			Lobby().OpenPromoCodeInputPanel();
+			UIInput input = Lobby().m_pPromoCodeInputPanel.transform.Find("Input").GetComponent<UIInput>();
+			input.value = "NOPE";
+			Lobby().PromoCodeOkBtn();
 			TestServer.StepUntil(() => OkText() == Text("PROMO_ERROR_1"));
 			Assert.True(Lobby().m_pPromoCodeInputPanel.activeSelf);
 
-			web.PromoWithChemi("CHEMI01");
+			input.value = "CHEMI01";
+			Lobby().PromoCodeOkBtn();
 			TestServer.StepUntil(() => !Lobby().m_pPromoCodeInputPanel.activeSelf);
 			Assert.Equal(Text("CHEMI_PROMO_COMPLETE"), OkText());
-			Assert.Equal(3, OpenMailbox().childCount);
+			Assert.Equal(4, OpenMailbox().childCount);
 
-			web.PromoWithChemi("CHEMI01");
+			Lobby().OpenPromoCodeInputPanel();
+			Lobby().PromoCodeOkBtn();
 			TestServer.StepUntil(() => OkText() == Text("PROMO_ERROR_1"));
 		}
 		finally
@@ -240,7 +248,7 @@ public class AccountJobTests
 			Assert.Null(lobby.m_pMarketPanel);
 
 			PlayerManager.GetInst().m_isClearTutorial = true;
-			lobby.m_pDailyRewardPanel.SetActive(true);
+			Assert.True(lobby.m_pDailyRewardPanel.activeSelf);
 			IgaworksUnityPluginAOS.OnReceiveDeeplinkData("{\"type\":5}");
 			Engine.Frame();
 			Assert.False(lobby.m_pDailyRewardPanel.activeSelf);
@@ -264,7 +272,7 @@ public class AccountJobTests
 		try
 		{
 			Transform grid = OpenMailbox();
-			Assert.Equal(2, grid.childCount);
+			Assert.Equal(3, grid.childCount);
 			Transform welcome = grid.GetChild(0);
 			Assert.Equal("[ " + Text("MESSAGE") + " ]", welcome.Find("Title").GetComponent<UILabel>().text);
 			Assert.Equal(Text("GET"), welcome.Find("OkBtn/Label").GetComponent<UILabel>().text);
@@ -275,12 +283,12 @@ public class AccountJobTests
 			Assert.False(Lobby().m_pStorageListPanel.activeSelf);
 
 			grid = OpenMailbox();
-			Assert.Equal(1, grid.childCount);
+			Assert.Equal(2, grid.childCount);
 			grid.GetChild(0).GetComponent<LobbyScene_StorageContent>().DeleteBtn();
-			Assert.Equal(0, grid.childCount);
+			Assert.Equal(1, grid.childCount);
 			Lobby().StorageListCloseBtn();
 			TestServer.StepUntil(() => !Lobby().m_pStorageListPanel.activeSelf);
-			Assert.Equal(0, OpenMailbox().childCount);
+			Assert.Equal(1, OpenMailbox().childCount);
 			Assert.Empty(Engine.Errors);
 		}
 		finally
@@ -289,35 +297,39 @@ public class AccountJobTests
 		}
 	}
 
-	// The day's reward comes as a daily post and opens the daily reward view; the day cards check the days taken, today's
-	// with its animation.
+	// The first log-in of a server date gives the next day's reward as a daily post and opens the daily panel: that day's
+	// card checks as it opens, the days before are checked. The post's reward is taken; a log-in on the same date gives
+	// none.
 	[Fact]
-	public void DailyRewardComesByMailAndItsDayIsChecked()
+	public void DailyRewardComesAtTheDatesFirstLoginAndByMail()
 	{
 		GameServer server = TestServer.Login();
 		try
 		{
-			Transform daily = OpenMailbox().GetChild(1);
-			Assert.Equal("[ " + Text("DAILY_REWARD_TITLE", "1") + " ]", daily.Find("Title").GetComponent<UILabel>().text);
-			Assert.Equal(Text("DAILY_REWARD_EXPLAIN_1"), daily.Find("Message").GetComponent<UILabel>().text);
+			Transform panel = Lobby().m_pDailyRewardPanel.transform;
+			Assert.True(panel.gameObject.activeSelf);
+			Assert.False(PlayerManager.GetInst().m_isGetDailyReward);
+			Assert.Equal("lobby_icon_ruby", panel.Find("Day2/RewardImg/Img").GetComponent<UISprite>().spriteName);
+			Assert.True(panel.Find("Day2/Checker").GetComponent<UISprite>().alpha < 1f);
+			Engine.Step(2f);
+			Assert.Equal(1f, panel.Find("Day2/Checker").GetComponent<UISprite>().alpha);
+			Assert.True(panel.Find("Day1/Checker").gameObject.activeSelf);
+			Assert.False(panel.Find("Day3/Checker").gameObject.activeSelf);
+			Lobby().CloseDailyRewardPanel();
+			Assert.False(panel.gameObject.activeSelf);
+
+			Transform daily = OpenMailbox().GetChild(2);
+			Assert.Equal("[ " + Text("DAILY_REWARD_TITLE", "2") + " ]", daily.Find("Title").GetComponent<UILabel>().text);
 			daily.GetComponent<LobbyScene_StorageContent>().OkBtn();
 			TestServer.StepUntil(() => Lobby().m_pRewardResultPanel.activeSelf);
-			Assert.Equal(310, PlayerManager.GetInst().GetRuby());
+			Assert.Equal(305, PlayerManager.GetInst().GetRuby());
 			Assert.Equal(LobbyScene_RewardResultPanel.PanelState.StorageDaily, Field(Lobby().m_pRewardResultPanel.GetComponent<LobbyScene_RewardResultPanel>(), "m_ePanelState"));
 
-			List<RewardManager.DailyRewardData> days = RewardManager.GetInst().m_lDailyRewardDataList;
-			List<Transform> cards = new List<Transform>();
-			for (int i = 0; i < 3; i++)
-			{
-				cards.Add(Lobby().m_pDailyRewardPanel.transform.Find("Day" + (i + 1)));
-				cards[i].GetComponent<LobbyScene_DailyRewardContent>().Init(days[i], i == 1);
-			}
-			Assert.Equal("lobby_icon_ruby", cards[1].Find("RewardImg/Img").GetComponent<UISprite>().spriteName);
-			Assert.Equal(0f, cards[1].Find("Checker").GetComponent<UISprite>().alpha);
-			Engine.Step(2f);
-			Assert.Equal(1f, cards[1].Find("Checker").GetComponent<UISprite>().alpha);
-			Assert.True(cards[0].Find("Checker").gameObject.activeSelf);
-			Assert.False(cards[2].Find("Checker").gameObject.activeSelf);
+			TestServer.Reset();
+			TestServer.LoadLogin();
+			Assert.False(Lobby().m_pDailyRewardPanel.activeSelf);
+			Assert.Equal(2, PlayerManager.GetInst().m_iLastDailyRewardDay);
+			Assert.Empty(Engine.Errors);
 		}
 		finally
 		{
@@ -325,33 +337,55 @@ public class AccountJobTests
 		}
 	}
 
-	// The tutorial's pages count through and the last one moves the tutorial on; a skip during it ends it (told to the
-	// analytics), a skip before it shows the notice.
+	// A record that has not done the tutorial shows its pages at the lobby's start; the last page moves it on, and the
+	// step after the citizen panel's (900) completes it. Its skip takes the pages away and ends it; both are told to the
+	// analytics. A skip that is not under way shows the notice.
 	[Fact]
-	public void TutorialPagesAndSkip()
+	public void TutorialPagesCompleteAndSkip()
 	{
 		GameServer server = TestServer.Login();
 		try
 		{
-			Tutorial_PagePanel pages = Lobby().transform.Find("TutorialPagePanel").GetComponent<Tutorial_PagePanel>();
-			pages.m_lTutorialPageList = new List<GameObject> { pages.transform.Find("Page1").gameObject, pages.transform.Find("Page2").gameObject };
-			pages.OpenPanel();
-			Assert.Equal("1 / 2", pages.m_pContentNum.text);
+			Assert.False(TutorialManager.Instance.isEnable);
+			Assert.Null(Lobby().transform.Find("Tutorial_PagePanel(Clone)"));
+			JsonObject user = ((JsonObject)Field(server, "m_pRecord"))["user"].AsObject();
+			user["tutorialProcType"] = 0;
+			TestServer.Reset();
+			TestServer.LoadLogin();
+			Tutorial_PagePanel pages = Lobby().transform.Find("Tutorial_PagePanel(Clone)").GetComponent<Tutorial_PagePanel>();
+			Assert.Equal("1 / 3", pages.m_pContentNum.text);
 			Assert.False(pages.transform.Find("PrevStepBtn").gameObject.activeSelf);
 			pages.NextContent();
-			Assert.Equal("2 / 2", pages.m_pContentNum.text);
+			Assert.Equal("2 / 3", pages.m_pContentNum.text);
 			Assert.False(pages.m_lTutorialPageList[0].activeSelf);
 			pages.PrevContent();
-			Assert.Equal("1 / 2", pages.m_pContentNum.text);
-			pages.NextContent();
-			pages.NextContent();
+			Assert.Equal("1 / 3", pages.m_pContentNum.text);
+			for (int i = 0; i < 3; i++)
+			{
+				pages.NextContent();
+			}
 			Assert.True(pages == null);
 			Assert.Equal(100, TutorialManager.Instance.GetNowStep());
 
 			IgaworksUnityPluginAOS.Adbrix.m_lEvents.Clear();
-			TutorialManager.Instance.isEnable = true;
-			PlayerManager.GetInst().m_isClearTutorial = false;
-			Lobby().m_pLobbyWebRequest.ClearTutorial(true, true);
+			for (int i = 0; i < 10 && TutorialManager.Instance.GetNowStep() < 900; i++)
+			{
+				Lobby().OpenMissionPanel(true);
+			}
+			Assert.Equal(900, TutorialManager.Instance.GetNowStep());
+			Lobby().m_pSelectCharacter = PlayerManager.GetInst().GetCharacter(1);
+			Lobby().OpenCitizenInfoPanel(LobbyScene_CitizenInfoPanel.PanelState.ExploreSelect);
+			Lobby().m_pCitizenInfoPanel.GetComponent<LobbyScene_CitizenInfoPanel>().GameStartBtn();
+			TestServer.StepUntil(() => !TutorialManager.Instance.isEnable);
+			Assert.Equal(2L, (long)user["tutorialProcType"]);
+			Assert.Contains("first:TutorialComplete", IgaworksUnityPluginAOS.Adbrix.m_lEvents);
+
+			user["tutorialProcType"] = 0;
+			TestServer.Reset();
+			TestServer.LoadLogin();
+			Lobby().TutorialSkipBtn();
+			Engine.Frame();
+			Assert.Null(Lobby().transform.Find("Tutorial_PagePanel(Clone)"));
 			TestServer.StepUntil(() => !TutorialManager.Instance.isEnable);
 			Assert.True(PlayerManager.GetInst().m_isClearTutorial);
 			Assert.Contains("first:TutorialSkip", IgaworksUnityPluginAOS.Adbrix.m_lEvents);
