@@ -38,6 +38,8 @@ public class LobbyScene_Controller : MonoBehaviour
 	public GameObject m_pDecomposeItemListPanel;
 	public GameObject m_pItemListContent;			// prefab
 	public GameObject m_pProductItemResultPanel;
+	public GameObject m_pCollectionPanel;
+	public GameObject m_pCollectionContent;		// prefab
 	public GameObject m_pWorkshopPanel;
 	public GameObject m_pRoomPanel;
 	public GameObject m_pUnLockRoomPanel;
@@ -92,6 +94,7 @@ public class LobbyScene_Controller : MonoBehaviour
 	float m_fSecondTimer;
 	const int LOBBY_AD_BOX_TERM = 3600;		// seconds from one ad box to the next
 	const int LOBBY_AD_BOX_DAY_MAX = 5;		// lobby ads a day
+	const int TUTORIAL_PAGE_CNT = 3;		// pages of the tutorial's page panel
 	List<GameObject> m_lGuideFocusList = new List<GameObject>();
 
 	void Awake()
@@ -122,6 +125,16 @@ public class LobbyScene_Controller : MonoBehaviour
 		LobbyScene_CitizenInfoPanel citizenInfoPanel = m_pCitizenInfoPanel.GetComponent<LobbyScene_CitizenInfoPanel>();
 		citizenInfoPanel.m_pExploreBack.name = "ExploreBack";
 		citizenInfoPanel.m_pPrepareBuffGrid = citizenInfoPanel.m_pExploreBack.transform.Find("Grid").GetComponent<UIGrid>();
+		// The sort menus' entries, one per sort type.
+		foreach (LobbyScene_InventoryPanel.SortType sortType in Enum.GetValues(typeof(LobbyScene_InventoryPanel.SortType)))
+		{
+			inventoryPanel.m_pSortTypeList.transform.Find(sortType.ToString()).GetComponent<LobbyScene_InventorySortContent>().m_eSortType = sortType;
+		}
+		GameObject citizenSortList = m_pCitizenListPanel.GetComponent<LobbyScene_CitizenListPanel>().m_pSortTypeList;
+		foreach (LobbyScene_CitizenListPanel.SortType sortType in Enum.GetValues(typeof(LobbyScene_CitizenListPanel.SortType)))
+		{
+			citizenSortList.transform.Find(sortType.ToString()).GetComponent<LobbyScene_CitizenListSortContent>().m_eSortType = sortType;
+		}
 		// The workshop's result screen shows only after an upgrade.
 		m_pWorkshopPanel.GetComponent<LobbyScene_WorkshopPanel>().m_pUpgradeResult.gameObject.SetActive(false);
 	}
@@ -172,6 +185,11 @@ public class LobbyScene_Controller : MonoBehaviour
 			PlayerManager.GetInst().m_isEndExplore = false;
 			m_pSelectCharacter = PlayerManager.GetInst().m_pSelectCharacter;
 			OpenExploreFindListPanel(true, LobbyScene_ExploreReturnPanel.Type.Normal, LobbyScene_ExploreReturnPanel.PanelState.DirectSelect);
+			// A first clear's package.
+			if (RewardManager.GetInst().rewardPackageId != -1)
+			{
+				rewardCheckPanel.ShowClearReward();
+			}
 		}
 
 		if (InAppManager.Instance.m_lBuyProductData.Count != 0)
@@ -353,6 +371,25 @@ public class LobbyScene_Controller : MonoBehaviour
 		table.Reposition();
 	}
 
+	public void CloseDecomposeItemList()
+	{
+		CloseResultPanel(m_pDecomposeItemListPanel);
+	}
+
+	// A result closes over the inventory it changed, which then shows the change.
+	void CloseResultPanel(GameObject panel)
+	{
+		panel.SetActive(false);
+		if (m_pItemListPanel.activeSelf)
+		{
+			m_pItemListPanel.GetComponent<LobbyScene_InventoryPanel>().UpdatePanel(false);
+		}
+		else
+		{
+			m_pBlackBG.SetActive(false);
+		}
+	}
+
 	// Destroys a grid's rows at once, before it is filled again.
 	public static void ClearChildren(Transform parent)
 	{
@@ -404,6 +441,11 @@ public class LobbyScene_Controller : MonoBehaviour
 		PublicFunction.IconSetting(7, itemId, 0, panel.Find("ItemImg").GetComponent<UISprite>(), panel.Find("ItemImg/Img").GetComponent<UISprite>());
 	}
 
+	public void CloseProductItemResultPanel()
+	{
+		CloseResultPanel(m_pProductItemResultPanel);
+	}
+
 	public void OpenWorkshopPanel()
 	{
 		m_pWorkshopPanel.SetActive(true);
@@ -439,6 +481,26 @@ public class LobbyScene_Controller : MonoBehaviour
 		m_pLobbyWebRequest.StorageDelete(srls);
 	}
 
+	// The collection book of one kind (1 items, 2 named citizens, 3 monsters): a card per row of its table.
+	public void OpenCollectionPanel(int type)
+	{
+		UIGrid grid = ShowPanel<Transform>(m_pCollectionPanel).Find("Grid").GetComponent<UIGrid>();
+		ClearChildren(grid.transform);
+		List<int> ids = type == 1 ? ItemManager.GetInst().m_lItemDataList.ConvertAll(data => data.m_iId)
+			: type == 2 ? CharacterManager.GetInst().m_lCitizenNamedDataList.ConvertAll(data => data.m_iId)
+			: MonsterManager.GetInst().m_lMonsterDataList.ConvertAll(data => data.m_iId);
+		foreach (int id in ids)
+		{
+			NGUITools.AddChild(grid.gameObject, m_pCollectionContent).GetComponent<LobbyScene_CollectionContent>().Init(type, id);
+		}
+		grid.Reposition();
+	}
+
+	public void CloseCollectionPanel()
+	{
+		HidePanel(m_pCollectionPanel);
+	}
+
 	//----------------------------------------------------------------------------------- market, rewards, missions
 	public void OpenMarketPanel(LobbyScene_MarketPanel.PanelTap panelTap, LobbyScene_MarketPanel.PanelState panelState)
 	{
@@ -459,6 +521,16 @@ public class LobbyScene_Controller : MonoBehaviour
 	public void OpenRewardResultPanel(LobbyScene_RewardResultPanel.PanelState panelState, LobbyScene_RewardResultPanel.BoxType boxType = LobbyScene_RewardResultPanel.BoxType.Default)
 	{
 		ShowPanel<LobbyScene_RewardResultPanel>(m_pRewardResultPanel).OpenPanel(panelState, boxType);
+	}
+
+	// Today's reward was given at log-in: a card per day, today's checked as the panel opens.
+	public void OpenDailyRewardPanel()
+	{
+		Transform panel = ShowPanel<Transform>(m_pDailyRewardPanel);
+		foreach (RewardManager.DailyRewardData data in RewardManager.GetInst().m_lDailyRewardDataList)
+		{
+			panel.Find("Day" + data.m_iDay).GetComponent<LobbyScene_DailyRewardContent>().Init(data, data.m_iDay == PlayerManager.GetInst().m_iLastDailyRewardDay);
+		}
 	}
 
 	public void CloseDailyRewardPanel()
@@ -524,9 +596,61 @@ public class LobbyScene_Controller : MonoBehaviour
 		m_pMappingRegistPanel.GetComponent<LobbyScene_MappingRegistPanel>().ClosePanel();
 	}
 
+	public void OpenPromoCodeInputPanel()
+	{
+		m_pPromoCodeInputPanel.SetActive(true);
+	}
+
+	public void PromoCodeOkBtn()
+	{
+		m_pLobbyWebRequest.PromoWithChemi(m_pPromoCodeInputPanel.transform.Find("Input").GetComponent<UIInput>().value);
+	}
+
 	public void ClosePromoCodeInputPanel()
 	{
 		m_pPromoCodeInputPanel.SetActive(false);
+	}
+
+	// The Google entry: the signed-in player's Google id is looked up (user/getNameByChannel) to link it; else sign-in first.
+	public void GoogleMappingBtn()
+	{
+		if (Social.localUser.authenticated)
+		{
+			m_pLobbyWebRequest.GetUser(1, Social.localUser.id);
+		}
+		else
+		{
+			Social.localUser.Authenticate(isSuccess =>
+			{
+				if (isSuccess)
+				{
+					m_pLobbyWebRequest.GetUser(1, Social.localUser.id);
+				}
+			});
+		}
+	}
+
+	// The tutorial's pages, from their prefab; after the last page the panel goes and the tutorial moves on.
+	public void OpenTutorialPagePanel()
+	{
+		GameObject panel = NGUITools.AddChild(gameObject, ResourcesManager.GetInst().GetUIResources("Tutorial_PagePanel") as GameObject);
+		Tutorial_PagePanel pagePanel = panel.GetComponent<Tutorial_PagePanel>();
+		for (int i = 1; i <= TUTORIAL_PAGE_CNT; i++)
+		{
+			pagePanel.m_lTutorialPageList.Add(panel.transform.Find("Page" + i).gameObject);
+		}
+		pagePanel.OpenPanel();
+	}
+
+	// The tutorial's skip: its pages go and the server is told (user/updateTutorialProcType), whose reply ends it.
+	public void TutorialSkipBtn()
+	{
+		Transform pagePanel = transform.Find("Tutorial_PagePanel(Clone)");
+		if (pagePanel != null)
+		{
+			Destroy(pagePanel.gameObject);
+		}
+		m_pLobbyWebRequest.ClearTutorial(true, true);
 	}
 
 	//----------------------------------------------------------------------------------- rooms
@@ -738,7 +862,7 @@ public class LobbyScene_Controller : MonoBehaviour
 	}
 
 	// The lobby's start-up steps. Random events come once a login: a citizen at work in a production room finds one
-	// by its luck.
+	// by its luck. Then the day's reward if the log-in gave it, and the tutorial while it runs.
 	public void LobbySceneStepCheck()
 	{
 		if (PlayerManager.GetInst().m_isLobbySceneRandomEventCheck)
@@ -759,6 +883,15 @@ public class LobbyScene_Controller : MonoBehaviour
 		if (PlayerManager.GetInst().m_isLobbyRandomAdBox)
 		{
 			MakeLobbyRandomAdBox();
+		}
+		if (PlayerManager.GetInst().m_isGetDailyReward)
+		{
+			PlayerManager.GetInst().m_isGetDailyReward = false;
+			OpenDailyRewardPanel();
+		}
+		if (TutorialManager.Instance.isEnable)
+		{
+			OpenTutorialPagePanel();
 		}
 	}
 

@@ -1,13 +1,17 @@
-// Stands in for the game's server, which is not here: one player's record in memory, seeded from seed.json
-// beside the program, served over HTTP on 127.0.0.1 (`dotnet run --project stubs/GameServer <port>`).
+// Stands in for the game's server, which is not here: a record per account in memory, each new one seeded from
+// seed.json beside the program, served over HTTP on 127.0.0.1 (`dotnet run --project stubs/GameServer <port>`).
+// A login channel (a device's guest id, a linked channel) names an account; one never seen gets a new account, and
+// a request acts on the account of its session.
 // POST /<path> with {"sessId":..., "params":{...}}; the answer is {"result":0, "data":{...}} or {"result":failType}.
 // Each path answers with the fields the client reads, taken from the record and the request, and keeps in the
 // record what a later reply shows. What a buy, a reward, a sale, a craft or an item's upgrade or decompose gives comes
 // from the game's tables (src/Resources/Table, copied beside the program as Table/), and so do the prices the tables
 // name (a citizen's level-up try, a wish cleared, a new look, a floor or map unlocked, an auto-explore's runs), a
-// banish's points and a challenge's stars; it counts the Infinity Shelter starts of each day and keeps each floor's
-// first clear; no other game rules (drops, production gold and costs the client works out from its own state are not).
-// failType 1 where the record cannot answer (an unknown serial, an item not held, goods short).
+// banish's points, a challenge's stars and a PvP season's reward; no other game rules (drops, production gold and costs
+// the client works out from its own state are not; a PvP battle is fought by the client). failType 1 where the record
+// cannot answer (an unknown serial, an item not held, goods short). The first log-in of each server date gives the next
+// day's daily reward as a post. The Infinity Shelter starts of each server date are counted, and each floor's first
+// clear is kept as its record.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -33,6 +37,10 @@ public class GameServer
 	private readonly HttpListener m_pListener = new HttpListener();
 	private readonly Dictionary<string, Func<JsonObject, JsonObject>> m_dicRoutes = new Dictionary<string, Func<JsonObject, JsonObject>>();
 	private JsonObject m_pRecord;
+	// The account each login channel ("type/id") names, and the channel each session logged in with.
+	private readonly Dictionary<string, JsonObject> m_dicChannels = new Dictionary<string, JsonObject>();
+	private readonly Dictionary<string, string> m_dicSessions = new Dictionary<string, string>();
+	private string m_strChannel;
 	private readonly JsonArray m_pMarketSales = Table("MarketSale").AsArray();
 	private readonly JsonObject m_pPackages = Table("PackageReward").AsObject();
 	private readonly JsonArray m_pCollectionThemas = Table("CollectionThema").AsArray();
@@ -57,7 +65,6 @@ public class GameServer
 
 	public GameServer(int port)
 	{
-		m_pRecord = Seed();
 		AddRoutes();
 		m_pListener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 		m_pListener.Start();
@@ -109,25 +116,28 @@ public class GameServer
 	private void Answer(HttpListenerContext context)
 	{
 		string path = context.Request.Url.AbsolutePath.Trim('/');
-		JsonObject before = m_pRecord.DeepClone().AsObject();
+		JsonObject body = JsonNode.Parse(new StreamReader(context.Request.InputStream).ReadToEnd()).AsObject();
+		m_dicSessions.TryGetValue((string)body["sessId"] ?? string.Empty, out m_strChannel);
+		m_pRecord = m_strChannel == null ? null : m_dicChannels.GetValueOrDefault(m_strChannel);
+		JsonObject before = m_pRecord?.DeepClone().AsObject();
 		int status = 200;
 		string text;
 		try
 		{
-			JsonObject body = JsonNode.Parse(new StreamReader(context.Request.InputStream).ReadToEnd()).AsObject();
 			JsonObject data = m_dicRoutes[path](body["params"].AsObject());
 			// Every reply carries the player's goods.
-			data["user"] = User.DeepClone();
+			if (m_pRecord != null)
+				data["user"] = User.DeepClone();
 			text = new JsonObject { ["result"] = 0, ["data"] = data }.ToJsonString();
 		}
 		catch (FailReply e)
 		{
-			m_pRecord = before;
+			Relink(m_pRecord, before);
 			text = "{\"result\":" + e.m_iFailType + "}";
 		}
 		catch (Exception e)
 		{
-			m_pRecord = before;
+			Relink(m_pRecord, before);
 			status = m_dicRoutes.ContainsKey(path) ? 500 : 404;
 			text = path + ": " + e.Message;
 		}
@@ -139,6 +149,42 @@ public class GameServer
 	}
 
 	// ---------------------------------------------------------------- the record
+
+	// Points every channel of one account at another record; to null, the account goes.
+	private void Relink(JsonObject from, JsonObject to)
+	{
+		foreach (string key in m_dicChannels.Where(pair => pair.Value == from).Select(pair => pair.Key).ToList())
+		{
+			if (to == null)
+				m_dicChannels.Remove(key);
+			else
+				m_dicChannels[key] = to;
+		}
+	}
+
+	// The serials of the other players a record names.
+	private static IEnumerable<long> UserSrls(JsonNode node)
+	{
+		if (node is JsonArray array)
+			return array.SelectMany(UserSrls);
+		if (node is JsonObject obj)
+			return obj.SelectMany(pair => pair.Key == "userSrl" ? new[] { Num(pair.Value) } : UserSrls(pair.Value));
+		return Enumerable.Empty<long>();
+	}
+
+	private static string Channel(JsonObject p)
+	{
+		return Num(p["channel"][0]) + "/" + (string)p["channel"][1];
+	}
+
+	// The account that holds this id and password.
+	private JsonObject Account(JsonObject p)
+	{
+		JsonObject record = m_dicChannels.Values.FirstOrDefault(n => n["account"] != null && (string)n["account"]["id"] == (string)p["id"] && (string)n["account"]["pw"] == (string)p["pw"]);
+		if (record == null)
+			throw new FailReply(1);
+		return record;
+	}
 
 	private JsonObject User
 	{
@@ -210,10 +256,25 @@ public class GameServer
 		return map;
 	}
 
-	// A letter with a reward into the mailbox.
-	private void Post(JsonNode reward)
+	// A letter with a reward into the mailbox (a daily post: storage type 4, its day in ref).
+	private void Post(JsonNode reward, long storageType = 1, JsonNode reference = null)
 	{
-		List("posts").Add(Obj("srl", List("posts").Select(n => Num(n["srl"])).DefaultIfEmpty(0).Max() + 1, "storageType", 1, "sendUserName", "", "memo", "", "ref", null, "reward", reward));
+		List("posts").Add(Obj("srl", List("posts").Select(n => Num(n["srl"])).DefaultIfEmpty(0).Max() + 1, "storageType", storageType, "sendUserName", "", "memo", "", "ref", reference, "reward", reward));
+	}
+
+	// The first log-in of a server date (UTC) gives the next day's DailyReward row (after the last, the first again) as a
+	// daily post; true when it did.
+	private bool DailyReward()
+	{
+		if (Now() / 86400 == Num(User["lastProcDailyRewardTs"]) / 86400)
+			return false;
+		JsonArray days = Table("DailyReward").AsArray();
+		long day = Num(User["lastProcDailyRewardDay"]) % days.Count + 1;
+		JsonObject row = Row(days, "m_iDay", day);
+		Post(Obj("type", row["m_eType"], "refId", row["m_iRefId"], "ref", row["m_iRef"]), 4, Obj("day", day));
+		User["lastProcDailyRewardDay"] = day;
+		User["lastProcDailyRewardTs"] = Now();
+		return true;
 	}
 
 	// Adds cnt of an item (a negative cnt takes it away) to the inventory (characterSrl 0) or to what a character carries.
@@ -459,23 +520,32 @@ public class GameServer
 		r["user/getAssetBundleVer"] = p => Obj("clientVer", 1, "assetBundleVer", 1, "minClientVer", 1, "minAssetBundleVer", 1);
 		r["user/login"] = p =>
 		{
-			// The guest that logs in first owns the record.
-			if ((string)User["channelRefId"] == string.Empty)
+			// A channel never seen gets a new account from the seed; the first keeps the seed's serial, a later one takes
+			// the next one free.
+			if (!m_dicChannels.ContainsKey(Channel(p)))
 			{
-				User["channelType"] = Num(p["channel"][0]);
-				User["channelRefId"] = (string)p["channel"][1];
+				JsonObject record = Seed();
+				if (m_dicChannels.Count > 0)
+					record["user"]["srl"] = m_dicChannels.Values.Select(n => Num(n["user"]["srl"])).Concat(UserSrls(record)).Max() + 1;
+				record["user"]["channelType"] = Num(p["channel"][0]);
+				record["user"]["channelRefId"] = (string)p["channel"][1];
+				m_dicChannels[Channel(p)] = record;
 			}
+			m_pRecord = m_dicChannels[Channel(p)];
+			bool isGetDailyReward = DailyReward();
 			InfinityTryDay();
 			JsonObject data = m_pRecord.DeepClone().AsObject();
-			foreach (string key in new[] { "posts", "account", "newCharacter", "adBoxRewards", "banishBox", "rival", "promoCodes", "randomEventGold", "infinityClears" })
+			foreach (string key in new[] { "posts", "account", "newCharacter", "adBoxRewards", "banishBox", "rival", "promoCodes", "randomEventGold", "pvpSeason", "infinityClears" })
 				data.Remove(key);
 			data["serverTime"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 			data["sessId"] = Guid.NewGuid().ToString("N");
+			m_dicSessions[(string)data["sessId"]] = Channel(p);
+			data["isGetDailyReward"] = isGetDailyReward;
 			return data;
 		};
 		r["user/dropout"] = p =>
 		{
-			m_pRecord = Seed();
+			Relink(m_pRecord, null);
 			return Obj();
 		};
 		r["user/updateTutorialProcType"] = p =>
@@ -485,14 +555,15 @@ public class GameServer
 		};
 		r["user/getNameByChannel"] = p =>
 		{
-			if (Num(User["channelType"]) != Num(p["channel"][0]) || (string)User["channelRefId"] != (string)p["channel"][1])
+			if (!m_dicChannels.ContainsKey(Channel(p)))
 				throw new FailReply(1);
-			return Obj("name", User["name"]);
+			return Obj("name", m_dicChannels[Channel(p)]["user"]["name"]);
 		};
 		r["user/updateChannel"] = p =>
 		{
 			User["channelType"] = Num(p["channel"][0]);
 			User["channelRefId"] = (string)p["channel"][1];
+			m_dicChannels[Channel(p)] = m_pRecord;
 			return Obj();
 		};
 		r["user/updateCountryCode"] = p =>
@@ -502,15 +573,18 @@ public class GameServer
 		};
 		r["user/setIdPw"] = p =>
 		{
+			// An id is one account's.
+			if (m_dicChannels.Values.Any(n => n != m_pRecord && n["account"] != null && (string)n["account"]["id"] == (string)p["id"]))
+				throw new FailReply(1);
 			m_pRecord["account"] = Pick(p, "id", "pw");
 			return Obj();
 		};
-		r["user/findAccount"] = r["user/changeAccount"] = p =>
+		r["user/findAccount"] = p => Obj("nickName", Account(p)["user"]["name"]);
+		// This device logs in to the account of that id and password from now on.
+		r["user/changeAccount"] = p =>
 		{
-			JsonNode account = m_pRecord["account"];
-			if (account == null || (string)account["id"] != (string)p["id"] || (string)account["pw"] != (string)p["pw"])
-				throw new FailReply(1);
-			return Obj("nickName", User["name"]);
+			m_dicChannels[m_strChannel] = Account(p);
+			return Obj("nickName", Account(p)["user"]["name"]);
 		};
 		// A code the record lists is taken once; its reward is sent to the mailbox.
 		r["event/promoUwOpenWithChemi"] = p =>
@@ -1051,15 +1125,57 @@ public class GameServer
 			return Swap("missions", p["completeIds"], p["openIds"]);
 		};
 
-		// PvP: the record's rival is the one match; no battle is fought here.
+		// PvP: the record's rival is the one match and the shelter raided; its stakes (BP won or lost, gold taken) are the
+		// record's.
 		r["pvp/match"] = p => Obj("matched", m_pRecord["rival"]);
-		r["pvp/battleStart"] = r["pvp/battleEnd"] = p => throw new FailReply(1);
+		r["pvp/battleStart"] = p =>
+		{
+			foreach (JsonNode srl in p["characterSrls"].AsArray())
+				Character(srl);
+			return Obj("enemy", Pick(m_pRecord["rival"].AsObject(), "shelterFloors", "characters"));
+		};
+		r["pvp/battleEnd"] = p =>
+		{
+			JsonObject rival = m_pRecord["rival"].AsObject();
+			bool isWin = (bool)p["isWin"];
+			JsonObject data = Obj("deltaBP", rival[isWin ? "winDeltaBP" : "loseDeltaBP"]);
+			Add(User, "bp", Num(data["deltaBP"]));
+			Add(User, isWin ? "pvpWinCnt" : "pvpLoseCnt", 1);
+			if (isWin)
+			{
+				data["rewardGold"] = Num(rival["rewardGold"]);
+				Add(User, "gold", Num(rival["rewardGold"]));
+			}
+			foreach (KeyValuePair<string, JsonNode> pair in p["characterPerSrl"].AsObject())
+			{
+				JsonObject c = Character(long.Parse(pair.Key));
+				c["hp"] = Num(pair.Value["hp"]);
+				c["rp"] = Num(pair.Value["rp"]);
+			}
+			return data;
+		};
 		r["pvp/getWeeklyRank"] = p =>
 		{
-			JsonObject rank = Obj("userSrl", User["srl"], "rank", 1, "bp", User["bp"], "name", User["name"], "countryCode", User["countryCode"]);
-			JsonObject myRank = Pick(rank, "userSrl", "rank", "bp", "name");
+			// The season's players and this one, by BP; the last season's result once, with its PvPRankReward row's
+			// rewards (the first row down to its rank).
+			JsonObject season = m_pRecord["pvpSeason"].AsObject();
+			List<JsonObject> ranks = season["ranks"].AsArray().Select(n => n.DeepClone().AsObject()).ToList();
+			ranks.Add(Obj("userSrl", User["srl"], "bp", User["bp"], "name", User["name"], "countryCode", User["countryCode"]));
+			ranks = ranks.OrderByDescending(n => Num(n["bp"])).ToList();
+			for (int i = 0; i < ranks.Count; i++)
+				ranks[i]["rank"] = i + 1;
+			JsonObject myRank = Pick(ranks.First(n => Num(n["userSrl"]) == Num(User["srl"])), "userSrl", "rank", "bp", "name");
 			myRank["bestBp"] = User["bp"].DeepClone();
-			return Obj("endTs", Now() + 7 * 24 * 3600, "top5Ranks", new JsonArray(rank), "myRanks", myRank);
+			JsonObject data = Obj("endTs", Now() + 7 * 24 * 3600, "top5Ranks", new JsonArray(ranks.Take(5).ToArray()), "myRanks", myRank);
+			if (season["prevSeason"] != null)
+			{
+				JsonArray rewards = new JsonArray();
+				foreach (JsonNode reward in Table("PvPRankReward").AsArray().First(n => Num(n["m_iRank"]) >= Num(season["prevSeason"]["rank"]))["m_aRewards"].AsArray())
+					Give(rewards, Num(reward[0]), Num(reward[1]), Num(reward[2]));
+				data["prevSeasonRewards"] = Obj("rank", season["prevSeason"]["rank"], "bp", season["prevSeason"]["bp"], "rewards", rewards);
+				season.Remove("prevSeason");
+			}
+			return data;
 		};
 	}
 }

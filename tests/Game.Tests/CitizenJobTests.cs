@@ -229,8 +229,14 @@ public class CitizenJobTests
 		GameServer server = TestServer.Login();
 		try
 		{
-			TestServer.ClearExplore(TestServer.StartExplore(1, 1));
+			// The storage (17 of 20 held) upgraded for the loot.
 			LobbyScene_Controller lobby = Lobby();
+			lobby.OpenItemListPanel(true, LobbyScene_InventoryPanel.Type.Normal, LobbyScene_InventoryPanel.PanelState.Normal);
+			lobby.m_pItemListPanel.GetComponent<LobbyScene_InventoryPanel>().UpgradeInventory();
+			OkCancel().OkBtn();
+			TestServer.StepUntil(() => InventoryManager.GetInst().m_iNowInventoryLevel == 2);
+			TestServer.ClearExplore(TestServer.StartExplore(1, 1));
+			lobby = Lobby();
 			lobby.m_pExploreReturnPanel.GetComponent<LobbyScene_ExploreReturnPanel>().ExploreReturnBtn();
 			TestServer.StepUntil(() => PlayerManager.GetInst().m_lWaitCharacterList.Count == 2);
 			CharacterManager.CharacterOwn mutant = PlayerManager.GetInst().m_lWaitCharacterList[1];
