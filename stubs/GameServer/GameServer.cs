@@ -4,10 +4,11 @@
 // Each path answers with the fields the client reads, taken from the record and the request, and keeps in the
 // record what a later reply shows. What a buy, a reward, a sale, a craft or an item's upgrade or decompose gives comes
 // from the game's tables (src/Resources/Table, copied beside the program as Table/), and so do the prices the tables
-// name (a citizen's level-up try, a wish cleared, a new look, a floor or map unlocked, an auto-explore's runs), a
-// banish's points and a challenge's stars; no other game rules (drops, production gold and costs the client works
-// out from its own state are not). failType 1 where the record cannot answer (an unknown serial, an item not held,
-// goods short).
+// name (a citizen's level-up try, an RP cure, a wish cleared, a new look, a floor or map unlocked, an inventory
+// upgrade, an auto-explore's runs), a banish's points, a challenge's stars and the request that marks a guide step
+// done; a random box gives one of the record's rewards for it; no other game rules (drops, production gold and costs
+// the client works out from its own state are not). failType 1 where the record cannot answer (an unknown serial, an
+// item not held, goods short, an empty name).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -116,6 +117,10 @@ public class GameServer
 		{
 			JsonObject body = JsonNode.Parse(new StreamReader(context.Request.InputStream).ReadToEnd()).AsObject();
 			JsonObject data = m_dicRoutes[path](body["params"].AsObject());
+			// The request that the guide's current step asks for (its GuideStep row's m_strPath) marks the step done.
+			JsonNode step = m_pGuideSteps.FirstOrDefault(n => Num(n["m_iId"]) == Num(User["tutorialDepth"]));
+			if (step != null && (string)step["m_strPath"] == path)
+				User["tutorialReward"] = 1;
 			// Every reply carries the player's goods.
 			data["user"] = User.DeepClone();
 			text = new JsonObject { ["result"] = 0, ["data"] = data }.ToJsonString();
@@ -363,6 +368,38 @@ public class GameServer
 		return point;
 	}
 
+	// The CitizenLevel row of a character's exp (the last row past the top).
+	private static JsonObject CitizenLevel(JsonObject c)
+	{
+		JsonArray levels = Table("CitizenLevel").AsArray();
+		return (levels.FirstOrDefault(n => Num(n["m_iNextExp"]) > Num(c["exp"])) ?? levels.Last()).AsObject();
+	}
+
+	// A character's max RP as the client counts it: DEFAULT_MAX_RP, its level's, and its suit's and mask's (their rows
+	// and their grade and level's rows).
+	private long MaxRp(JsonObject c)
+	{
+		long rp = Const("DEFAULT_MAX_RP") + Num(CitizenLevel(c)["m_iPlusRp"]);
+		foreach (string part in new[] { "Suit", "Mask" })
+		{
+			long srl = Num(c["item" + part + "Id"]);
+			if (srl == 0)
+				continue;
+			long grade = Num(Row(m_pItems, "m_iId", srl % 10000)["m_iGrade"]);
+			JsonNode level = Table("Item" + part + "Level").AsArray().FirstOrDefault(n => Num(n["m_iGrade"]) == grade && Num(n["m_iLevel"]) == Level(srl));
+			rp += Num(Row(Table("Item" + part).AsArray(), "m_i" + part + "ItemId", srl % 10000)["m_iPlusRp"]) + Num(level["m_iPlusRp"]);
+		}
+		return rp;
+	}
+
+	// The RP missing, at its level's m_iRpCureGold a point, is cured.
+	private void CureRp(JsonObject c)
+	{
+		long maxRp = MaxRp(c);
+		Pay("gold", Math.Max(0, maxRp - Num(c["rp"])) * Num(CitizenLevel(c)["m_iRpCureGold"]));
+		c["rp"] = maxRp;
+	}
+
 	private void Pay(string goods, long price)
 	{
 		if (Num(User[goods]) < price)
@@ -370,10 +407,23 @@ public class GameServer
 		Add(User, goods, -price);
 	}
 
-	// Gives count of a reward (RewardManager.Type; a package gives each of its parts) and lists it as the client's
-	// RewardManager.ParseRewardData reads it. Gacha, entity and character kinds are listed only.
+	// Gives count of a reward (RewardManager.Type; a package gives each of its parts, a random box (Gacha) one reward
+	// drawn from the record's list for that box each) and lists it as the client's RewardManager.ParseRewardData reads
+	// it. The other gacha, entity and character kinds are listed only.
 	private void Give(JsonArray rewards, long type, long refId, long count)
 	{
+		if (type == 5)
+		{
+			JsonNode box = m_pRecord["gachaRewards"][refId.ToString()];
+			if (box == null)
+				throw new FailReply(1);
+			for (; count > 0; count--)
+			{
+				JsonNode reward = box[m_pRandom.Next(box.AsArray().Count)];
+				Give(rewards, Num(reward["type"]), Num(reward["refId"]), Num(reward["ref"]));
+			}
+			return;
+		}
 		if (type == 4)
 		{
 			if (m_pPackages[refId.ToString()] == null)
@@ -459,7 +509,7 @@ public class GameServer
 				User["channelRefId"] = (string)p["channel"][1];
 			}
 			JsonObject data = m_pRecord.DeepClone().AsObject();
-			foreach (string key in new[] { "posts", "account", "newCharacter", "adBoxRewards", "banishBox", "rival", "promoCodes", "randomEventGold" })
+			foreach (string key in new[] { "posts", "account", "newCharacter", "adBoxRewards", "gachaRewards", "banishBox", "rival", "promoCodes", "randomEventGold" })
 				data.Remove(key);
 			data["serverTime"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 			data["sessId"] = Guid.NewGuid().ToString("N");
@@ -555,6 +605,8 @@ public class GameServer
 		};
 		r["character/updateName"] = p =>
 		{
+			if ((string)p["name"] == string.Empty)
+				throw new FailReply(1);
 			Character(p["srl"])["name"] = (string)p["name"];
 			return Obj();
 		};
@@ -588,10 +640,16 @@ public class GameServer
 		};
 		r["character/cureRp"] = p =>
 		{
-			Character(p["srl"]);
+			CureRp(Character(p["srl"]));
 			return Obj();
 		};
-		r["character/cureAllRp"] = p => Obj();
+		// All citizens but those away on an auto-explore, as the client cures them.
+		r["character/cureAllRp"] = p =>
+		{
+			foreach (JsonObject c in List("characters").Select(n => n.AsObject()).Where(n => Num(n["grade"]) == 2 && Find("autoExplores", "characterSrl", Num(n["srl"])) == null))
+				CureRp(c);
+			return Obj();
+		};
 		r["character/lvUpByGold"] = p =>
 		{
 			// A try costs the level's gold and succeeds at the rate the client shows (basic + fails x plus): the exp
@@ -674,6 +732,11 @@ public class GameServer
 		};
 		r["lobby/upgradeInventory"] = p =>
 		{
+			// The level's Inventory row names the rubies to the next level; the last level has none.
+			JsonArray levels = Table("Inventory").AsArray();
+			if (Num(User["inventoryLevel"]) >= levels.Max(n => Num(n["m_iLevel"])))
+				throw new FailReply(1);
+			Pay("ruby", Num(Row(levels, "m_iLevel", Num(User["inventoryLevel"]))["m_iUpgrade"]));
 			Add(User, "inventoryLevel", 1);
 			return Obj();
 		};
@@ -941,21 +1004,25 @@ public class GameServer
 			Pay("banishPoint", Num(m_pRecord["banishBox"]["price"]));
 			return Obj("rewards", Give(m_pRecord["banishBox"]["rewards"]));
 		};
-		// A collection event of the record, its items all held: its reward each time, counted.
+		// A collection event of the record: its items are taken from the inventory for its reward, counted.
 		r["lobby/rewardCollection"] = p =>
 		{
 			JsonObject ev = Find("collectionEvent", "srl", Num(p["eventSrl"]));
-			if (ev == null || ev["needItems"].AsArray().Any(need => List("items").Where(n => Num(n["characterSrl"]) == 0 && Num(n["itemId"]) == Num(need["id"])).Sum(n => Num(n["cnt"])) < Num(need["count"])))
+			if (ev == null)
 				throw new FailReply(1);
+			foreach (JsonNode need in ev["needItems"].AsArray())
+				AddItem(0, Num(need["id"]), -Num(need["count"]));
 			JsonObject count = Find("collectionReward", "eventSrl", Num(p["eventSrl"]));
 			if (count == null)
 				List("collectionReward").Add(count = Obj("eventSrl", Num(p["eventSrl"]), "count", 0));
 			Add(count, "count", 1);
 			return Obj("collectionReward", List("collectionReward"), "rewards", Give(Many(ev["reward"])));
 		};
-		// An ad item of a collection event: one of the item.
+		// An ad item of a collection event (one it needs whose Item row is m_isAD): one of the item.
 		r["lobby/rewardAdCollection"] = p =>
 		{
+			if ((bool?)Row(m_pItems, "m_iId", Num(p["eventItem"]))["m_isAD"] != true || !List("collectionEvent").Any(ev => ev["needItems"].AsArray().Any(need => Num(need["id"]) == Num(p["eventItem"]))))
+				throw new FailReply(1);
 			JsonArray rewards = new JsonArray();
 			Give(rewards, 7, Num(p["eventItem"]), 1);
 			return Obj("rewards", rewards);
@@ -998,8 +1065,10 @@ public class GameServer
 		};
 		r["lobby/rewardTutorial"] = p =>
 		{
-			// The step's reward (its GuideStep row: 1 gold, 2 ruby) goes to the mailbox; the guide moves on to the next
-			// step, not yet cleared.
+			// The current step, once done: its reward (its GuideStep row: 1 gold, 2 ruby) goes to the mailbox; the guide
+			// moves on to the next step, not yet done.
+			if (Num(p["tutorialDepth"]) != Num(User["tutorialDepth"]) || Num(User["tutorialReward"]) == 0)
+				throw new FailReply(1);
 			JsonObject step = Row(m_pGuideSteps, "m_iId", Num(p["tutorialDepth"]));
 			JsonObject reward = Obj("type", step["m_iRewardType"], "refId", 0, "ref", step["m_iRewardValue"]);
 			Post(reward);
