@@ -1,4 +1,5 @@
 using UnityEngine;
+using ChemiJson;
 
 // The occupation (invasion) panel: the group's AP and DP, the citizens that may go (a UIReuseGrid of
 // LobbyScene_CitizenListContent), and the areas to capture.
@@ -51,9 +52,35 @@ public class LobbyScene_OccuaptionCitizenPanel : MonoBehaviour
 		}
 	}
 
+	// The citizens that the cure of all takes (as CharacterManager.ParseAllCureRpData), each at its level's price, after
+	// the confirmation that one cure asks; short of gold the market is offered.
 	public void AllRpCureBtn()
 	{
-		GameObject.Find("SceneController").GetComponent<LobbyScene_Controller>().m_pLobbyWebRequest.AllCitizenRpCure(2);
+		LobbyScene_Controller lobby = GameObject.Find("SceneController").GetComponent<LobbyScene_Controller>();
+		CharacterManager cm = CharacterManager.GetInst();
+		int cost = 0;
+		foreach (CharacterManager.CharacterOwn own in PlayerManager.GetInst().m_lCharacterList)
+		{
+			if (own.m_pData.m_iGrade == 2 && !MapManager.GetInst().IsAutoExploreCharacter(own.m_iId) && cm.GetMaxRp(own) > own.m_iRp)
+			{
+				cost += (cm.GetMaxRp(own) - own.m_iRp) * cm.GetCitizenLevelData(cm.GetCitizenLevelByExp(own.GetExp())).m_iRpCureGold;
+			}
+		}
+
+		if (cost == 0)
+		{
+			return;
+		}
+		if (PlayerManager.GetInst().GetGold() >= cost)
+		{
+			lobby.OpenOkCancelPanel(LanguageManager.GetInst().GetText("RP_COIN_CURE", cost.ToString()), UI_OkCancel.State.AllRpCure, true);
+		}
+		else
+		{
+			JsonObjectCollection jsonCollection = new JsonObjectCollection();
+			jsonCollection.Add(new JsonStringValue("TapType", "Gold"));
+			lobby.OpenOkCancelPanel(LanguageManager.GetInst().GetText("LACK_GOLD_GO_MARKET"), UI_OkCancel.State.GoMarket, true, jsonCollection);
+		}
 	}
 
 	public void ClosePanel()

@@ -82,19 +82,29 @@ public class MissionManager
 	}
 
 	/// <summary>
-	/// Fills the player's active missions from [{id}] with the table rows and their saved progress.
+	/// Fills the player's active missions from [{id}] with the table rows: a mission still held keeps its
+	/// progress, a newly held one starts from its saved progress, and a closed one's progress goes.
 	/// </summary>
 	public void ParseMissionData(JsonArrayCollection jsonArrayCollection)
 	{
 		List<MissionData> missionList = PlayerManager.GetInst().m_pMissionList;
+		List<MissionData> closedList = new List<MissionData>(missionList);
 		missionList.Clear();
 		for (int i = 0; i < jsonArrayCollection.Count; i++)
 		{
 			JsonObjectCollection obj = (JsonObjectCollection)jsonArrayCollection[i];
 			int id = int.Parse(obj["id"].GetValue().ToString());
 			MissionData missionData = m_lMissionDataList.Find(d => d.m_iId == id);
-			missionData.m_iNowCount = PlayerPrefs.GetInt("MissionCount_" + id, 0);
+			if (!closedList.Remove(missionData))
+			{
+				missionData.m_iNowCount = PlayerPrefs.GetInt("MissionCount_" + id, 0);
+			}
 			missionList.Add(missionData);
+		}
+		foreach (MissionData missionData in closedList)
+		{
+			missionData.m_iNowCount = 0;
+			PlayerPrefs.SetInt("MissionCount_" + missionData.m_iId, 0);
 		}
 	}
 

@@ -7,6 +7,7 @@ public class UI_OkCancel : MonoBehaviour
 {
 	public enum State
 	{
+		AllRpCure,
 		Customize_AD,
 		Customize_Cube,
 		DecomposeItem,
@@ -53,6 +54,9 @@ public class UI_OkCancel : MonoBehaviour
 		LobbyScene_WebRequest webRequest = lobbyScene.m_pLobbyWebRequest;
 		switch (m_eState)
 		{
+			case State.AllRpCure:
+				webRequest.AllCitizenRpCure(2);
+				break;
 			case State.Customize_AD:
 				AdManager.Instance.PlayAd(AdManager.State.CharacterCustomize);
 				break;

@@ -100,6 +100,8 @@ public class WebServer : MonoBehaviour
 		{
 			JsonObjectCollection data = (JsonObjectCollection)reply["data"];
 			SetGoods(data);
+			// The server marks the guide's step done when the request it asks for comes in.
+			PlayerManager.GetInst().m_isGuideClear = UserValue(data, "tutorialReward") != 0;
 			if (data["rewards"] != null)
 			{
 				RewardManager.GetInst().ParseRewardData((JsonArrayCollection)data["rewards"]);
@@ -193,6 +195,15 @@ public class WebServer : MonoBehaviour
 			storageData.m_jRef = post["ref"] as JsonObjectCollection;
 			storageData.m_jReward = post["reward"] as JsonObjectCollection;
 			StorageManager.GetInst().m_lStorageDataList.Add(storageData);
+		}
+	}
+
+	// A collection event's reward takes its items from the inventory.
+	private static void HandIn(Dictionary<string, object> request)
+	{
+		foreach (CollectionEventManager.NeedItem need in CollectionEventManager.Instance.li_EventItem.Find(e => e.srl == (int)request["eventSrl"]).li_NeedItem)
+		{
+			InventoryManager.GetInst().MinusItem(need.id, need.count);
 		}
 	}
 
@@ -371,10 +382,9 @@ public class WebServer : MonoBehaviour
 		Add("lobby/rewardTutorial", (d, r) =>
 		{
 			PlayerManager.GetInst().m_iGuideStep = UserValue(d, "tutorialDepth");
-			PlayerManager.GetInst().m_isGuideClear = UserValue(d, "tutorialReward") != 0;
 			Lobby.GetGuideMissionRewardComplete(r);
 		}, (f, r) => Lobby.GetGuideMissionRewardFail(f));
-		Add("lobby/rewardCollection", (d, r) => { CollectionEventManager.Instance.ParseEventCount_Json((JsonArrayCollection)d["collectionReward"]); Lobby.GetCollectionRewardSuccess(r); }, (f, r) => Lobby.GetCollectionRewardFail(f));
+		Add("lobby/rewardCollection", (d, r) => { CollectionEventManager.Instance.ParseEventCount_Json((JsonArrayCollection)d["collectionReward"]); HandIn(r); Lobby.GetCollectionRewardSuccess(r); }, (f, r) => Lobby.GetCollectionRewardFail(f));
 		Add("lobby/rewardAdCollection", (d, r) => Lobby.GetAdItemSuccess(), (f, r) => Lobby.GetADItemFail(f));
 		Add("lobby/rewardCharacter", (d, r) => { CollectionRewardManager.Instance.ParseEventOne((JsonObjectCollection)d["collectionCharacter"]); Lobby.GetCharacterRewardSuccess(); }, (f, r) => Lobby.GetCharacterRewardFail(f));
 		Add("lobby/rewardSetCharacter", (d, r) => { CollectionRewardManager.Instance.ParseEventOne((JsonObjectCollection)d["collectionCharacter"]); Lobby.GetSetCharacterRewardSuccess(); }, (f, r) => Lobby.GetSetCharacterRewardFail(f));
