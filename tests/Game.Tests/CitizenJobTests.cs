@@ -41,7 +41,7 @@ public class CitizenJobTests
 	}
 
 	// Job 17: the info shows the citizen; lock keeps it, the happiness parts add up (Bea works in a room of another job:
-	// base 50, health +10), a new name goes to the server.
+	// base 50, health +10), a new name goes to the server, an empty one is refused.
 	[Fact]
 	public void CitizenInfoShowsLocksAndRenames()
 	{
@@ -69,6 +69,9 @@ public class CitizenJobTests
 			TestServer.StepUntil(() => Citizen(2).m_pData.m_strName == "Zoe");
 			Assert.Equal("Zoe", Label(back, "Name"));
 			Assert.False(panel.m_pChangeNameBack.activeSelf);
+			panel.OpenChangeName();
+			panel.ChangeNameBtn();
+			TestServer.StepUntil(() => Label(Lobby().m_pFeedBackPanel.gameObject, "OkBack/Label") == LanguageManager.GetInst().GetText("CHANGE_NAME_ERROR_1"));
 
 			TestServer.Reset();
 			TestServer.LoadLogin();
@@ -108,27 +111,63 @@ public class CitizenJobTests
 		}
 	}
 
-	// Job 19: RP is cured after the popup's OK, and all citizens' at once.
+	// Job 19: RP is cured after the popup's OK for its gold (Ada: 15 points at level 2's 20), and all citizens' after
+	// theirs (Bea: 10 at level 3's 30); the next login still has it.
 	[Fact]
-	public void RpCureFillsTheCitizensRp()
+	public void RpCureTakesItsGoldAndStays()
 	{
 		GameServer server = TestServer.Login();
 		try
 		{
-			Citizen(1).m_iRp = 40;
 			LobbyScene_CitizenInfoPanel panel = OpenInfo(1);
-			int max = CharacterManager.GetInst().GetMaxRp(Citizen(1));
 			Assert.True(panel.m_pBackGroundBack.transform.Find("RpCureBtn").gameObject.activeSelf);
 			panel.RpCureBtn();
 			OkCancel().OkBtn();
-			TestServer.StepUntil(() => Citizen(1).m_iRp == max);
+			TestServer.StepUntil(() => Citizen(1).m_iRp == 115);
+			Assert.Equal(4700, PlayerManager.GetInst().GetGold());
 			Assert.False(panel.m_pBackGroundBack.transform.Find("RpCureBtn").gameObject.activeSelf);
 
-			Citizen(2).m_iRp = 10;
-			Lobby().m_pLobbyWebRequest.AllCitizenRpCure(1);
-			TestServer.StepUntil(() => Citizen(2).m_iRp != 10);
-			Assert.Equal(CharacterManager.GetInst().GetMaxRp(Citizen(2)), Citizen(2).m_iRp);
+			Lobby().OpenOccuatpionCitizenListPanel(default);
+			Lobby().m_pOccupationCitizenListPanel.GetComponent<LobbyScene_OccuaptionCitizenPanel>().AllRpCureBtn();
+			Assert.Equal(LanguageManager.GetInst().GetText("RP_COIN_CURE", "300"), Label(OkCancel().gameObject, "Label"));
+			OkCancel().OkBtn();
+			TestServer.StepUntil(() => Citizen(2).m_iRp == 110);
+			Assert.Equal(4400, PlayerManager.GetInst().GetGold());
+
+			TestServer.Reset();
+			TestServer.LoadLogin();
+			Assert.Equal(115, Citizen(1).m_iRp);
+			Assert.Equal(110, Citizen(2).m_iRp);
+			Assert.Equal(4400, PlayerManager.GetInst().GetGold());
 			Assert.Empty(Engine.Errors);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// Short of gold (spent on two floors), both cures offer the market, and the server refuses a cure it cannot charge.
+	[Fact]
+	public void RpCureShortOfGoldIsRefused()
+	{
+		GameServer server = TestServer.Login();
+		try
+		{
+			Lobby().m_pLobbyWebRequest.UnlockFloor(5);
+			TestServer.StepUntil(() => PlayerManager.GetInst().GetGold() == 3000);
+			Lobby().m_pLobbyWebRequest.UnlockFloor(6);
+			TestServer.StepUntil(() => PlayerManager.GetInst().GetGold() == 0);
+
+			OpenInfo(1).RpCureBtn();
+			Assert.Equal(UI_OkCancel.State.GoMarket, OkCancel().m_eState);
+			OkCancel().CancelBtn();
+			Lobby().m_pOccupationCitizenListPanel.GetComponent<LobbyScene_OccuaptionCitizenPanel>().AllRpCureBtn();
+			Assert.Equal(UI_OkCancel.State.GoMarket, OkCancel().m_eState);
+
+			Lobby().m_pLobbyWebRequest.RpCure(1, 1);
+			TestServer.StepUntil(() => Label(Lobby().m_pFeedBackPanel.gameObject, "OkBack/Label") == LanguageManager.GetInst().GetText("CURE_RP_ERROR_1"));
+			Assert.Equal(100, Citizen(1).m_iRp);
 		}
 		finally
 		{

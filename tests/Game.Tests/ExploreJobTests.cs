@@ -381,7 +381,8 @@ public class ExploreJobTests
 	}
 
 	// Guide missions: the current step first (its reward waiting: the seed's step 1 is cleared), the later ones locked;
-	// the reward (lobby/rewardTutorial) opens the gold box and moves the guide to the next step, not yet cleared.
+	// the reward (lobby/rewardTutorial) opens the gold box and moves the guide to the next step, not yet cleared, which
+	// its action (step 2: gold made, shelterFloor/procProduction) clears.
 	[Fact]
 	public void GuideMissionRewardMovesToTheNextStep()
 	{
@@ -406,6 +407,13 @@ public class ExploreJobTests
 			lobby.OpenMissionPanel(false);
 			Assert.False(grid.GetChild(0).Find("RewardBtn").gameObject.activeSelf);
 			Assert.Equal(LanguageManager.GetInst().GetText("COMPLETE"), grid.GetChild(grid.childCount - 1).Find("LockBack/Label").GetComponent<UILabel>().text);
+
+			lobby.m_pLobbyWebRequest.CreateGold();
+			TestServer.StepUntil(() => PlayerManager.GetInst().m_isGuideClear);
+			lobby.OpenMissionPanel(false);
+			Assert.True(grid.GetChild(0).Find("RewardBtn").gameObject.activeSelf);
+			grid.GetChild(0).GetComponent<LobbyScene_GuideMissionContent>().GetReward();
+			TestServer.StepUntil(() => PlayerManager.GetInst().m_iGuideStep == 3);
 			Assert.Empty(Engine.Errors);
 		}
 		finally
@@ -497,8 +505,8 @@ public class ExploreJobTests
 	}
 
 	// A collection event (the seed's): each item owned against needed, its ad item got through an ad
-	// (lobby/rewardAdCollection), its daily item pointing to the missions; with all items held its reward is taken
-	// (lobby/rewardCollection) and counted.
+	// (lobby/rewardAdCollection; not another item), its daily item pointing to the missions; with all items held its
+	// reward is taken for them (lobby/rewardCollection) and counted; without them a second claim is refused.
 	[Fact]
 	public void CollectionEventGetsAnAdItemThenTheReward()
 	{
@@ -533,6 +541,17 @@ public class ExploreJobTests
 			Assert.False(panel.gameObject.activeSelf);
 			panel.Show();
 			Assert.Equal("1", panel.m_pEventGrid.transform.GetChild(0).Find("Count").GetComponent<UILabel>().text);
+			Assert.Equal("0/3", panel.m_pEventGrid.transform.GetChild(0).GetComponentsInChildren<LobbyScene_UnlockFloorItemContent>()[2].transform.Find("Count").GetComponent<UILabel>().text);
+			Assert.Equal(2, InventoryManager.GetInst().GetItemHaveCount(101));
+
+			UI_Ok ok = lobby.m_pFeedBackPanel.transform.Find("OkBack").GetComponent<UI_Ok>();
+			panel.OnClick_Reward(0);
+			TestServer.StepUntil(() => ok.transform.Find("Label").GetComponent<UILabel>().text == "lobby/rewardCollection\n1");
+			Assert.Equal(ruby + 30, PlayerManager.GetInst().GetRuby());
+			ok.OkBtn();
+			lobby.m_pLobbyWebRequest.GetADItem(101);
+			TestServer.StepUntil(() => ok.gameObject.activeSelf);
+			Assert.Equal(2, InventoryManager.GetInst().GetItemHaveCount(101));
 			Assert.Empty(Engine.Errors);
 		}
 		finally

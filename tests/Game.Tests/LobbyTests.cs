@@ -65,9 +65,10 @@ public class LobbyTests
 		}
 	}
 
-	// The OK/Cancel popup waits for OK before its action: here the inventory upgrade the inventory panel asked for.
+	// The OK/Cancel popup waits for OK before its action: here the inventory upgrade the inventory panel asked for, which
+	// takes its level's rubies; past the last level the server refuses.
 	[Fact]
-	public void OkCancelPopupActsOnlyOnOk()
+	public void InventoryUpgradeActsOnlyOnOkAndTakesItsRubies()
 	{
 		GameServer server = Login();
 		try
@@ -86,6 +87,17 @@ public class LobbyTests
 			popup.OkBtn();
 			Assert.False(popup.gameObject.activeInHierarchy);
 			TestServer.StepUntil(() => InventoryManager.GetInst().m_iNowInventoryLevel == 2);
+			Assert.Equal(200, PlayerManager.GetInst().GetRuby());
+
+			lobby.m_pItemListPanel.GetComponent<LobbyScene_InventoryPanel>().UpgradeInventory();
+			popup.OkBtn();
+			TestServer.StepUntil(() => InventoryManager.GetInst().m_iNowInventoryLevel == 3);
+			Assert.Equal(0, PlayerManager.GetInst().GetRuby());
+			UI_Ok ok = lobby.m_pFeedBackPanel.transform.Find("OkBack").GetComponent<UI_Ok>();
+			ok.OkBtn();
+			lobby.m_pLobbyWebRequest.InventoryLevelUp();
+			TestServer.StepUntil(() => ok.gameObject.activeSelf);
+			Assert.Equal(3, InventoryManager.GetInst().m_iNowInventoryLevel);
 		}
 		finally
 		{
@@ -146,6 +158,41 @@ public class LobbyTests
 			TestServer.StepUntil(() => PlayerManager.GetInst().m_iMissionClearCnt == 1);
 			Assert.DoesNotContain(first, PlayerManager.GetInst().m_pMissionList);
 			Assert.Null(lobby.m_pLobbyAlarm.GetAlarm(3));
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// A mission's progress made in the lobby (items sold) stays when another mission is changed.
+	[Fact]
+	public void MissionChangeKeepsTheProgressOfTheMissionsStillHeld()
+	{
+		GameServer server = Login();
+		try
+		{
+			LobbyScene_Controller lobby = Lobby();
+			List<MissionManager.MissionData> missions = PlayerManager.GetInst().m_pMissionList;
+			lobby.m_pLobbyWebRequest.MissionChange(2, 6, true);
+			TestServer.StepUntil(() => missions.Exists(m => m.m_iId == 6));
+			MissionManager.MissionData sell = missions.Find(m => m.m_iId == 6);
+			lobby.OpenItemListPanel(true, LobbyScene_InventoryPanel.Type.Normal, LobbyScene_InventoryPanel.PanelState.Normal);
+			Engine.Frame();
+			LobbyScene_InventoryPanel inventory = lobby.m_pItemListPanel.GetComponent<LobbyScene_InventoryPanel>();
+			inventory.BundleSellBtn();
+			inventory.AllSelectBtn();
+			inventory.BundleOkBtn();
+			lobby.m_pFeedBackPanel.transform.Find("OkCancelBack").GetComponent<UI_OkCancel>().OkBtn();
+			TestServer.StepUntil(() => sell.m_iNowCount > 0);
+			int sold = sell.m_iNowCount;
+			inventory.ClosePanel();
+
+			lobby.OpenMissionPanel(true);
+			lobby.m_pMissionPanel.transform.Find("MissionGrid").GetChild(0).GetComponent<LobbyScene_MissionContent>().ChangeBtn();
+			TestServer.StepUntil(() => !missions.Exists(m => m.m_iId == 1));
+			Assert.Contains(sell, missions);
+			Assert.Equal(sold, sell.m_iNowCount);
 		}
 		finally
 		{

@@ -164,6 +164,31 @@ public class WebServerTests
 		}
 	}
 
+	// A random box of the market (a Gacha row, for rubies) gives one of the rewards the server keeps for that box.
+	[Fact]
+	public void MarketRandomBoxGivesOneOfItsRewards()
+	{
+		GameServer server = TestServer.Login();
+		try
+		{
+			LobbyScene_Controller lobby = GameObject.Find("SceneController").GetComponent<LobbyScene_Controller>();
+			lobby.OpenMarketPanel(LobbyScene_MarketPanel.PanelTap.Gacha, LobbyScene_MarketPanel.PanelState.None);
+			LobbyScene_MarketPanel market = lobby.m_pMarketPanel.GetComponent<LobbyScene_MarketPanel>();
+			market.m_pGachaGrid.transform.GetChild(0).GetComponent<LobbyScene_MarketNormalContent>().OnClick();
+			market.BuyFeedBackOkBtn();
+			TestServer.StepUntil(() => lobby.m_pRewardResultPanel.activeSelf);
+
+			Assert.Equal(250, PlayerManager.GetInst().GetRuby());
+			RewardManager.RewardData reward = Assert.Single(RewardManager.GetInst().m_lParseRewardDataList);
+			int held = reward.m_eType == RewardManager.Type.Item ? InventoryManager.GetInst().GetItemHaveCount((int)reward.m_iRefId) : PlayerManager.GetInst().GetGold();
+			Assert.Contains((reward.m_iRefId, held), new[] { (101L, 8), (102L, 5), (0L, 5500) });
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
 	// Each ad skip left stands for a video, the last one too; with none left the video plays.
 	[Fact]
 	public void EveryAdSkipLeftReplacesAVideo()
