@@ -38,6 +38,12 @@ public class LobbyScene_Alarm : MonoBehaviour
 		SetAlarm(2, RoomManager.GetInst().GetTotalProductionAmount() > 0);
 	}
 
+	// The gold badge touched: the production rooms' gold.
+	public void CompleteCreateBtn()
+	{
+		GameObject.Find("SceneController").GetComponent<LobbyScene_Controller>().m_pLobbyWebRequest.CreateGold();
+	}
+
 	// A mission done (its goal count reached): the reward waits.
 	public void CompleteMissionCheck()
 	{

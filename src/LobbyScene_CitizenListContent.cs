@@ -87,6 +87,13 @@ public class LobbyScene_CitizenListContent : UIReuseScrollViewCell
 			return;
 		}
 
+		if (state == LobbyScene_CitizenListPanel.PanelState.SlotEntry)
+		{
+			// Into the room slot the list was opened for; the reply closes the list.
+			lobby.m_pLobbyWebRequest.RoomSlotEntry(true);
+			return;
+		}
+
 		lobby.CloseCitizenListPanel();
 		if (state == LobbyScene_CitizenListPanel.PanelState.ExploreWait)
 		{

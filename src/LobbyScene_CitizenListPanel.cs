@@ -12,6 +12,7 @@ public class LobbyScene_CitizenListPanel : MonoBehaviour
 		InComeWait,
 		InfinityTower,
 		Workshop,
+		SlotEntry,
 	}
 
 	public enum SortType
@@ -60,9 +61,9 @@ public class LobbyScene_CitizenListPanel : MonoBehaviour
 				{
 					continue;
 				}
-				// An explore takes a citizen that is home; the workshop one wearing equipment.
+				// An explore or a room slot takes a citizen that is home; the workshop one wearing equipment.
 				if (state == PanelState.AllShow
-					|| ((state == PanelState.ExploreStart || state == PanelState.InfinityTower) && LobbyScene_CitizenListContent.IsHome(own))
+					|| ((state == PanelState.ExploreStart || state == PanelState.InfinityTower || state == PanelState.SlotEntry) && LobbyScene_CitizenListContent.IsHome(own))
 					|| (state == PanelState.Workshop && own.m_lEquipItem.Count != 0))
 				{
 					list.Add(own);

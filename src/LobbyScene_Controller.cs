@@ -92,6 +92,7 @@ public class LobbyScene_Controller : MonoBehaviour
 	float m_fSecondTimer;
 	const int LOBBY_AD_BOX_TERM = 3600;		// seconds from one ad box to the next
 	const int LOBBY_AD_BOX_DAY_MAX = 5;		// lobby ads a day
+	const int LIVE_EXP_TERM = 60;			// seconds from a living room worker's EXP tick to the next
 	List<GameObject> m_lGuideFocusList = new List<GameObject>();
 
 	void Awake()
@@ -193,6 +194,26 @@ public class LobbyScene_Controller : MonoBehaviour
 			m_fSecondTimer = 0f;
 			SetGoodsUI();
 			LobbyRandomAdBoxCheck();
+			LiveExpCheck();
+		}
+	}
+
+	// The automatic EXP request of each living room worker, LIVE_EXP_TERM after its last (its task start).
+	void LiveExpCheck()
+	{
+		foreach (RoomManager.RoomFloorData floorData in RoomManager.GetInst().m_lRoomFloorData)
+		{
+			if (floorData.m_isLock || RoomManager.GetInst().GetRoomData(floorData.m_iShelterRoomId).m_iType != 1)
+			{
+				continue;
+			}
+			foreach (CharacterManager.CharacterOwn worker in floorData.m_dWorkSlotList.Values)
+			{
+				if (SubUtill.GetServerTime() - worker.m_iSlotStartTime >= LIVE_EXP_TERM)
+				{
+					m_pLobbyWebRequest.UpdateExp(worker.m_iId);
+				}
+			}
 		}
 	}
 
@@ -563,9 +584,13 @@ public class LobbyScene_Controller : MonoBehaviour
 		grid.Reposition();
 	}
 
+	// Sent only while the floor's price and conditions are met.
 	public void UnLockRoomOkBtn()
 	{
-		m_pLobbyWebRequest.UnlockFloor(m_pSelectRoom.m_pFloorData.m_iId);
+		if (IsFloorUnlockAble(m_pSelectRoom.m_pFloorData))
+		{
+			m_pLobbyWebRequest.UnlockFloor(m_pSelectRoom.m_pFloorData.m_iId);
+		}
 	}
 
 	public void CloseUnLockRoomPanel()

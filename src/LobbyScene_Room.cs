@@ -249,6 +249,20 @@ public class LobbyScene_Room : MonoBehaviour
 
     }
 
+	// The floor touched: its room panel in the state of its room type (1 to 5, in PanelState's order), or the unlock
+	// panel for a locked floor.
+	public void OnClick()
+	{
+		LobbyScene_Controller lobbyScene = GameObject.Find("SceneController").GetComponent<LobbyScene_Controller>();
+		if (m_pFloorData.m_isLock)
+		{
+			lobbyScene.OpenUnLockRoomPanel();
+			return;
+		}
+		lobbyScene.m_pSelectRoom = this;
+		lobbyScene.OpenRoomPanel((LobbyScene_RoomPanel.PanelState)(RoomManager.GetInst().GetRoomData(m_pFloorData.m_iShelterRoomId).m_iType - 1));
+	}
+
 	public void SetElevatorSkin(string name)
 	{
 		m_pElevatorDoorAnim.Skeleton.SetSkin(name);

@@ -2038,6 +2038,8 @@ public class LobbyScene_WebRequest : MonoBehaviour
 		int result = needRepairHp * int.Parse (GlobalManager.GetInst ().GetConstValue ("GATE_REPAIR_PRICE_PER_HP"));
 
 		Dictionary<string, object> data = new Dictionary<string, object>();
+		// The server charges from the gate's hp now.
+		data.Add("gateHp", SceneTransManager.GetInst().GetGateHp());
 		
 		WebServer.Instance.StartWebRequest ("shelterFloor/repairGateHp", data, true, WebServer.RequestData.Type.Play);
 	}

@@ -5,9 +5,10 @@
 // record what a later reply shows. What a buy, a reward, a sale, a craft or an item's upgrade or decompose gives comes
 // from the game's tables (src/Resources/Table, copied beside the program as Table/), and so do the prices the tables
 // name (a citizen's level-up try, a wish cleared, a new look, a floor or map unlocked, an auto-explore's runs), a
-// banish's points and a challenge's stars; no other game rules (drops, production gold and costs the client works
-// out from its own state are not). failType 1 where the record cannot answer (an unknown serial, an item not held,
-// goods short).
+// banish's points, a challenge's stars, a production round's gold (by its workers' happiness, as the client counts it),
+// a gate repair (from the gate hp the request names) and a floor's last level; a living room's EXP tick gives the
+// record's exp. No other game rules (drops and costs the client works out from its own state are not). failType 1
+// where the record cannot answer (an unknown serial, an item not held, goods short, a floor at its last level).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -428,6 +429,41 @@ public class GameServer
 		return Row(List("shelterFloors"), "id", Num(p["id"]));
 	}
 
+	// The Rooms row of a floor of the record.
+	private static JsonObject Room(JsonObject floor)
+	{
+		return Row(Table("Rooms").AsArray(), "m_iId", Num(Row(Table("RoomFloor").AsArray(), "m_iId", Num(floor["id"]))["m_iShelterRoomId"]));
+	}
+
+	// The RoomLevel row of a floor of the record at a level; failType 1 past its room's last.
+	private static JsonObject RoomLevel(JsonObject floor, long level)
+	{
+		JsonNode row = Table("RoomLevel").AsArray().FirstOrDefault(n => Num(n["m_iShelterRoomId"]) == Num(Room(floor)["m_iId"]) && Num(n["m_iLevel"]) == level);
+		if (row == null)
+			throw new FailReply(1);
+		return row.AsObject();
+	}
+
+	// The gold a worker makes a production round: in a gold room (Rooms type 2), by its happiness (HappinessCreate), as
+	// the client's CharacterManager counts it: the basic, its room's bonus for its job, its room level's, its health's
+	// (full, as the client counts every citizen) and its wish's, within 0 and the max; a mutant's counts 0.
+	private long ProductionGold(JsonObject c)
+	{
+		JsonObject floor = Row(List("shelterFloors"), "id", Num(c["shelterFloorId"]));
+		JsonObject room = Room(floor);
+		if (Num(room["m_iType"]) != 2)
+			return 0;
+		long happiness = Const("BASIC_HAPPINESS") + Num(RoomLevel(floor, Num(floor["level"]))["m_iPlusHappiness"]);
+		if (Num(room["m_iRelationJobId"]) == Num(c["jobId"]))
+			happiness += Num(room["m_iPlusHappiness"]);
+		happiness += Num(Table("CitizenHpPlusHappiness").AsArray().Last(n => Num(n["m_iHp"]) <= 100)["m_iHappinessBonus"]);
+		if (Num(c["desireId"]) != 0)
+			happiness += Num(Desire(c)["m_iPlusHappiness"]);
+		long rate = Num(c["grade"]) == 1 ? 0 : (long)Math.Round(Math.Clamp(happiness, 0, Const("MAX_HAPPINESS")) * 100.0 / Const("MAX_HAPPINESS"));
+		JsonNode gold = Table("HappinessCreate").AsArray().LastOrDefault(n => Num(n["m_iHappinessRate"]) <= rate);
+		return gold == null ? 0 : Num(gold["m_iGold"]);
+	}
+
 	// A request's list as it is; a single value a list of one, none an empty list.
 	private static JsonArray Many(JsonNode node)
 	{
@@ -459,7 +495,7 @@ public class GameServer
 				User["channelRefId"] = (string)p["channel"][1];
 			}
 			JsonObject data = m_pRecord.DeepClone().AsObject();
-			foreach (string key in new[] { "posts", "account", "newCharacter", "adBoxRewards", "banishBox", "rival", "promoCodes", "randomEventGold" })
+			foreach (string key in new[] { "posts", "account", "newCharacter", "adBoxRewards", "banishBox", "rival", "promoCodes", "randomEventGold", "liveRoomExp" })
 				data.Remove(key);
 			data["serverTime"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 			data["sessId"] = Guid.NewGuid().ToString("N");
@@ -681,6 +717,7 @@ public class GameServer
 		// shelter floors
 		r["shelterFloor/procProduction"] = p =>
 		{
+			Add(User, "gold", List("characters").Select(n => n.AsObject()).Where(c => Num(c["shelterFloorId"]) != 0).Sum(ProductionGold));
 			User["lastProductTs"] = Now();
 			return Obj();
 		};
@@ -723,7 +760,9 @@ public class GameServer
 		};
 		r["shelterFloor/procExpUp"] = p =>
 		{
+			// A living room's tick gives the record's exp.
 			JsonObject c = Character(p["characterSrl"]);
+			Add(c, "exp", Num(m_pRecord["liveRoomExp"]));
 			c["shelterRoomTaskStartTs"] = Now();
 			return Obj("character", Pick(c, "exp", "hp", "rp", "shelterRoomTaskStartTs"));
 		};
@@ -749,6 +788,7 @@ public class GameServer
 		r["shelterFloor/upgrade"] = p =>
 		{
 			JsonObject floor = Floor(p);
+			RoomLevel(floor, Num(floor["level"]) + 1);
 			Add(floor, "level", 1);
 			return Obj("shelterFloor", floor);
 		};
@@ -762,7 +802,13 @@ public class GameServer
 			}
 			return Obj("shelterFloor", floor);
 		};
-		r["shelterFloor/repairGateHp"] = p => Obj();
+		// The gate's hp (its floors' RoomLevel hp, as the client counts it at login) from the request's, at its price a hp.
+		r["shelterFloor/repairGateHp"] = p =>
+		{
+			long max = List("shelterFloors").Sum(n => Num(RoomLevel(n.AsObject(), Num(n["level"]))["m_iHp"]));
+			Pay("gold", (max - Num(p["gateHp"])) * Const("GATE_REPAIR_PRICE_PER_HP"));
+			return Obj();
+		};
 		// A random event pays the record's gold.
 		r["lobby/rewardRandomEvent"] = p =>
 		{

@@ -32,14 +32,6 @@ public class CitizenJobTests
 		return panel.transform.Find(path).GetComponent<UILabel>().text;
 	}
 
-	// The room of a floor selected, and its work slot (the room panel's slot button).
-	private static void SelectSlot(int floor, int slot)
-	{
-		Lobby().m_pSelectRoom = Lobby().GetRoomByNowFloor(floor);
-		Lobby().m_pSelectSlot = Lobby().m_pRoomPanel.transform.Find("Slot" + slot).GetComponent<LobbyScene_RoomSlot>();
-		Lobby().m_pSelectSlot.m_iSlot = slot;
-	}
-
 	// Job 17: the info shows the citizen; lock keeps it, the happiness parts add up (Bea works in a room of another job:
 	// base 50, health +10), a new name goes to the server.
 	[Fact]
@@ -192,8 +184,7 @@ public class CitizenJobTests
 		{
 			LobbyScene_Controller lobby = Lobby();
 			CharacterManager.CharacterOwn dex = Citizen(4);
-			lobby.m_pSelectRoom = lobby.GetRoomByNowFloor(3);
-			lobby.OpenRoomPanel(LobbyScene_RoomPanel.PanelState.Cure);
+			TestServer.TouchFloor(3);
 			LobbyScene_MutationListContent cell = lobby.m_pRoomPanel.GetComponentsInChildren<LobbyScene_MutationListContent>()[0];
 			cell.CureBtn();
 			TestServer.StepUntil(() => dex.m_iCureCount == 2);
@@ -229,8 +220,8 @@ public class CitizenJobTests
 			LobbyScene_Controller lobby = Lobby();
 			CharacterManager.CharacterOwn eve = PlayerManager.GetInst().m_lWaitCharacterList[0];
 			eve.m_pData.m_iGrade = 1;
-			SelectSlot(3, 2);
-			lobby.OpenMutationListPanel(LobbyScene_MutationListPanel.PanelState.InComeWait, true);
+			TestServer.TouchFloor(3);
+			TestServer.RoomSlot(2).OnClick();
 			lobby.m_pMutationListPanel.GetComponentsInChildren<LobbyScene_MutationListContent>()[0].OnClick();
 			TestServer.StepUntil(() => PlayerManager.GetInst().m_lCharacterList.Contains(eve));
 			Assert.Same(eve, RoomManager.GetInst().GetRoomFloorData(3).m_dWorkSlotList[2]);
@@ -242,7 +233,8 @@ public class CitizenJobTests
 			Engine.Step(3f);
 			Assert.True(lobby.m_pBasicPanel.activeSelf);
 
-			lobby.m_pLobbyWebRequest.RoomSlotExit(false, false);
+			TestServer.TouchFloor(3);
+			TestServer.RoomSlot(2).OnClick();
 			TestServer.StepUntil(() => PlayerManager.GetInst().m_lWaitCharacterList.Contains(eve));
 			Assert.DoesNotContain(eve, PlayerManager.GetInst().m_lCharacterList);
 			Assert.DoesNotContain(lobby.m_lCharacterUnitList, u => u.m_pCharacterOwn == eve);
@@ -366,8 +358,9 @@ public class CitizenJobTests
 		}
 	}
 
-	// Job 25: a worker placed in a production slot stands there; production sends its coins; the EXP tick takes the pending
-	// exp; taken out, the worker walks.
+	// Job 25: a worker put into a gold room's slot stands there; the collect button brings the round's gold (Bea's 10 and
+	// Cal's 10 by their happiness) with its coins; a living room's worker (Ada) gains EXP from the lobby's tick; taken out,
+	// the worker walks.
 	[Fact]
 	public void WorkerEntersAndLeavesASlot()
 	{
@@ -375,25 +368,24 @@ public class CitizenJobTests
 		try
 		{
 			LobbyScene_Controller lobby = Lobby();
-			SelectSlot(4, 2);
-			lobby.m_pSelectCharacter = Citizen(3);
-			lobby.m_pLobbyWebRequest.RoomSlotEntry(false);
-			TestServer.StepUntil(() => RoomManager.GetInst().GetIsCharacterFloorData(3) != null);
+			TestServer.EnterSlot(4, 2, 3);
 			LobbyScene_CharacterUnit unit = lobby.m_lCharacterUnitList.Find(u => u.m_pCharacterOwn.m_iId == 3);
 			Assert.Equal(LobbyScene_CharacterUnit.CharacterMoveState.SlotEntry, unit.GetUnitState());
 			Assert.Equal("Floor4", unit.transform.parent.name);
 
-			lobby.m_pLobbyWebRequest.CreateGold();
-			TestServer.StepUntil(() => Engine.Dump().Contains("GoldIcon"));
+			LobbyScene_RoomPanel panel = TestServer.TouchFloor(4);
+			Assert.Equal("Cal", Label(panel.gameObject, "Slot2/Name"));
+			panel.CollectBtn();
+			TestServer.StepUntil(() => PlayerManager.GetInst().GetGold() == 5020);
+			Assert.Contains("GoldIcon", Engine.Dump());
 
-			Citizen(3).m_iPlusExp = 5;
-			lobby.m_pLobbyWebRequest.UpdateExp(3);
-			TestServer.StepUntil(() => Citizen(3).m_iPlusExp == 0);
+			TestServer.StepUntil(() => Citizen(1).GetExp() == 130);
 
-			lobby.m_pLobbyWebRequest.RoomSlotExit(false, false);
+			TestServer.RoomSlot(2).OnClick();
 			TestServer.StepUntil(() => RoomManager.GetInst().GetIsCharacterFloorData(3) == null);
 			Assert.Equal(LobbyScene_CharacterUnit.CharacterMoveState.Normal, unit.GetUnitState());
-			Assert.Equal(LobbyScene_RoomPanel.PanelState.Create, lobby.m_pRoomPanel.GetComponent<LobbyScene_RoomPanel>().GetPanelState());
+			Assert.Equal(LobbyScene_RoomPanel.PanelState.Create, panel.GetPanelState());
+			Assert.True(TestServer.RoomSlot(2).transform.Find("Empty").gameObject.activeSelf);
 			Assert.Empty(Engine.Errors);
 		}
 		finally
@@ -402,7 +394,8 @@ public class CitizenJobTests
 		}
 	}
 
-	// Job 26: the next floor unlocked for its gold; a floor upgraded a level.
+	// Job 26: the next floor unlocked for its gold, floor 6 not while a condition is unmet (1 of 2 farmers); a floor upgraded
+	// to its room's last level, and no further: no button, and the server refuses.
 	[Fact]
 	public void FloorUnlocksAndUpgrades()
 	{
@@ -410,15 +403,31 @@ public class CitizenJobTests
 		try
 		{
 			LobbyScene_Controller lobby = Lobby();
-			lobby.OpenUnLockRoomPanel();
+			TestServer.TouchFloor(5);
 			lobby.UnLockRoomOkBtn();
 			TestServer.StepUntil(() => !RoomManager.GetInst().GetRoomFloorData(5).m_isLock);
 			Assert.Equal(3000, PlayerManager.GetInst().GetGold());
 			Assert.False(lobby.m_pUnLockRoomPanel.activeSelf);
 
-			lobby.m_pSelectRoom = lobby.GetRoomByNowFloor(2);
+			TestServer.TouchFloor(6);
+			lobby.UnLockRoomOkBtn();
+			Engine.Step(1f);
+			Assert.True(RoomManager.GetInst().GetRoomFloorData(6).m_isLock);
+			Assert.Equal(3000, PlayerManager.GetInst().GetGold());
+			lobby.CloseUnLockRoomPanel();
+
+			for (int level = 2; level <= 3; level++)
+			{
+				TestServer.TouchFloor(2).UpgradeBtn();
+				TestServer.StepUntil(() => RoomManager.GetInst().GetRoomFloorData(2).m_iLevel == level);
+			}
+			Engine.Step(3f);
+			LobbyScene_RoomPanel panel = TestServer.TouchFloor(2);
+			Assert.Equal("Lv.3", Label(panel.gameObject, "Level"));
+			Assert.False(panel.transform.Find("UpgradeBtn").gameObject.activeSelf);
 			lobby.m_pLobbyWebRequest.UpgradeFloor();
-			TestServer.StepUntil(() => RoomManager.GetInst().GetRoomFloorData(2).m_iLevel == 2);
+			TestServer.StepUntil(() => Engine.Dump().Contains(LanguageManager.GetInst().GetText("ROOM_UPGRADE_ERROR_1")));
+			Assert.Equal(3, RoomManager.GetInst().GetRoomFloorData(2).m_iLevel);
 			Assert.Empty(Engine.Errors);
 		}
 		finally
@@ -427,7 +436,7 @@ public class CitizenJobTests
 		}
 	}
 
-	// Job 27: the gate, whole at login, is repaired to its level's HP; the gate panel opens again.
+	// Job 27: the gate upgraded keeps its hp (300 of 600); its repair button brings it to the level's hp for 2 gold a hp.
 	[Fact]
 	public void GateRepairRestoresItsHp()
 	{
@@ -435,15 +444,17 @@ public class CitizenJobTests
 		try
 		{
 			LobbyScene_Controller lobby = Lobby();
-			lobby.m_pSelectRoom = lobby.GetRoomByNowFloor(1);
-			int max = RoomManager.GetInst().GetRoomNowLevelData(lobby.m_pSelectRoom.m_pFloorData).m_iHp;
-			Assert.Equal(max, PlayerManager.GetInst().m_iGateHP);
-			PlayerManager.GetInst().m_iGateHP = max / 2;
-			lobby.m_pLobbyWebRequest.RepairGateReq();
-			TestServer.StepUntil(() => lobby.m_pRoomPanel.activeSelf);
-			Assert.Equal(max, PlayerManager.GetInst().m_iGateHP);
-			Assert.Equal(LobbyScene_RoomPanel.PanelState.Gate, lobby.m_pRoomPanel.GetComponent<LobbyScene_RoomPanel>().GetPanelState());
-			Assert.False(lobby.m_pSelectRoom.transform.Find("HPBar").gameObject.activeSelf);
+			TestServer.TouchFloor(1).UpgradeBtn();
+			TestServer.StepUntil(() => RoomManager.GetInst().GetRoomFloorData(1).m_iLevel == 2);
+			Assert.True(lobby.GetRoomByNowFloor(1).transform.Find("HPBar").gameObject.activeSelf);
+
+			LobbyScene_RoomPanel panel = TestServer.TouchFloor(1);
+			Assert.Equal(LobbyScene_RoomPanel.PanelState.Gate, panel.GetPanelState());
+			panel.RepairBtn();
+			TestServer.StepUntil(() => PlayerManager.GetInst().m_iGateHP == 600);
+			Assert.Equal(4400, PlayerManager.GetInst().GetGold());
+			Assert.True(lobby.m_pRoomPanel.activeSelf);
+			Assert.False(lobby.GetRoomByNowFloor(1).transform.Find("HPBar").gameObject.activeSelf);
 			Assert.Empty(Engine.Errors);
 		}
 		finally

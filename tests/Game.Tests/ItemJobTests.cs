@@ -305,8 +305,9 @@ public class ItemJobTests
 		}
 	}
 
-	// A recipe with its materials held starts in the selected citizen's hands (materials and gold go), and its product
-	// comes to the inventory when it is made.
+	// In the product room (floor 5, unlocked), its worker's slot opens the recipes: one with its materials held starts in
+	// the worker's hands (materials and gold go), its time left shows; once its time has passed the slot's button brings
+	// its product to the inventory.
 	[Fact]
 	public void CraftingTakesTheMaterialsAndGivesTheProduct()
 	{
@@ -314,8 +315,12 @@ public class ItemJobTests
 		try
 		{
 			LobbyScene_Controller lobby = Lobby();
-			lobby.m_pSelectCharacter = PlayerManager.GetInst().GetCharacter(3);
-			lobby.OpenItemRecipeList(true);
+			TestServer.TouchFloor(5);
+			lobby.UnLockRoomOkBtn();
+			TestServer.StepUntil(() => !RoomManager.GetInst().GetRoomFloorData(5).m_isLock);
+			TestServer.EnterSlot(5, 1, 3);
+			TestServer.TouchFloor(5);
+			TestServer.RoomSlot(1).OnClick();
 			Transform grid = lobby.m_pItemRecipeListPanel.transform.Find("Grid");
 			Assert.Equal(2, grid.childCount);
 			Assert.Equal("5/3", grid.GetChild(0).Find("MaterialItems").GetChild(0).Find("Count").GetComponent<UILabel>().text);
@@ -329,10 +334,21 @@ public class ItemJobTests
 			TestServer.StepUntil(() => !lobby.m_pItemRecipeListPanel.activeSelf);
 			Assert.Equal(2, InventoryManager.GetInst().GetItemHaveCount(101));
 			Assert.Equal(1, InventoryManager.GetInst().GetItemHaveCount(102));
-			Assert.Equal(4900, PlayerManager.GetInst().GetGold());
+			Assert.Equal(2900, PlayerManager.GetInst().GetGold());
 			Assert.Equal(1, PlayerManager.GetInst().GetCharacter(3).m_iProductItemRecipeId);
+			Engine.Frame();
+			Assert.True(TestServer.RoomSlot(1).transform.Find("Time").gameObject.activeSelf);
+			Assert.True(TestServer.RoomSlot(1).transform.Find("AccelBtn").gameObject.activeSelf);
 
-			lobby.m_pLobbyWebRequest.ProductItem(false, 1);
+			// Before its minute the button waits; then the server clock moves on past it.
+			TestServer.RoomSlot(1).OnClick();
+			Engine.Step(1f);
+			Assert.False(lobby.m_pProductItemResultPanel.activeSelf);
+			SubUtill.m_iServerTimeStamp += 70;
+			Engine.Frame();
+			Assert.Equal("00:00:00", Label(TestServer.RoomSlot(1).transform, "Time"));
+			Assert.False(TestServer.RoomSlot(1).transform.Find("AccelBtn").gameObject.activeSelf);
+			TestServer.RoomSlot(1).OnClick();
 			TestServer.StepUntil(() => lobby.m_pProductItemResultPanel.activeSelf);
 			Assert.Equal(ItemManager.GetInst().GetItemName(201), Label(lobby.m_pProductItemResultPanel.transform, "Name"));
 			Assert.Equal(2, InventoryManager.GetInst().GetItem(201).m_iCount);

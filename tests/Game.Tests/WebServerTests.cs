@@ -89,6 +89,30 @@ public static class TestServer
 		Engine.Step(0.5f);
 		return PlayScene_Controller.Instance;
 	}
+
+	// A floor of the lobby touched: its room panel opens (the unlock panel for a locked floor).
+	public static LobbyScene_RoomPanel TouchFloor(int floor)
+	{
+		LobbyScene_Controller lobby = GameObject.Find("SceneController").GetComponent<LobbyScene_Controller>();
+		lobby.GetRoomByNowFloor(floor).OnClick();
+		return lobby.m_pRoomPanel.GetComponent<LobbyScene_RoomPanel>();
+	}
+
+	// The room panel's slot of that number.
+	public static LobbyScene_RoomSlot RoomSlot(int slot)
+	{
+		return GameObject.Find("SceneController").GetComponent<LobbyScene_Controller>().m_pRoomPanel.transform.Find("Slot" + slot).GetComponent<LobbyScene_RoomSlot>();
+	}
+
+	// A citizen put into a slot of a floor: the floor touched, the empty slot's button, the citizen's row of the list.
+	public static void EnterSlot(int floor, int slot, int srl)
+	{
+		LobbyScene_Controller lobby = GameObject.Find("SceneController").GetComponent<LobbyScene_Controller>();
+		TouchFloor(floor);
+		RoomSlot(slot).OnClick();
+		Array.Find(lobby.m_pCitizenListPanel.GetComponentsInChildren<LobbyScene_CitizenListContent>(), c => c.GetCharacterOwn().m_iId == srl).OnClick();
+		StepUntil(() => RoomManager.GetInst().GetIsCharacterFloorData(srl) != null);
+	}
 }
 
 public class WebServerTests
