@@ -32,16 +32,9 @@ public class CitizenJobTests
 		return panel.transform.Find(path).GetComponent<UILabel>().text;
 	}
 
-	// The room of a floor selected, and its work slot (the room panel's slot button).
-	private static void SelectSlot(int floor, int slot)
-	{
-		Lobby().m_pSelectRoom = Lobby().GetRoomByNowFloor(floor);
-		Lobby().m_pSelectSlot = Lobby().m_pRoomPanel.transform.Find("Slot" + slot).GetComponent<LobbyScene_RoomSlot>();
-		Lobby().m_pSelectSlot.m_iSlot = slot;
-	}
-
 	// Job 17: the info shows the citizen and its HP from the tables; lock keeps it, the happiness parts add up (Bea works
-	// in a room of another job: base 50, health +0 at 100 of 150 HP), a new name goes to the server.
+	// in a room of another job: base 50, health +0 at 100 of 150 HP), a new name goes to the server, an empty one is
+	// refused.
 	[Fact]
 	public void CitizenInfoShowsLocksAndRenames()
 	{
@@ -71,6 +64,9 @@ public class CitizenJobTests
 			TestServer.StepUntil(() => Citizen(2).m_pData.m_strName == "Zoe");
 			Assert.Equal("Zoe", Label(back, "Name"));
 			Assert.False(panel.m_pChangeNameBack.activeSelf);
+			panel.OpenChangeName();
+			panel.ChangeNameBtn();
+			TestServer.StepUntil(() => Label(Lobby().m_pFeedBackPanel.gameObject, "OkBack/Label") == LanguageManager.GetInst().GetText("CHANGE_NAME_ERROR_1"));
 
 			TestServer.Reset();
 			TestServer.LoadLogin();
@@ -110,27 +106,63 @@ public class CitizenJobTests
 		}
 	}
 
-	// Job 19: RP is cured after the popup's OK, and all citizens' at once.
+	// Job 19: RP is cured after the popup's OK for its gold (Ada: 15 points at level 2's 20), and all citizens' after
+	// theirs (Bea: 10 at level 3's 30); the next login still has it.
 	[Fact]
-	public void RpCureFillsTheCitizensRp()
+	public void RpCureTakesItsGoldAndStays()
 	{
 		GameServer server = TestServer.Login();
 		try
 		{
-			Citizen(1).m_iRp = 40;
 			LobbyScene_CitizenInfoPanel panel = OpenInfo(1);
-			int max = CharacterManager.GetInst().GetMaxRp(Citizen(1));
 			Assert.True(panel.m_pBackGroundBack.transform.Find("RpCureBtn").gameObject.activeSelf);
 			panel.RpCureBtn();
 			OkCancel().OkBtn();
-			TestServer.StepUntil(() => Citizen(1).m_iRp == max);
+			TestServer.StepUntil(() => Citizen(1).m_iRp == 115);
+			Assert.Equal(4700, PlayerManager.GetInst().GetGold());
 			Assert.False(panel.m_pBackGroundBack.transform.Find("RpCureBtn").gameObject.activeSelf);
 
-			Citizen(2).m_iRp = 10;
-			Lobby().m_pLobbyWebRequest.AllCitizenRpCure(1);
-			TestServer.StepUntil(() => Citizen(2).m_iRp != 10);
-			Assert.Equal(CharacterManager.GetInst().GetMaxRp(Citizen(2)), Citizen(2).m_iRp);
+			Lobby().OpenOccuatpionCitizenListPanel(default);
+			Lobby().m_pOccupationCitizenListPanel.GetComponent<LobbyScene_OccuaptionCitizenPanel>().AllRpCureBtn();
+			Assert.Equal(LanguageManager.GetInst().GetText("RP_COIN_CURE", "300"), Label(OkCancel().gameObject, "Label"));
+			OkCancel().OkBtn();
+			TestServer.StepUntil(() => Citizen(2).m_iRp == 110);
+			Assert.Equal(4400, PlayerManager.GetInst().GetGold());
+
+			TestServer.Reset();
+			TestServer.LoadLogin();
+			Assert.Equal(115, Citizen(1).m_iRp);
+			Assert.Equal(110, Citizen(2).m_iRp);
+			Assert.Equal(4400, PlayerManager.GetInst().GetGold());
 			Assert.Empty(Engine.Errors);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// Short of gold (spent on two floors), both cures offer the market, and the server refuses a cure it cannot charge.
+	[Fact]
+	public void RpCureShortOfGoldIsRefused()
+	{
+		GameServer server = TestServer.Login();
+		try
+		{
+			Lobby().m_pLobbyWebRequest.UnlockFloor(5);
+			TestServer.StepUntil(() => PlayerManager.GetInst().GetGold() == 3000);
+			Lobby().m_pLobbyWebRequest.UnlockFloor(6);
+			TestServer.StepUntil(() => PlayerManager.GetInst().GetGold() == 0);
+
+			OpenInfo(1).RpCureBtn();
+			Assert.Equal(UI_OkCancel.State.GoMarket, OkCancel().m_eState);
+			OkCancel().CancelBtn();
+			Lobby().m_pOccupationCitizenListPanel.GetComponent<LobbyScene_OccuaptionCitizenPanel>().AllRpCureBtn();
+			Assert.Equal(UI_OkCancel.State.GoMarket, OkCancel().m_eState);
+
+			Lobby().m_pLobbyWebRequest.RpCure(1, 1);
+			TestServer.StepUntil(() => Label(Lobby().m_pFeedBackPanel.gameObject, "OkBack/Label") == LanguageManager.GetInst().GetText("CURE_RP_ERROR_1"));
+			Assert.Equal(100, Citizen(1).m_iRp);
 		}
 		finally
 		{
@@ -194,8 +226,7 @@ public class CitizenJobTests
 		{
 			LobbyScene_Controller lobby = Lobby();
 			CharacterManager.CharacterOwn dex = Citizen(4);
-			lobby.m_pSelectRoom = lobby.GetRoomByNowFloor(3);
-			lobby.OpenRoomPanel(LobbyScene_RoomPanel.PanelState.Cure);
+			TestServer.TouchFloor(3);
 			LobbyScene_MutationListContent cell = lobby.m_pRoomPanel.GetComponentsInChildren<LobbyScene_MutationListContent>()[0];
 			cell.CureBtn();
 			TestServer.StepUntil(() => dex.m_iCureCount == 2);
@@ -242,8 +273,8 @@ public class CitizenJobTests
 			CharacterManager.CharacterOwn mutant = PlayerManager.GetInst().m_lWaitCharacterList[1];
 			Assert.Equal(1, mutant.m_pData.m_iGrade);
 			Assert.InRange(mutant.m_pData.m_iStartPollutionLevel, 1, 3);
-			SelectSlot(3, 2);
-			lobby.OpenMutationListPanel(LobbyScene_MutationListPanel.PanelState.InComeWait, true);
+			TestServer.TouchFloor(3);
+			TestServer.RoomSlot(2).OnClick();
 			lobby.m_pMutationListPanel.GetComponentsInChildren<LobbyScene_MutationListContent>()[0].OnClick();
 			TestServer.StepUntil(() => PlayerManager.GetInst().m_lCharacterList.Contains(mutant));
 			Assert.Same(mutant, RoomManager.GetInst().GetRoomFloorData(3).m_dWorkSlotList[2]);
@@ -255,7 +286,8 @@ public class CitizenJobTests
 			Engine.Step(3f);
 			Assert.True(lobby.m_pBasicPanel.activeSelf);
 
-			lobby.m_pLobbyWebRequest.RoomSlotExit(false, false);
+			TestServer.TouchFloor(3);
+			TestServer.RoomSlot(2).OnClick();
 			TestServer.StepUntil(() => PlayerManager.GetInst().m_lWaitCharacterList.Contains(mutant));
 			Assert.DoesNotContain(mutant, PlayerManager.GetInst().m_lCharacterList);
 			Assert.DoesNotContain(lobby.m_lCharacterUnitList, u => u.m_pCharacterOwn == mutant);
@@ -379,8 +411,9 @@ public class CitizenJobTests
 		}
 	}
 
-	// Job 25: a worker placed in a production slot stands there; production sends its coins; the EXP tick takes the pending
-	// exp; taken out, the worker walks.
+	// Job 25: a worker put into a gold room's slot stands there; the collect button brings the round's gold (Bea's 10 and
+	// Cal's 10 by their happiness) with its coins; a living room's worker (Ada) gains EXP from the lobby's tick; taken out,
+	// the worker walks.
 	[Fact]
 	public void WorkerEntersAndLeavesASlot()
 	{
@@ -388,25 +421,24 @@ public class CitizenJobTests
 		try
 		{
 			LobbyScene_Controller lobby = Lobby();
-			SelectSlot(4, 2);
-			lobby.m_pSelectCharacter = Citizen(3);
-			lobby.m_pLobbyWebRequest.RoomSlotEntry(false);
-			TestServer.StepUntil(() => RoomManager.GetInst().GetIsCharacterFloorData(3) != null);
+			TestServer.EnterSlot(4, 2, 3);
 			LobbyScene_CharacterUnit unit = lobby.m_lCharacterUnitList.Find(u => u.m_pCharacterOwn.m_iId == 3);
 			Assert.Equal(LobbyScene_CharacterUnit.CharacterMoveState.SlotEntry, unit.GetUnitState());
 			Assert.Equal("Floor4", unit.transform.parent.name);
 
-			lobby.m_pLobbyWebRequest.CreateGold();
-			TestServer.StepUntil(() => Engine.Dump().Contains("GoldIcon"));
+			LobbyScene_RoomPanel panel = TestServer.TouchFloor(4);
+			Assert.Equal("Cal", Label(panel.gameObject, "Slot2/Name"));
+			panel.CollectBtn();
+			TestServer.StepUntil(() => PlayerManager.GetInst().GetGold() == 5020);
+			Assert.Contains("GoldIcon", Engine.Dump());
 
-			Citizen(3).m_iPlusExp = 5;
-			lobby.m_pLobbyWebRequest.UpdateExp(3);
-			TestServer.StepUntil(() => Citizen(3).m_iPlusExp == 0);
+			TestServer.StepUntil(() => Citizen(1).GetExp() == 130);
 
-			lobby.m_pLobbyWebRequest.RoomSlotExit(false, false);
+			TestServer.RoomSlot(2).OnClick();
 			TestServer.StepUntil(() => RoomManager.GetInst().GetIsCharacterFloorData(3) == null);
 			Assert.Equal(LobbyScene_CharacterUnit.CharacterMoveState.Normal, unit.GetUnitState());
-			Assert.Equal(LobbyScene_RoomPanel.PanelState.Create, lobby.m_pRoomPanel.GetComponent<LobbyScene_RoomPanel>().GetPanelState());
+			Assert.Equal(LobbyScene_RoomPanel.PanelState.Create, panel.GetPanelState());
+			Assert.True(TestServer.RoomSlot(2).transform.Find("Empty").gameObject.activeSelf);
 			Assert.Empty(Engine.Errors);
 		}
 		finally
@@ -415,7 +447,8 @@ public class CitizenJobTests
 		}
 	}
 
-	// Job 26: the next floor unlocked for its gold; a floor upgraded a level.
+	// Job 26: the next floor unlocked for its gold, floor 6 not while a condition is unmet (1 of 2 farmers); a floor upgraded
+	// to its room's last level, and no further: no button, and the server refuses.
 	[Fact]
 	public void FloorUnlocksAndUpgrades()
 	{
@@ -423,15 +456,31 @@ public class CitizenJobTests
 		try
 		{
 			LobbyScene_Controller lobby = Lobby();
-			lobby.OpenUnLockRoomPanel();
+			TestServer.TouchFloor(5);
 			lobby.UnLockRoomOkBtn();
 			TestServer.StepUntil(() => !RoomManager.GetInst().GetRoomFloorData(5).m_isLock);
 			Assert.Equal(3000, PlayerManager.GetInst().GetGold());
 			Assert.False(lobby.m_pUnLockRoomPanel.activeSelf);
 
-			lobby.m_pSelectRoom = lobby.GetRoomByNowFloor(2);
+			TestServer.TouchFloor(6);
+			lobby.UnLockRoomOkBtn();
+			Engine.Step(1f);
+			Assert.True(RoomManager.GetInst().GetRoomFloorData(6).m_isLock);
+			Assert.Equal(3000, PlayerManager.GetInst().GetGold());
+			lobby.CloseUnLockRoomPanel();
+
+			for (int level = 2; level <= 3; level++)
+			{
+				TestServer.TouchFloor(2).UpgradeBtn();
+				TestServer.StepUntil(() => RoomManager.GetInst().GetRoomFloorData(2).m_iLevel == level);
+			}
+			Engine.Step(3f);
+			LobbyScene_RoomPanel panel = TestServer.TouchFloor(2);
+			Assert.Equal("Lv.3", Label(panel.gameObject, "Level"));
+			Assert.False(panel.transform.Find("UpgradeBtn").gameObject.activeSelf);
 			lobby.m_pLobbyWebRequest.UpgradeFloor();
-			TestServer.StepUntil(() => RoomManager.GetInst().GetRoomFloorData(2).m_iLevel == 2);
+			TestServer.StepUntil(() => Engine.Dump().Contains(LanguageManager.GetInst().GetText("ROOM_UPGRADE_ERROR_1")));
+			Assert.Equal(3, RoomManager.GetInst().GetRoomFloorData(2).m_iLevel);
 			Assert.Empty(Engine.Errors);
 		}
 		finally
@@ -440,7 +489,7 @@ public class CitizenJobTests
 		}
 	}
 
-	// Job 27: the gate, whole at login, is repaired to its level's HP; the gate panel opens again.
+	// Job 27: the gate upgraded keeps its hp (300 of 600); its repair button brings it to the level's hp for 2 gold a hp.
 	[Fact]
 	public void GateRepairRestoresItsHp()
 	{
@@ -448,15 +497,17 @@ public class CitizenJobTests
 		try
 		{
 			LobbyScene_Controller lobby = Lobby();
-			lobby.m_pSelectRoom = lobby.GetRoomByNowFloor(1);
-			int max = RoomManager.GetInst().GetRoomNowLevelData(lobby.m_pSelectRoom.m_pFloorData).m_iHp;
-			Assert.Equal(max, PlayerManager.GetInst().m_iGateHP);
-			PlayerManager.GetInst().m_iGateHP = max / 2;
-			lobby.m_pLobbyWebRequest.RepairGateReq();
-			TestServer.StepUntil(() => lobby.m_pRoomPanel.activeSelf);
-			Assert.Equal(max, PlayerManager.GetInst().m_iGateHP);
-			Assert.Equal(LobbyScene_RoomPanel.PanelState.Gate, lobby.m_pRoomPanel.GetComponent<LobbyScene_RoomPanel>().GetPanelState());
-			Assert.False(lobby.m_pSelectRoom.transform.Find("HPBar").gameObject.activeSelf);
+			TestServer.TouchFloor(1).UpgradeBtn();
+			TestServer.StepUntil(() => RoomManager.GetInst().GetRoomFloorData(1).m_iLevel == 2);
+			Assert.True(lobby.GetRoomByNowFloor(1).transform.Find("HPBar").gameObject.activeSelf);
+
+			LobbyScene_RoomPanel panel = TestServer.TouchFloor(1);
+			Assert.Equal(LobbyScene_RoomPanel.PanelState.Gate, panel.GetPanelState());
+			panel.RepairBtn();
+			TestServer.StepUntil(() => PlayerManager.GetInst().m_iGateHP == 600);
+			Assert.Equal(4400, PlayerManager.GetInst().GetGold());
+			Assert.True(lobby.m_pRoomPanel.activeSelf);
+			Assert.False(lobby.GetRoomByNowFloor(1).transform.Find("HPBar").gameObject.activeSelf);
 			Assert.Empty(Engine.Errors);
 		}
 		finally

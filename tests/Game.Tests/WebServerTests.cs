@@ -120,6 +120,30 @@ public static class TestServer
 		StepUntil(() => Engine.ActiveScene == "LobbyScene");
 		Engine.Frame();
 	}
+
+	// A floor of the lobby touched: its room panel opens (the unlock panel for a locked floor).
+	public static LobbyScene_RoomPanel TouchFloor(int floor)
+	{
+		LobbyScene_Controller lobby = GameObject.Find("SceneController").GetComponent<LobbyScene_Controller>();
+		lobby.GetRoomByNowFloor(floor).OnClick();
+		return lobby.m_pRoomPanel.GetComponent<LobbyScene_RoomPanel>();
+	}
+
+	// The room panel's slot of that number.
+	public static LobbyScene_RoomSlot RoomSlot(int slot)
+	{
+		return GameObject.Find("SceneController").GetComponent<LobbyScene_Controller>().m_pRoomPanel.transform.Find("Slot" + slot).GetComponent<LobbyScene_RoomSlot>();
+	}
+
+	// A citizen put into a slot of a floor: the floor touched, the empty slot's button, the citizen's row of the list.
+	public static void EnterSlot(int floor, int slot, int srl)
+	{
+		LobbyScene_Controller lobby = GameObject.Find("SceneController").GetComponent<LobbyScene_Controller>();
+		TouchFloor(floor);
+		RoomSlot(slot).OnClick();
+		Array.Find(lobby.m_pCitizenListPanel.GetComponentsInChildren<LobbyScene_CitizenListContent>(), c => c.GetCharacterOwn().m_iId == srl).OnClick();
+		StepUntil(() => RoomManager.GetInst().GetIsCharacterFloorData(srl) != null);
+	}
 }
 
 public class WebServerTests
@@ -188,6 +212,31 @@ public class WebServerTests
 			Assert.Equal(10, InventoryManager.GetInst().GetItem(101).m_iCount);
 			Assert.Equal(2, lobby.m_pRewardResultPanel.GetComponent<LobbyScene_RewardResultPanel>().m_pRewardGrid.transform.childCount);
 			Assert.Contains("Gold x 1000", Engine.Dump());
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// A random box of the market (a Gacha row, for rubies) gives one of the rewards the server keeps for that box.
+	[Fact]
+	public void MarketRandomBoxGivesOneOfItsRewards()
+	{
+		GameServer server = TestServer.Login();
+		try
+		{
+			LobbyScene_Controller lobby = GameObject.Find("SceneController").GetComponent<LobbyScene_Controller>();
+			lobby.OpenMarketPanel(LobbyScene_MarketPanel.PanelTap.Gacha, LobbyScene_MarketPanel.PanelState.None);
+			LobbyScene_MarketPanel market = lobby.m_pMarketPanel.GetComponent<LobbyScene_MarketPanel>();
+			market.m_pGachaGrid.transform.GetChild(0).GetComponent<LobbyScene_MarketNormalContent>().OnClick();
+			market.BuyFeedBackOkBtn();
+			TestServer.StepUntil(() => lobby.m_pRewardResultPanel.activeSelf);
+
+			Assert.Equal(250, PlayerManager.GetInst().GetRuby());
+			RewardManager.RewardData reward = Assert.Single(RewardManager.GetInst().m_lParseRewardDataList);
+			int held = reward.m_eType == RewardManager.Type.Item ? InventoryManager.GetInst().GetItemHaveCount((int)reward.m_iRefId) : PlayerManager.GetInst().GetGold();
+			Assert.Contains((reward.m_iRefId, held), new[] { (101L, 8), (102L, 5), (0L, 5500) });
 		}
 		finally
 		{
