@@ -439,9 +439,9 @@ public class ItemJobTests
 		}
 	}
 
-	// The first clear of the boss map: explore/exit gives its clear package. That was the last boss, so the game asks
-	// for the ending scene, which does not exist here; back in the lobby its start shows the reward check, listing the
-	// package under the boss title, and taking it shows what came. A floor's preview shows its package without giving it.
+	// The first clear of a boss map: explore/exit gives its clear package. Another boss map is left, so no ending: back
+	// in the lobby its start shows the reward check, listing the package under the boss title, and taking it shows what
+	// came. A floor's preview shows its package without giving it.
 	[Fact]
 	public void ClearRewardCheckListsTheMapsPackage()
 	{
@@ -452,12 +452,11 @@ public class ItemJobTests
 			// What the boss's death does.
 			scene.SetClear(true);
 			scene.ExitBtn();
-			TestServer.StepUntil(() => PlayerManager.GetInst().m_isAllClear);
+			TestServer.StepUntil(() => Engine.ActiveScene == "LobbyScene");
+			Engine.Step(1f);
+			Assert.False(PlayerManager.GetInst().m_isAllClear);
 			Assert.Equal(3, RewardManager.GetInst().rewardPackageId);
 			Assert.Equal(2, InventoryManager.GetInst().GetItemHaveCount(192));
-
-			AutoFade.LoadLevel("LobbyScene");
-			Engine.Step(1f);
 			RewardCheckPanel panel = Lobby().rewardCheckPanel;
 			Assert.True(panel.gameObject.activeSelf);
 			Assert.Equal(Text("BOSS_CLEAR_REWARD"), Label(panel, "Title"));
