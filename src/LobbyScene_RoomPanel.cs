@@ -29,12 +29,7 @@ public class LobbyScene_RoomPanel : MonoBehaviour
 		transform.Find("Name").GetComponent<UILabel>().text = LanguageManager.GetInst().GetText("SHELTER_ROOM_NAME_" + floorData.m_iShelterRoomId);
 		transform.Find("Level").GetComponent<UILabel>().text = "Lv." + floorData.m_iLevel;
 
-		// The gold the room's workers make a round, by their happiness.
-		int output = 0;
-		foreach (CharacterManager.CharacterOwn worker in floorData.m_dWorkSlotList.Values)
-		{
-			output += CharacterManager.GetInst().GetCreateGoldByHappinessRate(CharacterManager.GetInst().GetNowHappinessRate(worker));
-		}
+		int output = RoomManager.GetInst().GetProductionAmount(floorData);
 
 		LobbyScene_Controller.ClearChildren(m_pInfoGrid.transform);
 		if (state == PanelState.Live)

@@ -175,12 +175,20 @@ public class RoomManager
 			{
 				continue;
 			}
-			foreach (CharacterManager.CharacterOwn worker in floorData.m_dWorkSlotList.Values)
+			total += GetProductionAmount(floorData);
+		}
+		return total;
+	}
+
+	// The gold a floor's workers make a round, by their happiness.
+	public int GetProductionAmount(RoomFloorData floorData)
+	{
+		int total = 0;
+		foreach (CharacterManager.CharacterOwn worker in floorData.m_dWorkSlotList.Values)
+		{
+			if (worker != null)
 			{
-				if (worker != null)
-				{
-					total += CharacterManager.GetInst().GetCreateGoldByHappinessRate(CharacterManager.GetInst().GetNowHappinessRate(worker));
-				}
+				total += CharacterManager.GetInst().GetCreateGoldByHappinessRate(CharacterManager.GetInst().GetNowHappinessRate(worker));
 			}
 		}
 		return total;
