@@ -1,8 +1,11 @@
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using ChemiJson;
 
-// The panel of a running auto-explore on one theme: its explorer and what can be done with it. The state is
-// refreshed every second, except while a request is out (its reply lifts the lock and refreshes).
+// The panel of a running auto-explore on one theme: its explorer and what can be done with it. The server's state of
+// the runs is asked for every second (autoExplore/check), except while a request is out (its reply lifts the lock and
+// refreshes).
 public class LobbyScene_AutoExploreInfoPanel : MonoBehaviour
 {
 	public enum PanelState
@@ -36,9 +39,11 @@ public class LobbyScene_AutoExploreInfoPanel : MonoBehaviour
 		if (m_fSecondTimer >= 1)
 		{
 			m_fSecondTimer = 0;
-			if (!m_isSecondUpdateLock)
+			MapManager.AutoExploreInfo info = MapManager.GetInst().m_lAutoExploreInfoList.Find(d => d.m_iThemaId == m_iThemaId);
+			if (!m_isSecondUpdateLock && info != null)
 			{
-				CharacterStateUpdate();
+				m_isSecondUpdateLock = true;
+				WebRequest().AutoExploreUpdate(new List<MapManager.AutoExploreInfo> { info }, 3);
 			}
 		}
 	}
@@ -49,7 +54,8 @@ public class LobbyScene_AutoExploreInfoPanel : MonoBehaviour
 		return info == null ? null : PlayerManager.GetInst().GetCharacter(info.m_iCharacterSrl);
 	}
 
-	// The explorer's name, HP and RP; one out of HP has had an accident and waits to be revived or given up.
+	// The explorer's name, HP, RP and the items it found against what it can carry; one out of HP has had an accident
+	// and waits to be revived or given up.
 	public void CharacterStateUpdate()
 	{
 		transform.Find("Thema").GetComponent<UILabel>().text = LanguageManager.GetInst().GetText("MAP_THEMA_NAME_" + m_iThemaId);
@@ -66,6 +72,7 @@ public class LobbyScene_AutoExploreInfoPanel : MonoBehaviour
 		character.Find("Name").GetComponent<UILabel>().text = own.m_pData.m_strName;
 		character.Find("Hp/Label").GetComponent<UILabel>().text = cm.GetNowHp(own) + " / " + cm.GetMaxHp(own);
 		character.Find("Rp/Label").GetComponent<UILabel>().text = cm.GetNowRp(own) + " / " + cm.GetMaxRp(own);
+		character.Find("Item/Label").GetComponent<UILabel>().text = own.m_lHaveItem.Sum(item => item.m_iCount) + " / " + cm.GetAutoItemMaxCount(own);
 		character.Find("State").GetComponent<UILabel>().text = cm.GetNowCharacterState(own);
 		character.Find("RevivalBtn").gameObject.SetActive(isAccident);
 		character.Find("ReturnBtn").gameObject.SetActive(!isAccident);

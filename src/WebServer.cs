@@ -209,9 +209,22 @@ public class WebServer : MonoBehaviour
 		}
 	}
 
+	// The auto-explores under way and the explorers the reply names: their HP, RP and what they found so far.
 	private static void SetAutoExplores(JsonObjectCollection data)
 	{
 		MapManager.GetInst().ParseAutoExploresData((JsonArrayCollection)data["autoExplores"]);
+		foreach (JsonObjectCollection character in (JsonArrayCollection)data["characters"])
+		{
+			CharacterManager.CharacterOwn own = PlayerManager.GetInst().GetCharacter(int.Parse(character["srl"].GetValue().ToString()));
+			own.m_iHp = int.Parse(character["hp"].GetValue().ToString());
+			own.m_iPlusHp = 0;
+			own.m_iRp = int.Parse(character["rp"].GetValue().ToString());
+			own.m_lHaveItem.Clear();
+			foreach (JsonObjectCollection item in (JsonArrayCollection)character["pickupItems"])
+			{
+				own.AddHaveItem(int.Parse(item["itemId"].GetValue().ToString()), int.Parse(item["cnt"].GetValue().ToString()));
+			}
+		}
 	}
 
 	//----------------------------------------------------------------------------------- routes
@@ -331,7 +344,8 @@ public class WebServer : MonoBehaviour
 		Add("explore/start", (d, r) => { SetPrepareBuffs(d); PlayerManager.GetInst().m_InfinityTryCnt = UserValue(d, "infinityTryCnt"); CharacterManager.GetInst().ParseExploreStart(d, r); Lobby.ExploreStartComplete(); }, (f, r) => Lobby.ExploreStartFail(f));
 		Add("explore/exit", (d, r) => { CharacterManager.GetInst().ParseExploreExit(d, r); Play.ExploreExitComplete(false); }, (f, r) => Play.ExploreExitFail(f));
 		Add("explore/resurrection", (d, r) => Play.ExploreResurrectionComplete(), (f, r) => Play.ExploreResurrectionFail(f));
-		Add("autoExplore/start", (d, r) => { SetAutoExplores(d); Lobby.AutoExploreStartComplete(r); }, (f, r) => Lobby.AutoExploreStartFail(f));
+		// The explorer leaves its room, as for an explore.
+		Add("autoExplore/start", (d, r) => { SetAutoExplores(d); RoomManager.GetInst().RemoveCitizenFromRoom(PlayerManager.GetInst().GetCharacter((int)r["characterSrl"])); Lobby.AutoExploreStartComplete(r); }, (f, r) => Lobby.AutoExploreStartFail(f));
 		Add("autoExplore/check", (d, r) => { SetAutoExplores(d); Lobby.AutoExploreUpdateComplete(d, r); }, (f, r) => Lobby.AutoExploreUpdateFail(f));
 		Add("autoExplore/return", (d, r) => { SetAutoExplores(d); Lobby.AutoExploreReturnStartComplete(); }, (f, r) => Lobby.AutoExploreReturnStartFail(f));
 		Add("autoExplore/reExplore", (d, r) => { SetAutoExplores(d); Lobby.AutoExploreReExploreComplete(); }, (f, r) => Lobby.AutoExploreReExploreFail(f));

@@ -10,9 +10,10 @@
 // upgrade, a gate repair, an auto-explore's runs), a banish's points, a challenge's stars, a production round's gold (by
 // its workers' happiness, as the client counts it), a floor's last level, a PvP season's reward and the request that
 // marks a guide step done; a random box gives one of the record's rewards for it, a living room's EXP tick the record's
-// exp. No other game rules (drops and costs the client works out from its own state are not; a PvP battle is fought by
-// the client). failType 1 where the record cannot answer (an unknown serial, an item not held, goods short, an empty
-// name, a floor at its last level). The first log-in of each server date gives the next day's daily reward as a post.
+// exp. An auto-explore runs one each autoExploreRunTime seconds of the record, spending its explorer's RP and HP and
+// finding items from its theme's stages' drops. No other game rules (drops and costs the client works out from its own
+// state are not; a PvP battle is fought by the client). failType 1 where the record cannot answer (an unknown serial,
+// an item not held, goods short, an empty name, a floor at its last level). The first log-in of each server date gives the next day's daily reward as a post.
 // The Infinity Shelter starts of each server date are counted, and each floor's first clear is kept as its record.
 using System;
 using System.Collections.Generic;
@@ -219,6 +220,11 @@ public class GameServer
 		return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 	}
 
+	private static long NowMs()
+	{
+		return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+	}
+
 	// Obj("key", value, "key", value, ...)
 	private static JsonObject Obj(params object[] pairs)
 	{
@@ -322,12 +328,82 @@ public class GameServer
 			User["infinityTryCnt"] = 0;
 	}
 
-	private JsonObject AutoExplore(JsonObject p, bool isEnd)
+	// The runs of the auto-explores done since they were last counted (one each autoExploreRunTime seconds of the
+	// record, while it runs), up to the runs paid for: each spends the theme's m_iAEDamageValue of the explorer's RP,
+	// then of its HP, and finds items as a monster of a stage of the theme's maps drops them, until the explorer holds
+	// AUTO_DEFAULT_MAX_ITEM and its STR's m_iAutoPlusGetItemMaxCnt (as the client's GetAutoItemMaxCount). HP at 0 is an
+	// accident: the runs stop until a revival.
+	private void AutoExploreRuns()
 	{
+		foreach (JsonObject autoExplore in List("autoExplores").Select(n => n.AsObject()))
+		{
+			JsonObject c = Character(autoExplore["characterSrl"]);
+			long themaId = Num(autoExplore["themaId"]), damage = Num(Row(Table("Thema").AsArray(), "m_iId", themaId)["m_iAEDamageValue"]);
+			JsonArray stages = Table("Stage").AsArray();
+			List<JsonNode> drops = m_pMaps.Where(n => Num(n["m_iThemaId"]) == themaId).SelectMany(n => n["m_aStageData"].AsArray()).Select(id => (JsonNode)Row(stages, "m_iId", Num(id))).ToList();
+			while ((bool)autoExplore["isRun"] && Num(autoExplore["doneRuns"]) < Num(autoExplore["runs"]) && Num(c["hp"]) > 0 && NowMs() - Num(autoExplore["runTs"]) >= Num(m_pRecord["autoExploreRunTime"]) * 1000)
+			{
+				Add(autoExplore, "doneRuns", 1);
+				Add(autoExplore, "runTs", Num(m_pRecord["autoExploreRunTime"]) * 1000);
+				long rp = Math.Min(damage, Num(c["rp"]));
+				Add(c, "rp", -rp);
+				c["hp"] = Math.Max(0, Num(c["hp"]) - damage + rp);
+				JsonNode stage = drops[m_pRandom.Next(drops.Count)];
+				for (long count = Draw(stage["m_aMonsterItemCntRate"]); count > 0 && Carried(c).Sum(n => Num(n["cnt"])) < AutoItemMax(c); count--)
+					AddItem(Num(c["srl"]), Draw(stage["m_aMonsterItemSetRate"]), 1);
+			}
+		}
+	}
+
+	// What a character carries, as items of the record.
+	private IEnumerable<JsonNode> Carried(JsonObject c)
+	{
+		return List("items").Where(n => Num(n["characterSrl"]) == Num(c["srl"]));
+	}
+
+	private long AutoItemMax(JsonObject c)
+	{
+		long str = Num(c["str"]);
+		foreach (string part in new[] { "Suit", "Mask" })
+		{
+			long srl = Num(c["item" + part + "Id"]);
+			JsonNode plus = srl == 0 ? null : Row(Table("Item" + part).AsArray(), "m_i" + part + "ItemId", srl % 10000)["m_iStr"];
+			str += plus == null ? 0 : Num(plus);
+		}
+		return Const("AUTO_DEFAULT_MAX_ITEM") + Num(Row(Table("AbilityStr").AsArray(), "m_iValue", str)["m_iAutoPlusGetItemMaxCnt"]);
+	}
+
+	// The auto-explores and the explorer of the request: its hp, rp and what it found (pickupItems, as an explore's exit
+	// names them). isRun stops or starts the runs; isEnd brings the explorer home to report (isGiveUp without what it
+	// found).
+	private JsonObject AutoExplore(JsonObject p, bool? isRun, bool isEnd, bool isGiveUp = false)
+	{
+		AutoExploreRuns();
 		JsonObject autoExplore = Row(List("autoExplores"), "characterSrl", Num(p["characterSrl"]));
+		JsonObject c = Character(p["characterSrl"]);
+		if (isRun != null)
+		{
+			autoExplore["isRun"] = isRun.Value;
+			autoExplore["runTs"] = NowMs();
+		}
+		if (isGiveUp)
+		{
+			foreach (JsonNode item in Carried(c).ToList())
+				List("items").Remove(item);
+		}
 		if (isEnd)
+		{
 			List("autoExplores").Remove(autoExplore);
-		return Obj("autoExplores", List("autoExplores"));
+			c["isExplore"] = true;
+		}
+		return Obj("autoExplores", List("autoExplores"), "characters", new JsonArray(Explorer(c)));
+	}
+
+	private JsonObject Explorer(JsonObject c)
+	{
+		JsonObject explorer = Pick(c, "srl", "hp", "rp");
+		explorer["pickupItems"] = new JsonArray(Carried(c).Select(n => (JsonNode)Pick(n.AsObject(), "itemId", "cnt")).ToArray());
+		return explorer;
 	}
 
 	// The ItemGrade row of an item serial (its last four digits are the Item row's id).
@@ -636,8 +712,9 @@ public class GameServer
 			m_pRecord = m_dicChannels[Channel(p)];
 			bool isGetDailyReward = DailyReward();
 			InfinityTryDay();
+			AutoExploreRuns();
 			JsonObject data = m_pRecord.DeepClone().AsObject();
-			foreach (string key in new[] { "posts", "account", "newCharacter", "adBoxRewards", "gachaRewards", "banishBox", "rival", "promoCodes", "randomEventGold", "pvpSeason", "liveRoomExp", "infinityClears" })
+			foreach (string key in new[] { "posts", "account", "newCharacter", "adBoxRewards", "gachaRewards", "banishBox", "rival", "promoCodes", "randomEventGold", "pvpSeason", "liveRoomExp", "autoExploreRunTime", "infinityClears" })
 				data.Remove(key);
 			data["serverTime"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 			data["sessId"] = Guid.NewGuid().ToString("N");
@@ -1080,15 +1157,30 @@ public class GameServer
 			c["shelterFloorId"] = 0;
 			c["shelterRoomSlot"] = 0;
 			JsonObject autoExplore = Find("autoExplores", "characterSrl", Num(p["characterSrl"]));
-			if (autoExplore == null)
-				List("autoExplores").Add(Obj("characterSrl", Num(p["characterSrl"]), "themaId", Num(p["themaId"])));
-			else
-				autoExplore["themaId"] = Num(p["themaId"]);
-			return Obj("autoExplores", List("autoExplores"));
+			if (autoExplore != null)
+				List("autoExplores").Remove(autoExplore);
+			List("autoExplores").Add(Obj("characterSrl", Num(p["characterSrl"]), "themaId", Num(p["themaId"]), "runs", runs, "doneRuns", 0, "runTs", NowMs(), "isRun", true));
+			return Obj("autoExplores", List("autoExplores"), "characters", new JsonArray(Explorer(c)));
 		};
-		r["autoExplore/check"] = p => Obj("autoExplores", List("autoExplores"));
-		r["autoExplore/return"] = r["autoExplore/reExplore"] = r["autoExplore/resurrection"] = p => AutoExplore(p, false);
-		r["autoExplore/end"] = r["autoExplore/fastReturn"] = r["autoExplore/giveup"] = p => AutoExplore(p, true);
+		r["autoExplore/check"] = p =>
+		{
+			AutoExploreRuns();
+			return Obj("autoExplores", List("autoExplores"), "characters", new JsonArray(p["autoExploreDatas"].AsArray().Select(n => (JsonNode)Explorer(Character(n["characterSrl"]))).ToArray()));
+		};
+		r["autoExplore/return"] = p => AutoExplore(p, false, false);
+		r["autoExplore/reExplore"] = p => AutoExplore(p, true, false);
+		// The ad's revival gives the explorer its max HP and RP, as the play scene's does; the runs go on.
+		r["autoExplore/resurrection"] = p =>
+		{
+			AutoExploreRuns();
+			Row(List("autoExplores"), "characterSrl", Num(p["characterSrl"]))["runTs"] = NowMs();
+			JsonObject c = Character(p["characterSrl"]);
+			c["hp"] = MaxHp(c);
+			c["rp"] = MaxRp(c);
+			return AutoExplore(p, true, false);
+		};
+		r["autoExplore/end"] = r["autoExplore/fastReturn"] = p => AutoExplore(p, null, true);
+		r["autoExplore/giveup"] = p => AutoExplore(p, null, true, true);
 		r["infinityExplore/getInfinityRank"] = p =>
 		{
 			// The player's floor: the first on the first visit, the next one once its top floor is cleared. Only this

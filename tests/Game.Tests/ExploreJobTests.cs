@@ -1,5 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Text.Json.Nodes;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -7,6 +10,8 @@ using Xunit;
 // collections.
 public class ExploreJobTests
 {
+	const int SEED = 1;
+
 	private static LobbyScene_Controller Lobby()
 	{
 		return GameObject.Find("SceneController").GetComponent<LobbyScene_Controller>();
@@ -17,12 +22,28 @@ public class ExploreJobTests
 		return Lobby().m_lCharacterUnitList.Find(u => u.m_pCharacterOwn.m_iId == srl);
 	}
 
-	// Logged in, map 1 selected.
+	// Logged in, map 1 selected; the server's auto-explore runs take a second each and draw their items as seeded.
 	private static GameServer LoginForAutoExplore()
 	{
 		GameServer server = TestServer.Login();
 		MapManager.GetInst().SetNowSelectMap(1);
+		FieldInfo record = typeof(GameServer).GetField("m_pRecord", BindingFlags.Instance | BindingFlags.NonPublic);
+		((JsonObject)record.GetValue(server))["autoExploreRunTime"] = 1;
+		typeof(GameServer).GetField("m_pRandom", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(server, new System.Random(SEED));
 		return server;
+	}
+
+	// The request sent, real seconds for the server's runs, then a second of frames for the panel's check.
+	private static void Runs(double seconds)
+	{
+		Engine.Step(0.2f);
+		Thread.Sleep(System.TimeSpan.FromSeconds(seconds));
+		Engine.Step(1.1f);
+	}
+
+	private static string Label(string path)
+	{
+		return Lobby().m_pAutoExplorePanel.transform.Find("Character/" + path).GetComponent<UILabel>().text;
 	}
 
 	// The map panel's icons; map 2 (no boss) cleared by clearing its stages, the next map unlocked for its gold, map 3
@@ -189,10 +210,12 @@ public class ExploreJobTests
 		}
 	}
 
-	// Auto-explore from map select: a citizen picked, the theme's fuel and gold paid, its unit leaves the lobby; map
-	// select then opens the running explore (autoExplore/check), whose return and end bring the unit back to report.
+	// Auto-explore from map select: a citizen picked, the theme's fuel and gold paid for its runs, it leaves its room and
+	// its unit the lobby; map select then opens the running explore (autoExplore/check). Returning, its runs stop; sent
+	// again, they spend its RP, then its HP, to the accident; the ad revives it; its end brings it home with what it
+	// found, which its report takes into the inventory.
 	[Fact]
-	public void AutoExploreStartsChecksAndReturns()
+	public void AutoExploreRunsReturnsAndReports()
 	{
 		GameServer server = LoginForAutoExplore();
 		try
@@ -201,15 +224,15 @@ public class ExploreJobTests
 			lobby.OpenMapSelectPanel();
 			LobbyScene_MapSelectPanel maps = lobby.m_pMapSelectPanel.GetComponent<LobbyScene_MapSelectPanel>();
 			maps.AutoExploreBtn();
-			System.Array.Find(lobby.m_pAutoExploreCitizenListPanel.GetComponentsInChildren<LobbyScene_CitizenListContent>(), c => c.GetCharacterOwn().m_iId == 3).OnClick();
+			System.Array.Find(lobby.m_pAutoExploreCitizenListPanel.GetComponentsInChildren<LobbyScene_CitizenListContent>(), c => c.GetCharacterOwn().m_iId == 1).OnClick();
 			LobbyScene_CitizenInfoPanel info = lobby.m_pCitizenInfoPanel.GetComponent<LobbyScene_CitizenInfoPanel>();
 			info.AutoExploreStart();
 			TestServer.StepUntil(() => lobby.m_pAutoExplorePanel.activeSelf);
 			Assert.Equal("40", lobby.m_pBasicPanel.transform.Find("Goods/FuelLabel").GetComponent<UILabel>().text);
 			Assert.Equal("4900", lobby.m_pBasicPanel.transform.Find("Goods/GoldLabel").GetComponent<UILabel>().text);
-			Assert.Equal("Cal", lobby.m_pAutoExplorePanel.transform.Find("Character/Name").GetComponent<UILabel>().text);
-			Assert.Null(Unit(3));
-			Assert.True(MapManager.GetInst().IsAutoExploreCharacter(3));
+			Assert.Equal("Ada", Label("Name"));
+			Assert.Null(RoomManager.GetInst().GetIsCharacterFloorData(1));
+			Assert.Null(Unit(1));
 			Assert.NotNull(lobby.m_pLobbyAlarm.GetAlarm(8));
 
 			lobby.m_pAutoExplorePanel.GetComponent<LobbyScene_AutoExploreInfoPanel>().ClosePanel();
@@ -217,13 +240,37 @@ public class ExploreJobTests
 			TestServer.StepUntil(() => lobby.m_pAutoExplorePanel.activeSelf);
 			LobbyScene_AutoExploreInfoPanel panel = lobby.m_pAutoExplorePanel.GetComponent<LobbyScene_AutoExploreInfoPanel>();
 			panel.ReturnBtn();
-			Engine.Step(1f);
+			Runs(1.1);
+			Assert.Equal("100 / 150", Label("Hp/Label"));
+			Assert.Equal("100 / 115", Label("Rp/Label"));
+			panel.ReExploreBtn();
+			Runs(2.5);
+			Assert.Equal("0 / 150", Label("Hp/Label"));
+			Assert.Equal("0 / 115", Label("Rp/Label"));
+			Assert.True(lobby.m_pAutoExplorePanel.transform.Find("Character/RevivalBtn").gameObject.activeSelf);
+			Assert.False(lobby.m_pAutoExplorePanel.transform.Find("Character/ReturnEndBtn").gameObject.activeSelf);
+			CharacterManager.CharacterOwn ada = PlayerManager.GetInst().GetCharacter(1);
+			int found = ada.m_lHaveItem.Sum(item => item.m_iCount);
+			Assert.InRange(found, 1, CharacterManager.GetInst().GetAutoItemMaxCount(ada));
+			Assert.Equal(found + " / " + CharacterManager.GetInst().GetAutoItemMaxCount(ada), Label("Item/Label"));
+
+			panel.RevivalBtn();
+			TestServer.StepUntil(() => Label("Hp/Label") == "150 / 150");
+			Assert.Equal("115 / 115", Label("Rp/Label"));
 			panel.ReturnEndBtn();
 			TestServer.StepUntil(() => !lobby.m_pAutoExplorePanel.activeSelf);
-			Assert.NotNull(Unit(3));
-			Assert.False(MapManager.GetInst().IsAutoExploreCharacter(3));
+			Assert.NotNull(Unit(1));
+			Assert.False(MapManager.GetInst().IsAutoExploreCharacter(1));
 			Assert.Null(lobby.m_pLobbyAlarm.GetAlarm(8));
 			Assert.NotNull(lobby.m_pLobbyAlarm.GetAlarm(4));
+			lobby.OpenCitizenListPanel(LobbyScene_CitizenListPanel.PanelState.ExploreWait, true);
+			lobby.m_pCitizenListPanel.GetComponentsInChildren<LobbyScene_CitizenListContent>()[0].OnClick();
+			LobbyScene_ExploreReturnPanel report = lobby.m_pExploreReturnPanel.GetComponent<LobbyScene_ExploreReturnPanel>();
+			Assert.Equal(ada.m_lHaveItem.Count, report.m_pExploreReturnListTable.transform.childCount);
+			int held = InventoryManager.GetInst().GetNowItemCount();
+			report.ExploreReturnBtn();
+			TestServer.StepUntil(() => !lobby.m_pExploreReturnPanel.activeSelf);
+			Assert.Equal(held + found, InventoryManager.GetInst().GetNowItemCount());
 			Assert.Empty(Engine.Errors);
 		}
 		finally
@@ -232,31 +279,37 @@ public class ExploreJobTests
 		}
 	}
 
-	// An explorer whose auto-explore is revived by an ad (autoExplore/resurrection) stays out; given up, it comes home
-	// to report.
+	// An explorer given up after its accident comes home to report without what it found; a fast return brings one
+	// home at once.
 	[Fact]
-	public void AutoExploreRevivedByAdThenGivenUp()
+	public void AutoExploreGivenUpOrReturnedFast()
 	{
 		GameServer server = LoginForAutoExplore();
 		try
 		{
 			LobbyScene_Controller lobby = Lobby();
-			lobby.m_pSelectCharacter = PlayerManager.GetInst().GetCharacter(3);
-			lobby.OpenCitizenInfoPanel(LobbyScene_CitizenInfoPanel.PanelState.AutoExpore);
-			lobby.m_pCitizenInfoPanel.GetComponent<LobbyScene_CitizenInfoPanel>().AutoExploreStart();
-			TestServer.StepUntil(() => lobby.m_pAutoExplorePanel.activeSelf);
 			LobbyScene_AutoExploreInfoPanel panel = lobby.m_pAutoExplorePanel.GetComponent<LobbyScene_AutoExploreInfoPanel>();
-			int skips = PlayerManager.GetInst().m_skipAdCount;
-			panel.RevivalBtn();
-			TestServer.StepUntil(() => PlayerManager.GetInst().m_skipAdCount == skips - 1);
-			Engine.Step(1f);
-			Assert.True(MapManager.GetInst().IsAutoExploreCharacter(3));
-			Assert.True(lobby.m_pAutoExplorePanel.activeSelf);
-
-			panel.GiveUpBtn();
-			TestServer.StepUntil(() => !lobby.m_pAutoExplorePanel.activeSelf);
-			Assert.NotNull(Unit(3));
-			Assert.Contains(PlayerManager.GetInst().GetCharacter(3), PlayerManager.GetInst().m_lExploreWaitList);
+			foreach (int srl in new[] { 3, 2 })
+			{
+				lobby.m_pSelectCharacter = PlayerManager.GetInst().GetCharacter(srl);
+				lobby.OpenCitizenInfoPanel(LobbyScene_CitizenInfoPanel.PanelState.AutoExpore);
+				lobby.m_pCitizenInfoPanel.GetComponent<LobbyScene_CitizenInfoPanel>().AutoExploreStart();
+				TestServer.StepUntil(() => lobby.m_pAutoExplorePanel.activeSelf);
+				if (srl == 3)
+				{
+					Runs(2.5);
+					Assert.NotEmpty(PlayerManager.GetInst().GetCharacter(3).m_lHaveItem);
+					panel.GiveUpBtn();
+				}
+				else
+				{
+					panel.FastReturnBtn();
+				}
+				TestServer.StepUntil(() => !lobby.m_pAutoExplorePanel.activeSelf);
+				Assert.NotNull(Unit(srl));
+				Assert.Contains(PlayerManager.GetInst().GetCharacter(srl), PlayerManager.GetInst().m_lExploreWaitList);
+			}
+			Assert.Empty(PlayerManager.GetInst().GetCharacter(3).m_lHaveItem);
 			Assert.Null(lobby.m_pLobbyAlarm.GetAlarm(8));
 			Assert.Empty(Engine.Errors);
 		}
