@@ -32,16 +32,17 @@ public class LobbyScene_Alarm : MonoBehaviour
 		SetAlarm(1, PlayerManager.GetInst().m_lWaitCharacterList.Exists(c => c.m_pData.m_iGrade == 2));
 	}
 
-	// Gold is being made in the production rooms.
+	// A production round's gold waits.
 	public void CompleteCreateCheck()
 	{
-		SetAlarm(2, RoomManager.GetInst().GetTotalProductionAmount() > 0);
+		SetAlarm(2, RoomManager.GetInst().IsCreateGoldTime());
 	}
 
-	// The gold badge touched: the production rooms' gold.
+	// The gold badge touched: the production rooms' gold, once the round is over.
 	public void CompleteCreateBtn()
 	{
-		GameObject.Find("SceneController").GetComponent<LobbyScene_Controller>().m_pLobbyWebRequest.CreateGold();
+		if (RoomManager.GetInst().IsCreateGoldTime())
+			GameObject.Find("SceneController").GetComponent<LobbyScene_Controller>().m_pLobbyWebRequest.CreateGold();
 	}
 
 	// A mission done (its goal count reached): the reward waits.

@@ -213,6 +213,7 @@ public class LobbyScene_Controller : MonoBehaviour
 			SetGoodsUI();
 			LobbyRandomAdBoxCheck();
 			LiveExpCheck();
+			CreateTimeCheck();
 		}
 	}
 
@@ -803,7 +804,8 @@ public class LobbyScene_Controller : MonoBehaviour
 	{
 	}
 
-	// Production runs from the server's last production time (lastProductTs); after a change of workers the badge follows.
+	// Production runs from the server's last production time (lastProductTs); after a change of workers, and each second,
+	// the badge follows.
 	public void CreateTimeCheck()
 	{
 		m_pLobbyAlarm.CompleteCreateCheck();

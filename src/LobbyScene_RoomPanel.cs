@@ -96,10 +96,11 @@ public class LobbyScene_RoomPanel : MonoBehaviour
 		}
 	}
 
-	// The gold of a round (the button shows while the room makes some).
+	// The gold of a round (the button shows while the room makes some), once the round is over.
 	public void CollectBtn()
 	{
-		GameObject.Find("SceneController").GetComponent<LobbyScene_Controller>().m_pLobbyWebRequest.CreateGold();
+		if (RoomManager.GetInst().IsCreateGoldTime())
+			GameObject.Find("SceneController").GetComponent<LobbyScene_Controller>().m_pLobbyWebRequest.CreateGold();
 	}
 
 	public void RepairBtn()

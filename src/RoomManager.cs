@@ -180,6 +180,13 @@ public class RoomManager
 		return total;
 	}
 
+	// A round's gold waits: the production rooms make some and CREATE_GOLD_TIME seconds have passed (by the server's
+	// time) since the last round (PlayerManager.m_iLastCreateTime, the record's lastProductTs).
+	public bool IsCreateGoldTime()
+	{
+		return GetTotalProductionAmount() > 0 && SubUtill.GetServerTime() - PlayerManager.GetInst().m_iLastCreateTime >= GlobalManager.GetInst().GetConstValue_Int("CREATE_GOLD_TIME");
+	}
+
 	// The gold a floor's workers make a round, by their happiness.
 	public int GetProductionAmount(RoomFloorData floorData)
 	{

@@ -8,12 +8,13 @@
 // from the game's tables (src/Resources/Table, copied beside the program as Table/), and so do the prices the tables
 // name (a citizen's level-up try, an RP cure, a wish cleared, a new look, a floor or map unlocked, an inventory
 // upgrade, a gate repair, an auto-explore's runs), a banish's points, a challenge's stars, a production round's gold (by
-// its workers' happiness, as the client counts it), a floor's last level, a PvP season's reward and the request that
-// marks a guide step done; a random box gives one of the record's rewards for it, a living room's EXP tick the record's
-// exp. No other game rules (drops and costs the client works out from its own state are not; a PvP battle is fought by
-// the client). failType 1 where the record cannot answer (an unknown serial, an item not held, goods short, an empty
-// name, a floor at its last level). The first log-in of each server date gives the next day's daily reward as a post.
-// The Infinity Shelter starts of each server date are counted, and each floor's first clear is kept as its record.
+// its workers' happiness, as the client counts it) and its length (Const CREATE_GOLD_TIME), a floor's last level, a PvP
+// season's reward and the request that marks a guide step done; a random box gives one of the record's rewards for it, a
+// living room's EXP tick the record's exp. No other game rules (drops and costs the client works out from its own state
+// are not; a PvP battle is fought by the client). failType 1 where the record cannot answer (an unknown serial, an item
+// not held, goods short, an empty name, a floor at its last level, a production round not over). The first log-in of
+// each server date gives the next day's daily reward as a post. The Infinity Shelter starts of each server date are
+// counted, and each floor's first clear is kept as its record.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -878,6 +879,9 @@ public class GameServer
 		// shelter floors
 		r["shelterFloor/procProduction"] = p =>
 		{
+			// A round is paid once CREATE_GOLD_TIME seconds have passed since the last; failType 1 before.
+			if (Now() - Num(User["lastProductTs"]) < Const("CREATE_GOLD_TIME"))
+				throw new FailReply(1);
 			Add(User, "gold", List("characters").Select(n => n.AsObject()).Where(c => Num(c["shelterFloorId"]) != 0).Sum(ProductionGold));
 			User["lastProductTs"] = Now();
 			return Obj();

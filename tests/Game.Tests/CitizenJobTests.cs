@@ -1,3 +1,7 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
@@ -412,8 +416,9 @@ public class CitizenJobTests
 	}
 
 	// Job 25: a worker put into a gold room's slot stands there; the collect button brings the round's gold (Bea's 10 and
-	// Cal's 10 by their happiness) with its coins; a living room's worker (Ada) gains EXP from the lobby's tick; taken out,
-	// the worker walks.
+	// Cal's 10 by their happiness) with its coins, then nothing and no badge until CREATE_GOLD_TIME has passed: by the
+	// client's time only, the server refuses; by both, the badge pays one round. A living room's worker (Ada) gains EXP
+	// from the lobby's tick; taken out, the worker walks.
 	[Fact]
 	public void WorkerEntersAndLeavesASlot()
 	{
@@ -431,6 +436,20 @@ public class CitizenJobTests
 			panel.CollectBtn();
 			TestServer.StepUntil(() => PlayerManager.GetInst().GetGold() == 5020);
 			Assert.Contains("GoldIcon", Engine.Dump());
+			panel.CollectBtn();
+			Engine.Step(1f);
+			Assert.Equal(5020, PlayerManager.GetInst().GetGold());
+			Assert.Null(lobby.m_pLobbyAlarm.GetAlarm(2));
+			PlayerManager.GetInst().m_iLastCreateTime -= 60;
+			Engine.Step(1f);
+			Assert.NotNull(lobby.m_pLobbyAlarm.GetAlarm(2));
+			panel.CollectBtn();
+			TestServer.StepUntil(() => lobby.m_pFeedBackPanel.transform.Find("OkBack/Label").GetComponent<UILabel>().text == LanguageManager.GetInst().GetText("CREATE_GOLD_ERROR_1"));
+			// A refusal puts the record back as it was: its account's record, not the one of the request.
+			JsonNode user = ((Dictionary<string, JsonObject>)typeof(GameServer).GetField("m_dicChannels", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(server)).Values.First()["user"];
+			user["lastProductTs"] = (long)user["lastProductTs"] - 60;
+			lobby.m_pLobbyAlarm.CompleteCreateBtn();
+			TestServer.StepUntil(() => PlayerManager.GetInst().GetGold() == 5040);
 
 			TestServer.StepUntil(() => Citizen(1).GetExp() == 130);
 
