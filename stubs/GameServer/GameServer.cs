@@ -3,18 +3,19 @@
 // A login channel (a device's guest id, a linked channel) names an account; one never seen gets a new account, and
 // a request acts on the account of its session.
 // POST /<path> with {"sessId":..., "params":{...}}; the answer is {"result":0, "data":{...}} or {"result":failType}.
-// Each path answers with the fields the client reads, taken from the record and the request, and keeps in the
-// record what a later reply shows. What a buy, a reward, a sale, a craft or an item's upgrade or decompose gives comes
-// from the game's tables (src/Resources/Table, copied beside the program as Table/), and so do the prices the tables
-// name (a citizen's level-up try, an RP cure, a wish cleared, a new look, a floor or map unlocked, an inventory
-// upgrade, a gate repair, an auto-explore's runs), a banish's points, a challenge's stars, a production round's gold (by
-// its workers' happiness, as the client counts it) and its length (Const CREATE_GOLD_TIME), a floor's last level, a PvP
-// season's reward and the request that marks a guide step done; a random box gives one of the record's rewards for it, a
-// living room's EXP tick the record's exp. No other game rules (drops and costs the client works out from its own state
-// are not; a PvP battle is fought by the client). failType 1 where the record cannot answer (an unknown serial, an item
-// not held, goods short, an empty name, a floor at its last level, a production round not over). The first log-in of
-// each server date gives the next day's daily reward as a post. The Infinity Shelter starts of each server date are
-// counted, and each floor's first clear is kept as its record.
+// Each path answers with the fields the client reads, taken from the record and the request, and keeps in the record
+// what a later reply shows. What a buy, a reward, a sale, a craft or an item's upgrade or decompose gives comes from
+// the game's tables (src/Resources/Table, copied beside the program as Table/), and so do the prices the tables name (a
+// citizen's level-up try, an RP cure, a wish cleared, a new look, a floor or map unlocked, an inventory upgrade, a gate
+// repair, an auto-explore's runs, a worn item taken off), a banish's points, a challenge's stars, a production round's
+// gold (by its workers' happiness, as the client counts it) and its length (Const CREATE_GOLD_TIME), a floor's last
+// level, a PvP season's reward and the request that marks a guide step done; a random box gives one of the record's
+// rewards for it, a living room's EXP tick the record's exp. No other game rules (drops and costs the client works out
+// from its own state are not; a PvP battle is fought by the client). failType 1 where the record cannot answer (an
+// unknown serial, an item not held, goods short, an empty name, a floor at its last level, a production round not over;
+// failType 2 for an item taken off without its rubies). The first log-in of each server date gives the next day's daily
+// reward as a post. The Infinity Shelter starts of each server date are counted, and each floor's first clear is kept
+// as its record.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -485,10 +486,10 @@ public class GameServer
 		c["rp"] = maxRp;
 	}
 
-	private void Pay(string goods, long price)
+	private void Pay(string goods, long price, int failType = 1)
 	{
 		if (Num(User[goods]) < price)
-			throw new FailReply(1);
+			throw new FailReply(failType);
 		Add(User, goods, -price);
 	}
 
@@ -708,9 +709,13 @@ public class GameServer
 			long old = Num(c[slot]), itemId = Num(p["itemId"]);
 			if (itemId != 0)
 				AddItem(0, itemId, -1);
-			// isUnequip: the item taken off goes back to the inventory.
+			// isUnequip: the item taken off goes back to the inventory, for its ItemGrade row's m_iClearRuby (failType 2
+			// when rubies are short).
 			if (old != 0 && (bool)p["isUnequip"])
+			{
+				Pay("ruby", Num(ItemGrade(old)["m_iClearRuby"]), 2);
 				AddItem(0, old, 1);
+			}
 			c[slot] = itemId;
 			return Obj("updateCharacter", Pick(c, "rp"));
 		};

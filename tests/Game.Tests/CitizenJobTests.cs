@@ -1,6 +1,3 @@
-using System.Collections.Generic;
-using System.Linq;
-using System.Reflection;
 using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
@@ -445,8 +442,7 @@ public class CitizenJobTests
 			Assert.NotNull(lobby.m_pLobbyAlarm.GetAlarm(2));
 			panel.CollectBtn();
 			TestServer.StepUntil(() => lobby.m_pFeedBackPanel.transform.Find("OkBack/Label").GetComponent<UILabel>().text == LanguageManager.GetInst().GetText("CREATE_GOLD_ERROR_1"));
-			// A refusal puts the record back as it was: its account's record, not the one of the request.
-			JsonNode user = ((Dictionary<string, JsonObject>)typeof(GameServer).GetField("m_dicChannels", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(server)).Values.First()["user"];
+			JsonNode user = TestServer.Record(server)["user"];
 			user["lastProductTs"] = (long)user["lastProductTs"] - 60;
 			lobby.m_pLobbyAlarm.CompleteCreateBtn();
 			TestServer.StepUntil(() => PlayerManager.GetInst().GetGold() == 5040);

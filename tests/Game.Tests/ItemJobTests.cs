@@ -188,7 +188,8 @@ public class ItemJobTests
 		}
 	}
 
-	// The worn suit taken off goes back to the inventory; the server keeps it there.
+	// The worn suit taken off goes back to the inventory for its grade's rubies (ItemGrade m_iClearRuby 1), refused
+	// without them; the server keeps it there.
 	[Fact]
 	public void UnequipPutsTheWornItemBackInTheInventory()
 	{
@@ -200,9 +201,15 @@ public class ItemJobTests
 			lobby.m_pSelectCharacter = ada;
 			lobby.OpenCitizenInfoPanel(LobbyScene_CitizenInfoPanel.PanelState.ListSelect);
 			lobby.m_pCitizenInfoPanel.GetComponent<LobbyScene_CitizenInfoPanel>().OpenCharacterInfoSuit();
+			TestServer.Record(server)["user"]["ruby"] = 0;
+			lobby.m_pEquipItemListPanel.GetComponent<LobbyScene_EquipItemPanel>().UnEquipBtn();
+			TestServer.StepUntil(() => Label(lobby.m_pFeedBackPanel, "OkBack/Label") == Text("EQUIP_ITEM_ERROR_2"));
+			Assert.NotNull(ada.GetEquipItem(2));
+			TestServer.Record(server)["user"]["ruby"] = 300;
 			lobby.m_pEquipItemListPanel.GetComponent<LobbyScene_EquipItemPanel>().UnEquipBtn();
 			TestServer.StepUntil(() => ada.GetEquipItem(2) == null);
 			Assert.Equal(2, InventoryManager.GetInst().GetItem(201).m_iCount);
+			Assert.Equal(299, PlayerManager.GetInst().GetRuby());
 			Assert.False(lobby.m_pEquipItemListPanel.activeSelf);
 			Assert.Empty(Engine.Errors);
 

@@ -1,4 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json.Nodes;
 using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
@@ -65,6 +69,12 @@ public static class TestServer
 		Engine.LoadScene("LoginScene");
 		StepUntil(() => Engine.ActiveScene == "LobbyScene");
 		Engine.Frame();
+	}
+
+	// The record of the server's first account (a refused request puts back a copy of the record it acted on).
+	public static JsonObject Record(GameServer server)
+	{
+		return ((Dictionary<string, JsonObject>)typeof(GameServer).GetField("m_dicChannels", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(server)).Values.First();
 	}
 
 	// A fresh engine, managers, saved data and server, logged in.
