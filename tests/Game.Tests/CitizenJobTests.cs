@@ -438,8 +438,7 @@ public class CitizenJobTests
 			Assert.Equal(5020, PlayerManager.GetInst().GetGold());
 			Assert.Null(lobby.m_pLobbyAlarm.GetAlarm(2));
 			PlayerManager.GetInst().m_iLastCreateTime -= 60;
-			Engine.Step(1f);
-			Assert.NotNull(lobby.m_pLobbyAlarm.GetAlarm(2));
+			TestServer.StepUntil(() => lobby.m_pLobbyAlarm.GetAlarm(2) != null);
 			panel.CollectBtn();
 			TestServer.StepUntil(() => lobby.m_pFeedBackPanel.transform.Find("OkBack/Label").GetComponent<UILabel>().text == LanguageManager.GetInst().GetText("CREATE_GOLD_ERROR_1"));
 			JsonNode user = TestServer.Record(server)["user"];
