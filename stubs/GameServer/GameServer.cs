@@ -13,9 +13,9 @@
 // rewards for it, a living room's EXP tick the record's exp. No other game rules (drops and costs the client works out
 // from its own state are not; a PvP battle is fought by the client). failType 1 where the record cannot answer (an
 // unknown serial, an item not held, goods short, an empty name, a floor at its last level, a production round not over;
-// failType 2 for an item taken off without its rubies). The first log-in of each server date gives the next day's daily
-// reward as a post. The Infinity Shelter starts of each server date are counted, and each floor's first clear is kept
-// as its record.
+// failType 2 for an item taken off without its rubies). An item a reward gives is marked collected, as one brought home
+// from an explore. The first log-in of each server date gives the next day's daily reward as a post. The Infinity
+// Shelter starts of each server date are counted, and each floor's first clear is kept as its record.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -494,8 +494,8 @@ public class GameServer
 	}
 
 	// Gives count of a reward (RewardManager.Type; a package gives each of its parts, a random box (Gacha) one reward
-	// drawn from the record's list for that box each) and lists it as the client's RewardManager.ParseRewardData reads
-	// it. The other gacha, entity and character kinds are listed only.
+	// drawn from the record's list for that box each; an item is collected) and lists it as the client's
+	// RewardManager.ParseRewardData reads it. The other gacha, entity and character kinds are listed only.
 	private void Give(JsonArray rewards, long type, long refId, long count)
 	{
 		if (type == 5)
@@ -521,7 +521,10 @@ public class GameServer
 		if (type == 1 || type == 2 || type == 12)
 			Add(User, type == 1 ? "gold" : type == 2 ? "ruby" : "fuel", count);
 		else if (type == 7)
+		{
 			AddItem(0, refId, count);
+			AddCollection(1, refId);
+		}
 		else if (type == 3)
 			AddBuff(refId, count);
 		rewards.Add(Obj("type", type, "refId", refId, "ref", count));

@@ -206,7 +206,8 @@ public class WebServerTests
 		}
 	}
 
-	// A package bought for rubies: the price is taken, the package's gold and items come, and the popup lists them.
+	// A package bought for rubies: the price is taken, the package's gold and items come, and the popup lists them; the
+	// item stays collected after a new log-in.
 	[Fact]
 	public void MarketBuyTakesThePriceAndGivesTheSaleReward()
 	{
@@ -222,6 +223,9 @@ public class WebServerTests
 			Assert.Equal(10, InventoryManager.GetInst().GetItem(101).m_iCount);
 			Assert.Equal(2, lobby.m_pRewardResultPanel.GetComponent<LobbyScene_RewardResultPanel>().m_pRewardGrid.transform.childCount);
 			Assert.Contains("Gold x 1000", Engine.Dump());
+			TestServer.Reset();
+			TestServer.LoadLogin();
+			Assert.True(ItemManager.GetInst().GetItemData(101).m_isCollect);
 		}
 		finally
 		{
