@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// Mission table and the progress of the player's active missions (PlayerManager.m_pMissionList).
-/// Progress is counted here and kept in PlayerPrefs after each explore.
+/// Progress is counted here and kept in PlayerPrefs as it changes.
 /// </summary>
 public class MissionManager
 {
@@ -115,6 +115,7 @@ public class MissionManager
 			if (IsTarget(missionData, missionType, refId, lastQuestId))
 			{
 				missionData.m_iNowCount += count;
+				PlayerPrefs.SetInt("MissionCount_" + missionData.m_iId, missionData.m_iNowCount);
 			}
 		}
 	}
@@ -127,6 +128,7 @@ public class MissionManager
 			if (IsTarget(missionData, missionType, refId, lastQuestId) && (!isMax || count > missionData.m_iNowCount))
 			{
 				missionData.m_iNowCount = count;
+				PlayerPrefs.SetInt("MissionCount_" + missionData.m_iId, missionData.m_iNowCount);
 			}
 		}
 	}

@@ -199,7 +199,7 @@ public class LobbyTests
 		}
 	}
 
-	// A mission's progress made in the lobby (items sold) stays when another mission is changed.
+	// A mission's progress made in the lobby (items sold) stays when another mission is changed, and after a new log-in.
 	[Fact]
 	public void MissionChangeKeepsTheProgressOfTheMissionsStillHeld()
 	{
@@ -227,6 +227,9 @@ public class LobbyTests
 			TestServer.StepUntil(() => !missions.Exists(m => m.m_iId == 1));
 			Assert.Contains(sell, missions);
 			Assert.Equal(sold, sell.m_iNowCount);
+			TestServer.Reset();
+			TestServer.LoadLogin();
+			Assert.Equal(sold, PlayerManager.GetInst().m_pMissionList.Find(m => m.m_iId == 6).m_iNowCount);
 		}
 		finally
 		{
