@@ -15,7 +15,8 @@
 // unknown serial, an item not held, goods short, an empty name, a floor at its last level, a production round not over;
 // failType 2 for an item taken off without its rubies). An item a reward gives is marked collected, as one brought home
 // from an explore. The first log-in of each server date gives the next day's daily reward as a post. The Infinity
-// Shelter starts of each server date are counted, and each floor's first clear is kept as its record.
+// Shelter starts of each server date are counted, and each floor's first clear is kept as its record in one list for
+// all accounts (started from the seed's).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -45,6 +46,8 @@ public class GameServer
 	private readonly Dictionary<string, JsonObject> m_dicChannels = new Dictionary<string, JsonObject>();
 	private readonly Dictionary<string, string> m_dicSessions = new Dictionary<string, string>();
 	private string m_strChannel;
+	// The Infinity Shelter floors' first clears, one list for all accounts, started from the seed's.
+	private readonly JsonArray m_pInfinityClears = Seed()["infinityClears"].AsArray();
 	private readonly JsonArray m_pMarketSales = Table("MarketSale").AsArray();
 	private readonly JsonObject m_pPackages = Table("PackageReward").AsObject();
 	private readonly JsonArray m_pCollectionThemas = Table("CollectionThema").AsArray();
@@ -315,6 +318,12 @@ public class GameServer
 			List("onceMarketSales").Add(sale = Obj("marketSaleId", Num(marketSaleId), "cnt", 0));
 		Add(sale, "cnt", 1);
 		sale["regTs"] = Now();
+	}
+
+	// A floor's first clear, or null.
+	private JsonNode InfinityClear(long mapId)
+	{
+		return m_pInfinityClears.FirstOrDefault(n => Num(n["mapId"]) == mapId);
 	}
 
 	// The Infinity Shelter starts of today (UTC): the count starts again on a new day.
@@ -1054,13 +1063,13 @@ public class GameServer
 			if (p["isClear"] != null && (bool)p["isClear"])
 				map["isClear"] = true;
 			// The first clear of an Infinity Shelter floor is its record.
-			if ((bool)map["isClear"] && Num(map["mapId"]) > 1000 && Find("infinityClears", "mapId", Num(map["mapId"])) == null)
+			if ((bool)map["isClear"] && Num(map["mapId"]) > 1000 && InfinityClear(Num(map["mapId"])) == null)
 			{
 				JsonObject clear = Pick(c, "name", "sexType", "skinColorId", "hairId", "faceId", "jobId", "rareType", "citizenNamedId", "str", "dex", "luck", "con", "exp", "itemSuitId", "itemMaskId", "itemBotId");
 				clear["userSrl"] = Num(User["srl"]);
 				clear["userName"] = (string)User["name"];
 				clear["mapId"] = Num(map["mapId"]);
-				List("infinityClears").Add(clear);
+				m_pInfinityClears.Add(clear);
 			}
 			// A challenge cleared: the best time is kept, with a star for each of the map's record times it is within.
 			if (p["challengeTime"] != null && (Num(map["star"]) == 0 || Num(p["challengeTime"]) < Num(map["challengeTime"])))
@@ -1115,7 +1124,7 @@ public class GameServer
 		// The floor's first clear; failType 2 (no one has cleared it) where there is none.
 		r["infinityExplore/getHighFloorPlayer"] = p =>
 		{
-			JsonObject clear = Find("infinityClears", "mapId", Num(p["mapId"]));
+			JsonNode clear = InfinityClear(Num(p["mapId"]));
 			if (clear == null)
 				throw new FailReply(2);
 			return Obj("highPlayer", clear);

@@ -308,10 +308,12 @@ public class ExploreJobTests
 	}
 
 	// Infinity Shelter floor 1 cleared (its start tile, locked while the floor is not clear, ends the run once it is)
-	// opens floor 2, whose clear record is another player's; the fourth start of the day asks for the ad.
+	// opens floor 2, whose clear record is another player's; the fourth start of the day asks for the ad. Another device's
+	// account sees floor 1's clear record as this player's.
 	[Fact]
 	public void InfinityShelterClearsAFloorAndCountsTheTriesOfTheDay()
 	{
+		string first = System.Environment.GetEnvironmentVariable("GAME_DATA_PATH");
 		GameServer server = TestServer.Login();
 		try
 		{
@@ -345,10 +347,21 @@ public class ExploreJobTests
 			TestServer.StartExplore(1002, 1, LobbyScene_CitizenInfoPanel.PanelState.InfinityTower);
 			Assert.Equal(skips - 1, PlayerManager.GetInst().m_skipAdCount);
 			Assert.Equal(4, PlayerManager.GetInst().m_InfinityTryCnt);
+
+			System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", System.IO.Directory.CreateTempSubdirectory().FullName);
+			TestServer.Reset();
+			TestServer.LoadLogin();
+			lobby = Lobby();
+			lobby.m_pLobbyWebRequest.GetInfinityShelterInfo();
+			TestServer.StepUntil(() => lobby.infinityShelterPanel.gameObject.activeSelf);
+			System.Array.Find(lobby.infinityShelterPanel.GetComponentsInChildren<InfinityShelterContent>(), f => f.data.m_iId == 1001).OnClick_ClearRecord();
+			TestServer.StepUntil(() => lobby.infinityClearUserPanel.gameObject.activeSelf);
+			Assert.Equal(LanguageManager.GetInst().GetText("USER_NAME") + " : Player", lobby.infinityClearUserPanel.transform.Find("BackGround/CharacterInfo/UserName").GetComponent<UILabel>().text);
 			Assert.Empty(Engine.Errors);
 		}
 		finally
 		{
+			System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", first);
 			server.Stop();
 		}
 	}
