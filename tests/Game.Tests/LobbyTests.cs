@@ -238,7 +238,7 @@ public class LobbyTests
 	}
 
 	// A buff picked in its slot of the citizen info's explore part goes with explore/start: the server takes it from the
-	// stock, and the slot shows what is left while the play scene loads.
+	// stock, and the slot shows what is left while the play scene loads. Each slot touched shows its item's name.
 	[Fact]
 	public void PickedPrepareBuffGoesWithTheExploreStart()
 	{
@@ -250,7 +250,14 @@ public class LobbyTests
 			lobby.m_pSelectCharacter = PlayerManager.GetInst().GetCharacter(3);
 			lobby.OpenCitizenInfoPanel(LobbyScene_CitizenInfoPanel.PanelState.ExploreSelect);
 			LobbyScene_CitizenInfoPanel panel = lobby.m_pCitizenInfoPanel.GetComponent<LobbyScene_CitizenInfoPanel>();
-			LobbyScene_PrepareBuffContent buff = panel.m_pPrepareBuffGrid.GetComponentsInChildren<LobbyScene_PrepareBuffContent>()[0];
+			LobbyScene_PrepareBuffContent[] buffs = panel.m_pPrepareBuffGrid.GetComponentsInChildren<LobbyScene_PrepareBuffContent>();
+			for (int i = 1; i < buffs.Length; i++)
+			{
+				buffs[i].OnClick();
+				Assert.DoesNotContain("PREPARE_BUFF_", Engine.Dump());
+			}
+			buffs[1].OnClick();
+			LobbyScene_PrepareBuffContent buff = buffs[0];
 			buff.OnClick();
 			panel.GameStartBtn();
 			Assert.Equal(new List<int> { 1 }, BuffManager.GetInst().m_lSelectPrepareBuffIds);
