@@ -3,18 +3,21 @@
 // A login channel (a device's guest id, a linked channel) names an account; one never seen gets a new account, and
 // a request acts on the account of its session.
 // POST /<path> with {"sessId":..., "params":{...}}; the answer is {"result":0, "data":{...}} or {"result":failType}.
-// Each path answers with the fields the client reads, taken from the record and the request, and keeps in the
-// record what a later reply shows. What a buy, a reward, a sale, a craft or an item's upgrade or decompose gives comes
-// from the game's tables (src/Resources/Table, copied beside the program as Table/), and so do the prices the tables
-// name (a citizen's level-up try, an RP cure, a wish cleared, a new look, a floor or map unlocked, an inventory
-// upgrade, a gate repair, an auto-explore's runs), a banish's points, a challenge's stars, a production round's gold (by
-// its workers' happiness, as the client counts it), a floor's last level, a PvP season's reward and the request that
-// marks a guide step done; a random box gives one of the record's rewards for it, a living room's EXP tick the record's
-// exp. An auto-explore runs one each autoExploreRunTime seconds of the record, spending its explorer's RP and HP and
-// finding items from its theme's stages' drops. No other game rules (drops and costs the client works out from its own
-// state are not; a PvP battle is fought by the client). failType 1 where the record cannot answer (an unknown serial,
-// an item not held, goods short, an empty name, a floor at its last level). The first log-in of each server date gives the next day's daily reward as a post.
-// The Infinity Shelter starts of each server date are counted, and each floor's first clear is kept as its record.
+// Each path answers with the fields the client reads, taken from the record and the request, and keeps in the record
+// what a later reply shows. What a buy, a reward, a sale, a craft or an item's upgrade or decompose gives comes from
+// the game's tables (src/Resources/Table, copied beside the program as Table/), and so do the prices the tables name (a
+// citizen's level-up try, an RP cure, a wish cleared, a new look, a floor or map unlocked, an inventory upgrade, a gate
+// repair, an auto-explore's runs, a worn item taken off), a banish's points, a challenge's stars, a production round's
+// gold (by its workers' happiness, as the client counts it) and its length (Const CREATE_GOLD_TIME), a floor's last
+// level, a PvP season's reward and the request that marks a guide step done; a random box gives one of the record's
+// rewards for it, a living room's EXP tick the record's exp. An auto-explore runs one each autoExploreRunTime seconds
+// of the record, spending its explorer's RP and HP and finding items from its theme's stages' drops. No other game
+// rules (drops and costs the client works out from its own state are not; a PvP battle is fought by the client).
+// failType 1 where the record cannot answer (an unknown serial, an item not held, goods short, an empty name, a floor
+// at its last level, a production round not over; failType 2 for an item taken off without its rubies). An item a reward gives is marked collected, as one brought home
+// from an explore. The first log-in of each server date gives the next day's daily reward as a post. The Infinity
+// Shelter starts of each server date are counted, and each floor's first clear is kept as its record in one list for
+// all accounts (started from the seed's).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -44,6 +47,8 @@ public class GameServer
 	private readonly Dictionary<string, JsonObject> m_dicChannels = new Dictionary<string, JsonObject>();
 	private readonly Dictionary<string, string> m_dicSessions = new Dictionary<string, string>();
 	private string m_strChannel;
+	// The Infinity Shelter floors' first clears, one list for all accounts, started from the seed's.
+	private readonly JsonArray m_pInfinityClears = Seed()["infinityClears"].AsArray();
 	private readonly JsonArray m_pMarketSales = Table("MarketSale").AsArray();
 	private readonly JsonObject m_pPackages = Table("PackageReward").AsObject();
 	private readonly JsonArray m_pCollectionThemas = Table("CollectionThema").AsArray();
@@ -321,6 +326,12 @@ public class GameServer
 		sale["regTs"] = Now();
 	}
 
+	// A floor's first clear, or null.
+	private JsonNode InfinityClear(long mapId)
+	{
+		return m_pInfinityClears.FirstOrDefault(n => Num(n["mapId"]) == mapId);
+	}
+
 	// The Infinity Shelter starts of today (UTC): the count starts again on a new day.
 	private void InfinityTryDay()
 	{
@@ -560,16 +571,16 @@ public class GameServer
 		c["rp"] = maxRp;
 	}
 
-	private void Pay(string goods, long price)
+	private void Pay(string goods, long price, int failType = 1)
 	{
 		if (Num(User[goods]) < price)
-			throw new FailReply(1);
+			throw new FailReply(failType);
 		Add(User, goods, -price);
 	}
 
 	// Gives count of a reward (RewardManager.Type; a package gives each of its parts, a random box (Gacha) one reward
-	// drawn from the record's list for that box each) and lists it as the client's RewardManager.ParseRewardData reads
-	// it. The other gacha, entity and character kinds are listed only.
+	// drawn from the record's list for that box each; an item is collected) and lists it as the client's
+	// RewardManager.ParseRewardData reads it. The other gacha, entity and character kinds are listed only.
 	private void Give(JsonArray rewards, long type, long refId, long count)
 	{
 		if (type == 5)
@@ -595,7 +606,10 @@ public class GameServer
 		if (type == 1 || type == 2 || type == 12)
 			Add(User, type == 1 ? "gold" : type == 2 ? "ruby" : "fuel", count);
 		else if (type == 7)
+		{
 			AddItem(0, refId, count);
+			AddCollection(1, refId);
+		}
 		else if (type == 3)
 			AddBuff(refId, count);
 		rewards.Add(Obj("type", type, "refId", refId, "ref", count));
@@ -784,9 +798,13 @@ public class GameServer
 			long old = Num(c[slot]), itemId = Num(p["itemId"]);
 			if (itemId != 0)
 				AddItem(0, itemId, -1);
-			// isUnequip: the item taken off goes back to the inventory.
+			// isUnequip: the item taken off goes back to the inventory, for its ItemGrade row's m_iClearRuby (failType 2
+			// when rubies are short).
 			if (old != 0 && (bool)p["isUnequip"])
+			{
+				Pay("ruby", Num(ItemGrade(old)["m_iClearRuby"]), 2);
 				AddItem(0, old, 1);
+			}
 			c[slot] = itemId;
 			return Obj("updateCharacter", Pick(c, "rp"));
 		};
@@ -955,6 +973,9 @@ public class GameServer
 		// shelter floors
 		r["shelterFloor/procProduction"] = p =>
 		{
+			// A round is paid once CREATE_GOLD_TIME seconds have passed since the last; failType 1 before.
+			if (Now() - Num(User["lastProductTs"]) < Const("CREATE_GOLD_TIME"))
+				throw new FailReply(1);
 			Add(User, "gold", List("characters").Select(n => n.AsObject()).Where(c => Num(c["shelterFloorId"]) != 0).Sum(ProductionGold));
 			User["lastProductTs"] = Now();
 			return Obj();
@@ -1119,13 +1140,13 @@ public class GameServer
 			if (p["isClear"] != null && (bool)p["isClear"])
 				map["isClear"] = true;
 			// The first clear of an Infinity Shelter floor is its record.
-			if ((bool)map["isClear"] && Num(map["mapId"]) > 1000 && Find("infinityClears", "mapId", Num(map["mapId"])) == null)
+			if ((bool)map["isClear"] && Num(map["mapId"]) > 1000 && InfinityClear(Num(map["mapId"])) == null)
 			{
 				JsonObject clear = Pick(c, "name", "sexType", "skinColorId", "hairId", "faceId", "jobId", "rareType", "citizenNamedId", "str", "dex", "luck", "con", "exp", "itemSuitId", "itemMaskId", "itemBotId");
 				clear["userSrl"] = Num(User["srl"]);
 				clear["userName"] = (string)User["name"];
 				clear["mapId"] = Num(map["mapId"]);
-				List("infinityClears").Add(clear);
+				m_pInfinityClears.Add(clear);
 			}
 			// A challenge cleared: the best time is kept, with a star for each of the map's record times it is within.
 			if (p["challengeTime"] != null && (Num(map["star"]) == 0 || Num(p["challengeTime"]) < Num(map["challengeTime"])))
@@ -1195,7 +1216,7 @@ public class GameServer
 		// The floor's first clear; failType 2 (no one has cleared it) where there is none.
 		r["infinityExplore/getHighFloorPlayer"] = p =>
 		{
-			JsonObject clear = Find("infinityClears", "mapId", Num(p["mapId"]));
+			JsonNode clear = InfinityClear(Num(p["mapId"]));
 			if (clear == null)
 				throw new FailReply(2);
 			return Obj("highPlayer", clear);

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Text.Json.Nodes;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -27,8 +26,7 @@ public class ExploreJobTests
 	{
 		GameServer server = TestServer.Login();
 		MapManager.GetInst().SetNowSelectMap(1);
-		FieldInfo record = typeof(GameServer).GetField("m_pRecord", BindingFlags.Instance | BindingFlags.NonPublic);
-		((JsonObject)record.GetValue(server))["autoExploreRunTime"] = 1;
+		TestServer.Record(server)["autoExploreRunTime"] = 1;
 		typeof(GameServer).GetField("m_pRandom", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(server, new System.Random(SEED));
 		return server;
 	}
@@ -361,10 +359,12 @@ public class ExploreJobTests
 	}
 
 	// Infinity Shelter floor 1 cleared (its start tile, locked while the floor is not clear, ends the run once it is)
-	// opens floor 2, whose clear record is another player's; the fourth start of the day asks for the ad.
+	// opens floor 2, whose clear record is another player's; the fourth start of the day asks for the ad. Another device's
+	// account sees floor 1's clear record as this player's.
 	[Fact]
 	public void InfinityShelterClearsAFloorAndCountsTheTriesOfTheDay()
 	{
+		string first = System.Environment.GetEnvironmentVariable("GAME_DATA_PATH");
 		GameServer server = TestServer.Login();
 		try
 		{
@@ -398,10 +398,21 @@ public class ExploreJobTests
 			TestServer.StartExplore(1002, 1, LobbyScene_CitizenInfoPanel.PanelState.InfinityTower);
 			Assert.Equal(skips - 1, PlayerManager.GetInst().m_skipAdCount);
 			Assert.Equal(4, PlayerManager.GetInst().m_InfinityTryCnt);
+
+			System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", System.IO.Directory.CreateTempSubdirectory().FullName);
+			TestServer.Reset();
+			TestServer.LoadLogin();
+			lobby = Lobby();
+			lobby.m_pLobbyWebRequest.GetInfinityShelterInfo();
+			TestServer.StepUntil(() => lobby.infinityShelterPanel.gameObject.activeSelf);
+			System.Array.Find(lobby.infinityShelterPanel.GetComponentsInChildren<InfinityShelterContent>(), f => f.data.m_iId == 1001).OnClick_ClearRecord();
+			TestServer.StepUntil(() => lobby.infinityClearUserPanel.gameObject.activeSelf);
+			Assert.Equal(LanguageManager.GetInst().GetText("USER_NAME") + " : Player", lobby.infinityClearUserPanel.transform.Find("BackGround/CharacterInfo/UserName").GetComponent<UILabel>().text);
 			Assert.Empty(Engine.Errors);
 		}
 		finally
 		{
+			System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", first);
 			server.Stop();
 		}
 	}

@@ -1,4 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json.Nodes;
 using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
@@ -65,6 +69,12 @@ public static class TestServer
 		Engine.LoadScene("LoginScene");
 		StepUntil(() => Engine.ActiveScene == "LobbyScene");
 		Engine.Frame();
+	}
+
+	// The record of the server's first account (a refused request puts back a copy of the record it acted on).
+	public static JsonObject Record(GameServer server)
+	{
+		return ((Dictionary<string, JsonObject>)typeof(GameServer).GetField("m_dicChannels", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(server)).Values.First();
 	}
 
 	// A fresh engine, managers, saved data and server, logged in.
@@ -196,7 +206,8 @@ public class WebServerTests
 		}
 	}
 
-	// A package bought for rubies: the price is taken, the package's gold and items come, and the popup lists them.
+	// A package bought for rubies: the price is taken, the package's gold and items come, and the popup lists them; the
+	// item stays collected after a new log-in.
 	[Fact]
 	public void MarketBuyTakesThePriceAndGivesTheSaleReward()
 	{
@@ -212,6 +223,9 @@ public class WebServerTests
 			Assert.Equal(10, InventoryManager.GetInst().GetItem(101).m_iCount);
 			Assert.Equal(2, lobby.m_pRewardResultPanel.GetComponent<LobbyScene_RewardResultPanel>().m_pRewardGrid.transform.childCount);
 			Assert.Contains("Gold x 1000", Engine.Dump());
+			TestServer.Reset();
+			TestServer.LoadLogin();
+			Assert.True(ItemManager.GetInst().GetItemData(101).m_isCollect);
 		}
 		finally
 		{
