@@ -14,10 +14,10 @@
 // of the record, spending its explorer's RP and HP and finding items from its theme's stages' drops. No other game
 // rules (drops and costs the client works out from its own state are not; a PvP battle is fought by the client).
 // failType 1 where the record cannot answer (an unknown serial, an item not held, goods short, an empty name, a floor
-// at its last level, a production round not over; failType 2 for an item taken off without its rubies). An item a reward gives is marked collected, as one brought home
-// from an explore. The first log-in of each server date gives the next day's daily reward as a post. The Infinity
-// Shelter starts of each server date are counted, and each floor's first clear is kept as its record in one list for
-// all accounts (started from the seed's).
+// at its last level, a production round not over; failType 2 for an item taken off without its rubies). An item a
+// reward gives is marked collected, as one brought home from an explore. The first log-in of each server date gives the
+// next day's daily reward as a post. The Infinity Shelter starts of each server date are counted, and each floor's
+// first clear is kept as its record in one list for all accounts (started from the seed's).
 using System;
 using System.Collections.Generic;
 using System.IO;
