@@ -374,20 +374,26 @@ public class GameServer
 
 	private long AutoItemMax(JsonObject c)
 	{
-		long str = Num(c["str"]);
+		return Const("AUTO_DEFAULT_MAX_ITEM") + Num(Row(Table("AbilityStr").AsArray(), "m_iValue", Ability(c, "Str"))["m_iAutoPlusGetItemMaxCnt"]);
+	}
+
+	// A character's ability (Con, Str, ...) with its suit's and mask's.
+	private long Ability(JsonObject c, string ability)
+	{
+		long value = Num(c[ability.ToLower()]);
 		foreach (string part in new[] { "Suit", "Mask" })
 		{
 			long srl = Num(c["item" + part + "Id"]);
-			JsonNode plus = srl == 0 ? null : Row(Table("Item" + part).AsArray(), "m_i" + part + "ItemId", srl % 10000)["m_iStr"];
-			str += plus == null ? 0 : Num(plus);
+			JsonNode plus = srl == 0 ? null : Row(Table("Item" + part).AsArray(), "m_i" + part + "ItemId", srl % 10000)["m_i" + ability];
+			value += plus == null ? 0 : Num(plus);
 		}
-		return Const("AUTO_DEFAULT_MAX_ITEM") + Num(Row(Table("AbilityStr").AsArray(), "m_iValue", str)["m_iAutoPlusGetItemMaxCnt"]);
+		return value;
 	}
 
 	// The auto-explores and the explorer of the request: its hp, rp and what it found (pickupItems, as an explore's exit
-	// names them). isRun stops or starts the runs; isEnd brings the explorer home to report (isGiveUp without what it
-	// found).
-	private JsonObject AutoExplore(JsonObject p, bool? isRun, bool isEnd, bool isGiveUp = false)
+	// names them). The runs done so far are counted first, then change acts on the explorer; isRun stops or starts the
+	// runs; isEnd brings the explorer home to report.
+	private JsonObject AutoExplore(JsonObject p, bool? isRun, bool isEnd, Action<JsonObject> change = null)
 	{
 		AutoExploreRuns();
 		JsonObject autoExplore = Row(List("autoExplores"), "characterSrl", Num(p["characterSrl"]));
@@ -397,11 +403,8 @@ public class GameServer
 			autoExplore["isRun"] = isRun.Value;
 			autoExplore["runTs"] = NowMs();
 		}
-		if (isGiveUp)
-		{
-			foreach (JsonNode item in Carried(c).ToList())
-				List("items").Remove(item);
-		}
+		if (change != null)
+			change(c);
 		if (isEnd)
 		{
 			List("autoExplores").Remove(autoExplore);
@@ -553,14 +556,7 @@ public class GameServer
 	// A character's max HP as the client counts it: DEFAULT_MAX_HP, its level's and its CON's (with its suit's and mask's).
 	private long MaxHp(JsonObject c)
 	{
-		long con = Num(c["con"]);
-		foreach (string part in new[] { "Suit", "Mask" })
-		{
-			long srl = Num(c["item" + part + "Id"]);
-			JsonNode plus = srl == 0 ? null : Row(Table("Item" + part).AsArray(), "m_i" + part + "ItemId", srl % 10000)["m_iCon"];
-			con += plus == null ? 0 : Num(plus);
-		}
-		return Const("DEFAULT_MAX_HP") + Num(CitizenLevel(c)["m_iPlusHp"]) + Num(Row(Table("AbilityCon").AsArray(), "m_iValue", con)["m_iPlusHp"]);
+		return Const("DEFAULT_MAX_HP") + Num(CitizenLevel(c)["m_iPlusHp"]) + Num(Row(Table("AbilityCon").AsArray(), "m_iValue", Ability(c, "Con"))["m_iPlusHp"]);
 	}
 
 	// The RP missing, at its level's m_iRpCureGold a point, is cured.
@@ -1191,17 +1187,18 @@ public class GameServer
 		r["autoExplore/return"] = p => AutoExplore(p, false, false);
 		r["autoExplore/reExplore"] = p => AutoExplore(p, true, false);
 		// The ad's revival gives the explorer its max HP and RP, as the play scene's does; the runs go on.
-		r["autoExplore/resurrection"] = p =>
+		r["autoExplore/resurrection"] = p => AutoExplore(p, true, false, c =>
 		{
-			AutoExploreRuns();
-			Row(List("autoExplores"), "characterSrl", Num(p["characterSrl"]))["runTs"] = NowMs();
-			JsonObject c = Character(p["characterSrl"]);
 			c["hp"] = MaxHp(c);
 			c["rp"] = MaxRp(c);
-			return AutoExplore(p, true, false);
-		};
+		});
 		r["autoExplore/end"] = r["autoExplore/fastReturn"] = p => AutoExplore(p, null, true);
-		r["autoExplore/giveup"] = p => AutoExplore(p, null, true, true);
+		// Home without what it found.
+		r["autoExplore/giveup"] = p => AutoExplore(p, null, true, c =>
+		{
+			foreach (JsonNode item in Carried(c).ToList())
+				List("items").Remove(item);
+		});
 		r["infinityExplore/getInfinityRank"] = p =>
 		{
 			// The player's floor: the first on the first visit, the next one once its top floor is cleared. Only this
