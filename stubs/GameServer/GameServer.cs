@@ -47,7 +47,10 @@ public class GameServer
 	private readonly Dictionary<string, JsonObject> m_dicChannels = new Dictionary<string, JsonObject>();
 	private readonly Dictionary<string, string> m_dicSessions = new Dictionary<string, string>();
 	private string m_strChannel;
-	// The Infinity Shelter floors' first clears, one list for all accounts, started from the seed's.
+	// The last serial given to an account: a dropped account's serial is not given again.
+	private long m_iLastUserSrl;
+	// The Infinity Shelter floors' clears, each account's first of a floor in the order cleared, one list for all
+	// accounts, started from the seed's.
 	private readonly JsonArray m_pInfinityClears = Seed()["infinityClears"].AsArray();
 	private readonly JsonArray m_pMarketSales = Table("MarketSale").AsArray();
 	private readonly JsonObject m_pPackages = Table("PackageReward").AsObject();
@@ -326,10 +329,20 @@ public class GameServer
 		sale["regTs"] = Now();
 	}
 
-	// A floor's first clear, or null.
-	private JsonNode InfinityClear(long mapId)
+	// A floor's clears, in the order cleared.
+	private IEnumerable<JsonNode> InfinityClears(long mapId)
 	{
-		return m_pInfinityClears.FirstOrDefault(n => Num(n["mapId"]) == mapId);
+		return m_pInfinityClears.Where(n => Num(n["mapId"]) == mapId);
+	}
+
+	// The Infinity Shelter floor a player stands on, from its highest floor (0: none): the first, that floor until it
+	// is cleared, then the next one (the last stays).
+	private long InfinityFloor(long mapId, bool isClear)
+	{
+		if (mapId == 0)
+			return 1001;
+		long next = Num(Row(m_pMaps, "m_iId", mapId)["m_iNextId"]);
+		return isClear && next != 0 ? next : mapId;
 	}
 
 	// The Infinity Shelter starts of today (UTC): the count starts again on a new day.
@@ -709,12 +722,13 @@ public class GameServer
 		r["user/login"] = p =>
 		{
 			// A channel never seen gets a new account from the seed; the first keeps the seed's serial, a later one takes
-			// the next one free.
+			// the next one never given.
 			if (!m_dicChannels.ContainsKey(Channel(p)))
 			{
 				JsonObject record = Seed();
-				if (m_dicChannels.Count > 0)
-					record["user"]["srl"] = m_dicChannels.Values.Select(n => Num(n["user"]["srl"])).Concat(UserSrls(record)).Max() + 1;
+				if (m_iLastUserSrl > 0)
+					record["user"]["srl"] = UserSrls(record).Append(m_iLastUserSrl).Max() + 1;
+				m_iLastUserSrl = Num(record["user"]["srl"]);
 				record["user"]["channelType"] = Num(p["channel"][0]);
 				record["user"]["channelRefId"] = (string)p["channel"][1];
 				m_dicChannels[Channel(p)] = record;
@@ -1135,8 +1149,8 @@ public class GameServer
 				Give(clearRewards = new JsonArray(), 4, Num(package), 1);
 			if (p["isClear"] != null && (bool)p["isClear"])
 				map["isClear"] = true;
-			// The first clear of an Infinity Shelter floor is its record.
-			if ((bool)map["isClear"] && Num(map["mapId"]) > 1000 && InfinityClear(Num(map["mapId"])) == null)
+			// An account's first clear of an Infinity Shelter floor is one of its records.
+			if ((bool)map["isClear"] && Num(map["mapId"]) > 1000 && !InfinityClears(Num(map["mapId"])).Any(n => Num(n["userSrl"]) == Num(User["srl"])))
 			{
 				JsonObject clear = Pick(c, "name", "sexType", "skinColorId", "hairId", "faceId", "jobId", "rareType", "citizenNamedId", "str", "dex", "luck", "con", "exp", "itemSuitId", "itemMaskId", "itemBotId");
 				clear["userSrl"] = Num(User["srl"]);
@@ -1201,22 +1215,28 @@ public class GameServer
 		});
 		r["infinityExplore/getInfinityRank"] = p =>
 		{
-			// The player's floor: the first on the first visit, the next one once its top floor is cleared. Only this
-			// player is ranked.
-			JsonObject map = List("maps").Select(n => n.AsObject()).Where(n => Num(n["mapId"]) > 1000).OrderBy(n => Num(n["mapId"])).LastOrDefault();
-			long next = map == null ? 1001 : (bool)map["isClear"] ? Num(Row(m_pMaps, "m_iId", Num(map["mapId"]))["m_iNextId"]) : 0;
-			if (next != 0)
-				map = NewMap(next);
-			JsonObject rank = Obj("userSrl", User["srl"], "mapId", map["mapId"], "name", User["name"], "countryCode", User["countryCode"] == null ? 0 : Num(User["countryCode"]));
-			return Obj("maps", map, "rankTable", new JsonArray(Obj("mapId", map["mapId"])), "top5Ranks", new JsonArray(rank), "myRank", rank);
+			// Every account at the floor it stands on, and each player known only from the clears at the floor after his
+			// highest clear, highest floor first; the player's floor is opened on its first visit.
+			List<JsonObject> ranks = m_dicChannels.Values.Distinct().Select(record =>
+			{
+				JsonNode map = record["maps"].AsArray().Where(n => Num(n["mapId"]) > 1000).OrderBy(n => Num(n["mapId"])).LastOrDefault();
+				JsonObject user = record["user"].AsObject();
+				return Obj("userSrl", user["srl"], "mapId", InfinityFloor(map == null ? 0 : Num(map["mapId"]), map != null && (bool)map["isClear"]), "name", user["name"], "countryCode", user["countryCode"] == null ? 0 : Num(user["countryCode"]));
+			}).ToList();
+			ranks.AddRange(m_pInfinityClears.GroupBy(n => Num(n["userSrl"])).Where(g => ranks.All(n => Num(n["userSrl"]) != g.Key)).Select(g => Obj("userSrl", g.Key, "mapId", InfinityFloor(g.Max(n => Num(n["mapId"])), true), "name", g.First()["userName"], "countryCode", 0)));
+			ranks = ranks.OrderByDescending(n => Num(n["mapId"])).ToList();
+			JsonObject rank = ranks.First(n => Num(n["userSrl"]) == Num(User["srl"]));
+			JsonObject floor = Find("maps", "mapId", Num(rank["mapId"])) ?? NewMap(Num(rank["mapId"]));
+			return Obj("maps", floor, "rankTable", new JsonArray(ranks.Select(n => Num(n["mapId"])).Distinct().Select(n => (JsonNode)Obj("mapId", n)).ToArray()), "top5Ranks", new JsonArray(ranks.Take(5).ToArray()), "myRank", rank);
 		};
-		// The floor's first clear; failType 2 (no one has cleared it) where there is none.
+		// The floor's first clear; the ad's search the first by a player not yet shown (all shown: a null highPlayer);
+		// failType 2 (no one has cleared it) where there is none.
 		r["infinityExplore/getHighFloorPlayer"] = p =>
 		{
-			JsonNode clear = InfinityClear(Num(p["mapId"]));
-			if (clear == null)
+			List<JsonNode> clears = InfinityClears(Num(p["mapId"])).ToList();
+			if (clears.Count == 0)
 				throw new FailReply(2);
-			return Obj("highPlayer", clear);
+			return Obj("highPlayer", Num(p["isAD"]) == 0 ? clears[0] : clears.FirstOrDefault(n => Many(p["shownCharacter"]).All(srl => Num(srl) != Num(n["userSrl"]))));
 		};
 		r["occupation/captureStart"] = p => Obj();
 

@@ -318,8 +318,8 @@ public class ExploreJobTests
 	}
 
 	// The Infinity Shelter: the first visit opens floor 1 (the rank request), the tower shows it current with the
-	// floors above locked and the end; no other player has a clear record; the ranking lists the player first; the
-	// explore button picks a citizen for floor 1.
+	// floors above locked and the end; no other player has a clear record; the ranking lists the seed's Raider (floor
+	// 3, after his clear of floor 2) above the player; the explore button picks a citizen for floor 1.
 	[Fact]
 	public void InfinityShelterShowsTheFloorsAndTheRanking()
 	{
@@ -341,12 +341,12 @@ public class ExploreJobTests
 			string none = LanguageManager.GetInst().GetText("INFINITY_CLEARUSER_NONE", string.Empty, string.Empty, string.Empty);
 			TestServer.StepUntil(() => Engine.Dump().Contains(none));
 
-			Assert.Equal(LanguageManager.GetInst().GetText("INFINITY_CURRENT_RANKING", "1"), panel.transform.Find("BackGround/CurrentRanking").GetComponent<UILabel>().text);
+			Assert.Equal(LanguageManager.GetInst().GetText("INFINITY_CURRENT_RANKING", "2"), panel.transform.Find("BackGround/CurrentRanking").GetComponent<UILabel>().text);
 			panel.OnClick_Ranking();
 			Transform first = lobby.infinityPvPPanel.transform.Find("BackGround/Scroll View/Grid").GetChild(0);
-			Assert.Equal("Player", first.Find("Name").GetComponent<UILabel>().text);
+			Assert.Equal("Raider", first.Find("Name").GetComponent<UILabel>().text);
 			Assert.Equal("lobby_2_rankinfo_bg_gold", first.Find("BG").GetComponent<UISprite>().spriteName);
-			Assert.Equal("1", lobby.infinityPvPPanel.transform.Find("BackGround/MyRank/Rank").GetComponent<UILabel>().text);
+			Assert.Equal("2", lobby.infinityPvPPanel.transform.Find("BackGround/MyRank/Rank").GetComponent<UILabel>().text);
 			panel.OnClick_StartExplore();
 			Assert.Equal(LobbyScene_CitizenListPanel.PanelState.InfinityTower, lobby.m_pCitizenListPanel.GetComponent<LobbyScene_CitizenListPanel>().GetPanelState());
 			Assert.Equal(1001, MapManager.GetInst().GetNowSelectMap().m_iId);
@@ -359,12 +359,10 @@ public class ExploreJobTests
 	}
 
 	// Infinity Shelter floor 1 cleared (its start tile, locked while the floor is not clear, ends the run once it is)
-	// opens floor 2, whose clear record is another player's; the fourth start of the day asks for the ad. Another device's
-	// account sees floor 1's clear record as this player's.
+	// opens floor 2, whose clear record is another player's; the fourth start of the day asks for the ad.
 	[Fact]
 	public void InfinityShelterClearsAFloorAndCountsTheTriesOfTheDay()
 	{
-		string first = System.Environment.GetEnvironmentVariable("GAME_DATA_PATH");
 		GameServer server = TestServer.Login();
 		try
 		{
@@ -398,16 +396,68 @@ public class ExploreJobTests
 			TestServer.StartExplore(1002, 1, LobbyScene_CitizenInfoPanel.PanelState.InfinityTower);
 			Assert.Equal(skips - 1, PlayerManager.GetInst().m_skipAdCount);
 			Assert.Equal(4, PlayerManager.GetInst().m_InfinityTryCnt);
+			Assert.Empty(Engine.Errors);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
 
+	// The Infinity Shelter opened and the floor given cleared.
+	private static void ClearInfinityFloor(int mapId)
+	{
+		Lobby().m_pLobbyWebRequest.GetInfinityShelterInfo();
+		TestServer.StepUntil(() => Lobby().infinityShelterPanel.gameObject.activeSelf);
+		TestServer.ClearExplore(TestServer.StartExplore(mapId, 1, LobbyScene_CitizenInfoPanel.PanelState.InfinityTower));
+	}
+
+	// Device A's account clears floors 1 and 2, device B's floor 1: each one's ranking lists both and the seed's Raider
+	// by floor, A above B. On B's floor 2 the clear record shows the Raider's clear, the ad's search A's, a further
+	// search no one, and the record the Raider's again.
+	[Fact]
+	public void InfinityRankingListsEveryPlayerAndTheSearchTheOtherClearers()
+	{
+		string first = System.Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+		GameServer server = TestServer.Login();
+		try
+		{
+			int a = int.Parse(PlayerManager.GetInst().UserSrl);
+			ClearInfinityFloor(1001);
+			ClearInfinityFloor(1002);
 			System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", System.IO.Directory.CreateTempSubdirectory().FullName);
 			TestServer.Reset();
 			TestServer.LoadLogin();
-			lobby = Lobby();
+			int b = int.Parse(PlayerManager.GetInst().UserSrl);
+			ClearInfinityFloor(1001);
+			LobbyScene_Controller lobby = Lobby();
 			lobby.m_pLobbyWebRequest.GetInfinityShelterInfo();
 			TestServer.StepUntil(() => lobby.infinityShelterPanel.gameObject.activeSelf);
-			System.Array.Find(lobby.infinityShelterPanel.GetComponentsInChildren<InfinityShelterContent>(), f => f.data.m_iId == 1001).OnClick_ClearRecord();
+			InfinityShelterManager infinity = InfinityShelterManager.Instance;
+			Assert.Equal(new[] { a, 2, b }, infinity.topRankInfo.Select(r => r.userSrl));
+			Assert.Equal(new[] { 1, 1, 2 }, infinity.topRankInfo.Select(r => r.rank));
+			Assert.Equal(2, infinity.myInfinityRank.rank);
+
+			System.Array.Find(lobby.infinityShelterPanel.GetComponentsInChildren<InfinityShelterContent>(), f => f.data.m_iId == 1002).OnClick_ClearRecord();
 			TestServer.StepUntil(() => lobby.infinityClearUserPanel.gameObject.activeSelf);
-			Assert.Equal(LanguageManager.GetInst().GetText("USER_NAME") + " : Player", lobby.infinityClearUserPanel.transform.Find("BackGround/CharacterInfo/UserName").GetComponent<UILabel>().text);
+			Assert.Equal(2, infinity.clearCharacterData.userSrl);
+			lobby.infinityClearUserPanel.OnClick_Close();
+			lobby.infinityClearUserPanel.OnClick_SearchUser();
+			TestServer.StepUntil(() => lobby.infinityClearUserPanel.gameObject.activeSelf);
+			Assert.Equal(a, infinity.clearCharacterData.userSrl);
+			lobby.infinityClearUserPanel.OnClick_SearchUser();
+			TestServer.StepUntil(() => infinity.clearCharacterData == null);
+			System.Array.Find(lobby.infinityShelterPanel.GetComponentsInChildren<InfinityShelterContent>(), f => f.data.m_iId == 1002).OnClick_ClearRecord();
+			TestServer.StepUntil(() => infinity.clearCharacterData != null);
+			Assert.Equal(2, infinity.clearCharacterData.userSrl);
+
+			System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", first);
+			TestServer.Reset();
+			TestServer.LoadLogin();
+			Lobby().m_pLobbyWebRequest.GetInfinityShelterInfo();
+			TestServer.StepUntil(() => Lobby().infinityShelterPanel.gameObject.activeSelf);
+			Assert.Equal(new[] { a, 2, b }, InfinityShelterManager.Instance.topRankInfo.Select(r => r.userSrl));
+			Assert.Equal(1, InfinityShelterManager.Instance.myInfinityRank.rank);
 			Assert.Empty(Engine.Errors);
 		}
 		finally
