@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// Mission table and the progress of the player's active missions (PlayerManager.m_pMissionList).
-/// Progress is counted here and kept in PlayerPrefs as it changes.
+/// Progress is counted here and kept in PlayerPrefs as it changes, under the logged-in account.
 /// </summary>
 public class MissionManager
 {
@@ -82,8 +82,8 @@ public class MissionManager
 	}
 
 	/// <summary>
-	/// Fills the player's active missions from [{id}] with the table rows: a mission still held keeps its
-	/// progress, a newly held one starts from its saved progress, and a closed one's progress goes.
+	/// Fills the player's active missions from [{id}] with the table rows, each from the account's saved progress;
+	/// a closed one's progress goes.
 	/// </summary>
 	public void ParseMissionData(JsonArrayCollection jsonArrayCollection)
 	{
@@ -95,16 +95,14 @@ public class MissionManager
 			JsonObjectCollection obj = (JsonObjectCollection)jsonArrayCollection[i];
 			int id = int.Parse(obj["id"].GetValue().ToString());
 			MissionData missionData = m_lMissionDataList.Find(d => d.m_iId == id);
-			if (!closedList.Remove(missionData))
-			{
-				missionData.m_iNowCount = PlayerPrefs.GetInt("MissionCount_" + id, 0);
-			}
+			closedList.Remove(missionData);
+			missionData.m_iNowCount = PlayerPrefs.GetInt(CountKey(id), 0);
 			missionList.Add(missionData);
 		}
 		foreach (MissionData missionData in closedList)
 		{
 			missionData.m_iNowCount = 0;
-			PlayerPrefs.SetInt("MissionCount_" + missionData.m_iId, 0);
+			PlayerPrefs.SetInt(CountKey(missionData.m_iId), 0);
 		}
 	}
 
@@ -115,7 +113,7 @@ public class MissionManager
 			if (IsTarget(missionData, missionType, refId, lastQuestId))
 			{
 				missionData.m_iNowCount += count;
-				PlayerPrefs.SetInt("MissionCount_" + missionData.m_iId, missionData.m_iNowCount);
+				PlayerPrefs.SetInt(CountKey(missionData.m_iId), missionData.m_iNowCount);
 			}
 		}
 	}
@@ -128,7 +126,7 @@ public class MissionManager
 			if (IsTarget(missionData, missionType, refId, lastQuestId) && (!isMax || count > missionData.m_iNowCount))
 			{
 				missionData.m_iNowCount = count;
-				PlayerPrefs.SetInt("MissionCount_" + missionData.m_iId, missionData.m_iNowCount);
+				PlayerPrefs.SetInt(CountKey(missionData.m_iId), missionData.m_iNowCount);
 			}
 		}
 	}
@@ -137,8 +135,14 @@ public class MissionManager
 	{
 		foreach (MissionData missionData in PlayerManager.GetInst().m_pMissionList)
 		{
-			PlayerPrefs.SetInt("MissionCount_" + missionData.m_iId, missionData.m_iNowCount);
+			PlayerPrefs.SetInt(CountKey(missionData.m_iId), missionData.m_iNowCount);
 		}
+	}
+
+	// The prefs key of a mission's progress for the logged-in account.
+	private string CountKey(int id)
+	{
+		return PlayerManager.GetInst().UserSrl + "MissionCount_" + id;
 	}
 
 	private bool IsTarget(MissionData missionData, MissionType missionType, int refId, int lastQuestId)

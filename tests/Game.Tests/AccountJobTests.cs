@@ -190,7 +190,8 @@ public class AccountJobTests
 		}
 	}
 
-	// The account goes: the login prefs are cleared and the next login starts a new player.
+	// The account goes: the login prefs are cleared and the next login starts a new player, whose missions start from
+	// nothing (the monsters the old one downed are its own).
 	[Fact]
 	public void DropOutStartsANewAccount()
 	{
@@ -199,12 +200,20 @@ public class AccountJobTests
 		{
 			Lobby().m_pLobbyWebRequest.SetNationCode(7);
 			TestServer.StepUntil(() => PlayerManager.GetInst().m_iNationCode == 7);
+			PlayScene_Controller scene = TestServer.StartExplore(1, 1);
+			foreach (Monster monster in scene.GetNowStage().m_pMonsters)
+				monster.SetHp(0f);
+			TestServer.StepUntil(() => PlayerManager.GetInst().m_pMissionList[0].m_iNowCount > 0);
+			scene.ExitBtn();
+			TestServer.StepUntil(() => Engine.ActiveScene == "LobbyScene");
+			Engine.Frame();
 
 			Lobby().m_pLobbyWebRequest.DropOut();
 			TestServer.StepUntil(() => Engine.ActiveScene == "LoginScene");
 			Assert.Equal("", PlayerPrefs.GetString("LoginType", "x"));
 			TestServer.StepUntil(() => Engine.ActiveScene == "LobbyScene");
 			Assert.Equal(-1, PlayerManager.GetInst().m_iNationCode);
+			Assert.Equal(0, PlayerManager.GetInst().m_pMissionList[0].m_iNowCount);
 			Assert.Equal("GUEST", PlayerPrefs.GetString("LoginType", ""));
 			Assert.Empty(Engine.Errors);
 		}
