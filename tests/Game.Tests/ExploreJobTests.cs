@@ -327,9 +327,7 @@ public class ExploreJobTests
 		try
 		{
 			LobbyScene_Controller lobby = Lobby();
-			lobby.m_pLobbyWebRequest.GetInfinityShelterInfo();
-			TestServer.StepUntil(() => lobby.infinityShelterPanel.gameObject.activeSelf);
-			InfinityShelterPanel panel = lobby.infinityShelterPanel;
+			InfinityShelterPanel panel = OpenInfinityShelter();
 			Assert.Equal(1001, panel.currentFloorID);
 			InfinityShelterContent[] floors = panel.GetComponentsInChildren<InfinityShelterContent>();
 			Assert.Equal(4, floors.Length);
@@ -366,18 +364,13 @@ public class ExploreJobTests
 		GameServer server = TestServer.Login();
 		try
 		{
-			LobbyScene_Controller lobby = Lobby();
-			lobby.m_pLobbyWebRequest.GetInfinityShelterInfo();
-			TestServer.StepUntil(() => lobby.infinityShelterPanel.gameObject.activeSelf);
-			TestServer.ClearExplore(TestServer.StartExplore(1001, 1, LobbyScene_CitizenInfoPanel.PanelState.InfinityTower));
+			ClearInfinityFloor(1001);
 			Assert.True(MapManager.GetInst().GetMapData(1001).m_isClear);
 			Assert.Equal(1, PlayerManager.GetInst().m_InfinityTryCnt);
 
-			lobby = Lobby();
-			lobby.m_pLobbyWebRequest.GetInfinityShelterInfo();
-			TestServer.StepUntil(() => lobby.infinityShelterPanel.gameObject.activeSelf);
-			Assert.Equal(1002, lobby.infinityShelterPanel.currentFloorID);
-			System.Array.Find(lobby.infinityShelterPanel.GetComponentsInChildren<InfinityShelterContent>(), f => f.data.m_iId == 1002).OnClick_ClearRecord();
+			Assert.Equal(1002, OpenInfinityShelter().currentFloorID);
+			LobbyScene_Controller lobby = Lobby();
+			InfinityFloor(1002).OnClick_ClearRecord();
 			TestServer.StepUntil(() => lobby.infinityClearUserPanel.gameObject.activeSelf);
 			Assert.Equal(LanguageManager.GetInst().GetText("USER_NAME") + " : Raider", lobby.infinityClearUserPanel.transform.Find("BackGround/CharacterInfo/UserName").GetComponent<UILabel>().text);
 
@@ -404,11 +397,24 @@ public class ExploreJobTests
 		}
 	}
 
-	// The Infinity Shelter opened and the floor given cleared.
-	private static void ClearInfinityFloor(int mapId)
+	// The Infinity Shelter opened (infinityExplore/getInfinityRank).
+	private static InfinityShelterPanel OpenInfinityShelter()
 	{
 		Lobby().m_pLobbyWebRequest.GetInfinityShelterInfo();
 		TestServer.StepUntil(() => Lobby().infinityShelterPanel.gameObject.activeSelf);
+		return Lobby().infinityShelterPanel;
+	}
+
+	// The tower's row of a floor.
+	private static InfinityShelterContent InfinityFloor(int mapId)
+	{
+		return System.Array.Find(Lobby().infinityShelterPanel.GetComponentsInChildren<InfinityShelterContent>(), f => f.data.m_iId == mapId);
+	}
+
+	// The Infinity Shelter opened and the floor given cleared.
+	private static void ClearInfinityFloor(int mapId)
+	{
+		OpenInfinityShelter();
 		TestServer.ClearExplore(TestServer.StartExplore(mapId, 1, LobbyScene_CitizenInfoPanel.PanelState.InfinityTower));
 	}
 
@@ -430,15 +436,14 @@ public class ExploreJobTests
 			TestServer.LoadLogin();
 			int b = int.Parse(PlayerManager.GetInst().UserSrl);
 			ClearInfinityFloor(1001);
+			OpenInfinityShelter();
 			LobbyScene_Controller lobby = Lobby();
-			lobby.m_pLobbyWebRequest.GetInfinityShelterInfo();
-			TestServer.StepUntil(() => lobby.infinityShelterPanel.gameObject.activeSelf);
 			InfinityShelterManager infinity = InfinityShelterManager.Instance;
 			Assert.Equal(new[] { a, 2, b }, infinity.topRankInfo.Select(r => r.userSrl));
 			Assert.Equal(new[] { 1, 1, 2 }, infinity.topRankInfo.Select(r => r.rank));
 			Assert.Equal(2, infinity.myInfinityRank.rank);
 
-			System.Array.Find(lobby.infinityShelterPanel.GetComponentsInChildren<InfinityShelterContent>(), f => f.data.m_iId == 1002).OnClick_ClearRecord();
+			InfinityFloor(1002).OnClick_ClearRecord();
 			TestServer.StepUntil(() => lobby.infinityClearUserPanel.gameObject.activeSelf);
 			Assert.Equal(2, infinity.clearCharacterData.userSrl);
 			lobby.infinityClearUserPanel.OnClick_Close();
@@ -447,15 +452,14 @@ public class ExploreJobTests
 			Assert.Equal(a, infinity.clearCharacterData.userSrl);
 			lobby.infinityClearUserPanel.OnClick_SearchUser();
 			TestServer.StepUntil(() => infinity.clearCharacterData == null);
-			System.Array.Find(lobby.infinityShelterPanel.GetComponentsInChildren<InfinityShelterContent>(), f => f.data.m_iId == 1002).OnClick_ClearRecord();
+			InfinityFloor(1002).OnClick_ClearRecord();
 			TestServer.StepUntil(() => infinity.clearCharacterData != null);
 			Assert.Equal(2, infinity.clearCharacterData.userSrl);
 
 			System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", first);
 			TestServer.Reset();
 			TestServer.LoadLogin();
-			Lobby().m_pLobbyWebRequest.GetInfinityShelterInfo();
-			TestServer.StepUntil(() => Lobby().infinityShelterPanel.gameObject.activeSelf);
+			OpenInfinityShelter();
 			Assert.Equal(new[] { a, 2, b }, InfinityShelterManager.Instance.topRankInfo.Select(r => r.userSrl));
 			Assert.Equal(1, InfinityShelterManager.Instance.myInfinityRank.rank);
 			Assert.Empty(Engine.Errors);
