@@ -126,7 +126,7 @@ public class Character : UnitBase
 		float value = changeValue == 0f ? buffData.m_fValue : changeValue;
 		if (buffData.m_eType == BuffManager.Type.HpPlus)
 		{
-			SetHp(GetHp() + value);
+			SetHp(Mathf.Min(GetMaxHp(), GetHp() + value));
 			return;
 		}
 		if (buffData.m_eType == BuffManager.Type.RpPlus)

@@ -3626,13 +3626,16 @@ public class LobbyScene_WebRequest : MonoBehaviour
 
 	public void GetInfinityShelterClearCharacterInfoSuccess(Dictionary<string,object> _reqData)
 	{
-        // If no clear data is loaded, nothing is shown.
+		int _isAd = int.Parse (_reqData ["isAD"].ToString ());
+
+        // When the search finds no other clearer, the panel shows its none state; a first look with
+        // no record shows nothing.
         if (InfinityShelterManager.Instance.clearCharacterData == null)
         {
+            if (_isAd == 1)
+                m_pLobbyScene.infinityClearUserPanel.Show ();
             return;
         }
-
-		int _isAd = int.Parse (_reqData ["isAD"].ToString ());
 
 		// isAD 1 plays an ad instead of opening the panel.
 		if(_isAd  == 1)

@@ -420,7 +420,7 @@ public class ExploreJobTests
 
 	// Device A's account clears floors 1 and 2, device B's floor 1: each one's ranking lists both and the seed's Raider
 	// by floor, A above B. On B's floor 2 the clear record shows the Raider's clear, the ad's search A's, a further
-	// search no one, and the record the Raider's again.
+	// search the panel's none state without its search button, and the record the Raider's again.
 	[Fact]
 	public void InfinityRankingListsEveryPlayerAndTheSearchTheOtherClearers()
 	{
@@ -452,6 +452,8 @@ public class ExploreJobTests
 			Assert.Equal(a, infinity.clearCharacterData.userSrl);
 			lobby.infinityClearUserPanel.OnClick_SearchUser();
 			TestServer.StepUntil(() => infinity.clearCharacterData == null);
+			Assert.True(lobby.infinityClearUserPanel.transform.Find("BackGround/SearchNone").gameObject.activeSelf);
+			Assert.False(lobby.infinityClearUserPanel.transform.Find("BackGround/SearchBtn").gameObject.activeSelf);
 			InfinityFloor(1002).OnClick_ClearRecord();
 			TestServer.StepUntil(() => infinity.clearCharacterData != null);
 			Assert.Equal(2, infinity.clearCharacterData.userSrl);

@@ -238,7 +238,8 @@ public class LobbyTests
 	}
 
 	// A buff picked in its slot of the citizen info's explore part goes with explore/start: the server takes it from the
-	// stock, and the slot shows what is left while the play scene loads. Each slot touched shows its item's name.
+	// stock, and the slot shows what is left while the play scene loads. Each slot touched shows its item's name. The
+	// HP cure picked (+50) takes the citizen, 20 short of her max HP, to her max and no further.
 	[Fact]
 	public void PickedPrepareBuffGoesWithTheExploreStart()
 	{
@@ -248,6 +249,8 @@ public class LobbyTests
 			LobbyScene_Controller lobby = Lobby();
 			MapManager.GetInst().SetNowSelectMap(1);
 			lobby.m_pSelectCharacter = PlayerManager.GetInst().GetCharacter(3);
+			int maxHp = CharacterManager.GetInst().GetMaxHp(lobby.m_pSelectCharacter);
+			Assert.Equal(maxHp - 20, lobby.m_pSelectCharacter.m_iHp);
 			lobby.OpenCitizenInfoPanel(LobbyScene_CitizenInfoPanel.PanelState.ExploreSelect);
 			LobbyScene_CitizenInfoPanel panel = lobby.m_pCitizenInfoPanel.GetComponent<LobbyScene_CitizenInfoPanel>();
 			LobbyScene_PrepareBuffContent[] buffs = panel.m_pPrepareBuffGrid.GetComponentsInChildren<LobbyScene_PrepareBuffContent>();
@@ -264,6 +267,7 @@ public class LobbyTests
 			TestServer.StepUntil(() => BuffManager.GetInst().GetPrepareBuffData(1).m_iCount == 1);
 			Assert.Equal("X 1", buff.transform.Find("Count").GetComponent<UILabel>().text);
 			TestServer.StepUntil(() => Engine.ActiveScene == "PlayScene");
+			TestServer.StepUntil(() => PlayScene_Controller.Instance.m_pChar != null && PlayScene_Controller.Instance.m_pChar.GetHp() == maxHp);
 
 			TestServer.Reset();
 			TestServer.LoadLogin();
