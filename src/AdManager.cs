@@ -60,10 +60,10 @@ public class AdManager : MonoBehaviour
 		int adRefreshTime = 1800;
 
 	/// <summary>
-	/// Runs at component creation, so the SDK is initialised and the first ad requested before
-	/// Awake.
+	/// Runs once, from Awake, so the SDK is initialised and the first ad requested when the
+	/// component wakes.
 	/// </summary>
-	public AdManager ()
+	void InitAdmob ()
 	{
 		string appId = "ADMOB_APP_ID_PLACEHOLDER";
 		MobileAds.Initialize (appId);
@@ -79,11 +79,22 @@ public class AdManager : MonoBehaviour
 		this.rewardBasedVideo.OnAdCompleted += this.HandleRewardBasedVideoCompleted;
 		this.rewardBasedVideo.OnAdLeavingApplication += this.HandleRewardBasedVideoLeftApplication;
 
-		RequestRewardBasedVideo ();
-
 		m_isAdmobShowComplete = false;
 		m_isAdmobLoading = false;
 
+		RequestRewardBasedVideo ();
+	}
+
+	void OnDestroy ()
+	{
+		this.rewardBasedVideo.OnAdLoaded -= this.HandleRewardBasedVideoLoaded;
+		this.rewardBasedVideo.OnAdFailedToLoad -= this.HandleRewardBasedVideoFailedToLoad;
+		this.rewardBasedVideo.OnAdOpening -= this.HandleRewardBasedVideoOpened;
+		this.rewardBasedVideo.OnAdStarted -= this.HandleRewardBasedVideoStarted;
+		this.rewardBasedVideo.OnAdRewarded -= this.HandleRewardBasedVideoRewarded;
+		this.rewardBasedVideo.OnAdClosed -= this.HandleRewardBasedVideoClosed;
+		this.rewardBasedVideo.OnAdCompleted -= this.HandleRewardBasedVideoCompleted;
+		this.rewardBasedVideo.OnAdLeavingApplication -= this.HandleRewardBasedVideoLeftApplication;
 	}
 
 	void RequestRewardBasedVideo ()
@@ -105,12 +116,14 @@ public class AdManager : MonoBehaviour
 	{
 		DontDestroyOnLoad (this);
 		m_Instance = this;
+		InitAdmob ();
 	}
 
 	#region Reward based video 
 	public void HandleRewardBasedVideoLoaded (object sender, EventArgs args)
 	{
 		m_isAdmobLoading = false;
+		adFailCount = 0;
 		SubUtill.ShowLog ("HandleRewardBasedVideoLoaded event received");
 	}
 
@@ -119,9 +132,9 @@ public class AdManager : MonoBehaviour
 		m_isAdmobLoading = false;
 		SubUtill.ShowLog ("HandleRewardBasedVideoFailedToLoad event received with message : " + args.Message);
 
-		// Retries right away up to adFailMax times; the next failure starts one timed reset.
-		// Example: with max 3, failures 1 to 3 retry, failure 4 waits 1800 s, and later failures
-		// do nothing until the reset.
+		// Retries right away up to adFailMax times in a row; the next failure starts one timed
+		// reset. Example: with max 3, failures 1 to 3 retry, failure 4 waits 1800 s, and later
+		// failures do nothing until the reset. A load that succeeds starts the count again.
 		if (adFailCount < adFailMax) 
 		{
 			adFailCount++;
@@ -375,6 +388,7 @@ public class AdManager : MonoBehaviour
 			else 
 			{
 				CloseLoadingPanel ();
+				SoundManager.Instance.OnAllSound ();
 
 				if (m_isAdmobLoading) 
 				{

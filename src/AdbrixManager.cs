@@ -44,9 +44,15 @@ public class AdbrixManager : MonoBehaviour
 	//씬 로딩 전
 	void Awake ()
 	{
+		// A second instance (a scene loaded again) goes, so the first keeps the callbacks and
+		// handlers it registered.
+		if (m_Instance != null && m_Instance != this)
+		{
+			Destroy (gameObject);
+			return;
+		}
+
 		DontDestroyOnLoad (this);
-		// Whichever instance wakes last becomes the singleton, replacing one made by the Instance
-		// getter.
 		m_Instance = this;
 
 		gameObject.AddComponent <IgaworksCorePluginIOS>();

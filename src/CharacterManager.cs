@@ -1220,7 +1220,7 @@ public class CharacterManager
 
     public int GetAvoid(CharacterManager.CharacterOwn character)
     {
-        return int.Parse(GlobalManager.GetInst().GetConstValue("DEFAULT_MAX_ITEM")) + GetDexData(character.GetDex()).m_iAvoidRate;
+        return GetDexData(character.GetDex()).m_iAvoidRate;
     }
     #endregion
 
@@ -1805,7 +1805,7 @@ public class CharacterManager
         characterOwn.SetExp(int.Parse(character["exp"].GetValue().ToString()));
         if (characterOwn.m_iNamedId != 0)
         {
-            GetCitizenNamedData(characterOwn.m_iNamedId).m_isCollect = GetCitizenNamedData(characterOwn.m_iNamedId).m_isCollect;
+            GetCitizenNamedData(characterOwn.m_iNamedId).m_isCollect = true;
         }
 
         // A missing item key and an item id of 0 both mean the slot is empty. Items are added in
@@ -2168,7 +2168,7 @@ public class CharacterManager
         }
         if (data["clearRewardsPackageId"] != null)
         {
-            RewardManager.GetInst().rewardPackageId = int.Parse(data["clearRewardsPackageId"].ToString());
+            RewardManager.GetInst().rewardPackageId = int.Parse(data["clearRewardsPackageId"].GetValue().ToString());
         }
         else
         {

@@ -38,10 +38,12 @@ public class DeviceManager
 	private static T BinaryDeserialize<T>( string path, string file )
 	{
 		BinaryFormatter binaryFormatter = new BinaryFormatter();
-		FileStream fileStream = new FileStream( (path + file), FileMode.Open );
-		T t = (T)binaryFormatter.Deserialize( fileStream );
-		fileStream.Close();
-		return t;
+		using( FileStream fileStream = new FileStream( (path + file), FileMode.Open ) )
+		{
+			T t = (T)binaryFormatter.Deserialize( fileStream );
+			fileStream.Close();
+			return t;
+		}
 	}
 
 	public static void SaveData<T>( T t, string file )

@@ -106,9 +106,9 @@ public class InfinityShelterContent : MonoBehaviour
 
     public void OnClick_ClearRecord()
     {
-        // With no cached record the server is asked first; the panel is only shown directly when a
-        // record is already held.
-        if (InfinityShelterManager.Instance.clearCharacterData == null)
+        // With no cached record of this floor the server is asked first; the panel is only shown
+        // directly when this floor's record is already held.
+        if (InfinityShelterManager.Instance.clearCharacterData == null || InfinityShelterManager.Instance.clearCharacterData.mapID != data.m_iId)
         {
             lobbyScene.m_pLobbyWebRequest.GetInfinityShelterClearCharacterInfo(data.m_iId, InfinityShelterManager.Instance.shownCharacterList);
         }

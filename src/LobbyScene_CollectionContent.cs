@@ -82,6 +82,8 @@ public class LobbyScene_CollectionContent : MonoBehaviour
 
 			UILabel _LbAbilityName1 = m_pItemSet.transform.Find("AbilityName1").GetComponent<UILabel>();
 			UILabel _LbAbilityValue1 = m_pItemSet.transform.Find("AbilityValue1").GetComponent<UILabel>();
+			_LbAbilityName1.gameObject.SetActive(true);
+			_LbAbilityValue1.gameObject.SetActive(true);
 			ItemManager.GetInst().SetAbilityDesc(_pData.m_iId, _LbAbilityName1, _LbAbilityValue1);
 
 			this.transform.Find("Lock").gameObject.SetActive(false);
@@ -103,8 +105,7 @@ public class LobbyScene_CollectionContent : MonoBehaviour
 		}
 		else
 		{
-			// The name and ability labels are hidden here but shown only for the name in the
-			// collected branch, so the ability labels rely on staying active in the prefab.
+			// The name and ability labels are hidden here and shown again in the collected branch.
 			m_pItemSet.transform.Find("Name").gameObject.SetActive(false);
 			m_pItemSet.transform.Find("AbilityName1").gameObject.SetActive(false);
 			m_pItemSet.transform.Find("AbilityValue1").gameObject.SetActive(false);

@@ -20,7 +20,7 @@ public class LobbyScene_ItemListContent : MonoBehaviour
     int m_iCount;
     State m_eListState;
 
-    Color prevColor;
+    Color? prevColor;
     /// <summary>
     /// Init is re-entrant per row. The Decompose, SellCount and Up widgets are hidden first, so a
     /// reused row never keeps markers from its last item. ChallengeCondtion leaves the row as
@@ -45,9 +45,10 @@ public class LobbyScene_ItemListContent : MonoBehaviour
             transform.Find("NewAlram").gameObject.SetActive(false);
         }
 
-        // Taken before any count mode can tint the Gold label yellow. SellCountOpen and
-        // FuelCountOpen restore it from here.
-        prevColor = transform.Find("Gold").GetComponent<UILabel>().color;
+        // Taken once, at the first Init, before any count mode can tint the Gold label yellow.
+        // SellCountOpen and FuelCountOpen restore it from here.
+        if (prevColor == null)
+            prevColor = transform.Find("Gold").GetComponent<UILabel>().color;
 
         BaseSet();
         if (m_eListState == State.Equip)
@@ -277,7 +278,7 @@ public class LobbyScene_ItemListContent : MonoBehaviour
 
             transform.Find("Gold").gameObject.SetActive(true);
             transform.Find("Gold").GetComponent<UILabel>().text = ItemManager.GetInst().GetItemGrade(itemDataInfo.m_iType, itemDataInfo.m_iGrade, itemDataInfo.m_iGradeLevel).m_iSellGold.ToString();
-            transform.Find("Gold").GetComponent<UILabel>().color = prevColor;
+            transform.Find("Gold").GetComponent<UILabel>().color = prevColor.Value;
         }
 
         // Pillage-able items have their Pillage marker shown by BaseSet/CountClose. It is hidden
@@ -333,7 +334,7 @@ public class LobbyScene_ItemListContent : MonoBehaviour
             else
             {
                 transform.Find("Gold").GetComponent<UILabel>().text = baseFuel.ToString();
-                transform.Find("Gold").GetComponent<UILabel>().color = prevColor;
+                transform.Find("Gold").GetComponent<UILabel>().color = prevColor.Value;
             }
         }
 

@@ -158,21 +158,24 @@ public class LobbyScene_MarketPanel : MonoBehaviour
 
             // This order must match the PanelTap values from Package upward, since the tab value
             // minus one indexes into it.
-            getPos.Add(m_pPackageBack.GetComponent<BoxCollider>().size.y);
-            getPos.Add(m_pGachaBack.GetComponent<BoxCollider>().size.y);
-            getPos.Add(m_pRubyBack.GetComponent<BoxCollider>().size.y);
-            getPos.Add(m_pGoldBack.GetComponent<BoxCollider>().size.y);
-            getPos.Add(m_pFuelBack.GetComponent<BoxCollider>().size.y);
-            getPos.Add(m_pETCBack.GetComponent<BoxCollider>().size.y);
-            getPos.Add(m_pArmorKitBack.GetComponent<BoxCollider>().size.y);
-            getPos.Add(m_pRobotKitBack.GetComponent<BoxCollider>().size.y);
+            getPos.Add(m_pPackageBack.activeSelf ? m_pPackageBack.GetComponent<BoxCollider>().size.y : 0);
+            getPos.Add(m_pGachaBack.activeSelf ? m_pGachaBack.GetComponent<BoxCollider>().size.y : 0);
+            getPos.Add(m_pRubyBack.activeSelf ? m_pRubyBack.GetComponent<BoxCollider>().size.y : 0);
+            getPos.Add(m_pGoldBack.activeSelf ? m_pGoldBack.GetComponent<BoxCollider>().size.y : 0);
+            getPos.Add(m_pFuelBack.activeSelf ? m_pFuelBack.GetComponent<BoxCollider>().size.y : 0);
+            getPos.Add(m_pETCBack.activeSelf ? m_pETCBack.GetComponent<BoxCollider>().size.y : 0);
+            getPos.Add(m_pArmorKitBack.activeSelf ? m_pArmorKitBack.GetComponent<BoxCollider>().size.y : 0);
+            getPos.Add(m_pRobotKitBack.activeSelf ? m_pRobotKitBack.GetComponent<BoxCollider>().size.y : 0);
 
-            // Scroll offset is the sum of the section heights above the chosen tab plus twice the
-            // table's vertical padding per section. Example: tab Ruby (3) counts Package and
-            // Gacha, so heights 200 and 150 with padding 10 give 200+20+150+20 = 390.
+            // Scroll offset is the sum of the shown section heights above the chosen tab plus
+            // twice the table's vertical padding per shown section; a hidden section counts 0.
+            // Example: tab Ruby (3) counts Package and Gacha, so heights 200 and 150 with padding
+            // 10 give 200+20+150+20 = 390.
             int moveToggle = (int)_tap - 1;
             for (int i = 0; i < moveToggle; i++)
             {
+                if (getPos[i] == 0)
+                    continue;
                 movePos += getPos[i];
                 movePos += m_pMarketTable.padding.y * 2;
             }

@@ -240,7 +240,8 @@ public class LobbyScene_Room : MonoBehaviour
             m_pNextOpen.SetActive(false);
             m_pLock.SetActive(false);
 
-            if (RoomManager.GetInst().GetRoomData(m_pFloorData.m_iShelterRoomId).m_iType == (int)RoomManager.RoomType.Event)
+            if (RoomManager.GetInst().GetRoomData(m_pFloorData.m_iShelterRoomId).m_iType == (int)RoomManager.RoomType.Event
+                && transform.Find("EventObject(Clone)") == null)
             {
                 GameObject obj = Resources.Load("Obj/Etc/EventObject") as GameObject;
                 Instantiate(obj, gameObject.transform);

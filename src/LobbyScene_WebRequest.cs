@@ -199,9 +199,7 @@ public class LobbyScene_WebRequest : MonoBehaviour
         data.Add("upgradeItem", iTargetItemId);
 
         List<object> materialItemList = new List<object>();
-        // The loop variable is declared int over a List<long>. The explicit conversion narrows
-        // each id, and an id above int.MaxValue would not survive it unchanged.
-        foreach (int matItemId in pMatItemList)
+        foreach (long matItemId in pMatItemList)
         {
             List<object> singleItemList = new List<object>();
             singleItemList.Add(matItemId);

@@ -89,8 +89,8 @@ public class MissileManager
         for (int i = 0; i < data.attackType.Count; i++)
         {
             // A "/" goes between entries only once text exists. Normal attack types add nothing,
-            // but a separator already written before them stays.
-            if (stringBuilder.ToString() != string.Empty)
+            // and no separator.
+            if (stringBuilder.ToString() != string.Empty && (int)AttackType.Normal != data.attackType[i])
             {
                 stringBuilder.Append("/");
             }
@@ -117,7 +117,7 @@ public class MissileManager
             }
         }
         // Only one move type can apply, and Normal adds no text. Falling has no text key, so it
-        // adds a separator only.
+        // adds no separator either.
         for (int i = 0; i < (int)MoveType.MAX; i++)
         {
             if (i == (int)MoveType.Normal)
@@ -126,7 +126,7 @@ public class MissileManager
             }
             if (i == data.moveType)
             {
-                if (stringBuilder.ToString() != string.Empty)
+                if (stringBuilder.ToString() != string.Empty && (int)MoveType.Falling != data.moveType)
                 {
                     stringBuilder.Append("/");
                 }
@@ -226,9 +226,9 @@ public class MissileManager
                 float addTmpAngle;
                 // A full circle divides by the count rather than count - 1, so the last missile
                 // does not land on the first. For example, 360 with 4 missiles steps 90 degrees
-                // and fires at -180, -90, 0 and 90. The check reads the table angle, not the
-                // bonus-adjusted value.
-                if (missileData.angle != 360)
+                // and fires at -180, -90, 0 and 90. The check reads the bonus-adjusted value, so
+                // a bonus fan is spread from edge to edge.
+                if (angleOrDistance != 360)
                 {
                     addTmpAngle = angleOrDistance / (missileCnt - 1);
                 }

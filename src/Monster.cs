@@ -311,8 +311,6 @@ public class Monster : UnitBase
                         break;
                     }
 
-                    // 버프 데이터 재설정
-                    m_lBuffList[i].m_pBuffData = buffData;
                     m_lBuffList[i].m_isActive = false;
 
                     // 지속 시간에 따른 버프가 아니면
@@ -352,6 +350,9 @@ public class Monster : UnitBase
                             }
                         }
                     }
+
+                    // 버프 데이터 재설정 (after the checks above, which read the buff held before)
+                    m_lBuffList[i].m_pBuffData = buffData;
 
                     // Value 값은 Accrue를 false 할때 들어오는 Value는 Set
                     m_lBuffList[i].m_fValue = buffData.m_fValue;
@@ -1207,8 +1208,7 @@ public class Monster : UnitBase
         Vector3[] dir = new Vector3[4];
 
         dir[0] = Quaternion.Euler(0, 0, 45) * Vector3.right;
-        // This diagonal uses 140 degrees, while the others are 45, 225 and 315.
-        dir[1] = Quaternion.Euler(0, 0, 140) * Vector3.right;
+        dir[1] = Quaternion.Euler(0, 0, 135) * Vector3.right;
         dir[2] = Quaternion.Euler(0, 0, 225) * Vector3.right;
         dir[3] = Quaternion.Euler(0, 0, 315) * Vector3.right;
 

@@ -26,10 +26,9 @@ public class ObjPoolManager
     }
 
     /// <summary>
-    /// The new pool is assigned only to the parameter, so the caller's variable is left unchanged
-    /// by this call.
+    /// The new pool is assigned to the caller's variable.
     /// </summary>
-    public void LoadPool(ObjPool pool, int count, UnityEngine.Object obj)
+    public void LoadPool(ref ObjPool pool, int count, UnityEngine.Object obj)
     {
         pool = new ObjPool(count, () =>
         {

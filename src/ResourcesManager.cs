@@ -167,15 +167,16 @@ public class ResourcesManager
 	}
 	
 	/// <summary>
-	/// The cache key leaves out thema, so a piece with the same key in a second theme returns the
-	/// first theme's asset.
+	/// The cache key holds thema, so a piece with the same key in a second theme is that theme's
+	/// asset.
 	/// </summary>
 	public Object GetMapPieceResources(string thema, string key)
 	{
-		if(!m_dMapPieceMap.ContainsKey(key))
-			m_dMapPieceMap.Add(key, Resources.Load("MapPiece/" + thema + "/" + key));
+		string strKey = thema + "/" + key;
+		if(!m_dMapPieceMap.ContainsKey(strKey))
+			m_dMapPieceMap.Add(strKey, Resources.Load("MapPiece/" + strKey));
 		
-		return m_dMapPieceMap[key];
+		return m_dMapPieceMap[strKey];
 	}
 
 	public Object GetEtcResources(string key)

@@ -74,7 +74,7 @@ public class UnitBase : MonoBehaviour
 
 		m_eUnitState = UnitState.Normal;
 
-		m_eNowDirection = (Random.Range( 0, 1 ) == 1) ? Direction.Left : Direction.Right;
+		m_eNowDirection = (Random.Range( 0, 2 ) == 1) ? Direction.Left : Direction.Right;
 		ChanageSkeleton();
 	}
 

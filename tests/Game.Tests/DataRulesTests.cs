@@ -171,4 +171,25 @@ public class DataRulesTests
 		Assert.Equal(new List<int> { 1, 2, 3 }, PublicFunction.FindAppearMap(192));
 		Assert.Empty(PublicFunction.FindAppearMap(501));
 	}
+
+	// A citizen loaded with a named id marks that named citizen collected in the book.
+	[Fact]
+	public void ALoadedNamedCitizenIsCollected()
+	{
+		Load();
+		Assert.False(CharacterManager.GetInst().GetCitizenNamedData(1).m_isCollect);
+		string json = "{\"rareType\":2,\"sexType\":1,\"skinColorId\":1,\"hairId\":1,\"faceId\":1,\"jobId\":1,\"grade\":2,\"con\":3,\"dex\":3,\"str\":3,\"luck\":3,"
+			+ "\"pollutionLevel\":0,\"srl\":9,\"cureCnt\":0,\"hp\":50,\"rp\":40,\"shelterRoomTaskStartTs\":0,\"itemRecipeId\":0,\"lastExploreMapId\":0,\"desireId\":0,"
+			+ "\"desireCnt\":0,\"citizenNamedId\":1,\"exp\":0,\"name\":\"Ann\",\"isExplore\":false}";
+		CharacterManager.GetInst().CreateCharacterOwn((JsonObjectCollection)new JsonTextParser().Parse(json));
+		Assert.True(CharacterManager.GetInst().GetCitizenNamedData(1).m_isCollect);
+	}
+
+	// A map piece of one name is each theme's own.
+	[Fact]
+	public void AMapPieceIsLoadedForItsTheme()
+	{
+		Load();
+		Assert.NotSame(ResourcesManager.GetInst().GetMapPieceResources("1", "Wall"), ResourcesManager.GetInst().GetMapPieceResources("2", "Wall"));
+	}
 }

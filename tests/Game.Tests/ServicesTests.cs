@@ -1,3 +1,4 @@
+using System.Reflection;
 using GoogleMobileAds.Api;
 using IgaworksUnityAOS;
 using UnityEngine;
@@ -63,7 +64,8 @@ public class ServicesTests
 		}
 	}
 
-	// After a video the next one fails to load: three retries, then AD_ERROR and no reward until the load 30 minutes on.
+	// After a video the next one fails to load: three retries, then AD_ERROR (the sound back on) and no reward until the
+	// load 30 minutes on.
 	[Fact]
 	public void FailedAdLoadShowsAnErrorAndRetriesAfterHalfAnHour()
 	{
@@ -79,6 +81,8 @@ public class ServicesTests
 			Engine.Step(1f);
 			Assert.Contains(LanguageManager.GetInst().GetText("AD_ERROR", string.Empty, string.Empty, string.Empty), Engine.Dump());
 			Assert.Equal(1, PlayerManager.GetInst().m_iTodayLobbyAdCnt);
+			// No ad played: the sound muted for it comes back.
+			Assert.False((bool)typeof(SoundManager).GetField("m_isAllSoundOff", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(SoundManager.Instance));
 
 			RewardBasedVideoAd.FailToLoad = false;
 			Engine.Step(1799f);
