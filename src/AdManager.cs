@@ -390,9 +390,10 @@ public class AdManager : MonoBehaviour
 				CloseLoadingPanel ();
 				SoundManager.Instance.OnAllSound ();
 
+				// Both notices undo on OK what the state paused for the ad, such as the ad box's stop.
 				if (m_isAdmobLoading) 
 				{
-					OpenOkPanel (LanguageManager.GetInst ().GetText ("AD_LOADING", string.Empty, string.Empty, string.Empty), UI_Ok.State.Normal);
+					OpenOkPanel (LanguageManager.GetInst ().GetText ("AD_LOADING", string.Empty, string.Empty, string.Empty), UI_Ok.State.AdContinue);
 				} 
 				else 
 				{

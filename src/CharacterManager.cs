@@ -2159,8 +2159,9 @@ public class CharacterManager
                 }
             }
 
-            // Also true when no boss map is active, because both counts are then zero.
-            if (bossClearCount == bossMapCount)
+            // Only a boss map's clear can be the last one; an Infinity Shelter floor's first clear
+            // gives its package too, and after the last boss it does not end the game again.
+            if (bossClearCount == bossMapCount && MapManager.GetInst().GetNowSelectMap().m_iBossRate != 0)
             {
                 // 모든 보스맵 클리어
                 PlayerManager.GetInst().m_isAllClear = true;

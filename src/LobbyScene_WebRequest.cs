@@ -3075,6 +3075,8 @@ public class LobbyScene_WebRequest : MonoBehaviour
 		{
 			if (PlayerManager.GetInst().m_lCharacterList[i].m_iId == int.Parse(request["characterSrl"].ToString()))
 			{
+                // Back home, it waits at the gate to report, as an explore start leaves it.
+                PlayerManager.GetInst().m_lCharacterList[i].m_iExploreWaitType = 2;
                 GameObject characterUnit = Instantiate(m_pLobbyScene.m_pCharacterUnitRes) as GameObject;
                 characterUnit.GetComponent<LobbyScene_CharacterUnit>().Init(PlayerManager.GetInst().m_lCharacterList[i], m_pLobbyScene);
                 characterUnit.GetComponent<LobbyScene_CharacterUnit>().SetStartState();
@@ -3128,6 +3130,8 @@ public class LobbyScene_WebRequest : MonoBehaviour
 		{
 			if (PlayerManager.GetInst().m_lCharacterList[i].m_iId == int.Parse(request["characterSrl"].ToString()))
 			{
+                // Back home, it waits at the gate to report, as an explore start leaves it.
+                PlayerManager.GetInst().m_lCharacterList[i].m_iExploreWaitType = 2;
                 GameObject characterUnit = Instantiate(m_pLobbyScene.m_pCharacterUnitRes) as GameObject;
                 characterUnit.GetComponent<LobbyScene_CharacterUnit>().Init(PlayerManager.GetInst().m_lCharacterList[i], m_pLobbyScene);
                 characterUnit.GetComponent<LobbyScene_CharacterUnit>().SetStartState();
@@ -3206,6 +3210,8 @@ public class LobbyScene_WebRequest : MonoBehaviour
 		{
 			if (PlayerManager.GetInst().m_lCharacterList[i].m_iId == int.Parse(request["characterSrl"].ToString()))
 			{
+                // Back home, it waits at the gate to report, as an explore start leaves it.
+                PlayerManager.GetInst().m_lCharacterList[i].m_iExploreWaitType = 2;
                 GameObject characterUnit = Instantiate(m_pLobbyScene.m_pCharacterUnitRes) as GameObject;
                 characterUnit.GetComponent<LobbyScene_CharacterUnit>().Init(PlayerManager.GetInst().m_lCharacterList[i], m_pLobbyScene);
                 characterUnit.GetComponent<LobbyScene_CharacterUnit>().SetStartState();

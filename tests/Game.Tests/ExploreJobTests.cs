@@ -211,7 +211,7 @@ public class ExploreJobTests
 	// Auto-explore from map select: a citizen picked, the theme's fuel and gold paid for its runs, it leaves its room and
 	// its unit the lobby; map select then opens the running explore (autoExplore/check). Returning, its runs stop; sent
 	// again, they spend its RP, then its HP, to the accident; the ad revives it; its end brings it home with what it
-	// found, which its report takes into the inventory.
+	// found, to wait for its report (not to be sent out again before it), which takes that into the inventory.
 	[Fact]
 	public void AutoExploreRunsReturnsAndReports()
 	{
@@ -261,6 +261,8 @@ public class ExploreJobTests
 			Assert.False(MapManager.GetInst().IsAutoExploreCharacter(1));
 			Assert.Null(lobby.m_pLobbyAlarm.GetAlarm(8));
 			Assert.NotNull(lobby.m_pLobbyAlarm.GetAlarm(4));
+			lobby.OpenCitizenListPanel(LobbyScene_CitizenListPanel.PanelState.ExploreStart, true);
+			Assert.DoesNotContain(ada, lobby.m_pCitizenListPanel.GetComponentsInChildren<LobbyScene_CitizenListContent>().Select(c => c.GetCharacterOwn()));
 			lobby.OpenCitizenListPanel(LobbyScene_CitizenListPanel.PanelState.ExploreWait, true);
 			lobby.m_pCitizenListPanel.GetComponentsInChildren<LobbyScene_CitizenListContent>()[0].OnClick();
 			LobbyScene_ExploreReturnPanel report = lobby.m_pExploreReturnPanel.GetComponent<LobbyScene_ExploreReturnPanel>();

@@ -448,7 +448,8 @@ public class ItemJobTests
 
 	// The first clear of a boss map: explore/exit gives its clear package. Another boss map is left, so no ending: back
 	// in the lobby its start shows the reward check, listing the package under the boss title, and taking it shows what
-	// came. A floor's preview shows its package without giving it.
+	// came. A floor's preview shows its package without giving it. The last boss's clear ends the game; after it an
+	// Infinity Shelter floor's first clear, which gives its package too, comes back to the lobby.
 	[Fact]
 	public void ClearRewardCheckListsTheMapsPackage()
 	{
@@ -478,6 +479,17 @@ public class ItemJobTests
 			panel.OnClick_Confirm();
 			Assert.False(panel.gameObject.activeSelf);
 			Assert.False(Lobby().m_pRewardResultPanel.activeSelf);
+
+			scene = TestServer.StartExplore(4, 2);
+			scene.SetClear(true);
+			scene.ExitBtn();
+			TestServer.StepUntil(() => PlayerManager.GetInst().m_isAllClear);
+			TestServer.Reset();
+			TestServer.LoadLogin();
+			Lobby().m_pLobbyWebRequest.GetInfinityShelterInfo();
+			TestServer.StepUntil(() => Lobby().infinityShelterPanel.gameObject.activeSelf);
+			TestServer.ClearExplore(TestServer.StartExplore(1001, 1, LobbyScene_CitizenInfoPanel.PanelState.InfinityTower));
+			Assert.False(PlayerManager.GetInst().m_isAllClear);
 			Assert.Empty(Engine.Errors);
 		}
 		finally
