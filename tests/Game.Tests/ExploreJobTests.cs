@@ -414,7 +414,7 @@ public class ExploreJobTests
 	}
 
 	// The Infinity Shelter opened and the floor given cleared.
-	private static void ClearInfinityFloor(int mapId)
+	internal static void ClearInfinityFloor(int mapId)
 	{
 		OpenInfinityShelter();
 		TestServer.ClearExplore(TestServer.StartExplore(mapId, 1, LobbyScene_CitizenInfoPanel.PanelState.InfinityTower));

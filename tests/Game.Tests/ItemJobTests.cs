@@ -486,9 +486,7 @@ public class ItemJobTests
 			TestServer.StepUntil(() => PlayerManager.GetInst().m_isAllClear);
 			TestServer.Reset();
 			TestServer.LoadLogin();
-			Lobby().m_pLobbyWebRequest.GetInfinityShelterInfo();
-			TestServer.StepUntil(() => Lobby().infinityShelterPanel.gameObject.activeSelf);
-			TestServer.ClearExplore(TestServer.StartExplore(1001, 1, LobbyScene_CitizenInfoPanel.PanelState.InfinityTower));
+			ExploreJobTests.ClearInfinityFloor(1001);
 			Assert.False(PlayerManager.GetInst().m_isAllClear);
 			Assert.Empty(Engine.Errors);
 		}
