@@ -6,7 +6,6 @@ using ChemiJson;
 using MiniJSON;
 using Spine.Unity;
 using Spine;
-using Resources2DDL;
 using Object = System.Object;
 
 public class CharacterManager
