@@ -316,10 +316,10 @@ public class AdManager : MonoBehaviour
 			{
 				LobbyScene_Controller lobbyController = GameObject.Find ("SceneController").GetComponent<LobbyScene_Controller> ();
 
-				int characterIndex = int.Parse (m_pJsonData ["characterSrl"].GetValue ().ToString ());
+				int characterSrl = int.Parse (m_pJsonData ["characterSrl"].GetValue ().ToString ());
 				int themaId = int.Parse (m_pJsonData ["themaId"].GetValue ().ToString ());
 
-				lobbyController.m_pLobbyWebRequest.AutoExploreRevival (characterIndex, themaId);
+				lobbyController.m_pLobbyWebRequest.AutoExploreRevival (characterSrl, themaId);
 			}
 			break;
 

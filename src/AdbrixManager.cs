@@ -190,8 +190,8 @@ public class AdbrixManager : MonoBehaviour
 		m_iStep = 1;
 		m_isPopupResourceLoad = true;
 		LiveOpsPluginIOS.LiveOpsPopupShowPopups("maintenance");
-		LoginScene_Controller lobbyController = GameObject.Find ("SceneController").GetComponent <LoginScene_Controller>();
-		lobbyController.m_pLoginWebRequest.GetAssetBundleVer ();
+		LoginScene_Controller loginController = GameObject.Find ("SceneController").GetComponent <LoginScene_Controller>();
+		loginController.m_pLoginWebRequest.GetAssetBundleVer ();
 	}
 
 	/// <summary>
@@ -205,8 +205,8 @@ public class AdbrixManager : MonoBehaviour
 			m_iStep = 1;
 			m_isPopupResourceLoad = true;
 			IgaworksUnityPluginAOS.LiveOps.showPopUp ("maintenance");
-			LoginScene_Controller lobbyController = GameObject.Find ("SceneController").GetComponent <LoginScene_Controller>();
-			lobbyController.m_pLoginWebRequest.GetAssetBundleVer ();
+			LoginScene_Controller loginController = GameObject.Find ("SceneController").GetComponent <LoginScene_Controller>();
+			loginController.m_pLoginWebRequest.GetAssetBundleVer ();
 		}
 		else 
 		{
@@ -220,7 +220,7 @@ public class AdbrixManager : MonoBehaviour
 	/// </summary>
 	public void IgaworksSetting()
 	{
-		LoginScene_Controller lobbyController = GameObject.Find ("SceneController").GetComponent <LoginScene_Controller>();
+		LoginScene_Controller loginController = GameObject.Find ("SceneController").GetComponent <LoginScene_Controller>();
 		if (!m_isPopupResourceLoad) 
 		{
 			IgaworksUnityPluginAOS.Common.setUserId (SystemInfo.deviceUniqueIdentifier);
@@ -233,7 +233,7 @@ public class AdbrixManager : MonoBehaviour
 		{
 			m_iStep = 1;
 			IgaworksUnityPluginAOS.LiveOps.showPopUp ("maintenance");
-			lobbyController.m_pLoginWebRequest.GetAssetBundleVer ();
+			loginController.m_pLoginWebRequest.GetAssetBundleVer ();
 		}
 	}
 

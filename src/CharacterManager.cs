@@ -2341,18 +2341,18 @@ public class CharacterManager
                 // A recipe counts as new when no unlocked entry with its id exists. This check
                 // reads the lock flags as they stand before ParseRecipeData is called with the
                 // same ids.
-                bool isNewRepice = false;
+                bool isUnlockedRecipe = false;
                 int recipeNum = int.Parse(recipeList[j].GetValue().ToString());
                 for (int i = 0; i < ItemManager.GetInst().m_lItemRecipeDataList.Count; ++i)
                 {
                     if (ItemManager.GetInst().m_lItemRecipeDataList[i].m_iId == recipeNum && !ItemManager.GetInst().m_lItemRecipeDataList[i].m_isLock)
                     {
-                        isNewRepice = true;
+                        isUnlockedRecipe = true;
                         break;
                     }
                 }
 
-                if (!isNewRepice)
+                if (!isUnlockedRecipe)
                 {
                     //첫 보물 지도 획득
                     ItemManager.GetInst().m_lNewItemRecipeDataList.Add(ItemManager.GetInst().GetItemRecipeData(recipeNum));
@@ -2775,7 +2775,7 @@ public class CharacterManager
                     long srl = (long)itemData[0];
                     int iCnt = (int)itemData[1];
 
-                    ItemManager.ItemData m_pItemData = ItemManager.GetInst().GetItemData(srl);
+                    ItemManager.ItemData soldItemData = ItemManager.GetInst().GetItemData(srl);
                     for (int h = 0; h < PlayerManager.GetInst().m_lCharacterList[i].m_lHaveItem.Count; ++h)
                     {
                         if (PlayerManager.GetInst().m_lCharacterList[i].m_lHaveItem[h].m_iSrl == srl)
@@ -2792,19 +2792,19 @@ public class CharacterManager
 
                     MissionManager.GetInst().IncreaseActiveMissionData(MissionManager.MissionType.SellItem, 0, iCnt);
 
-                    if (m_pItemData.m_iType == (int)ItemManager.ePartType.eMaterial)
+                    if (soldItemData.m_iType == (int)ItemManager.ePartType.eMaterial)
                     {
                         MissionManager.GetInst().IncreaseActiveMissionData(MissionManager.MissionType.SellMaterial, 0, iCnt);
                     }
-                    else if (m_pItemData.m_iType == (int)ItemManager.ePartType.eSuit)
+                    else if (soldItemData.m_iType == (int)ItemManager.ePartType.eSuit)
                     {
                         MissionManager.GetInst().IncreaseActiveMissionData(MissionManager.MissionType.SellCloth, 0, iCnt);
                     }
-                    else if (m_pItemData.m_iType == (int)ItemManager.ePartType.eMask)
+                    else if (soldItemData.m_iType == (int)ItemManager.ePartType.eMask)
                     {
                         MissionManager.GetInst().IncreaseActiveMissionData(MissionManager.MissionType.SellMask, 0, iCnt);
                     }
-                    else if (m_pItemData.m_iType == (int)ItemManager.ePartType.eBot)
+                    else if (soldItemData.m_iType == (int)ItemManager.ePartType.eBot)
                     {
                         MissionManager.GetInst().IncreaseActiveMissionData(MissionManager.MissionType.SellBot, 0, iCnt);
                     }

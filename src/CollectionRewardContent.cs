@@ -7,16 +7,16 @@ public class CollectionRewardContent : MonoBehaviour
 {
 	CollectionRewardManager.ThemaData m_pThemaData;
 
-	public void Refresh(CollectionRewardManager.ThemaData i)
+	public void Refresh(CollectionRewardManager.ThemaData themaData)
 	{
-		m_pThemaData = i;
-		CollectionRewardManager.CharacterCollectionData serverData = CollectionRewardManager.Instance.list_ServerData.Find(d => d.id == i.id);
+		m_pThemaData = themaData;
+		CollectionRewardManager.CharacterCollectionData serverData = CollectionRewardManager.Instance.list_ServerData.Find(d => d.id == themaData.id);
 		bool isAllCollect = true;
 
-		transform.Find("Title").GetComponent<UILabel>().text = LanguageManager.GetInst().GetText("COLLECTION_THEMA_NAME_" + i.id);
-		for (int j = 0; j < i.list_Character.Count; j++)
+		transform.Find("Title").GetComponent<UILabel>().text = LanguageManager.GetInst().GetText("COLLECTION_THEMA_NAME_" + themaData.id);
+		for (int j = 0; j < themaData.list_Character.Count; j++)
 		{
-			CollectionRewardManager.CharacterData character = i.list_Character[j];
+			CollectionRewardManager.CharacterData character = themaData.list_Character[j];
 			CharacterManager.CitizenNamedData namedData = CharacterManager.GetInst().GetCitizenNamedData(character.characterId);
 			bool isReward = serverData != null && serverData.characterReward.Contains(character.characterId);
 			isAllCollect &= namedData.m_isCollect;
@@ -29,7 +29,7 @@ public class CollectionRewardContent : MonoBehaviour
 		}
 
 		bool isSetReward = serverData != null && serverData.rewardComplete != 0;
-		PublicFunction.IconSetting(i.reward_Type, i.reward_RefId, i.reward_Ref, transform.Find("SetReward").GetComponent<UISprite>(), transform.Find("SetReward/Icon").GetComponent<UISprite>(), transform.Find("SetReward/Count").GetComponent<UILabel>());
+		PublicFunction.IconSetting(themaData.reward_Type, themaData.reward_RefId, themaData.reward_Ref, transform.Find("SetReward").GetComponent<UISprite>(), transform.Find("SetReward/Icon").GetComponent<UISprite>(), transform.Find("SetReward/Count").GetComponent<UILabel>());
 		transform.Find("SetRewardBtn").gameObject.SetActive(isAllCollect && !isSetReward);
 		transform.Find("SetRewardCheck").gameObject.SetActive(isSetReward);
 	}

@@ -1501,14 +1501,14 @@ public class LobbyScene_CitizenInfoPanel : MonoBehaviour
     }
 
     /// <summary>
-    /// nextLevelData is really the current level's row, which holds the cost to go up from it. The
+    /// The current level's row holds the cost to go up from it. The
     /// server request carries the failure count so the same success bonus is applied there.
     /// </summary>
     public void LevelUpBtn()
     {
         int nowLevel = CharacterManager.GetInst().GetCitizenLevelByExp(m_pLobbyScene.m_pSelectCharacter.GetExp());
-        CharacterManager.CitizenLevelData nextLevelData = CharacterManager.GetInst().GetCitizenLevelData(nowLevel);
-        if (PlayerManager.GetInst().GetGold() >= nextLevelData.m_iLevelUpGold)
+        CharacterManager.CitizenLevelData levelData = CharacterManager.GetInst().GetCitizenLevelData(nowLevel);
+        if (PlayerManager.GetInst().GetGold() >= levelData.m_iLevelUpGold)
         {
             m_pLobbyScene.m_pLobbyWebRequest.GoldLevelUp(m_pLobbyScene.m_pSelectCharacter.m_iId, PlayerManager.GetInst().m_iLevelUpFailCount);
         }

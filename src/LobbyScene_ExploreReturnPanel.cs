@@ -249,7 +249,7 @@ public class LobbyScene_ExploreReturnPanel : MonoBehaviour
 
         // Set when any picked item has grade above 1; the request then waits for the player to
         // confirm a warning.
-        bool x = false;
+        bool hasRareItem = false;
         if (m_dBundleList.Count != 0)
         {
             // 고등급 아이템 판매
@@ -257,14 +257,14 @@ public class LobbyScene_ExploreReturnPanel : MonoBehaviour
             {
                 if (ItemManager.GetInst().GetItemData(entry.Key).m_iGrade > 1)
                 {
-                    x = true;
+                    hasRareItem = true;
                     break;
                 }
             }
 
             if (m_eType == Type.Sell)
             {
-                if(x)
+                if(hasRareItem)
                 {
                     m_pLobbyScene.OpenOkCancelPanel(LanguageManager.GetInst().GetText("RARE_ITEM_SELL_WARNING", string.Empty, string.Empty, string.Empty), UI_OkCancel.State.RareSell);
                 }
@@ -275,7 +275,7 @@ public class LobbyScene_ExploreReturnPanel : MonoBehaviour
             }
             else if (m_eType == Type.Fuel)
             {
-                if(x)
+                if(hasRareItem)
                 {
                      m_pLobbyScene.OpenOkCancelPanel(LanguageManager.GetInst().GetText("RARE_ITEM_FUEL_WARNING", string.Empty, string.Empty, string.Empty), UI_OkCancel.State.RareFuel);
                 

@@ -111,13 +111,13 @@ public class LobbyScene_ItemListContent : MonoBehaviour
             {
                 // Bots compare by damage per second, not by RP. For example, damage 30 with a 0.5
                 // s delay gives 60 DPS.
-                ItemManager.Item equipItemData = m_pLobbyScene.m_pSelectCharacter.GetEquipItem(4);
+                ItemManager.Item equipItem = m_pLobbyScene.m_pSelectCharacter.GetEquipItem(4);
                 var checkData = ItemManager.GetInst().GetBotItemDataByItemId(checkItemData.m_iId);
-                var equipItemRpData = ItemManager.GetInst().GetBotItemDataByItemId(equipItemData.m_iId);
+                var equipBotData = ItemManager.GetInst().GetBotItemDataByItemId(equipItem.m_iId);
                 int checkItemDamage = ItemManager.GetInst().GetBotDamage(m_pItemOwn.m_iSrl, checkItemData, checkData);
-                int equipItemDamage = ItemManager.GetInst().GetBotDamage(equipItemData.m_iSrl, equipItemData.tableData, equipItemRpData);
+                int equipItemDamage = ItemManager.GetInst().GetBotDamage(equipItem.m_iSrl, equipItem.tableData, equipBotData);
                 float checkItemDPS= (1 / checkData.m_fAttackDelay) * checkItemDamage;
-                float equipItemDPS = (1 / equipItemRpData.m_fAttackDelay) * equipItemDamage;
+                float equipItemDPS = (1 / equipBotData.m_fAttackDelay) * equipItemDamage;
                 if (checkItemDPS > equipItemDPS)
                 {
                     canUp = true;

@@ -18,19 +18,16 @@ public class LobbyScene_MappingLoginPanel : MonoBehaviour
 		lobbyScene.OpenSettingPanel();
 	}
 
-	/// <summary>
-	/// Here error set to true means the input passed; false means it is rejected.
-	/// </summary>
 	public void OkBtn()
 	{
 		LobbyScene_Controller lobbyScene = GameObject.Find("SceneController").GetComponent<LobbyScene_Controller>();
-		bool error = true;
+		bool isValid = true;
 		// Only checks that both fields are filled; any further checking is left to MappingGet.
 		if(m_pIdInput.value.Equals("") || m_pPwInput.value.Equals(""))
-			error = false;
+			isValid = false;
 
 		// On a rejected input both fields are cleared before the message is shown.
-		if(!error)
+		if(!isValid)
 		{
 			m_pIdInput.value = "";
 			m_pPwInput.value = "";

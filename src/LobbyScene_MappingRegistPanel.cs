@@ -22,32 +22,29 @@ public class LobbyScene_MappingRegistPanel : MonoBehaviour
 		lobbyScene.OpenSettingPanel();
 	}
 
-	/// <summary>
-	/// As in the login panel, error being true means every check passed.
-	/// </summary>
 	public void OkBtn()
 	{
 		LobbyScene_Controller lobbyScene = GameObject.Find("SceneController").GetComponent<LobbyScene_Controller>();
-		bool error = true;
+		bool isValid = true;
 		if(m_pIdInput.value.Equals("") || m_pPw1Input.value.Equals("") || m_pPw2Input.value.Equals(""))
-			error = false;
+			isValid = false;
 		if(!SubUtill.MappingIdCheck(m_pIdInput.value))
-			error = false;
+			isValid = false;
 		// The ID must be 5 to 10 characters long, both ends included.
 		if(m_pIdInput.value.Length > 10 || m_pIdInput.value.Length < 5)
-			error = false;
+			isValid = false;
 		if(!SubUtill.MappingPasswordCheck(m_pPw1Input.value))
-			error = false;
+			isValid = false;
 		// The first password follows the same 5 to 10 length rule; the second only has to equal
 		// it.
 		if(m_pPw1Input.value.Length > 10 || m_pPw1Input.value.Length < 5)
-			error = false;
+			isValid = false;
 		if(!m_pPw1Input.value.Equals(m_pPw2Input.value))
-			error = false;
+			isValid = false;
 
 		// Any failed check clears all three fields and shows the same single error message, so the
 		// player is not told which rule failed.
-		if(!error)
+		if(!isValid)
 		{
 			m_pIdInput.value = "";
 			m_pPw1Input.value = "";

@@ -85,7 +85,7 @@ public class LobbyScene_PvPControl : MonoBehaviour
 		Transform panel = m_pPvPResultPanel.transform;
 		panel.Find("Result").GetComponent<UILabel>().text = LanguageManager.GetInst().GetText(PvPManager.GetInst().m_isWin ? "PVP_RESULT_SUCCESS" : "PVP_RESULT_FAIL", PvPManager.GetInst().m_strStrikerName);
 		panel.Find("BP").GetComponent<UILabel>().text = PvPManager.GetInst().m_isResultDeltaBP ? PvPManager.GetInst().m_iResultDeltaBP.ToString() : string.Empty;
-		panel.Find("Gold").GetComponent<UILabel>().text = PvPManager.GetInst().m_isRewardGold.ToString();
+		panel.Find("Gold").GetComponent<UILabel>().text = PvPManager.GetInst().m_iRewardGold.ToString();
 	}
 
 	public void ClosePvPResultPanel()

@@ -93,8 +93,8 @@ public class LobbyScene_Room : MonoBehaviour
 
         // int.Parse throws if the constant is not a plain integer.
         int unlockMapId = int.Parse(GlobalManager.GetInst().GetConstValue("WORKSHOP_UNLOCK_CLEAR_MAP_ID"));
-        string cmd2 = MapManager.GetInst().GetMapData(unlockMapId).m_isClear ? "on" : "off";
-        transform.Find("workshop").GetComponent<SkeletonAnimation>().state.SetAnimation(0, cmd2, true);
+        string workshopAnim = MapManager.GetInst().GetMapData(unlockMapId).m_isClear ? "on" : "off";
+        transform.Find("workshop").GetComponent<SkeletonAnimation>().state.SetAnimation(0, workshopAnim, true);
 
         UpdateGateHpBar();
     }

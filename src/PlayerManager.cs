@@ -502,10 +502,10 @@ public class PlayerManager
             //큐어 데이터 15개 고정 
             for (int i = 0; i < 15; i++)
             {
-                CureListData data2 = new CureListData();
-                data2.job = i;
-                data2.count = 0;
-                list_CureList.Add(data2);
+                CureListData cureData = new CureListData();
+                cureData.job = i;
+                cureData.count = 0;
+                list_CureList.Add(cureData);
             }
         }
 

@@ -27,7 +27,7 @@ public class PvPManager
 	public List<Dictionary<string, object>> m_pMyStrikers;
 	public Dictionary<string, object> m_pEnemyData;
 	public string m_strStrikerName;
-	public int m_isRewardGold;
+	public int m_iRewardGold;
 	public int m_iResultDeltaBP;
 	public bool m_isResultDeltaBP;
 	public Dictionary<int, int> m_dStolenItemDic;
@@ -131,23 +131,23 @@ public class PvPManager
 
 			for (int i = 0; i < aUpdateCharArray.Count; i++)
 			{
-				JsonObjectCollection pData2 = (JsonObjectCollection)aUpdateCharArray[i];
+				JsonObjectCollection pUpdateCharData = (JsonObjectCollection)aUpdateCharArray[i];
 
 				// Only characters already in the player's list are updated. An srl with no match
 				// is skipped without error.
 				for(int i2 = 0; i2 < PlayerManager.GetInst().m_lCharacterList.Count; ++i2)
 				{
-					if(PlayerManager.GetInst().m_lCharacterList[i2].m_iId == int.Parse(pData2["srl"].GetValue().ToString()))
+					if(PlayerManager.GetInst().m_lCharacterList[i2].m_iId == int.Parse(pUpdateCharData["srl"].GetValue().ToString()))
 					{
-						if(pData2["hp"] != null)
-							PlayerManager.GetInst().m_lCharacterList[i2].m_iHp = int.Parse(pData2["hp"].GetValue().ToString());
+						if(pUpdateCharData["hp"] != null)
+							PlayerManager.GetInst().m_lCharacterList[i2].m_iHp = int.Parse(pUpdateCharData["hp"].GetValue().ToString());
 
-						if(pData2["exp"] != null)
+						if(pUpdateCharData["exp"] != null)
 						{
 							// The level is read before and after the new exp so that only a real
 							// rise in level is reported to analytics.
 							var iPrevLevel = CharacterManager.GetInst().GetCitizenLevelByExp(PlayerManager.GetInst().m_lCharacterList[i2].GetExp());
-							PlayerManager.GetInst().m_lCharacterList[i2].SetExp(int.Parse(pData2["exp"].GetValue().ToString()));
+							PlayerManager.GetInst().m_lCharacterList[i2].SetExp(int.Parse(pUpdateCharData["exp"].GetValue().ToString()));
 							PlayerManager.GetInst().m_lCharacterList[i2].m_iPlusExp = 0;
 							var iCurrLevel = CharacterManager.GetInst().GetCitizenLevelByExp(PlayerManager.GetInst().m_lCharacterList[i2].GetExp());
 							if(iPrevLevel < iCurrLevel)
@@ -247,7 +247,7 @@ public class PvPManager
 	/// </summary>
 	public void ParsePvPBattleEnd(JsonObjectCollection pData, bool isLive)
 	{
-		m_isRewardGold = 0;
+		m_iRewardGold = 0;
 		m_dStolenItemDic.Clear();
 
 		//리플레일 때는 승패 표시가 없습니다. 그냥 표시한 상태 그대로 해줘야 합니다.
@@ -267,7 +267,7 @@ public class PvPManager
 		if((isLive == true && m_isWin == true) || (isLive == false && m_isWin == false))
 		{
 			if(pData["rewardGold"] != null)
-				m_isRewardGold = int.Parse(pData["rewardGold"].GetValue().ToString());
+				m_iRewardGold = int.Parse(pData["rewardGold"].GetValue().ToString());
 
 			if(pData["takeItems"] != null)
 			{
