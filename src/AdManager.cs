@@ -200,7 +200,7 @@ public class AdManager : MonoBehaviour
 		else {
 			SoundManager.Instance.OnAllSound ();
 			CloseLoadingPanel ();
-			OpenOkPanel ( LanguageManager.GetInst ().GetText ("AD_REWARD_SKIP", string.Empty, string.Empty, string.Empty), UI_Ok.State.AdFail);
+			OpenOkPanel ( LanguageManager.GetInst ().GetText ("AD_REWARD_SKIP"), UI_Ok.State.AdFail);
 		}
 	}
 
@@ -377,7 +377,7 @@ public class AdManager : MonoBehaviour
 		}
 		SoundManager.Instance.OffAllSound ();
 
-		OpenLoadingPanel (LanguageManager.GetInst ().GetText ("AD_REQUEST", string.Empty, string.Empty, string.Empty));
+		OpenLoadingPanel (LanguageManager.GetInst ().GetText ("AD_REQUEST"));
 
 		// With m_isSkipAdVideo set, the reward is granted straight away without showing any video.
 		if (!PlayerManager.GetInst ().m_isSkipAdVideo) {
@@ -393,11 +393,11 @@ public class AdManager : MonoBehaviour
 				// Both notices undo on OK what the state paused for the ad, such as the ad box's stop.
 				if (m_isAdmobLoading) 
 				{
-					OpenOkPanel (LanguageManager.GetInst ().GetText ("AD_LOADING", string.Empty, string.Empty, string.Empty), UI_Ok.State.AdContinue);
+					OpenOkPanel (LanguageManager.GetInst ().GetText ("AD_LOADING"), UI_Ok.State.AdContinue);
 				} 
 				else 
 				{
-					OpenOkPanel (LanguageManager.GetInst ().GetText ("AD_ERROR", string.Empty, string.Empty, string.Empty), UI_Ok.State.AdContinue);
+					OpenOkPanel (LanguageManager.GetInst ().GetText ("AD_ERROR"), UI_Ok.State.AdContinue);
 				}
 			}
 		} else {
@@ -454,9 +454,9 @@ public class AdManager : MonoBehaviour
 		Debug.LogWarningFormat ("광고 스킵 사용 , 남은 광고 스킵: {0}", PlayerManager.GetInst().m_skipAdCount);
 		if (PlayerManager.GetInst ().m_skipAdCount == 0) {
 			if (GameObject.Find ("SceneController").GetComponent<LobbyScene_Controller> () != null) {
-				GameObject.Find ("SceneController").GetComponent<LobbyScene_Controller> ().OpenOkPanel (LanguageManager.GetInst ().GetText ("AD_SKIP_EMPTY", string.Empty, string.Empty, string.Empty), UI_Ok.State.AdContinue, false);
+				GameObject.Find ("SceneController").GetComponent<LobbyScene_Controller> ().OpenOkPanel (LanguageManager.GetInst ().GetText ("AD_SKIP_EMPTY"), UI_Ok.State.AdContinue, false);
 			} else if (GameObject.Find ("SceneController").GetComponent<PlayScene_Controller> () != null) {
-				GameObject.Find ("SceneController").GetComponent<PlayScene_Controller> ().OpenOkPanel (LanguageManager.GetInst ().GetText ("AD_SKIP_EMPTY", string.Empty, string.Empty, string.Empty), UI_Ok.State.AdContinue);
+				GameObject.Find ("SceneController").GetComponent<PlayScene_Controller> ().OpenOkPanel (LanguageManager.GetInst ().GetText ("AD_SKIP_EMPTY"), UI_Ok.State.AdContinue);
 			}
 		} else {
 			EndAd ();

@@ -210,7 +210,7 @@ public class AdbrixManager : MonoBehaviour
 		}
 		else 
 		{
-			GameObject.Find ("SceneController").GetComponent<LoginScene_Controller>().OpenOkPanel( LanguageManager.GetInst ().GetText ("ERROR_EXCEPTION", PlayerManager.GetInst().GetNickName(), string.Empty, string.Empty), UI_Ok.State.GameExit);
+			GameObject.Find ("SceneController").GetComponent<LoginScene_Controller>().OpenOkPanel( LanguageManager.GetInst ().GetText ("ERROR_EXCEPTION", PlayerManager.GetInst().GetNickName()), UI_Ok.State.GameExit);
 		}
 	}
 

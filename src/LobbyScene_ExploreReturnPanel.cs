@@ -147,7 +147,7 @@ public class LobbyScene_ExploreReturnPanel : MonoBehaviour
             case Type.Sell:
                 m_pBundleBtn.SetActive(false);
                 m_pBundleBack.SetActive(true);
-                m_pBundleBack.transform.Find("OkBtn/Label").GetComponent<UILabel>().text = LanguageManager.GetInst().GetText("SELL", string.Empty, string.Empty, string.Empty);
+                m_pBundleBack.transform.Find("OkBtn/Label").GetComponent<UILabel>().text = LanguageManager.GetInst().GetText("SELL");
                 m_pBundleBack.transform.Find("Sprite").GetComponent<UISprite>().spriteName = "lobby_icon_gold";
 
                 for ( int i = 0; i < m_pExploreReturnListTable.transform.childCount; i++ )
@@ -162,7 +162,7 @@ public class LobbyScene_ExploreReturnPanel : MonoBehaviour
             case Type.Fuel:
                 m_pBundleBtn.SetActive(false);
                 m_pBundleBack.SetActive(true);
-                m_pBundleBack.transform.Find("OkBtn/Label").GetComponent<UILabel>().text = LanguageManager.GetInst().GetText("CHARGE", string.Empty, string.Empty, string.Empty);
+                m_pBundleBack.transform.Find("OkBtn/Label").GetComponent<UILabel>().text = LanguageManager.GetInst().GetText("CHARGE");
                 m_pBundleBack.transform.Find("Sprite").GetComponent<UISprite>().spriteName = "lobby_icon_fuel";
                 for (int i = 0; i < m_pExploreReturnListTable.transform.childCount; i++)
                 {
@@ -224,7 +224,7 @@ public class LobbyScene_ExploreReturnPanel : MonoBehaviour
         }
         else
         {
-            m_pLobbyScene.OpenOkPanel(LanguageManager.GetInst().GetText("FUEL_UNLOCK_WARNING", LanguageManager.GetInst().GetText("MAP_" + id, string.Empty, string.Empty, string.Empty), string.Empty, string.Empty), UI_Ok.State.Normal);
+            m_pLobbyScene.OpenOkPanel(LanguageManager.GetInst().GetText("FUEL_UNLOCK_WARNING", LanguageManager.GetInst().GetText("MAP_" + id)), UI_Ok.State.Normal);
         }     
     }
     /// <summary>
@@ -266,7 +266,7 @@ public class LobbyScene_ExploreReturnPanel : MonoBehaviour
             {
                 if(hasRareItem)
                 {
-                    m_pLobbyScene.OpenOkCancelPanel(LanguageManager.GetInst().GetText("RARE_ITEM_SELL_WARNING", string.Empty, string.Empty, string.Empty), UI_OkCancel.State.RareSell);
+                    m_pLobbyScene.OpenOkCancelPanel(LanguageManager.GetInst().GetText("RARE_ITEM_SELL_WARNING"), UI_OkCancel.State.RareSell);
                 }
                 else
                 {
@@ -277,7 +277,7 @@ public class LobbyScene_ExploreReturnPanel : MonoBehaviour
             {
                 if(hasRareItem)
                 {
-                     m_pLobbyScene.OpenOkCancelPanel(LanguageManager.GetInst().GetText("RARE_ITEM_FUEL_WARNING", string.Empty, string.Empty, string.Empty), UI_OkCancel.State.RareFuel);
+                     m_pLobbyScene.OpenOkCancelPanel(LanguageManager.GetInst().GetText("RARE_ITEM_FUEL_WARNING"), UI_OkCancel.State.RareFuel);
                 
                 }
                 else
@@ -400,8 +400,8 @@ public class LobbyScene_ExploreReturnPanel : MonoBehaviour
 				if(currentItemCnt + cnt > count)
 				{
 					m_pLobbyScene.m_pFeedBackPanel.OpenImgOkCancelPanel
-						(	LanguageManager.GetInst().GetText("WARNING_OK_1_MAIN", (currentItemCnt + cnt - count).ToString(), string.Empty, string.Empty), 
-							LanguageManager.GetInst().GetText("WARNING_OK_1_WARNING", string.Empty, string.Empty, string.Empty), 
+						(	LanguageManager.GetInst().GetText("WARNING_OK_1_MAIN", (currentItemCnt + cnt - count).ToString()), 
+							LanguageManager.GetInst().GetText("WARNING_OK_1_WARNING"), 
 							"caution_3", UI_ImgOkCanel.State.LackInventory);
 					return;
 				}	
@@ -422,7 +422,7 @@ public class LobbyScene_ExploreReturnPanel : MonoBehaviour
             }
             if (cnt + m_pLobbyScene.m_pSelectCharacter.m_lRescueCharacter.Count > max)
             {
-                m_pLobbyScene.m_pFeedBackPanel.OpenImgOkCancelPanel(LanguageManager.GetInst().GetText("WAIT_MUTATION_LIST_FULL", string.Empty, string.Empty, string.Empty), LanguageManager.GetInst().GetText("WAIT_MUTATION_LIST_FULL_WARNING", string.Empty, string.Empty, string.Empty), "caution_6", UI_ImgOkCanel.State.LackMutationList);
+                m_pLobbyScene.m_pFeedBackPanel.OpenImgOkCancelPanel(LanguageManager.GetInst().GetText("WAIT_MUTATION_LIST_FULL"), LanguageManager.GetInst().GetText("WAIT_MUTATION_LIST_FULL_WARNING"), "caution_6", UI_ImgOkCanel.State.LackMutationList);
                 return;
             }
         }

@@ -31,10 +31,10 @@ public class LobbyScene_GuidePanel : MonoBehaviour
 
         gameObject.SetActive(true);
         m_ePanelState = state;
-        transform.Find("Title").GetComponent<UILabel>().text = LanguageManager.GetInst().GetText("GUIDE_TITLE_" + data.m_iId, string.Empty, string.Empty, string.Empty);
+        transform.Find("Title").GetComponent<UILabel>().text = LanguageManager.GetInst().GetText("GUIDE_TITLE_" + data.m_iId);
         m_pGuideGrid.transform.Find("GuideInfo/Sprite").GetComponent<UISprite>().spriteName = data.m_strImgName;
-        m_pGuideGrid.transform.Find("GuideInfo/Summary").GetComponent<UILabel>().text = LanguageManager.GetInst().GetText("GUIDE_SUMMARY_" + data.m_iId, string.Empty, string.Empty, string.Empty);
-        m_pGuideGrid.transform.Find("GuideInfo/Explain").GetComponent<UILabel>().text = LanguageManager.GetInst().GetText("GUIDE_EXPLAIN_" + data.m_iId, string.Empty, string.Empty, string.Empty);
+        m_pGuideGrid.transform.Find("GuideInfo/Summary").GetComponent<UILabel>().text = LanguageManager.GetInst().GetText("GUIDE_SUMMARY_" + data.m_iId);
+        m_pGuideGrid.transform.Find("GuideInfo/Explain").GetComponent<UILabel>().text = LanguageManager.GetInst().GetText("GUIDE_EXPLAIN_" + data.m_iId);
 
         Vector2 sumPos = m_pGuideGrid.transform.Find("GuideInfo/Summary").localPosition;
         Vector2 exPos = m_pGuideGrid.transform.Find("GuideInfo/Explain").localPosition;

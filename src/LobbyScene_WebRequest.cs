@@ -71,7 +71,7 @@ public class LobbyScene_WebRequest : MonoBehaviour
         // The message key is built from the fail code. For example, failType 3 looks up
         // "EQUIP_ITEM_ERROR_3", so every code the server can return needs a matching entry in the
         // language table.
-        string _text = LanguageManager.GetInst().GetText("EQUIP_ITEM_ERROR_" + failType, string.Empty, string.Empty, string.Empty);
+        string _text = LanguageManager.GetInst().GetText("EQUIP_ITEM_ERROR_" + failType);
 
         m_pLobbyScene.OpenOkPanel(_text, UI_Ok.State.Normal, false);
     }
@@ -98,7 +98,7 @@ public class LobbyScene_WebRequest : MonoBehaviour
 
     public void DecomposeItemFail(int failType)
     {
-        string _text = LanguageManager.GetInst().GetText("DECOMPOSE_ITEM_ERROR_" + failType, string.Empty, string.Empty, string.Empty);
+        string _text = LanguageManager.GetInst().GetText("DECOMPOSE_ITEM_ERROR_" + failType);
 
         m_pLobbyScene.OpenOkPanel(_text, UI_Ok.State.Normal, false);
     }
@@ -267,8 +267,8 @@ public class LobbyScene_WebRequest : MonoBehaviour
         {
             PlayerPrefs.SetInt("GOLD_LIMITED", 1);
 
-            m_pLobbyScene.m_pFeedBackPanel.OpenImgOkPanel (LanguageManager.GetInst().GetText("GOLD_LIMITED2", string.Empty, string.Empty, string.Empty),
-            LanguageManager.GetInst().GetText ("GOLD_LIMITED_WARNING", GlobalManager.GetInst ().GetConstValue ("LIMITED_GOLD"), string.Empty, string.Empty), "caution_7", UI_ImgOk.State.Normal);
+            m_pLobbyScene.m_pFeedBackPanel.OpenImgOkPanel (LanguageManager.GetInst().GetText("GOLD_LIMITED2"),
+            LanguageManager.GetInst().GetText ("GOLD_LIMITED_WARNING", GlobalManager.GetInst ().GetConstValue ("LIMITED_GOLD")), "caution_7", UI_ImgOk.State.Normal);
         }
     }
 
@@ -302,8 +302,8 @@ public class LobbyScene_WebRequest : MonoBehaviour
         {
             PlayerPrefs.SetInt("GOLD_LIMITED", 1);
 
-            m_pLobbyScene.m_pFeedBackPanel.OpenImgOkPanel (LanguageManager.GetInst().GetText("GOLD_LIMITED2", string.Empty, string.Empty, string.Empty),
-            LanguageManager.GetInst().GetText ("GOLD_LIMITED_WARNING", GlobalManager.GetInst ().GetConstValue ("LIMITED_GOLD"), string.Empty, string.Empty), "caution_7", UI_ImgOk.State.Normal);
+            m_pLobbyScene.m_pFeedBackPanel.OpenImgOkPanel (LanguageManager.GetInst().GetText("GOLD_LIMITED2"),
+            LanguageManager.GetInst().GetText ("GOLD_LIMITED_WARNING", GlobalManager.GetInst ().GetConstValue ("LIMITED_GOLD")), "caution_7", UI_ImgOk.State.Normal);
         }
     }
 
@@ -324,7 +324,7 @@ public class LobbyScene_WebRequest : MonoBehaviour
 
     public void SellItemsFail(int failType)
     {
-        string _text = LanguageManager.GetInst().GetText("SELL_ITEM_ERROR_" + failType, string.Empty, string.Empty, string.Empty);
+        string _text = LanguageManager.GetInst().GetText("SELL_ITEM_ERROR_" + failType);
 
         m_pLobbyScene.OpenOkPanel(_text, UI_Ok.State.Normal, false);
     }
@@ -352,7 +352,7 @@ public class LobbyScene_WebRequest : MonoBehaviour
 
     public void ProductItemStartFail(int failType)
     {
-        string _text = LanguageManager.GetInst().GetText("SELECT_PRODUCT_ITEM_ERROR_" + failType, string.Empty, string.Empty, string.Empty);
+        string _text = LanguageManager.GetInst().GetText("SELECT_PRODUCT_ITEM_ERROR_" + failType);
 
         m_pLobbyScene.OpenOkPanel(_text, UI_Ok.State.Normal, false);
     }
@@ -392,7 +392,7 @@ public class LobbyScene_WebRequest : MonoBehaviour
 
     public void ProductItemFail(int failType)
     {
-        string _text = LanguageManager.GetInst().GetText("PRODUCT_ITEM_ERROR_" + failType, string.Empty, string.Empty, string.Empty);
+        string _text = LanguageManager.GetInst().GetText("PRODUCT_ITEM_ERROR_" + failType);
 
         m_pLobbyScene.OpenOkPanel(_text, UI_Ok.State.Normal, false);
     }
@@ -435,8 +435,8 @@ public class LobbyScene_WebRequest : MonoBehaviour
         {
             PlayerPrefs.SetInt("GOLD_LIMITED", 1);
 
-            m_pLobbyScene.m_pFeedBackPanel.OpenImgOkPanel(LanguageManager.GetInst().GetText("GOLD_LIMITED2", string.Empty, string.Empty, string.Empty),
-                LanguageManager.GetInst().GetText("GOLD_LIMITED_WARNING", GlobalManager.GetInst().GetConstValue("LIMITED_GOLD"), string.Empty, string.Empty), "caution_7", UI_ImgOk.State.Normal);
+            m_pLobbyScene.m_pFeedBackPanel.OpenImgOkPanel(LanguageManager.GetInst().GetText("GOLD_LIMITED2"),
+                LanguageManager.GetInst().GetText("GOLD_LIMITED_WARNING", GlobalManager.GetInst().GetConstValue("LIMITED_GOLD")), "caution_7", UI_ImgOk.State.Normal);
         }
     }
 
@@ -445,7 +445,7 @@ public class LobbyScene_WebRequest : MonoBehaviour
     /// </summary>
     public void CreateGoldFail(int failType)
     {
-        string _text = LanguageManager.GetInst().GetText("CREATE_GOLD_ERROR_" + failType, string.Empty, string.Empty, string.Empty);
+        string _text = LanguageManager.GetInst().GetText("CREATE_GOLD_ERROR_" + failType);
 
         m_pLobbyScene.OpenOkPanel(_text, UI_Ok.State.Normal, false);
     }
@@ -532,7 +532,7 @@ public class LobbyScene_WebRequest : MonoBehaviour
 
     public void CureMutationFail(int failType)
     {
-        string _text = LanguageManager.GetInst().GetText("MUTATION_CURE_ERROR_" + failType, string.Empty, string.Empty, string.Empty);
+        string _text = LanguageManager.GetInst().GetText("MUTATION_CURE_ERROR_" + failType);
 
         m_pLobbyScene.OpenOkPanel(_text, UI_Ok.State.Normal, false);
     }
@@ -586,7 +586,7 @@ public class LobbyScene_WebRequest : MonoBehaviour
 
     public void ChangeMutationFail(int failType)
     {
-        string _text = LanguageManager.GetInst().GetText("MUTATION_CHANGE_CITIZEN_ERROR_" + failType, string.Empty, string.Empty, string.Empty);
+        string _text = LanguageManager.GetInst().GetText("MUTATION_CHANGE_CITIZEN_ERROR_" + failType);
 
         m_pLobbyScene.OpenOkPanel(_text, UI_Ok.State.Normal, false);
     }
@@ -687,7 +687,7 @@ public class LobbyScene_WebRequest : MonoBehaviour
 
     public void RoomSlotExitFail(int failType)
     {
-        string _text = LanguageManager.GetInst().GetText("SLOT_EXIT_ERROR_" + failType, string.Empty, string.Empty, string.Empty);
+        string _text = LanguageManager.GetInst().GetText("SLOT_EXIT_ERROR_" + failType);
 
         m_pLobbyScene.OpenOkPanel(_text, UI_Ok.State.Normal, false);
     }
@@ -922,7 +922,7 @@ public class LobbyScene_WebRequest : MonoBehaviour
                 else
                 {
                     m_pLobbyScene.OpenOkPanel(
-                        LanguageManager.GetInst().GetText("MUTATION_SLOT_ENTRY", m_pLobbyScene.m_pSelectCharacter.m_pData.m_strName, string.Empty, string.Empty),
+                        LanguageManager.GetInst().GetText("MUTATION_SLOT_ENTRY", m_pLobbyScene.m_pSelectCharacter.m_pData.m_strName),
                         UI_Ok.State.Normal,
                         false);
                 }
@@ -938,7 +938,7 @@ public class LobbyScene_WebRequest : MonoBehaviour
 
     public void RoomSlotEntryFail(int failType)
     {
-        string _text = LanguageManager.GetInst().GetText("SLOT_ENTRY_ERROR_" + failType, string.Empty, string.Empty, string.Empty);
+        string _text = LanguageManager.GetInst().GetText("SLOT_ENTRY_ERROR_" + failType);
 
         m_pLobbyScene.OpenOkPanel(_text, UI_Ok.State.Normal, false);
     }
@@ -1062,7 +1062,7 @@ public class LobbyScene_WebRequest : MonoBehaviour
 
     public void CitizenConvertInsideFail(int failType)
     {
-        string _text = LanguageManager.GetInst().GetText("CONVERT_INSIDE_ERROR_" + failType, string.Empty, string.Empty, string.Empty);
+        string _text = LanguageManager.GetInst().GetText("CONVERT_INSIDE_ERROR_" + failType);
 
         m_pLobbyScene.OpenOkPanel(_text, UI_Ok.State.Normal, false);
     }
@@ -1374,7 +1374,7 @@ public class LobbyScene_WebRequest : MonoBehaviour
 
     public void ExploreReturnFail(int failType)
     {
-        string _text = LanguageManager.GetInst().GetText("EXPLORE_RETURN_ERROR_" + failType, string.Empty, string.Empty, string.Empty);
+        string _text = LanguageManager.GetInst().GetText("EXPLORE_RETURN_ERROR_" + failType);
 
         m_pLobbyScene.OpenOkPanel(_text, UI_Ok.State.Normal, false);
     }
@@ -1411,7 +1411,7 @@ public class LobbyScene_WebRequest : MonoBehaviour
 
 	public void UpgradeFloorFail(int failType)
 	{
-		string _text = LanguageManager.GetInst ().GetText ("ROOM_UPGRADE_ERROR_" + failType, string.Empty, string.Empty, string.Empty);
+		string _text = LanguageManager.GetInst ().GetText ("ROOM_UPGRADE_ERROR_" + failType);
 
 		m_pLobbyScene.OpenOkPanel (_text, UI_Ok.State.Normal, false);
 	}
@@ -1484,7 +1484,7 @@ public class LobbyScene_WebRequest : MonoBehaviour
 
     public void UnlockFloorFail(int failType)
     {
-        string _text = LanguageManager.GetInst().GetText("ROOM_UNLOCK_ERROR_" + failType, string.Empty, string.Empty, string.Empty);
+        string _text = LanguageManager.GetInst().GetText("ROOM_UNLOCK_ERROR_" + failType);
 
         m_pLobbyScene.OpenOkPanel(_text, UI_Ok.State.Normal, false);
     }
@@ -1521,7 +1521,7 @@ public class LobbyScene_WebRequest : MonoBehaviour
 		// 인비지번프로그램체크로 열려도있는 화면을 닫지않고 알림을처리하는 형태
 		else if(mapId == int.Parse(GlobalManager.GetInst().GetConstValue("INVASION_UNLOCK_MAP_ID")))
 		{	
-			m_pLobbyScene.OpenOkPanel(LanguageManager.GetInst().GetText("INVASION_UNLOCK_SHOW"  ,string.Empty,string.Empty,string.Empty),
+			m_pLobbyScene.OpenOkPanel(LanguageManager.GetInst().GetText("INVASION_UNLOCK_SHOW"),
 				UI_Ok.State.UnlockOccupation, false);
 		}
 
@@ -1530,7 +1530,7 @@ public class LobbyScene_WebRequest : MonoBehaviour
 
     public void UnlockMapFail(int failType)
     {
-        string _text = LanguageManager.GetInst().GetText("MAP_UNLOCK_ERROR_" + failType, string.Empty, string.Empty, string.Empty);
+        string _text = LanguageManager.GetInst().GetText("MAP_UNLOCK_ERROR_" + failType);
 
         m_pLobbyScene.OpenOkPanel(_text, UI_Ok.State.Normal, false);
     }
@@ -1584,7 +1584,7 @@ public class LobbyScene_WebRequest : MonoBehaviour
     {
         // The loading panel has to be closed here, or it would stay over the error popup.
         m_pLobbyScene.CloseLoadingPanel();
-        string _text = LanguageManager.GetInst().GetText("EXPLORE_START_ERROR_" + failType, string.Empty, string.Empty, string.Empty);
+        string _text = LanguageManager.GetInst().GetText("EXPLORE_START_ERROR_" + failType);
 
         m_pLobbyScene.OpenOkPanel(_text, UI_Ok.State.Normal, false);
     }
@@ -1651,7 +1651,7 @@ public class LobbyScene_WebRequest : MonoBehaviour
 
     public void StorageRewardFail(int failType)
     {
-        string _text = LanguageManager.GetInst().GetText("POST_REWARD_ERROR_" + failType, string.Empty, string.Empty, string.Empty);
+        string _text = LanguageManager.GetInst().GetText("POST_REWARD_ERROR_" + failType);
 
         m_pLobbyScene.OpenOkPanel(_text, UI_Ok.State.Normal, false);
     }
@@ -2005,8 +2005,8 @@ public class LobbyScene_WebRequest : MonoBehaviour
 		if (PlayerManager.GetInst().GetGold() >= int.Parse(GlobalManager.GetInst().GetConstValue ("LIMITED_GOLD")) && PlayerPrefs.GetInt ("GOLD_LIMITED", 0) == 0) {
 			PlayerPrefs.SetInt ("GOLD_LIMITED", 1);
 
-			m_pLobbyScene.m_pFeedBackPanel.OpenImgOkPanel (LanguageManager.GetInst().GetText("GOLD_LIMITED2", string.Empty, string.Empty, string.Empty),
-				LanguageManager.GetInst().GetText ("GOLD_LIMITED_WARNING", GlobalManager.GetInst ().GetConstValue ("LIMITED_GOLD"), string.Empty, string.Empty), "caution_7", UI_ImgOk.State.Normal);
+			m_pLobbyScene.m_pFeedBackPanel.OpenImgOkPanel (LanguageManager.GetInst().GetText("GOLD_LIMITED2"),
+				LanguageManager.GetInst().GetText ("GOLD_LIMITED_WARNING", GlobalManager.GetInst ().GetConstValue ("LIMITED_GOLD")), "caution_7", UI_ImgOk.State.Normal);
 		}
     }
 
@@ -2188,7 +2188,7 @@ public class LobbyScene_WebRequest : MonoBehaviour
     
     public void MarketBuyFail(int failType, Dictionary<string, object> request)
     {
-		string _text = LanguageManager.GetInst().GetText("MARKET_BUY_ERROR_" + failType, string.Empty, string.Empty, string.Empty);
+		string _text = LanguageManager.GetInst().GetText("MARKET_BUY_ERROR_" + failType);
 
 		m_pLobbyScene.OpenOkPanel(_text, UI_Ok.State.Normal, false);
 
@@ -2245,7 +2245,7 @@ public class LobbyScene_WebRequest : MonoBehaviour
 
     public void RpCureFail(int failType)
     {
-		string _text = LanguageManager.GetInst().GetText("CURE_RP_ERROR_" + failType, string.Empty, string.Empty, string.Empty);
+		string _text = LanguageManager.GetInst().GetText("CURE_RP_ERROR_" + failType);
 
 		m_pLobbyScene.OpenOkPanel(_text, UI_Ok.State.Normal, false);
     }
@@ -2316,7 +2316,7 @@ public class LobbyScene_WebRequest : MonoBehaviour
         }
         else
         {
-            m_pLobbyScene.OpenOkPanel (LanguageManager.GetInst().GetText ("TUTORIAL_FIRST_CANCEL"  ,string.Empty,string.Empty,string.Empty),UI_Ok.State.Normal,false);
+            m_pLobbyScene.OpenOkPanel (LanguageManager.GetInst().GetText ("TUTORIAL_FIRST_CANCEL"),UI_Ok.State.Normal,false);
         }
     }
 
@@ -2348,7 +2348,7 @@ public class LobbyScene_WebRequest : MonoBehaviour
 
     public void ChangeCharacterNameFail(int failType)
     {
-		string _text = LanguageManager.GetInst().GetText("CHANGE_NAME_ERROR_" + failType, string.Empty, string.Empty, string.Empty);
+		string _text = LanguageManager.GetInst().GetText("CHANGE_NAME_ERROR_" + failType);
 
 		m_pLobbyScene.OpenOkPanel(_text, UI_Ok.State.Normal, false);
     }
@@ -2375,7 +2375,7 @@ public class LobbyScene_WebRequest : MonoBehaviour
     public void DesireClearFail(int failType)
     {
 		// Reuses the CHANGE_NAME_ERROR_ messages for desire-reset failures.
-		string _text = LanguageManager.GetInst().GetText("CHANGE_NAME_ERROR_" + failType, string.Empty, string.Empty, string.Empty);
+		string _text = LanguageManager.GetInst().GetText("CHANGE_NAME_ERROR_" + failType);
 
 		m_pLobbyScene.OpenOkPanel(_text, UI_Ok.State.Normal, false);
     }
@@ -2393,12 +2393,12 @@ public class LobbyScene_WebRequest : MonoBehaviour
 	public void PromoWithChemiComplete()
 	{
 		m_pLobbyScene.ClosePromoCodeInputPanel ();
-		m_pLobbyScene.OpenOkPanel (LanguageManager.GetInst ().GetText ("CHEMI_PROMO_COMPLETE", string.Empty, string.Empty, string.Empty), UI_Ok.State.Normal, false);
+		m_pLobbyScene.OpenOkPanel (LanguageManager.GetInst ().GetText ("CHEMI_PROMO_COMPLETE"), UI_Ok.State.Normal, false);
 	}
 
 	public void PromoWithChemiFail(int failType)
 	{
-		string _text = LanguageManager.GetInst().GetText("PROMO_ERROR_" + failType, string.Empty, string.Empty, string.Empty);
+		string _text = LanguageManager.GetInst().GetText("PROMO_ERROR_" + failType);
 
 		m_pLobbyScene.OpenOkPanel(_text, UI_Ok.State.Normal, false);
 	}
@@ -2421,7 +2421,7 @@ public class LobbyScene_WebRequest : MonoBehaviour
 
 	public void GetUserComplete()
 	{
-		m_pLobbyScene.OpenOkCancelPanel (LanguageManager.GetInst ().GetText ("MAPPING_ALLREADY", PlayerManager.GetInst().m_strTempNickName, string.Empty, string.Empty), UI_OkCancel.State.GoogleMapping, false, null);
+		m_pLobbyScene.OpenOkCancelPanel (LanguageManager.GetInst ().GetText ("MAPPING_ALLREADY", PlayerManager.GetInst().m_strTempNickName), UI_OkCancel.State.GoogleMapping, false, null);
 	}
 
 	public void GetUserFail(int failType)
@@ -2429,7 +2429,7 @@ public class LobbyScene_WebRequest : MonoBehaviour
 		// Fail code 1 means no account is linked yet, so the mapping offer is shown.
 		if(failType == 1)
 		{
-			m_pLobbyScene.OpenOkCancelPanel (LanguageManager.GetInst ().GetText ("MAPPING_START",string.Empty,string.Empty,string.Empty),UI_OkCancel.State.GoogleMapping,false, null);
+			m_pLobbyScene.OpenOkCancelPanel (LanguageManager.GetInst ().GetText ("MAPPING_START"),UI_OkCancel.State.GoogleMapping,false, null);
 		}
 	}
 	#endregion
@@ -2450,7 +2450,7 @@ public class LobbyScene_WebRequest : MonoBehaviour
 
 	public void UpdateChannelComplete()
 	{
-		m_pLobbyScene.OpenOkPanel (LanguageManager.GetInst().GetText("MAPPING_SUCCESS",string.Empty,string.Empty,string.Empty),UI_Ok.State.Normal,false);
+		m_pLobbyScene.OpenOkPanel (LanguageManager.GetInst().GetText("MAPPING_SUCCESS"),UI_Ok.State.Normal,false);
 		m_pLobbyScene.OpenSettingPanel ();
 	}
 
@@ -2481,7 +2481,7 @@ public class LobbyScene_WebRequest : MonoBehaviour
 
     public void UpdateExpFail(int failType)
     {
-		string _text = LanguageManager.GetInst().GetText("PROC_EXP_UP_ERROR_" + failType, string.Empty, string.Empty, string.Empty);
+		string _text = LanguageManager.GetInst().GetText("PROC_EXP_UP_ERROR_" + failType);
 
 		m_pLobbyScene.OpenOkPanel(_text, UI_Ok.State.Normal, false);
     }
@@ -2663,12 +2663,12 @@ public class LobbyScene_WebRequest : MonoBehaviour
 	public void MappingRegistComplete()
 	{
         m_pLobbyScene.CloseMappingRegistPanel();
-        m_pLobbyScene.OpenOkPanel(LanguageManager.GetInst().GetText("MAPPING_REGIST_SUCCESS", string.Empty, string.Empty, string.Empty), UI_Ok.State.Normal, false);
+        m_pLobbyScene.OpenOkPanel(LanguageManager.GetInst().GetText("MAPPING_REGIST_SUCCESS"), UI_Ok.State.Normal, false);
 	}
 
 	public void MappingRegistFail(int failType)
 	{
-		string _text = "user/setIdPw\n" + LanguageManager.GetInst ().GetText ("USER_MAPPING_SET_ID_PW_"+failType,string.Empty,string.Empty,string.Empty);
+		string _text = "user/setIdPw\n" + LanguageManager.GetInst ().GetText ("USER_MAPPING_SET_ID_PW_"+failType);
 
 		m_pLobbyScene.OpenOkPanel(_text, UI_Ok.State.Normal, false);
 	}
@@ -2694,12 +2694,12 @@ public class LobbyScene_WebRequest : MonoBehaviour
 		collection.Add(new JsonStringValue("id", request["id"].ToString()));
 		collection.Add(new JsonStringValue("pw", request["pw"].ToString()));
 
-		m_pLobbyScene.OpenOkCancelPanel (LanguageManager.GetInst ().GetText ("MAPPING_GET_SUCCESS",((JsonStringValue)data ["nickName"]).GetValue().ToString(),string.Empty,string.Empty),UI_OkCancel.State.MappingLogin,false,collection);
+		m_pLobbyScene.OpenOkCancelPanel (LanguageManager.GetInst ().GetText ("MAPPING_GET_SUCCESS",((JsonStringValue)data ["nickName"]).GetValue().ToString()),UI_OkCancel.State.MappingLogin,false,collection);
 	}
 
 	public void MappingGetFail(int failType)
 	{
-		string _text = "user/findAccount\n" + LanguageManager.GetInst ().GetText ("USER_MAPPING_GET_ACCOUNT_"+failType,string.Empty,string.Empty,string.Empty);
+		string _text = "user/findAccount\n" + LanguageManager.GetInst ().GetText ("USER_MAPPING_GET_ACCOUNT_"+failType);
 
 		m_pLobbyScene.OpenOkPanel(_text, UI_Ok.State.Normal, false);
 	}
@@ -2723,7 +2723,7 @@ public class LobbyScene_WebRequest : MonoBehaviour
 
 	public void MappingLoginFail(int failType)
 	{
-		string _text = "user/changeAccount\n" + LanguageManager.GetInst ().GetText ("USER_MAPPING_CHANGE_ACCOUNT_"+failType,string.Empty,string.Empty,string.Empty);
+		string _text = "user/changeAccount\n" + LanguageManager.GetInst ().GetText ("USER_MAPPING_CHANGE_ACCOUNT_"+failType);
 
 		m_pLobbyScene.OpenOkPanel(_text, UI_Ok.State.Normal, false);
 	}
@@ -3325,7 +3325,7 @@ public class LobbyScene_WebRequest : MonoBehaviour
         }
 
         // 모두 정상 수령됬다는 문구 출력
-        m_pLobbyScene.OpenOkPanel (LanguageManager.GetInst ().GetText ("INAPP_FAIL_ITEM_STORAGE_GET"  ,string.Empty,string.Empty,string.Empty),
+        m_pLobbyScene.OpenOkPanel (LanguageManager.GetInst ().GetText ("INAPP_FAIL_ITEM_STORAGE_GET"),
 									UI_Ok.State.Normal,false);
         // Lobby 초기처리 되도록 타이머 세팅 
         m_pLobbyScene.LobbySceneStepCheck();
@@ -3659,7 +3659,7 @@ public class LobbyScene_WebRequest : MonoBehaviour
         // Fail code 2 means no clear users, and shows a localized text.
         if (failType == 2)
         {
-            _text = LanguageManager.GetInst().GetText("INFINITY_CLEARUSER_NONE", string.Empty, string.Empty, string.Empty);
+            _text = LanguageManager.GetInst().GetText("INFINITY_CLEARUSER_NONE");
         }
 
 		m_pLobbyScene.OpenOkPanel(_text, UI_Ok.State.Normal, false);

@@ -55,8 +55,8 @@ public class PlayScene_CharacterContent : UnityEngine.MonoBehaviour
         UISprite sprSuit = transform.Find("CitizenImg/Suit").GetComponent<UISprite>();
         PublicFunction.SetEquipItemSprite(character.m_lEquipItem, sprMask, sprSuit, strSex, true);
 
-        transform.Find("Name").GetComponent<UILabel>().text = LanguageManager.GetInst().GetText("NAME", string.Empty, string.Empty, string.Empty) + " : " + character.m_pData.m_strName;
-        transform.Find("Job").GetComponent<UILabel>().text = LanguageManager.GetInst().GetText("JOB", string.Empty, string.Empty, string.Empty) + " : " + LanguageManager.GetInst().GetText("JOB_" + character.m_pData.m_iJobId, string.Empty, string.Empty, string.Empty);
+        transform.Find("Name").GetComponent<UILabel>().text = LanguageManager.GetInst().GetText("NAME") + " : " + character.m_pData.m_strName;
+        transform.Find("Job").GetComponent<UILabel>().text = LanguageManager.GetInst().GetText("JOB") + " : " + LanguageManager.GetInst().GetText("JOB_" + character.m_pData.m_iJobId);
 
         transform.Find("JobIcon").GetComponent<UISprite>().spriteName = "lobby_icon_facilities_" + character.m_pData.m_iJobId;
 
