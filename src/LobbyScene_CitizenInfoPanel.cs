@@ -1331,7 +1331,7 @@ public class LobbyScene_CitizenInfoPanel : MonoBehaviour
     /// </summary>
     public void UpdateLevelUpInfoCount(bool isResult)
     {
-        Transform cureEffect = base.transform.Find("LevelUpBack/CitizenImg/CureEffect(Clone)");
+        Transform cureEffect = transform.Find("LevelUpBack/CitizenImg/CureEffect(Clone)");
         if (cureEffect != null)
         {
             Destroy(cureEffect.gameObject);

@@ -14,10 +14,6 @@ public class LobbyScene_RoomInfoContent : MonoBehaviour {
         Hp = 4
     }
 
-    public LobbyScene_RoomInfoContent()
-    {
-    }
-
     /// <summary>
     /// A Type value outside the listed cases matches no branch, leaving the sprite and label as
     /// they were. Example: Happiness with 5 shows the PLUS_HAPPINESS text, then " : 5".

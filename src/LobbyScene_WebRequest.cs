@@ -117,8 +117,8 @@ public class LobbyScene_WebRequest : MonoBehaviour
         foreach (KeyValuePair<long, int> item in dItems)
         {
             List<object> singleItemList = new List<object>();
-            singleItemList.Add((long)item.Key);
-            singleItemList.Add((int)item.Value);
+            singleItemList.Add(item.Key);
+            singleItemList.Add(item.Value);
 
             sendItemList.Add(singleItemList);
         }
@@ -174,8 +174,8 @@ public class LobbyScene_WebRequest : MonoBehaviour
         foreach (KeyValuePair<long, int> item in dItems)
         {
             List<object> singleItemList = new List<object>();
-            singleItemList.Add((long)item.Key);
-            singleItemList.Add((int)item.Value);
+            singleItemList.Add(item.Key);
+            singleItemList.Add(item.Value);
 
             sendItemList.Add(singleItemList);
         }

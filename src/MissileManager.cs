@@ -183,7 +183,7 @@ public class MissileManager
             for (int i = 0; i < missileCnt; i++)
             {
                 MissileObj missileObj = ObjPoolManager.GetInst().PopMissile(missileData.resourceName);
-                missileObj.transform.parent = PlayScene_Controller.Instance.GetNowStage().m_pMap.transform; ;
+                missileObj.transform.parent = PlayScene_Controller.Instance.GetNowStage().m_pMap.transform;
                 // Missiles spawn at the source's TargetCollider offset when that child exists, and
                 // at the source's pivot otherwise.
                 Transform target = source.transform.Find("TargetCollider");

@@ -78,8 +78,7 @@ public class ObjPoolManager
             LoadMissilePool(key, 1);
         }
 
-        MissileObj obj = dic_missilePool[key].PopObject().GetComponent<MissileObj>();
-        return obj;
+        return dic_missilePool[key].PopObject().GetComponent<MissileObj>();
     }
 
     //미사일 객체 다시 넣기
@@ -112,8 +111,7 @@ public class ObjPoolManager
             LoadExplosionPool(key, 1);
         }
 
-        ExplosionObj obj = dic_explosionPool[key].PopObject().GetComponent<ExplosionObj>();
-        return obj;
+        return dic_explosionPool[key].PopObject().GetComponent<ExplosionObj>();
     }
    
     //폭발 객체 다시 넣기

@@ -97,7 +97,7 @@ public class PlayScene_ItemContent : MonoBehaviour
 		this.newAlram.SetActive(false);
 
 		// Passing a null item clears the upgrade display left by an earlier item.
-		PublicFunction.IconSetting_Upgrade((ItemManager.Item)null, this.gameObject);
+		PublicFunction.IconSetting_Upgrade(null, this.gameObject);
 
 
 		// Ability text is cleared first, because only type 7 fills it in again below.
