@@ -448,7 +448,7 @@ public class WebServer : MonoBehaviour
 		Add("user/findAccount", (d, r) => Lobby.MappingGetComplete(d, r), (f, r) => Lobby.MappingGetFail(f));
 		Add("user/changeAccount", (d, r) => Lobby.MappingLoginComplete(), (f, r) => Lobby.MappingLoginFail(f));
 
-		// PvP: the files hold no handler for these replies
+		// PvP: these replies are parsed, with no handler after
 		Add("pvp/match", (d, r) => PvPManager.GetInst().ParsePvPMatchingData(d), null);
 		Add("pvp/battleStart", (d, r) => PvPManager.GetInst().ParsePvPAttackData(d), null);
 		Add("pvp/battleEnd", (d, r) => PvPManager.GetInst().ParsePvPBattleEnd(d, true), null);
