@@ -70,7 +70,7 @@ public class BonusEventManager
 	// Fuel of an item grade: 2 rare, 3 unique, any other normal.
 	public int CalcEventApplyValue_Grade(int grade, int iValue)
 	{
-		BonusEventType type = grade == 2 ? BonusEventType.FUEL_RARE : (grade == 3 ? BonusEventType.FUEL_UNIQUE : BonusEventType.FUEL_NORMAL);
+		BonusEventType type = grade == (int)ItemManager.eGradeType.eRare ? BonusEventType.FUEL_RARE : (grade == (int)ItemManager.eGradeType.eUnique ? BonusEventType.FUEL_UNIQUE : BonusEventType.FUEL_NORMAL);
 		return CalcEventApplyValue(type, iValue);
 	}
 }

@@ -496,7 +496,7 @@ public class CharacterManager
             {
                 rank = 300 + room.m_iTypeKind;
             }
-            else if (room.m_iType == 4)
+            else if (room.m_iType == (int)RoomManager.RoomType.Gate)
             {
                 rank = 400;
             }
@@ -544,7 +544,7 @@ public class CharacterManager
         {
             return LanguageManager.GetInst().GetText("CHARACTER_STATE_WORK_" + room.m_iTypeKind);
         }
-        else if (room.m_iType == 4)
+        else if (room.m_iType == (int)RoomManager.RoomType.Gate)
         {
             return LanguageManager.GetInst().GetText("CHARACTER_STATE_GATE");
         }
@@ -1416,15 +1416,15 @@ public class CharacterManager
             // equipped items share one of these types.
             for (int i = 0; i < this.m_lEquipItem.Count; ++i)
             {
-                if (this.m_lEquipItem[i].tableData.m_iType == 2)
+                if (this.m_lEquipItem[i].tableData.m_iType == (int)ItemManager.ePartType.eSuit)
                 {
                     dictionary.Add("itemSuitId", this.m_lEquipItem[i].m_iSrl);
                 }
-                if (this.m_lEquipItem[i].tableData.m_iType == 3)
+                if (this.m_lEquipItem[i].tableData.m_iType == (int)ItemManager.ePartType.eMask)
                 {
                     dictionary.Add("itemMaskId", this.m_lEquipItem[i].m_iSrl);
                 }
-                if (this.m_lEquipItem[i].tableData.m_iType == 4)
+                if (this.m_lEquipItem[i].tableData.m_iType == (int)ItemManager.ePartType.eBot)
                 {
                     dictionary.Add("itemBotId", this.m_lEquipItem[i].m_iSrl);
                 }

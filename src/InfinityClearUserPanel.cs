@@ -218,7 +218,7 @@ public class InfinityClearUserPanel : MonoBehaviour
             else
             {
                 equipItems[i].gameObject.SetActive(true);
-                equipItems[i].InitReward(7, li_Items[i].m_iSrl, 0);
+                equipItems[i].InitReward((int)RewardManager.Type.Item, li_Items[i].m_iSrl, 0);
             }
         }
 

@@ -168,19 +168,19 @@ public class InventoryManager
 						MissionManager.GetInst().IncreaseActiveMissionData(MissionManager.MissionType.SellItem, 0, iCountForSell, 0);
 
 						//Mission Data
-						if (itemData.m_iType == 1)
+						if (itemData.m_iType == (int)ItemManager.ePartType.eMaterial)
 						{//material
 								MissionManager.GetInst().IncreaseActiveMissionData(MissionManager.MissionType.SellMaterial, 0, iCountForSell, 0);
 						}
-						else if (itemData.m_iType == 2)
+						else if (itemData.m_iType == (int)ItemManager.ePartType.eSuit)
 						{//clothes
 								MissionManager.GetInst().IncreaseActiveMissionData(MissionManager.MissionType.SellCloth, 0, iCountForSell, 0);
 						}
-						else if (itemData.m_iType == 3)
+						else if (itemData.m_iType == (int)ItemManager.ePartType.eMask)
 						{//mask
 								MissionManager.GetInst().IncreaseActiveMissionData(MissionManager.MissionType.SellMask, 0, iCountForSell, 0);
 						}
-						else if (itemData.m_iType == 4)
+						else if (itemData.m_iType == (int)ItemManager.ePartType.eBot)
 						{//bot
 								MissionManager.GetInst().IncreaseActiveMissionData(MissionManager.MissionType.SellBot, 0, iCountForSell, 0);
 						}
@@ -293,15 +293,15 @@ public class InventoryManager
 				//Mission Data
 				ItemManager.ItemData itemData = ItemManager.GetInst().GetItemData(long.Parse(request["id"].ToString()));
 				// Type 1 (material) has no dismantle mission here, unlike selling.
-				if (itemData.m_iType == 2)
+				if (itemData.m_iType == (int)ItemManager.ePartType.eSuit)
 				{//clothes
 						MissionManager.GetInst().IncreaseActiveMissionData(MissionManager.MissionType.DecomCloth, 0, 1, 0);
 				}
-				else if (itemData.m_iType == 3)
+				else if (itemData.m_iType == (int)ItemManager.ePartType.eMask)
 				{//mask
 						MissionManager.GetInst().IncreaseActiveMissionData(MissionManager.MissionType.DecomMask, 0, 1, 0);
 				}
-				else if (itemData.m_iType == 4)
+				else if (itemData.m_iType == (int)ItemManager.ePartType.eBot)
 				{//bot
 						MissionManager.GetInst().IncreaseActiveMissionData(MissionManager.MissionType.DecomBot, 0, 1, 0);
 				}
@@ -343,15 +343,15 @@ public class InventoryManager
 
 				//Mission Data 
 				MissionManager.GetInst().IncreaseActiveMissionData(MissionManager.MissionType.MakeItem, 0, 1, 0);
-				if (itemData.m_iType == 2)
+				if (itemData.m_iType == (int)ItemManager.ePartType.eSuit)
 				{//clothes
 						MissionManager.GetInst().IncreaseActiveMissionData(MissionManager.MissionType.MakeCloth, 0, 1, 0);
 				}
-				else if (itemData.m_iType == 3)
+				else if (itemData.m_iType == (int)ItemManager.ePartType.eMask)
 				{//mask
 						MissionManager.GetInst().IncreaseActiveMissionData(MissionManager.MissionType.MakeMask, 0, 1, 0);
 				}
-				else if (itemData.m_iType == 4)
+				else if (itemData.m_iType == (int)ItemManager.ePartType.eBot)
 				{//bot
 						MissionManager.GetInst().IncreaseActiveMissionData(MissionManager.MissionType.MakeBot, 0, 1, 0);
 				}

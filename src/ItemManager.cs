@@ -425,7 +425,7 @@ public class ItemManager
 
         Dictionary<string, string> dic = new Dictionary<string, string>();
 
-        if( itemData.m_iType == 2 )
+        if( itemData.m_iType == (int)ePartType.eSuit )
         {
             ItemStat itemStat = GetSuitStat( _id, itemData );
 
@@ -454,7 +454,7 @@ public class ItemManager
                 dic.Add( "Rp", itemStat.rp.ToString() );
             }
         }
-        else if( itemData.m_iType == 3 )
+        else if( itemData.m_iType == (int)ePartType.eMask )
         {
             ItemStat itemStat = GetMaskStat( _id, itemData );
 
@@ -483,7 +483,7 @@ public class ItemManager
                 dic.Add( "Rp", itemStat.rp.ToString() );
             }
         }
-        else if( itemData.m_iType == 4 )
+        else if( itemData.m_iType == (int)ePartType.eBot )
         {
             // GetBotItemDataByItemId reduces _id itself, so the full serial can be passed here.
             ItemBotData bootData = GetBotItemDataByItemId( _id );
@@ -837,12 +837,12 @@ public class ItemManager
 
         public int GetRP()
         {
-            if( tableData.m_iType == 2 )
+            if( tableData.m_iType == (int)ePartType.eSuit )
             {
                 ItemStat suitStat = GetInst().GetSuitStat( m_iSrl, tableData );
                 return suitStat.rp;
             }
-            else if( tableData.m_iType == 3 )
+            else if( tableData.m_iType == (int)ePartType.eMask )
             {
                 ItemStat maskStat = GetInst().GetMaskStat( m_iSrl, tableData );
                 return maskStat.rp;
@@ -853,7 +853,7 @@ public class ItemManager
 
         public float GetDPS()
         {
-            if( tableData.m_iType == 4 )
+            if( tableData.m_iType == (int)ePartType.eBot )
             {
                 ItemBotData botData = GetInst().GetBotItemDataByItemId( m_iId );
                 int dmg = GetInst().GetBotDamage( m_iSrl, tableData, botData );

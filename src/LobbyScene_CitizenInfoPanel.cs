@@ -596,15 +596,15 @@ public class LobbyScene_CitizenInfoPanel : MonoBehaviour
             if (m_ePanelState == PanelState.ChallengeExplore)
             {
                 int cnt = 0;
-                if (m_pLobbyScene.m_pSelectCharacter.GetEquipItem(2) != null && m_pLobbyScene.m_pSelectCharacter.GetEquipItem(2).m_iSrl == MapManager.GetInst().GetNowSelectMap().m_iChallengeSuit)
+                if (m_pLobbyScene.m_pSelectCharacter.GetEquipItem((int)ItemManager.ePartType.eSuit) != null && m_pLobbyScene.m_pSelectCharacter.GetEquipItem((int)ItemManager.ePartType.eSuit).m_iSrl == MapManager.GetInst().GetNowSelectMap().m_iChallengeSuit)
                 {
                     cnt++;
                 }
-                if (m_pLobbyScene.m_pSelectCharacter.GetEquipItem(3) != null && m_pLobbyScene.m_pSelectCharacter.GetEquipItem(3).m_iSrl == MapManager.GetInst().GetNowSelectMap().m_iChallengeMask)
+                if (m_pLobbyScene.m_pSelectCharacter.GetEquipItem((int)ItemManager.ePartType.eMask) != null && m_pLobbyScene.m_pSelectCharacter.GetEquipItem((int)ItemManager.ePartType.eMask).m_iSrl == MapManager.GetInst().GetNowSelectMap().m_iChallengeMask)
                 {
                     cnt++;
                 }
-                if (m_pLobbyScene.m_pSelectCharacter.GetEquipItem(4) != null && m_pLobbyScene.m_pSelectCharacter.GetEquipItem(4).m_iSrl == MapManager.GetInst().GetNowSelectMap().m_iChallengeBot)
+                if (m_pLobbyScene.m_pSelectCharacter.GetEquipItem((int)ItemManager.ePartType.eBot) != null && m_pLobbyScene.m_pSelectCharacter.GetEquipItem((int)ItemManager.ePartType.eBot).m_iSrl == MapManager.GetInst().GetNowSelectMap().m_iChallengeBot)
                 {
                     cnt++;
                 }
@@ -850,19 +850,19 @@ public class LobbyScene_CitizenInfoPanel : MonoBehaviour
             m_pBackGroundBack.transform.Find("Bot/Lock").gameObject.SetActive(true);
         }
 
-        if (m_pLobbyScene.m_pSelectCharacter.GetEquipItemData(2) != null)
+        if (m_pLobbyScene.m_pSelectCharacter.GetEquipItemData((int)ItemManager.ePartType.eSuit) != null)
         {
-            ItemManager.Item equipItem = m_pLobbyScene.m_pSelectCharacter.GetEquipItem(2);
+            ItemManager.Item equipItem = m_pLobbyScene.m_pSelectCharacter.GetEquipItem((int)ItemManager.ePartType.eSuit);
             // Grades other than 1 to 3 keep the "etc" frame set above.
-            if (equipItem.tableData.m_iGrade == 1)
+            if (equipItem.tableData.m_iGrade == (int)ItemManager.eGradeType.eNormal)
             {
                 m_pBackGroundBack.transform.Find("Suit").GetComponent<UIButton>().normalSprite = "lobby_content_profilebox";
             }
-            else if (equipItem.tableData.m_iGrade == 2)
+            else if (equipItem.tableData.m_iGrade == (int)ItemManager.eGradeType.eRare)
             {
                 m_pBackGroundBack.transform.Find("Suit").GetComponent<UIButton>().normalSprite = "lobby_content_profilebox_rare";
             }
-            else if (equipItem.tableData.m_iGrade == 3)
+            else if (equipItem.tableData.m_iGrade == (int)ItemManager.eGradeType.eUnique)
             {
                 m_pBackGroundBack.transform.Find("Suit").GetComponent<UIButton>().normalSprite = "lobby_content_profilebox_uniq";
             }
@@ -873,21 +873,21 @@ public class LobbyScene_CitizenInfoPanel : MonoBehaviour
                 m_pBackGroundBack.transform.Find("Suit/Lock").gameObject.SetActive(false);
             }
 
-            PublicFunction.IconSetting_Upgrade(m_pLobbyScene.m_pSelectCharacter.GetEquipItem(2), m_pBackGroundBack.transform.Find("Suit").gameObject);
+            PublicFunction.IconSetting_Upgrade(m_pLobbyScene.m_pSelectCharacter.GetEquipItem((int)ItemManager.ePartType.eSuit), m_pBackGroundBack.transform.Find("Suit").gameObject);
         }
 
-        if (m_pLobbyScene.m_pSelectCharacter.GetEquipItemData(3) != null)
+        if (m_pLobbyScene.m_pSelectCharacter.GetEquipItemData((int)ItemManager.ePartType.eMask) != null)
         {
-            ItemManager.Item equipItem = m_pLobbyScene.m_pSelectCharacter.GetEquipItem(3);
-            if (equipItem.tableData.m_iGrade == 1)
+            ItemManager.Item equipItem = m_pLobbyScene.m_pSelectCharacter.GetEquipItem((int)ItemManager.ePartType.eMask);
+            if (equipItem.tableData.m_iGrade == (int)ItemManager.eGradeType.eNormal)
             {
                 m_pBackGroundBack.transform.Find("Mask").GetComponent<UIButton>().normalSprite = "lobby_content_profilebox";
             }
-            else if (equipItem.tableData.m_iGrade == 2)
+            else if (equipItem.tableData.m_iGrade == (int)ItemManager.eGradeType.eRare)
             {
                 m_pBackGroundBack.transform.Find("Mask").GetComponent<UIButton>().normalSprite = "lobby_content_profilebox_rare";
             }
-            else if (equipItem.tableData.m_iGrade == 3)
+            else if (equipItem.tableData.m_iGrade == (int)ItemManager.eGradeType.eUnique)
             {
                 m_pBackGroundBack.transform.Find("Mask").GetComponent<UIButton>().normalSprite = "lobby_content_profilebox_uniq";
             }
@@ -898,21 +898,21 @@ public class LobbyScene_CitizenInfoPanel : MonoBehaviour
                 m_pBackGroundBack.transform.Find("Mask/Lock").gameObject.SetActive(false);
             }
 
-            PublicFunction.IconSetting_Upgrade(m_pLobbyScene.m_pSelectCharacter.GetEquipItem(3), m_pBackGroundBack.transform.Find("Mask").gameObject);
+            PublicFunction.IconSetting_Upgrade(m_pLobbyScene.m_pSelectCharacter.GetEquipItem((int)ItemManager.ePartType.eMask), m_pBackGroundBack.transform.Find("Mask").gameObject);
         }
 
-        if (m_pLobbyScene.m_pSelectCharacter.GetEquipItemData(4) != null)
+        if (m_pLobbyScene.m_pSelectCharacter.GetEquipItemData((int)ItemManager.ePartType.eBot) != null)
         {
-            ItemManager.Item equipItem = m_pLobbyScene.m_pSelectCharacter.GetEquipItem(4);
-            if (equipItem.tableData.m_iGrade == 1)
+            ItemManager.Item equipItem = m_pLobbyScene.m_pSelectCharacter.GetEquipItem((int)ItemManager.ePartType.eBot);
+            if (equipItem.tableData.m_iGrade == (int)ItemManager.eGradeType.eNormal)
             {
                 m_pBackGroundBack.transform.Find("Bot").GetComponent<UIButton>().normalSprite = "lobby_content_profilebox";
             }
-            else if (equipItem.tableData.m_iGrade == 2)
+            else if (equipItem.tableData.m_iGrade == (int)ItemManager.eGradeType.eRare)
             {
                 m_pBackGroundBack.transform.Find("Bot").GetComponent<UIButton>().normalSprite = "lobby_content_profilebox_rare";
             }
-            else if (equipItem.tableData.m_iGrade == 3)
+            else if (equipItem.tableData.m_iGrade == (int)ItemManager.eGradeType.eUnique)
             {
                 m_pBackGroundBack.transform.Find("Bot").GetComponent<UIButton>().normalSprite = "lobby_content_profilebox_uniq";
             }
@@ -923,7 +923,7 @@ public class LobbyScene_CitizenInfoPanel : MonoBehaviour
                 m_pBackGroundBack.transform.Find("Bot/Lock").gameObject.SetActive(false);
             }
 
-            PublicFunction.IconSetting_Upgrade(m_pLobbyScene.m_pSelectCharacter.GetEquipItem(4), m_pBackGroundBack.transform.Find("Bot").gameObject);
+            PublicFunction.IconSetting_Upgrade(m_pLobbyScene.m_pSelectCharacter.GetEquipItem((int)ItemManager.ePartType.eBot), m_pBackGroundBack.transform.Find("Bot").gameObject);
         }
     }
 
@@ -973,7 +973,7 @@ public class LobbyScene_CitizenInfoPanel : MonoBehaviour
                 m_pBackGroundBack.transform.Find("StateSprite").GetComponent<UISprite>().spriteName = "lobby_icon_facilities_" + workingRoomData.m_iTypeKind;
             }
 
-            else if (workingRoomData.m_iType == 4)
+            else if (workingRoomData.m_iType == (int)RoomManager.RoomType.Gate)
             {
                 m_pBackGroundBack.transform.Find("StateSprite").GetComponent<UISprite>().spriteName = "lobby_icon_facilities_bunkergate";
             }
@@ -1090,14 +1090,14 @@ public class LobbyScene_CitizenInfoPanel : MonoBehaviour
     {
         if (m_ePanelState == PanelState.Workshop)
         {
-            if (m_pLobbyScene.m_pSelectCharacter.GetEquipItem(2) != null)
+            if (m_pLobbyScene.m_pSelectCharacter.GetEquipItem((int)ItemManager.ePartType.eSuit) != null)
             {
-                if (m_pLobbyScene.m_pWorkshopPanel.GetComponent<LobbyScene_WorkshopPanel>().IsPossibleTarget(m_pLobbyScene.m_pSelectCharacter.GetEquipItem(2)))
+                if (m_pLobbyScene.m_pWorkshopPanel.GetComponent<LobbyScene_WorkshopPanel>().IsPossibleTarget(m_pLobbyScene.m_pSelectCharacter.GetEquipItem((int)ItemManager.ePartType.eSuit)))
                 {
                     m_pLobbyScene.m_pBlackBG.SetActive(false);
                     this.gameObject.SetActive(false);
 
-                    m_pLobbyScene.m_pWorkshopPanel.GetComponent<LobbyScene_WorkshopPanel>().SetTargetEquip(m_pLobbyScene.m_pSelectCharacter.GetEquipItem(2), false, m_pLobbyScene.m_pSelectCharacter.m_iId);
+                    m_pLobbyScene.m_pWorkshopPanel.GetComponent<LobbyScene_WorkshopPanel>().SetTargetEquip(m_pLobbyScene.m_pSelectCharacter.GetEquipItem((int)ItemManager.ePartType.eSuit), false, m_pLobbyScene.m_pSelectCharacter.m_iId);
                     m_pLobbyScene.m_pWorkshopPanel.GetComponent<LobbyScene_WorkshopPanel>().OpenPanel(false);
                 }
             }
@@ -1114,14 +1114,14 @@ public class LobbyScene_CitizenInfoPanel : MonoBehaviour
     {
         if (m_ePanelState == PanelState.Workshop)
         {
-            if (m_pLobbyScene.m_pSelectCharacter.GetEquipItem(3) != null)
+            if (m_pLobbyScene.m_pSelectCharacter.GetEquipItem((int)ItemManager.ePartType.eMask) != null)
             {
-                if (m_pLobbyScene.m_pWorkshopPanel.GetComponent<LobbyScene_WorkshopPanel>().IsPossibleTarget(m_pLobbyScene.m_pSelectCharacter.GetEquipItem(3)))
+                if (m_pLobbyScene.m_pWorkshopPanel.GetComponent<LobbyScene_WorkshopPanel>().IsPossibleTarget(m_pLobbyScene.m_pSelectCharacter.GetEquipItem((int)ItemManager.ePartType.eMask)))
                 {
                     m_pLobbyScene.m_pBlackBG.SetActive(false);
                     this.gameObject.SetActive(false);
 
-                    m_pLobbyScene.m_pWorkshopPanel.GetComponent<LobbyScene_WorkshopPanel>().SetTargetEquip(m_pLobbyScene.m_pSelectCharacter.GetEquipItem(3), false, m_pLobbyScene.m_pSelectCharacter.m_iId);
+                    m_pLobbyScene.m_pWorkshopPanel.GetComponent<LobbyScene_WorkshopPanel>().SetTargetEquip(m_pLobbyScene.m_pSelectCharacter.GetEquipItem((int)ItemManager.ePartType.eMask), false, m_pLobbyScene.m_pSelectCharacter.m_iId);
                     m_pLobbyScene.m_pWorkshopPanel.GetComponent<LobbyScene_WorkshopPanel>().OpenPanel(false);
                 }
             }
@@ -1138,14 +1138,14 @@ public class LobbyScene_CitizenInfoPanel : MonoBehaviour
     {
         if (m_ePanelState == PanelState.Workshop)
         {
-            if (m_pLobbyScene.m_pSelectCharacter.GetEquipItem(4) != null)
+            if (m_pLobbyScene.m_pSelectCharacter.GetEquipItem((int)ItemManager.ePartType.eBot) != null)
             {
-                if (m_pLobbyScene.m_pWorkshopPanel.GetComponent<LobbyScene_WorkshopPanel>().IsPossibleTarget(m_pLobbyScene.m_pSelectCharacter.GetEquipItem(4)))
+                if (m_pLobbyScene.m_pWorkshopPanel.GetComponent<LobbyScene_WorkshopPanel>().IsPossibleTarget(m_pLobbyScene.m_pSelectCharacter.GetEquipItem((int)ItemManager.ePartType.eBot)))
                 {
                     m_pLobbyScene.m_pBlackBG.SetActive(false);
                     this.gameObject.SetActive(false);
 
-                    m_pLobbyScene.m_pWorkshopPanel.GetComponent<LobbyScene_WorkshopPanel>().SetTargetEquip(m_pLobbyScene.m_pSelectCharacter.GetEquipItem(4), false, m_pLobbyScene.m_pSelectCharacter.m_iId);
+                    m_pLobbyScene.m_pWorkshopPanel.GetComponent<LobbyScene_WorkshopPanel>().SetTargetEquip(m_pLobbyScene.m_pSelectCharacter.GetEquipItem((int)ItemManager.ePartType.eBot), false, m_pLobbyScene.m_pSelectCharacter.m_iId);
                     m_pLobbyScene.m_pWorkshopPanel.GetComponent<LobbyScene_WorkshopPanel>().OpenPanel(false);
                 }
             }

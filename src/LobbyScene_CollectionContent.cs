@@ -78,7 +78,7 @@ public class LobbyScene_CollectionContent : MonoBehaviour
 
 			UILabel _LbName = m_pItemSet.transform.Find("Name").GetComponent<UILabel>();
 			_LbName.gameObject.SetActive(true);
-			_LbName.text = "[" + PublicFunction.GetItemDesc(7, _pData.m_iId, 0) + "]";
+			_LbName.text = "[" + PublicFunction.GetItemDesc((int)RewardManager.Type.Item, _pData.m_iId, 0) + "]";
 
 			UILabel _LbAbilityName1 = m_pItemSet.transform.Find("AbilityName1").GetComponent<UILabel>();
 			UILabel _LbAbilityValue1 = m_pItemSet.transform.Find("AbilityValue1").GetComponent<UILabel>();
@@ -92,7 +92,7 @@ public class LobbyScene_CollectionContent : MonoBehaviour
 
 			// Type 1 items take their image from the item atlas by resource name, and every other
 			// type uses the inventory atlas icon.
-			if(_pData.m_iType == 1)
+			if(_pData.m_iType == (int)ItemManager.ePartType.eMaterial)
 			{
 				_SpItemImgBack.atlas = m_pItemAtlas;
 				_SpItemImgBack.spriteName = "item_" + _pData.m_strResName;
@@ -100,7 +100,7 @@ public class LobbyScene_CollectionContent : MonoBehaviour
 			else
 			{
 				_SpItemImgBack.atlas = m_pInvenAtlas;
-				_SpItemImgBack.spriteName = PublicFunction.GetIconName(7, _pData.m_iId);
+				_SpItemImgBack.spriteName = PublicFunction.GetIconName((int)RewardManager.Type.Item, _pData.m_iId);
 			}
 		}
 		else
@@ -113,13 +113,13 @@ public class LobbyScene_CollectionContent : MonoBehaviour
 			m_pItemSet.transform.Find("ImgBack").Find("Img").GetComponent<UISprite>().atlas = m_pLobbyAtlas;
 
 			// Types outside 1 to 4 keep whatever sprite the image last had, on the lobby atlas.
-			if(_pData.m_iType == 1)
+			if(_pData.m_iType == (int)ItemManager.ePartType.eMaterial)
 				m_pItemSet.transform.Find("ImgBack").Find("Img").GetComponent<UISprite>().spriteName = "lobby_collection_material";
-			else if(_pData.m_iType == 2)
+			else if(_pData.m_iType == (int)ItemManager.ePartType.eSuit)
 				m_pItemSet.transform.Find("ImgBack").Find("Img").GetComponent<UISprite>().spriteName = "lobby_collection_clothing";
-			else if(_pData.m_iType == 3)
+			else if(_pData.m_iType == (int)ItemManager.ePartType.eMask)
 				m_pItemSet.transform.Find("ImgBack").Find("Img").GetComponent<UISprite>().spriteName = "lobby_collection_mask";
-			else if(_pData.m_iType == 4)
+			else if(_pData.m_iType == (int)ItemManager.ePartType.eBot)
 				m_pItemSet.transform.Find("ImgBack").Find("Img").GetComponent<UISprite>().spriteName = "lobby_collection_bot";
 		}
 		// Atlas and sprite change between the branches, so the size is reset to the new sprite's
@@ -188,7 +188,7 @@ public class LobbyScene_CollectionContent : MonoBehaviour
 			m_pNamedCitizenSet.transform.Find("CitizenImg").Find("Suit").gameObject.SetActive(false);
 			// The suit layer is drawn only when the referenced item really is a type 2 item, so a
 			// mismatched id hides it instead of drawing the wrong sprite.
-			if(_pData.m_iSuitItemId != 0 && ItemManager.GetInst().GetItemData(_pData.m_iSuitItemId).m_iType == 2)
+			if(_pData.m_iSuitItemId != 0 && ItemManager.GetInst().GetItemData(_pData.m_iSuitItemId).m_iType == (int)ItemManager.ePartType.eSuit)
 			{
 				m_pNamedCitizenSet.transform.Find("CitizenImg").Find("Suit").gameObject.SetActive(true);
 
@@ -200,7 +200,7 @@ public class LobbyScene_CollectionContent : MonoBehaviour
 
 			m_pNamedCitizenSet.transform.Find("CitizenImg").Find("Mask").gameObject.SetActive(false);
 			// Same check for the mask, which must be a type 3 item.
-			if(_pData.m_iMaskItemId != 0 && ItemManager.GetInst().GetItemData(_pData.m_iMaskItemId).m_iType == 3)
+			if(_pData.m_iMaskItemId != 0 && ItemManager.GetInst().GetItemData(_pData.m_iMaskItemId).m_iType == (int)ItemManager.ePartType.eMask)
 			{
 				m_pNamedCitizenSet.transform.Find("CitizenImg").Find("Mask").gameObject.SetActive(true);
 				m_pNamedCitizenSet.transform.Find("CitizenImg").Find("Mask").GetComponent<UISprite>().spriteName = "thumbnail_mask_" + ItemManager.GetInst().GetItemData(_pData.m_iMaskItemId).m_strResName;
@@ -265,12 +265,12 @@ public class LobbyScene_CollectionContent : MonoBehaviour
 		m_pMonsterSet.transform.Find("MonsterImg").GetComponent<UISprite>().spriteName = "lobby_content_profilebox";
 
 		// Monster grades 2 and 3 use the same rare and unique frames as named citizens.
-		if(_pData.m_iGrade == 2)
+		if(_pData.m_iGrade == (int)ItemManager.eGradeType.eRare)
 		{
 			this.gameObject.GetComponent<UISprite>().spriteName = "lobby_content_box_small_rare";
 			m_pMonsterSet.transform.Find("MonsterImg").GetComponent<UISprite>().spriteName = "lobby_content_profilebox_rare";
 		}
-		else if(_pData.m_iGrade == 3)
+		else if(_pData.m_iGrade == (int)ItemManager.eGradeType.eUnique)
 		{
 			this.gameObject.GetComponent<UISprite>().spriteName = "lobby_content_box_small_uniq";
 			m_pMonsterSet.transform.Find("MonsterImg").GetComponent<UISprite>().spriteName = "lobby_content_profilebox_uniq";

@@ -460,7 +460,7 @@ public class LobbyScene_Controller : MonoBehaviour
 	{
 		Transform panel = ShowPanel<Transform>(m_pProductItemResultPanel);
 		panel.Find("Name").GetComponent<UILabel>().text = ItemManager.GetInst().GetItemName(itemId);
-		PublicFunction.IconSetting(7, itemId, 0, panel.Find("ItemImg").GetComponent<UISprite>(), panel.Find("ItemImg/Img").GetComponent<UISprite>());
+		PublicFunction.IconSetting((int)RewardManager.Type.Item, itemId, 0, panel.Find("ItemImg").GetComponent<UISprite>(), panel.Find("ItemImg/Img").GetComponent<UISprite>());
 	}
 
 	public void CloseProductItemResultPanel()

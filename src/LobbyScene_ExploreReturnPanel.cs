@@ -255,7 +255,7 @@ public class LobbyScene_ExploreReturnPanel : MonoBehaviour
             // 고등급 아이템 판매
             foreach (KeyValuePair<long, int> entry in m_dBundleList)
             {
-                if (ItemManager.GetInst().GetItemData(entry.Key).m_iGrade > 1)
+                if (ItemManager.GetInst().GetItemData(entry.Key).m_iGrade > (int)ItemManager.eGradeType.eNormal)
                 {
                     hasRareItem = true;
                     break;
@@ -320,7 +320,7 @@ public class LobbyScene_ExploreReturnPanel : MonoBehaviour
             if ( temp != null )
             {
                 ItemManager.Item item = temp.m_pItemOwn;
-                if( item.tableData.m_iType != 5 && !ItemManager.GetInst().IsLockItem(item.m_iSrl))
+                if( item.tableData.m_iType != (int)ItemManager.ePartType.KeyCard && !ItemManager.GetInst().IsLockItem(item.m_iSrl))
                 {
                     temp.SetCount(temp.m_pItemOwn.m_iCount);
 
@@ -387,7 +387,7 @@ public class LobbyScene_ExploreReturnPanel : MonoBehaviour
                 ItemManager.ItemData data = m_pLobbyScene.m_pSelectCharacter.m_lHaveItem[i].tableData;
                 // Only non-type-5 items flagged for the inventory take space, counted by stack
                 // size.
-                if (data.m_iType != 5 && data.m_isInven)
+                if (data.m_iType != (int)ItemManager.ePartType.KeyCard && data.m_isInven)
                 {
                     cnt += m_pLobbyScene.m_pSelectCharacter.m_lHaveItem[i].m_iCount;
                 }

@@ -18,11 +18,11 @@ public class LobbyScene_GuideMissionContent : MonoBehaviour
         GameObject prefab = GameObject.Instantiate(ResourcesManager.GetInst().GetUIResources("Guide_" + m_pGuideStepData.m_iId), this.transform) as GameObject;
         prefab.transform.localPosition = new Vector3(0, -30, 0);
 
-        if (m_pGuideStepData.m_iRewardType == 1)
+        if (m_pGuideStepData.m_iRewardType == (int)RewardManager.Type.Gold)
         {
             this.transform.Find("Sprite").GetComponent<UISprite>().spriteName = "lobby_icon_gold";
         }
-        else if (m_pGuideStepData.m_iRewardType == 2)
+        else if (m_pGuideStepData.m_iRewardType == (int)RewardManager.Type.Ruby)
         {
             this.transform.Find("Sprite").GetComponent<UISprite>().spriteName = "lobby_icon_ruby";
         }

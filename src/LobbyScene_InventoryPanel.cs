@@ -497,7 +497,7 @@ public class LobbyScene_InventoryPanel : MonoBehaviour
             {
                 // Any grade above 1 counts as rare. One such item is enough to route the whole
                 // bundle through the confirm panel.
-                if (ItemManager.GetInst().GetItemData(pKeyValue.Key).m_iGrade > 1)
+                if (ItemManager.GetInst().GetItemData(pKeyValue.Key).m_iGrade > (int)ItemManager.eGradeType.eNormal)
                 {
                     isRare = true;
                     break;
@@ -555,7 +555,7 @@ public class LobbyScene_InventoryPanel : MonoBehaviour
             ItemManager.Item pItemOwn = objItem.m_pItemOwn;
             
             // 전체 선택 눌렀을 때, 일괄 선택 제외 타입은 선택 안되게
-            if(pItemOwn.tableData.m_iType == 5)
+            if(pItemOwn.tableData.m_iType == (int)ItemManager.ePartType.KeyCard)
                 continue;
             
             // 전체 선택 눌렀을 때, 잠금 아이템이 체크되지 않도록 한다.

@@ -75,11 +75,11 @@ public class LobbyScene_ItemListContent : MonoBehaviour
     {
         bool canUp = false;
         ItemManager.ItemData checkItemData = m_pItemOwn.tableData;
-        if (checkItemData.m_iType == 2)
+        if (checkItemData.m_iType == (int)ItemManager.ePartType.eSuit)
         {
-            if (m_pLobbyScene.m_pSelectCharacter.GetEquipItemData(2) != null)
+            if (m_pLobbyScene.m_pSelectCharacter.GetEquipItemData((int)ItemManager.ePartType.eSuit) != null)
             {
-                ItemManager.ItemData equipItemData = m_pLobbyScene.m_pSelectCharacter.GetEquipItemData(2);
+                ItemManager.ItemData equipItemData = m_pLobbyScene.m_pSelectCharacter.GetEquipItemData((int)ItemManager.ePartType.eSuit);
                 if (ItemManager.GetInst().GetSuitItemDataByItemId(checkItemData.m_iId).m_iPlusRp > ItemManager.GetInst().GetSuitItemDataByItemId(equipItemData.m_iId).m_iPlusRp)
                 {
                     canUp = true;
@@ -90,11 +90,11 @@ public class LobbyScene_ItemListContent : MonoBehaviour
                 canUp = true;
             }
         }
-        else if (checkItemData.m_iType == 3)
+        else if (checkItemData.m_iType == (int)ItemManager.ePartType.eMask)
         {
-            if (m_pLobbyScene.m_pSelectCharacter.GetEquipItemData(3) != null)
+            if (m_pLobbyScene.m_pSelectCharacter.GetEquipItemData((int)ItemManager.ePartType.eMask) != null)
             {
-                ItemManager.ItemData equipItemData = m_pLobbyScene.m_pSelectCharacter.GetEquipItemData(3);
+                ItemManager.ItemData equipItemData = m_pLobbyScene.m_pSelectCharacter.GetEquipItemData((int)ItemManager.ePartType.eMask);
                 if (ItemManager.GetInst().GetMaskItemDataByItemId(checkItemData.m_iId).m_iPlusRp > ItemManager.GetInst().GetMaskItemDataByItemId(equipItemData.m_iId).m_iPlusRp)
                 {
                     canUp = true;
@@ -105,13 +105,13 @@ public class LobbyScene_ItemListContent : MonoBehaviour
                 canUp = true;
             }
         }
-        else if (checkItemData.m_iType == 4)
+        else if (checkItemData.m_iType == (int)ItemManager.ePartType.eBot)
         {
-            if (m_pLobbyScene.m_pSelectCharacter.GetEquipItemData(4) != null)
+            if (m_pLobbyScene.m_pSelectCharacter.GetEquipItemData((int)ItemManager.ePartType.eBot) != null)
             {
                 // Bots compare by damage per second, not by RP. For example, damage 30 with a 0.5
                 // s delay gives 60 DPS.
-                ItemManager.Item equipItem = m_pLobbyScene.m_pSelectCharacter.GetEquipItem(4);
+                ItemManager.Item equipItem = m_pLobbyScene.m_pSelectCharacter.GetEquipItem((int)ItemManager.ePartType.eBot);
                 var checkData = ItemManager.GetInst().GetBotItemDataByItemId(checkItemData.m_iId);
                 var equipBotData = ItemManager.GetInst().GetBotItemDataByItemId(equipItem.m_iId);
                 int checkItemDamage = ItemManager.GetInst().GetBotDamage(m_pItemOwn.m_iSrl, checkItemData, checkData);
@@ -145,13 +145,13 @@ public class LobbyScene_ItemListContent : MonoBehaviour
         UISprite itemSprite = transform.Find("ItemImg").GetComponent<UISprite>();
         UISprite itemIconSprite = transform.Find("ItemImg/Img").GetComponent<UISprite>();
         UILabel sellCountLabel = transform.Find("Count").GetComponent<UILabel>();
-        PublicFunction.IconSetting(7, m_pItemOwn.m_iId, m_pItemOwn.m_iCount, itemSprite, itemIconSprite, 
+        PublicFunction.IconSetting((int)RewardManager.Type.Item, m_pItemOwn.m_iId, m_pItemOwn.m_iCount, itemSprite, itemIconSprite, 
             sellCountLabel, m_pItemAtlas, m_pInvenAtlas, m_pLobbyAtlas);
         PublicFunction.IconSetting_Upgrade(m_pItemOwn, gameObject);
 
 
         UILabel itemName = transform.Find("Name").GetComponent<UILabel>();
-        itemName.text = string.Format("[{0}]", PublicFunction.GetItemDesc(7, m_pItemOwn.m_iId, m_pItemOwn.m_iCount));
+        itemName.text = string.Format("[{0}]", PublicFunction.GetItemDesc((int)RewardManager.Type.Item, m_pItemOwn.m_iId, m_pItemOwn.m_iCount));
 
         UILabel abilityNameLabel = transform.Find("AbilityName1").GetComponent<UILabel>();
         UILabel abilityValueLabel = transform.Find("AbilityValue1").GetComponent<UILabel>();
@@ -310,11 +310,11 @@ public class LobbyScene_ItemListContent : MonoBehaviour
             BonusEventManager.EventItem eventItem = null;
             switch (itemDataInfo.m_iGrade)
             {
-                case 2:
+                case (int)ItemManager.eGradeType.eRare:
                     eventItem = BonusEventManager.Instance.FindEventItem(BonusEventType.FUEL_RARE);
                     break;
 
-                case 3:
+                case (int)ItemManager.eGradeType.eUnique:
                     eventItem = BonusEventManager.Instance.FindEventItem(BonusEventType.FUEL_UNIQUE);
                     break;
 
@@ -510,7 +510,7 @@ public class LobbyScene_ItemListContent : MonoBehaviour
     void InventoryCountClose()
     {
         ItemManager.ItemData itemDataInfo = m_pItemOwn.tableData;
-        if (itemDataInfo.m_iType == 2 || itemDataInfo.m_iType == 3 || itemDataInfo.m_iType == 4)
+        if (itemDataInfo.m_iType == (int)ItemManager.ePartType.eSuit || itemDataInfo.m_iType == (int)ItemManager.ePartType.eMask || itemDataInfo.m_iType == (int)ItemManager.ePartType.eBot)
         {
             if (m_eListState != State.Workshop)
             {
@@ -544,12 +544,12 @@ public class LobbyScene_ItemListContent : MonoBehaviour
         BonusEventManager.EventItem eventItem = null;
         switch (_grade)
         {
-            case 2:
+            case (int)ItemManager.eGradeType.eRare:
                 eventItem = BonusEventManager.Instance.FindEventItem(BonusEventType.FUEL_RARE);
                 m_EventObject.SetActive(eventItem != null);
                 break;
 
-            case 3:
+            case (int)ItemManager.eGradeType.eUnique:
                 eventItem = BonusEventManager.Instance.FindEventItem(BonusEventType.FUEL_UNIQUE);
                 m_EventObject.SetActive(eventItem != null);
                 break;

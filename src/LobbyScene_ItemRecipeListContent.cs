@@ -30,11 +30,11 @@ public class LobbyScene_ItemRecipeListContent : MonoBehaviour
         m_pItemRecipeData = itemRecipe;
         ItemManager.ItemData itemData = ItemManager.GetInst().GetItemData(m_pItemRecipeData.m_iProductItemId);
         UILabel itemName = transform.Find("Name").GetComponent<UILabel>();
-        itemName.text = string.Format("[{0}]", PublicFunction.GetItemDesc(7, itemData.m_iId, 0));
+        itemName.text = string.Format("[{0}]", PublicFunction.GetItemDesc((int)RewardManager.Type.Item, itemData.m_iId, 0));
 
         UISprite itemSprite = transform.Find("ItemImg").GetComponent<UISprite>();
         UISprite itemIconSprite = transform.Find("ItemImg/Img").GetComponent<UISprite>();
-        PublicFunction.IconSetting(7, itemData.m_iId, 0, itemSprite, itemIconSprite);
+        PublicFunction.IconSetting((int)RewardManager.Type.Item, itemData.m_iId, 0, itemSprite, itemIconSprite);
 
         UILabel abilityNameLabel = transform.Find("AbilityName").GetComponent<UILabel>();
         UILabel abilityValueLabel = transform.Find("AbilityValue").GetComponent<UILabel>();
@@ -65,7 +65,7 @@ public class LobbyScene_ItemRecipeListContent : MonoBehaviour
             ItemManager.ItemData takeItemData = ItemManager.GetInst().GetItemData(m_pItemRecipeData.m_aNeedItems[i, 0]);
             UISprite takeItemSprite = transform.Find("MaterialItems").GetChild(i).GetComponent<UISprite>();
             UISprite takeItemSpriteIcon = transform.Find("MaterialItems").GetChild(i).Find("Img").GetComponent<UISprite>();
-            PublicFunction.IconSetting(7, takeItemData.m_iId, 0, takeItemSprite, takeItemSpriteIcon, null, m_pItemAtlas, m_pInvenAtlas);
+            PublicFunction.IconSetting((int)RewardManager.Type.Item, takeItemData.m_iId, 0, takeItemSprite, takeItemSpriteIcon, null, m_pItemAtlas, m_pInvenAtlas);
             // Clears any lock overlay left from a previous recipe before the matching inventory
             // entry can set one.
             PublicFunction.IconLockSetting(null, takeItemSprite.gameObject);

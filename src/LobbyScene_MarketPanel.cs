@@ -370,11 +370,11 @@ public class LobbyScene_MarketPanel : MonoBehaviour
     /// </summary>
     public void ProductsInfoBtn()
     {
-        if(m_pSelectMarketSaleData.m_iRewardType == 4)
+        if(m_pSelectMarketSaleData.m_iRewardType == (int)RewardManager.Type.Package)
         {
             IgaworksUnityAOS.IgaworksUnityPluginAOS.LiveOps.showPopUp("package");
         }
-        else if (m_pSelectMarketSaleData.m_iRewardType == 5)
+        else if (m_pSelectMarketSaleData.m_iRewardType == (int)RewardManager.Type.Gacha)
         {
             IgaworksUnityAOS.IgaworksUnityPluginAOS.LiveOps.showPopUp("chance");
         }
@@ -389,7 +389,7 @@ public class LobbyScene_MarketPanel : MonoBehaviour
         m_pBuyFeedBackPanel.SetActive(true);
         m_pSelectMarketSaleData = marketSaleData;
         string message = string.Empty;
-        if (m_pSelectMarketSaleData.m_iRewardType == 4)
+        if (m_pSelectMarketSaleData.m_iRewardType == (int)RewardManager.Type.Package)
         {
             message = LanguageManager.GetInst().GetText("MARKET_PRODUCT_PACKAGE_BUY", packageDesc, LanguageManager.GetInst().GetText("MARKET_PRODUCT_" + m_pSelectMarketSaleData.m_iId), "");
             m_pBuyFeedBackPanel.transform.Find("OkCancelBack/ProductsInfoBtn/Label").GetComponent<UILabel>().text = LanguageManager.GetInst().GetText("MARKET_PRODUCT_LIST");

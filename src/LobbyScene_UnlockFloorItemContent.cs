@@ -116,11 +116,11 @@ public class LobbyScene_UnlockFloorItemContent : MonoBehaviour {
         GetComponent<UISprite>().spriteName = "lobby_content_profilebox";
 
         // Only grades 2 and 3 get a special frame; every other grade keeps the plain box.
-        if (itemData.m_iGrade == 2)
+        if (itemData.m_iGrade == (int)ItemManager.eGradeType.eRare)
         {
             GetComponent<UISprite>().spriteName = "lobby_content_profilebox_rare";
         }
-        else if (itemData.m_iGrade == 3)
+        else if (itemData.m_iGrade == (int)ItemManager.eGradeType.eUnique)
         {
             GetComponent<UISprite>().spriteName = "lobby_content_profilebox_uniq";
         }
@@ -128,18 +128,18 @@ public class LobbyScene_UnlockFloorItemContent : MonoBehaviour {
 
         // Type 1 uses the item atlas and every other type uses the inventory atlas. Types outside
         // 1 to 4 keep the sprite name they had.
-        if (itemData.m_iType == 1)
+        if (itemData.m_iType == (int)ItemManager.ePartType.eMaterial)
             transform.Find("Sprite").GetComponent<UISprite>().atlas = m_pItemAtlas;
         else
             transform.Find("Sprite").GetComponent<UISprite>().atlas = m_pInvenAtlas;
 
-        if (itemData.m_iType == 1)
+        if (itemData.m_iType == (int)ItemManager.ePartType.eMaterial)
             transform.Find("Sprite").GetComponent<UISprite>().spriteName = "item_" + itemData.m_strResName;
-        else if (itemData.m_iType == 2)
+        else if (itemData.m_iType == (int)ItemManager.ePartType.eSuit)
             transform.Find("Sprite").GetComponent<UISprite>().spriteName = "inven_" + itemData.m_strResName;
-        else if (itemData.m_iType == 3)
+        else if (itemData.m_iType == (int)ItemManager.ePartType.eMask)
             transform.Find("Sprite").GetComponent<UISprite>().spriteName = "inven_mask_" + itemData.m_strResName;
-        else if (itemData.m_iType == 4)
+        else if (itemData.m_iType == (int)ItemManager.ePartType.eBot)
             transform.Find("Sprite").GetComponent<UISprite>().spriteName = "inven_pet_" + itemData.m_strResName;
 
         if(go_EventLimited != null)

@@ -640,7 +640,7 @@ public class LobbyScene_WebRequest : MonoBehaviour
 
 		// Room types 1, 2, 4 and 5 walk the citizen out of the slot. Type 3 removes the mutation
 		// slot instead.
-		if (_roomData.m_iType == 1 || _roomData.m_iType == 2  || _roomData.m_iType == 4 || _roomData.m_iType == 5)
+		if (_roomData.m_iType == 1 || _roomData.m_iType == 2  || _roomData.m_iType == (int)RoomManager.RoomType.Gate || _roomData.m_iType == 5)
 		{
 			m_pLobbyScene.CitizenSlotExitMove ();
 
@@ -657,7 +657,7 @@ public class LobbyScene_WebRequest : MonoBehaviour
 			{
 				m_pLobbyScene.OpenRoomPanel (LobbyScene_RoomPanel.PanelState.Create);
 			}
-			else if(_roomData.m_iType == 4)
+			else if(_roomData.m_iType == (int)RoomManager.RoomType.Gate)
 			{
 				m_pLobbyScene.OpenRoomPanel (LobbyScene_RoomPanel.PanelState.Gate);
 			}
@@ -729,7 +729,7 @@ public class LobbyScene_WebRequest : MonoBehaviour
             }
         }
 
-		if (_roomData.m_iType == 1 || _roomData.m_iType == 2  || _roomData.m_iType == 4 || _roomData.m_iType == 5)
+		if (_roomData.m_iType == 1 || _roomData.m_iType == 2  || _roomData.m_iType == (int)RoomManager.RoomType.Gate || _roomData.m_iType == 5)
 		{
 			
 			m_pLobbyScene.CitizenSlotEntryMove();
@@ -771,7 +771,7 @@ public class LobbyScene_WebRequest : MonoBehaviour
 			{
 				m_pLobbyScene.OpenRoomPanel (LobbyScene_RoomPanel.PanelState.Create);
 			}
-			else if(_roomData.m_iType == 4)
+			else if(_roomData.m_iType == (int)RoomManager.RoomType.Gate)
 			{
 				m_pLobbyScene.OpenRoomPanel (LobbyScene_RoomPanel.PanelState.Gate);
 			}
@@ -1637,11 +1637,11 @@ public class LobbyScene_WebRequest : MonoBehaviour
         // 출력
         LobbyScene_RewardResultPanel.PanelState _panelState = LobbyScene_RewardResultPanel.PanelState.StorageDefault;
 
-        if(storageType == 4)
+        if(storageType == (int)StorageManager.StorageType.DailyReward)
         {
             _panelState = LobbyScene_RewardResultPanel.PanelState.StorageDaily;
         }
-        else if(storageType == 5)
+        else if(storageType == (int)StorageManager.StorageType.ItemReward)
         {
             _panelState = LobbyScene_RewardResultPanel.PanelState.StorageRePayment;
         }
@@ -2136,7 +2136,7 @@ public class LobbyScene_WebRequest : MonoBehaviour
 
 		// Reward type 4 with reference 1 is Starter1, other references Starter2. Type 5 maps grade
 		// 1, 2 and other to Normal, Rare and Uniq.
-		if (_saleData.m_iRewardType == 4)
+		if (_saleData.m_iRewardType == (int)RewardManager.Type.Package)
         {
             if(_saleData.m_iRewardRefId == 1)
             {
@@ -2147,7 +2147,7 @@ public class LobbyScene_WebRequest : MonoBehaviour
 			    _boxType = LobbyScene_RewardResultPanel.BoxType.Starter2;
             }
 		} 
-		else if (_saleData.m_iRewardType == 5)
+		else if (_saleData.m_iRewardType == (int)RewardManager.Type.Gacha)
         {
 			if (_saleData.m_iGrade == 1) 
             {
@@ -2162,11 +2162,11 @@ public class LobbyScene_WebRequest : MonoBehaviour
 				_boxType = LobbyScene_RewardResultPanel.BoxType.Uniq;
 			}
 		} 
-		else if (_saleData.m_iRewardType == 1) 
+		else if (_saleData.m_iRewardType == (int)RewardManager.Type.Gold) 
 		{
 			_boxType = LobbyScene_RewardResultPanel.BoxType.Gold;
 		} 
-		else if(_saleData.m_iRewardType == 2) 
+		else if(_saleData.m_iRewardType == (int)RewardManager.Type.Ruby) 
 		{
 			_boxType = LobbyScene_RewardResultPanel.BoxType.Ruby;
 		}
@@ -3361,11 +3361,11 @@ public class LobbyScene_WebRequest : MonoBehaviour
 		GuideManager.GuideStepData _stepData = GuideManager.GetInst ().GetGuideStepData (int.Parse(request ["tutorialDepth"].ToString ()));
 
 		// Reward type 1 shows gold and 2 shows ruby. Other types show no panel.
-		if (_stepData.m_iRewardType == 1) {
+		if (_stepData.m_iRewardType == (int)RewardManager.Type.Gold) {
 			m_pLobbyScene.OpenRewardResultPanel (LobbyScene_RewardResultPanel.PanelState.GuideMissionReward, LobbyScene_RewardResultPanel.BoxType.Gold);
 		}
 
-		if (_stepData.m_iRewardType == 2) {
+		if (_stepData.m_iRewardType == (int)RewardManager.Type.Ruby) {
 			m_pLobbyScene.OpenRewardResultPanel (LobbyScene_RewardResultPanel.PanelState.GuideMissionReward, LobbyScene_RewardResultPanel.BoxType.Ruby);
 		}
 	}

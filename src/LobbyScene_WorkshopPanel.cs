@@ -168,10 +168,10 @@ public class LobbyScene_WorkshopPanel : MonoBehaviour
 		string strBackSpriteName = string.Empty;
 		switch (pItemTable.m_iGrade)
 		{
-		case 2:
+		case (int)ItemManager.eGradeType.eRare:
 			strBackSpriteName = "lobby_content_profilebox_rare";
 			break;
-		case 3:
+		case (int)ItemManager.eGradeType.eUnique:
 			strBackSpriteName = "lobby_content_profilebox_uniq";
 			break;
 		default:
@@ -186,7 +186,7 @@ public class LobbyScene_WorkshopPanel : MonoBehaviour
 		}
 		
 		// 이미지 아틀라스 설정
-		if (pItemTable.m_iType == 1 || pItemTable.m_iType == 5)
+		if (pItemTable.m_iType == (int)ItemManager.ePartType.eMaterial || pItemTable.m_iType == (int)ItemManager.ePartType.KeyCard)
 		{
 			pSlotBtn.Find("Img").GetComponent<UISprite>().atlas = m_pItemAtlas;
 		}
@@ -200,23 +200,23 @@ public class LobbyScene_WorkshopPanel : MonoBehaviour
 		}
 		
 		// 이미지 이름 설정
-		if (pItemTable.m_iType == 1)
+		if (pItemTable.m_iType == (int)ItemManager.ePartType.eMaterial)
 		{
 			pSlotBtn.Find("Img").GetComponent<UISprite>().spriteName = "item_" + pItemTable.m_strResName;
 		}
-		else if (pItemTable.m_iType == 2)
+		else if (pItemTable.m_iType == (int)ItemManager.ePartType.eSuit)
 		{
 			pSlotBtn.Find("Img").GetComponent<UISprite>().spriteName = "inven_" + pItemTable.m_strResName;
 		}
-		else if (pItemTable.m_iType == 3)
+		else if (pItemTable.m_iType == (int)ItemManager.ePartType.eMask)
 		{
 			pSlotBtn.Find("Img").GetComponent<UISprite>().spriteName = "inven_mask_" + pItemTable.m_strResName;
 		}
-		else if (pItemTable.m_iType == 4)
+		else if (pItemTable.m_iType == (int)ItemManager.ePartType.eBot)
 		{
 			pSlotBtn.Find("Img").GetComponent<UISprite>().spriteName = "inven_pet_" + pItemTable.m_strResName;
 		}
-		else if (pItemTable.m_iType == 5)
+		else if (pItemTable.m_iType == (int)ItemManager.ePartType.KeyCard)
 		{
 			pSlotBtn.Find("Img").GetComponent<UISprite>().spriteName = "item_" + pItemTable.m_strResName;
 		}
@@ -500,21 +500,21 @@ public class LobbyScene_WorkshopPanel : MonoBehaviour
 
 			m_iNextLevel = iNextLevel;
 			
-			if (m_pTargetEquip.tableData.m_iType == 2)
+			if (m_pTargetEquip.tableData.m_iType == (int)ItemManager.ePartType.eSuit)
 			{
 				ItemManager.ItemSuitData pItemTable = ItemManager.GetInst().GetSuitItemDataByItemId(m_pTargetEquip.tableData.m_iId);
 				strSkillType = "Rp";
 				iNowSkill = pItemTable.m_iPlusRp + ItemManager.GetInst().GetSuitLevelData(m_pTargetEquip.tableData.m_iGrade, iCurrentLevel).m_iPlusRp;
 				iNextSkill = pItemTable.m_iPlusRp + ItemManager.GetInst().GetSuitLevelData(m_pTargetEquip.tableData.m_iGrade, iNextLevel+ addGradeValue).m_iPlusRp;
 			}
-			else if (m_pTargetEquip.tableData.m_iType == 3)
+			else if (m_pTargetEquip.tableData.m_iType == (int)ItemManager.ePartType.eMask)
 			{
 				ItemManager.ItemMaskData pItemTable = ItemManager.GetInst().GetMaskItemDataByItemId(m_pTargetEquip.tableData.m_iId);
 				strSkillType = "Rp";
 				iNowSkill = pItemTable.m_iPlusRp + ItemManager.GetInst().GetMaskLevelData(m_pTargetEquip.tableData.m_iGrade, iCurrentLevel).m_iPlusRp;
 				iNextSkill = pItemTable.m_iPlusRp + ItemManager.GetInst().GetMaskLevelData(m_pTargetEquip.tableData.m_iGrade, iNextLevel +addGradeValue).m_iPlusRp;
 			}
-			else if (m_pTargetEquip.tableData.m_iType == 4)
+			else if (m_pTargetEquip.tableData.m_iType == (int)ItemManager.ePartType.eBot)
 			{
 				ItemManager.ItemBotData pItemTable = ItemManager.GetInst().GetBotItemDataByItemId(m_pTargetEquip.tableData.m_iId);
 				strSkillType = "Dmg";
@@ -960,21 +960,21 @@ public class LobbyScene_WorkshopPanel : MonoBehaviour
 		// reach the stat lookup.
 		float fNextLvExpRate = GetNextLvExpRateUI (out iNextLevelReal, 0);
 
-		if (m_pTargetEquip.tableData.m_iType == 2)
+		if (m_pTargetEquip.tableData.m_iType == (int)ItemManager.ePartType.eSuit)
 		{
 			ItemManager.ItemSuitData pItemTable = ItemManager.GetInst().GetSuitItemDataByItemId(m_pTargetEquip.tableData.m_iId);
 			strSkillType = "Rp";
 			iNowSkill = pItemTable.m_iPlusRp + ItemManager.GetInst().GetSuitLevelData(m_pTargetEquip.tableData.m_iGrade, iCurrentLevel).m_iPlusRp;
 			iNextSkill = pItemTable.m_iPlusRp + ItemManager.GetInst().GetSuitLevelData(m_pTargetEquip.tableData.m_iGrade, iNextLevelReal).m_iPlusRp;
 		}
-		else if (m_pTargetEquip.tableData.m_iType == 3)
+		else if (m_pTargetEquip.tableData.m_iType == (int)ItemManager.ePartType.eMask)
 		{
 			ItemManager.ItemMaskData pItemTable = ItemManager.GetInst().GetMaskItemDataByItemId(m_pTargetEquip.tableData.m_iId);
 			strSkillType = "Rp";
 			iNowSkill = pItemTable.m_iPlusRp + ItemManager.GetInst().GetMaskLevelData(m_pTargetEquip.tableData.m_iGrade, iCurrentLevel).m_iPlusRp;
 			iNextSkill = pItemTable.m_iPlusRp + ItemManager.GetInst().GetMaskLevelData(m_pTargetEquip.tableData.m_iGrade, iNextLevelReal).m_iPlusRp;
 		}
-		else if (m_pTargetEquip.tableData.m_iType == 4)
+		else if (m_pTargetEquip.tableData.m_iType == (int)ItemManager.ePartType.eBot)
 		{
 			ItemManager.ItemBotData pItemTable = ItemManager.GetInst().GetBotItemDataByItemId(m_pTargetEquip.tableData.m_iId);
 			strSkillType = "Dmg";

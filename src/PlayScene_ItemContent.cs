@@ -46,7 +46,7 @@ public class PlayScene_ItemContent : MonoBehaviour
 
 		// 아이콘, 이름 세팅
 		PublicFunction.IconSetting(
-			7,	//아이템인가
+			(int)RewardManager.Type.Item,	//아이템인가
 			id,	//ItemTable ID 값이냐
 			count,	//count	//어차피 1 개 데이터에 따라서 다름
 			sp_BG,	//타입별로 배경
@@ -59,7 +59,7 @@ public class PlayScene_ItemContent : MonoBehaviour
 		// 강화 비얄용(2015-05-04)
 		PublicFunction.IconSetting_Upgrade(id, this.gameObject);
 
-		lb_Name.text = string.Format("[{0}]", PublicFunction.GetItemDesc(7,	//GetItemDesc 무슨타입 몇 갯수
+		lb_Name.text = string.Format("[{0}]", PublicFunction.GetItemDesc((int)RewardManager.Type.Item,	//GetItemDesc 무슨타입 몇 갯수
 			id, count));
 
 		// These locals hide the fields cached in Awake. They look up the same children by name.
@@ -107,7 +107,7 @@ public class PlayScene_ItemContent : MonoBehaviour
 			type, refid, stRef, this.sp_BG, this.sp_Icon, this.lb_Count, this.m_pItemAtlas, this.m_pInvenAtlas, this.m_pLobbyAtlas);	//사운드, 능력치 이외의 나머지 모든 것
 
 		// 아이템인 경우만 능력치 보여줌
-		if(7 == type)
+		if((int)RewardManager.Type.Item == type)
 		{
 			ItemManager.GetInst().SetAbilityDesc(refid, this.lb_AblilityName, this.lb_AblilityValue);	//능력치 수치 
 

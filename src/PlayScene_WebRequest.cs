@@ -130,11 +130,11 @@ public class PlayScene_WebRequest : MonoBehaviour
 				data.Add("pollutionLevel", temp_data.m_pData.m_iStartPollutionLevel);		// 오염도 수치
 				for (int j = 0; j < temp_data.m_lEquipItem.Count; j++)
 				{
-					if (temp_data.m_lEquipItem[j].tableData.m_iType == 2)
+					if (temp_data.m_lEquipItem[j].tableData.m_iType == (int)ItemManager.ePartType.eSuit)
 					{
 						data.Add("itemSuitId", temp_data.m_lEquipItem[j].m_iSrl);
 					}
-					if (temp_data.m_lEquipItem[j].tableData.m_iType == 3)
+					if (temp_data.m_lEquipItem[j].tableData.m_iType == (int)ItemManager.ePartType.eMask)
 					{
 						data.Add("itemMaskId", temp_data.m_lEquipItem[j].m_iSrl);
 					}
@@ -261,7 +261,7 @@ public class PlayScene_WebRequest : MonoBehaviour
 		m_pPlayScene.CloseMarketPanel();
 
 		LobbyScene_RewardResultPanel.BoxType type;
-		if (temp_data.m_iRewardType == 4)
+		if (temp_data.m_iRewardType == (int)RewardManager.Type.Package)
 		{
 			if (temp_data.m_iRewardRefId == 1)
 			{
@@ -272,7 +272,7 @@ public class PlayScene_WebRequest : MonoBehaviour
 				type = LobbyScene_RewardResultPanel.BoxType.Starter2;
 			}
 		}
-		else if (temp_data.m_iRewardType == 5)
+		else if (temp_data.m_iRewardType == (int)RewardManager.Type.Gacha)
 		{
 			if (temp_data.m_iGrade == 1)
 			{
@@ -287,11 +287,11 @@ public class PlayScene_WebRequest : MonoBehaviour
 				type = LobbyScene_RewardResultPanel.BoxType.Uniq;
 			}
 		}
-		else if (temp_data.m_iRewardType == 1)
+		else if (temp_data.m_iRewardType == (int)RewardManager.Type.Gold)
 		{
 			type = LobbyScene_RewardResultPanel.BoxType.Gold;
 		}
-		else if (temp_data.m_iRewardType == 2)
+		else if (temp_data.m_iRewardType == (int)RewardManager.Type.Ruby)
 		{
 			type = LobbyScene_RewardResultPanel.BoxType.Ruby;
 		}

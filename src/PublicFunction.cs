@@ -182,7 +182,7 @@ public static class PublicFunction
                 {
                     // Item types 1 and 5 use the item atlas and the rest the inventory atlas,
                     // matching the "item_" and "inven_" sprite prefixes from GetIconName.
-                    if (_data.m_iType == 1 || _data.m_iType == 5)
+                    if (_data.m_iType == (int)ItemManager.ePartType.eMaterial || _data.m_iType == (int)ItemManager.ePartType.KeyCard)
                     {
                         _icon.atlas = _itemAtlas;
                     }
@@ -227,7 +227,7 @@ public static class PublicFunction
         }
 
         // Only item types 2, 3 and 4 carry grade and level; other types get blank labels.
-        if (_data.tableData.m_iType == 2 || _data.tableData.m_iType == 3 || _data.tableData.m_iType == 4)
+        if (_data.tableData.m_iType == (int)ItemManager.ePartType.eSuit || _data.tableData.m_iType == (int)ItemManager.ePartType.eMask || _data.tableData.m_iType == (int)ItemManager.ePartType.eBot)
         {
             _labelGadelevel.text = string.Format("+{0}", _data.GetGrade());
 
@@ -318,11 +318,11 @@ public static class PublicFunction
                 return "lobby_icon_list_cha";
             case RewardManager.Type.Item:
                 ItemManager.ItemData _data = ItemManager.GetInst().GetItemData(_refId);
-                if (_data.m_iType == 1) return "item_" + _data.m_strResName;
-                if (_data.m_iType == 2) return "inven_" + _data.m_strResName;
-                if (_data.m_iType == 3) return "inven_mask_" + _data.m_strResName;
-                if (_data.m_iType == 4) return "inven_pet_" + _data.m_strResName;
-                if (_data.m_iType == 5) return "item_" + _data.m_strResName;
+                if (_data.m_iType == (int)ItemManager.ePartType.eMaterial) return "item_" + _data.m_strResName;
+                if (_data.m_iType == (int)ItemManager.ePartType.eSuit) return "inven_" + _data.m_strResName;
+                if (_data.m_iType == (int)ItemManager.ePartType.eMask) return "inven_mask_" + _data.m_strResName;
+                if (_data.m_iType == (int)ItemManager.ePartType.eBot) return "inven_pet_" + _data.m_strResName;
+                if (_data.m_iType == (int)ItemManager.ePartType.KeyCard) return "item_" + _data.m_strResName;
                 if (_data.m_iType == 6) return "lobby_icon_randombox";
                 break;
             case RewardManager.Type.MutationGacha:
@@ -400,7 +400,7 @@ public static class PublicFunction
                 ItemManager.ItemData _data = ItemManager.GetInst().GetItemData(_refID);
                 string name = ItemManager.GetInst().GetItemName(_data.m_iId);
                 // Item type 4 gets an extra localized suffix after its name.
-                if (_data.m_iType == 4)
+                if (_data.m_iType == (int)ItemManager.ePartType.eBot)
                 {
                     name = name + " " + LanguageManager.GetInst().GetText("BOT");
                 }
@@ -533,7 +533,7 @@ public static class PublicFunction
 
             _data = list[j].tableData;
 
-            if (_data.m_iType == 2)
+            if (_data.m_iType == (int)ItemManager.ePartType.eSuit)
             {
                 // 텍스쳐 설정
                 suit.gameObject.SetActive(true);
@@ -548,7 +548,7 @@ public static class PublicFunction
                     suit.spriteName = "thumbnail_" + _data.m_strResName;
                 }
             }
-            else if (_data.m_iType == 3)
+            else if (_data.m_iType == (int)ItemManager.ePartType.eMask)
             {
                 // 텍스쳐 설정
                 mask.gameObject.SetActive(true);
@@ -583,18 +583,18 @@ public static class PublicFunction
     /// </summary>
     public static string GetGradeBG(int _grade)
     {
-        if (_grade == 1) return "lobby_content_profilebox";
-        if (_grade == 2) return "lobby_content_profilebox_rare";
-        if (_grade == 3) return "lobby_content_profilebox_uniq";
+        if (_grade == (int)ItemManager.eGradeType.eNormal) return "lobby_content_profilebox";
+        if (_grade == (int)ItemManager.eGradeType.eRare) return "lobby_content_profilebox_rare";
+        if (_grade == (int)ItemManager.eGradeType.eUnique) return "lobby_content_profilebox_uniq";
 
         return string.Empty;
     }
 
     public static string GetGradeBG_Big(int _grade)
     {
-        if (_grade == 1) return "lobby_content_box_small";
-        if (_grade == 2) return "lobby_content_box_small_rare";
-        if (_grade == 3) return "lobby_content_box_small_uniq";
+        if (_grade == (int)ItemManager.eGradeType.eNormal) return "lobby_content_box_small";
+        if (_grade == (int)ItemManager.eGradeType.eRare) return "lobby_content_box_small_rare";
+        if (_grade == (int)ItemManager.eGradeType.eUnique) return "lobby_content_box_small_uniq";
 
         return string.Empty;
     }
