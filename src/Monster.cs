@@ -1521,17 +1521,17 @@ public class Monster : UnitBase
         }
 
         // 현재 스테이지의 몬스터가 남아있는지 체크 클리어사인 (사망처리까지 시간차가 있기 때문에)
-        int m_iMonsterCount = 0;
+        int monsterCount = 0;
         // Counted after this monster's state is already Dead, so the last monster to die sees a
         // count of zero.
         for (int i = 0; i < m_pPlayScene.GetNowStage().m_pMonsters.Count; i++)
         {
             if (m_pPlayScene.GetNowStage().m_pMonsters[i].GetUnitState() != UnitState.Dead)
             {
-                m_iMonsterCount += 1;
+                monsterCount += 1;
             }
         }
-        if (m_iMonsterCount == 0)// 현재 스테이지의 몬스터의 수가 0
+        if (monsterCount == 0)// 현재 스테이지의 몬스터의 수가 0
         {
             //스테이지 클리어 판단
             m_pPlayScene.GetNowStage().m_isClear = true;
