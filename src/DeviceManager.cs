@@ -40,9 +40,7 @@ public class DeviceManager
 		BinaryFormatter binaryFormatter = new BinaryFormatter();
 		using( FileStream fileStream = new FileStream( (path + file), FileMode.Open ) )
 		{
-			T t = (T)binaryFormatter.Deserialize( fileStream );
-			fileStream.Close();
-			return t;
+			return (T)binaryFormatter.Deserialize( fileStream );
 		}
 	}
 
